@@ -1,0 +1,10 @@
+namespace BellaVan.Classes
+{
+    /// <summary>
+    /// This class has no members, so it carries no state and no behaviour.
+    /// </summary>
+    class clsPayRecipt_Report
+    {
+    }
+
+}

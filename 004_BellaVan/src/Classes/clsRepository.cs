@@ -1,0 +1,67 @@
+using System;
+using System.Linq;
+
+namespace BellaVan.Classes
+{
+    internal class clsRepository
+    {
+        /// <summary>
+        /// Returns null when no row has that code.
+        /// </summary>
+        internal TblRepository CustomerProperty(long lngRepositoryCode)
+        {
+            return clsPublic.BellaVanRepositorydbmlDataContextInstance.TblRepositories.Where(ct => ct.RepositoryCod == lngRepositoryCode).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Next code is the current maximum plus one, for example 57 → 58. An empty table makes Max
+        /// throw, and that, like any other exception or a maximum of 0, yields 1.
+        /// </summary>
+        internal static long MaxRepositoryCod()
+        {
+            long lngReturnValue = 0L;
+            try
+            {
+                lngReturnValue = clsPublic.BellaVanRepositorydbmlDataContextInstance.TblRepositories.Max(mx => mx.RepositoryCod);
+                if (lngReturnValue != 0)
+                {
+                    lngReturnValue = lngReturnValue + 1;
+                }
+                else
+                {
+                    lngReturnValue = 1;
+                }
+            }
+            catch (Exception)
+            {
+                lngReturnValue = 1;
+            }
+            return lngReturnValue;
+        }
+
+        /// <summary>
+        /// Same rule as MaxRepositoryCod, applied to RepositoryID.
+        /// </summary>
+        internal static long MaxRepositoryID()
+        {
+            long lngReturnValue = 0L;
+            try
+            {
+                lngReturnValue = clsPublic.BellaVanRepositorydbmlDataContextInstance.TblRepositories.Max(mx => mx.RepositoryID);
+                if (lngReturnValue != 0)
+                {
+                    lngReturnValue = lngReturnValue + 1;
+                }
+                else
+                {
+                    lngReturnValue = 1;
+                }
+            }
+            catch (Exception)
+            {
+                lngReturnValue = 1;
+            }
+            return lngReturnValue;
+        }
+    }
+}

@@ -1,0 +1,505 @@
+namespace BellaVan.Definition
+{
+    partial class frmIdentity
+    {
+        private System.ComponentModel.IContainer components = null;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Windows Form Designer generated code
+
+        private void InitializeComponent()
+        {
+            this.components = new System.ComponentModel.Container();
+            this.pnlBody = new System.Windows.Forms.Panel();
+            this.cardEntry = new SettingsCard();
+            this.lblIdentityName = new ObvaVo.Windows.Forms.Label();
+            this.txtIdentityName = new ObvaVo.Windows.Forms.TextBox();
+            this.lblFilterHint = new System.Windows.Forms.Label();
+            this.cardList = new SettingsCard();
+            this.lblIdentityCount = new System.Windows.Forms.Label();
+            this.grdSearch = new Telerik.WinControls.UI.RadGridView();
+            this.pnlFooter = new System.Windows.Forms.Panel();
+            this.tblLayoutJaltelin = new System.Windows.Forms.TableLayoutPanel();
+            this.pnlbtnSaveJaltelin = new System.Windows.Forms.Panel();
+            this.btnSaveJaltelin = new ObvaVo.Windows.Forms.Button(this.components);
+            this.pnlbtnDeleteJaltelin = new System.Windows.Forms.Panel();
+            this.btnDeleteJaltelin = new ObvaVo.Windows.Forms.Button(this.components);
+            this.pnlbtnCancelJaltelin = new System.Windows.Forms.Panel();
+            this.btnCancelJaltelin = new ObvaVo.Windows.Forms.Button(this.components);
+            this.pnlbtnExitJaltelin = new System.Windows.Forms.Panel();
+            this.btnExitJaltelin = new ObvaVo.Windows.Forms.Button(this.components);
+            this.pnlFooterLine = new System.Windows.Forms.Panel();
+            this.pnlHeader = new System.Windows.Forms.Panel();
+            this.pnlHeaderText = new System.Windows.Forms.Panel();
+            this.lblSubTitle = new System.Windows.Forms.Label();
+            this.lblTitr = new ObvaVo.Windows.Forms.Label();
+            this.lblHeaderIcon = new System.Windows.Forms.Label();
+            this.pnlHeaderAccent = new System.Windows.Forms.Panel();
+            this.pnlHeaderLine = new System.Windows.Forms.Panel();
+            this.pnlBody.SuspendLayout();
+            this.cardEntry.SuspendLayout();
+            this.cardList.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.grdSearch)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.grdSearch.MasterTemplate)).BeginInit();
+            this.pnlFooter.SuspendLayout();
+            this.tblLayoutJaltelin.SuspendLayout();
+            this.pnlbtnSaveJaltelin.SuspendLayout();
+            this.pnlbtnDeleteJaltelin.SuspendLayout();
+            this.pnlbtnCancelJaltelin.SuspendLayout();
+            this.pnlbtnExitJaltelin.SuspendLayout();
+            this.pnlHeader.SuspendLayout();
+            this.pnlHeaderText.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // pnlBody
+            // 
+            this.pnlBody.Controls.Add(this.cardList);
+            this.pnlBody.Controls.Add(this.cardEntry);
+            this.pnlBody.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.pnlBody.Location = new System.Drawing.Point(0, 68);
+            this.pnlBody.Size = new System.Drawing.Size(600, 468);
+            this.pnlBody.Name = "pnlBody";
+            this.pnlBody.TabIndex = 0;
+            // 
+            // cardEntry
+            // 
+            this.cardEntry.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+            | System.Windows.Forms.AnchorStyles.Right)));
+            this.cardEntry.Controls.Add(this.lblIdentityName);
+            this.cardEntry.Controls.Add(this.txtIdentityName);
+            this.cardEntry.Controls.Add(this.lblFilterHint);
+            this.cardEntry.BackColor = System.Drawing.Color.White;
+            this.cardEntry.Font = new System.Drawing.Font("Tahoma", 9.75F);
+            this.cardEntry.Location = new System.Drawing.Point(16, 16);
+            this.cardEntry.Title = "مشخصات ماهیت";
+            this.cardEntry.Size = new System.Drawing.Size(568, 140);
+            this.cardEntry.Name = "cardEntry";
+            this.cardEntry.TabIndex = 0;
+            // 
+            // lblIdentityName
+            // 
+            this.lblIdentityName.BackColor = System.Drawing.Color.Transparent;
+            this.lblIdentityName.Font = new System.Drawing.Font("Tahoma", 9F);
+            this.lblIdentityName.ForeColor = System.Drawing.Color.FromArgb(75, 85, 99);
+            this.lblIdentityName.Location = new System.Drawing.Point(352, 46);
+            this.lblIdentityName.RightToLeft = System.Windows.Forms.RightToLeft.Yes;
+            this.lblIdentityName.Size = new System.Drawing.Size(200, 20);
+            this.lblIdentityName.Text = "نام ماهیت :";
+            this.lblIdentityName.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.lblIdentityName.Name = "lblIdentityName";
+            this.lblIdentityName.TabIndex = 0;
+            // 
+            // txtIdentityName
+            // 
+            this.txtIdentityName.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+            | System.Windows.Forms.AnchorStyles.Right)));
+            this.txtIdentityName.Back_Color_On_Focuse = System.Drawing.Color.White;
+            this.txtIdentityName.Back_Color_On_Lost_Focuse = System.Drawing.Color.White;
+            this.txtIdentityName.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            this.txtIdentityName.DisableCopyAndPaste = false;
+            this.txtIdentityName.DisablePasteString = false;
+            this.txtIdentityName.Font = new System.Drawing.Font("Tahoma", 9.75F);
+            this.txtIdentityName.ForeColor = System.Drawing.Color.FromArgb(17, 24, 39);
+            this.txtIdentityName.Input_Languge = default(ObvaVo.Windows.Enumaration.Input_Languege);
+            this.txtIdentityName.Input_Text_Type = default(ObvaVo.Windows.Enumaration.Text_Input_Type);
+            this.txtIdentityName.Is_Require = false;
+            this.txtIdentityName.Location = new System.Drawing.Point(16, 70);
+            this.txtIdentityName.MaxLength = 50;
+            this.txtIdentityName.NullableText = "";
+            this.txtIdentityName.RightToLeft = System.Windows.Forms.RightToLeft.Yes;
+            this.txtIdentityName.Size = new System.Drawing.Size(536, 23);
+            this.txtIdentityName.Name = "txtIdentityName";
+            this.txtIdentityName.TabIndex = 1;
+            this.txtIdentityName.TextChanged += new System.EventHandler(this.txtIdentityName_TextChanged);
+            // 
+            // lblFilterHint
+            // 
+            this.lblFilterHint.BackColor = System.Drawing.Color.Transparent;
+            this.lblFilterHint.Font = new System.Drawing.Font("Tahoma", 8.25F);
+            this.lblFilterHint.ForeColor = System.Drawing.Color.FromArgb(100, 116, 139);
+            this.lblFilterHint.Location = new System.Drawing.Point(16, 112);
+            this.lblFilterHint.RightToLeft = System.Windows.Forms.RightToLeft.Yes;
+            this.lblFilterHint.Size = new System.Drawing.Size(536, 18);
+            this.lblFilterHint.Text = "با تایپ در این کادر فهرست زیر فیلتر می\u200Cشود؛ برای ثبت ماهیت تازه «ذخیره» را بزنید.";
+            this.lblFilterHint.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.lblFilterHint.Name = "lblFilterHint";
+            this.lblFilterHint.TabIndex = 2;
+            // 
+            // cardList
+            // 
+            this.cardList.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+            | System.Windows.Forms.AnchorStyles.Left) 
+            | System.Windows.Forms.AnchorStyles.Right)));
+            this.cardList.Controls.Add(this.lblIdentityCount);
+            this.cardList.Controls.Add(this.grdSearch);
+            this.cardList.BackColor = System.Drawing.Color.White;
+            this.cardList.Font = new System.Drawing.Font("Tahoma", 9.75F);
+            this.cardList.Location = new System.Drawing.Point(16, 168);
+            this.cardList.Title = "ماهیت\u200Cهای تعریف\u200Cشده";
+            this.cardList.Size = new System.Drawing.Size(568, 284);
+            this.cardList.Name = "cardList";
+            this.cardList.TabIndex = 1;
+            // 
+            // lblIdentityCount
+            // 
+            this.lblIdentityCount.BackColor = System.Drawing.Color.Transparent;
+            this.lblIdentityCount.Font = new System.Drawing.Font("Tahoma", 8.25F);
+            this.lblIdentityCount.ForeColor = System.Drawing.Color.FromArgb(100, 116, 139);
+            this.lblIdentityCount.Location = new System.Drawing.Point(16, 8);
+            this.lblIdentityCount.RightToLeft = System.Windows.Forms.RightToLeft.Yes;
+            this.lblIdentityCount.Size = new System.Drawing.Size(180, 24);
+            this.lblIdentityCount.Text = "";
+            this.lblIdentityCount.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+            this.lblIdentityCount.Name = "lblIdentityCount";
+            this.lblIdentityCount.TabIndex = 1;
+            // 
+            // grdSearch
+            // 
+            this.grdSearch.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+            | System.Windows.Forms.AnchorStyles.Left) 
+            | System.Windows.Forms.AnchorStyles.Right)));
+            this.grdSearch.Font = new System.Drawing.Font("Tahoma", 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(178)));
+            this.grdSearch.Location = new System.Drawing.Point(12, 44);
+            this.grdSearch.MasterTemplate.AllowAddNewRow = false;
+            this.grdSearch.MasterTemplate.AllowDragToGroup = false;
+            this.grdSearch.MasterTemplate.EnableGrouping = false;
+            this.grdSearch.MasterTemplate.ShowFilteringRow = false;
+            this.grdSearch.Name = "grdSearch";
+            this.grdSearch.ReadOnly = true;
+            this.grdSearch.ShowGroupPanel = false;
+            this.grdSearch.Size = new System.Drawing.Size(544, 228);
+            this.grdSearch.TabIndex = 0;
+            this.grdSearch.Text = "grdSearch";
+            this.grdSearch.ThemeName = "ControlDefault";
+            this.grdSearch.CellDoubleClick += new Telerik.WinControls.UI.GridViewCellEventHandler(this.grdSearch_CellDoubleClick);
+            this.grdSearch.PreviewKeyDown += new System.Windows.Forms.PreviewKeyDownEventHandler(this.grdSearch_PreviewKeyDown);
+            // 
+            // pnlFooter
+            // 
+            this.pnlFooter.Controls.Add(this.tblLayoutJaltelin);
+            this.pnlFooter.Controls.Add(this.pnlFooterLine);
+            this.pnlFooter.BackColor = System.Drawing.Color.White;
+            this.pnlFooter.Dock = System.Windows.Forms.DockStyle.Bottom;
+            this.pnlFooter.Location = new System.Drawing.Point(0, 536);
+            this.pnlFooter.Size = new System.Drawing.Size(600, 64);
+            this.pnlFooter.Name = "pnlFooter";
+            this.pnlFooter.TabIndex = 1;
+            // 
+            // tblLayoutJaltelin
+            // 
+            this.tblLayoutJaltelin.Controls.Add(this.pnlbtnSaveJaltelin, 1, 0);
+            this.tblLayoutJaltelin.Controls.Add(this.pnlbtnDeleteJaltelin, 2, 0);
+            this.tblLayoutJaltelin.Controls.Add(this.pnlbtnCancelJaltelin, 3, 0);
+            this.tblLayoutJaltelin.Controls.Add(this.pnlbtnExitJaltelin, 4, 0);
+            this.tblLayoutJaltelin.ColumnCount = 6;
+            this.tblLayoutJaltelin.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 50F));
+            this.tblLayoutJaltelin.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 160F));
+            this.tblLayoutJaltelin.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 124F));
+            this.tblLayoutJaltelin.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 124F));
+            this.tblLayoutJaltelin.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 124F));
+            this.tblLayoutJaltelin.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 50F));
+            this.tblLayoutJaltelin.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.tblLayoutJaltelin.Location = new System.Drawing.Point(0, 1);
+            this.tblLayoutJaltelin.RowCount = 1;
+            this.tblLayoutJaltelin.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
+            this.tblLayoutJaltelin.Size = new System.Drawing.Size(600, 63);
+            this.tblLayoutJaltelin.Name = "tblLayoutJaltelin";
+            this.tblLayoutJaltelin.TabIndex = 0;
+            // 
+            // pnlbtnSaveJaltelin
+            // 
+            this.pnlbtnSaveJaltelin.Controls.Add(this.btnSaveJaltelin);
+            this.pnlbtnSaveJaltelin.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.pnlbtnSaveJaltelin.Location = new System.Drawing.Point(0, 11);
+            this.pnlbtnSaveJaltelin.Margin = new System.Windows.Forms.Padding(5, 11, 5, 11);
+            this.pnlbtnSaveJaltelin.Size = new System.Drawing.Size(114, 41);
+            this.pnlbtnSaveJaltelin.Name = "pnlbtnSaveJaltelin";
+            this.pnlbtnSaveJaltelin.TabIndex = 0;
+            // 
+            // btnSaveJaltelin
+            // 
+            this.btnSaveJaltelin.Back_Color_On_Focuse = System.Drawing.Color.Empty;
+            this.btnSaveJaltelin.Back_Color_On_Lost_Focuse = System.Drawing.Color.Empty;
+            this.btnSaveJaltelin.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.btnSaveJaltelin.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.btnSaveJaltelin.FlatAppearance.BorderSize = 0;
+            this.btnSaveJaltelin.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.btnSaveJaltelin.Font = new System.Drawing.Font("Tahoma", 9.75F, System.Drawing.FontStyle.Bold);
+            this.btnSaveJaltelin.Fore_Color_On_Focuse = System.Drawing.Color.Empty;
+            this.btnSaveJaltelin.Fore_Color_On_Lost_Focuse = System.Drawing.Color.Empty;
+            this.btnSaveJaltelin.Image_On_Focuse = null;
+            this.btnSaveJaltelin.Image_On_Lost_Focuse = null;
+            this.btnSaveJaltelin.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.btnSaveJaltelin.Location = new System.Drawing.Point(0, 0);
+            this.btnSaveJaltelin.Size = new System.Drawing.Size(114, 41);
+            this.btnSaveJaltelin.Text = "ذخیره  (F2)";
+            this.btnSaveJaltelin.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
+            this.btnSaveJaltelin.UseVisualStyleBackColor = true;
+            this.btnSaveJaltelin.Name = "btnSaveJaltelin";
+            this.btnSaveJaltelin.TabIndex = 0;
+            this.btnSaveJaltelin.Click += new System.EventHandler(this.btnSaveJaltelin_Click);
+            // 
+            // pnlbtnDeleteJaltelin
+            // 
+            this.pnlbtnDeleteJaltelin.Controls.Add(this.btnDeleteJaltelin);
+            this.pnlbtnDeleteJaltelin.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.pnlbtnDeleteJaltelin.Location = new System.Drawing.Point(0, 11);
+            this.pnlbtnDeleteJaltelin.Margin = new System.Windows.Forms.Padding(5, 11, 5, 11);
+            this.pnlbtnDeleteJaltelin.Size = new System.Drawing.Size(114, 41);
+            this.pnlbtnDeleteJaltelin.Name = "pnlbtnDeleteJaltelin";
+            this.pnlbtnDeleteJaltelin.TabIndex = 1;
+            // 
+            // btnDeleteJaltelin
+            // 
+            this.btnDeleteJaltelin.Back_Color_On_Focuse = System.Drawing.Color.Empty;
+            this.btnDeleteJaltelin.Back_Color_On_Lost_Focuse = System.Drawing.Color.Empty;
+            this.btnDeleteJaltelin.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.btnDeleteJaltelin.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.btnDeleteJaltelin.Enabled = false;
+            this.btnDeleteJaltelin.FlatAppearance.BorderSize = 0;
+            this.btnDeleteJaltelin.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.btnDeleteJaltelin.Font = new System.Drawing.Font("Tahoma", 9.75F, System.Drawing.FontStyle.Bold);
+            this.btnDeleteJaltelin.Fore_Color_On_Focuse = System.Drawing.Color.Empty;
+            this.btnDeleteJaltelin.Fore_Color_On_Lost_Focuse = System.Drawing.Color.Empty;
+            this.btnDeleteJaltelin.Image_On_Focuse = null;
+            this.btnDeleteJaltelin.Image_On_Lost_Focuse = null;
+            this.btnDeleteJaltelin.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.btnDeleteJaltelin.Location = new System.Drawing.Point(0, 0);
+            this.btnDeleteJaltelin.Size = new System.Drawing.Size(114, 41);
+            this.btnDeleteJaltelin.Text = "حذف";
+            this.btnDeleteJaltelin.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
+            this.btnDeleteJaltelin.UseVisualStyleBackColor = true;
+            this.btnDeleteJaltelin.Name = "btnDeleteJaltelin";
+            this.btnDeleteJaltelin.TabIndex = 0;
+            this.btnDeleteJaltelin.Click += new System.EventHandler(this.btnDeleteJaltelin_Click);
+            // 
+            // pnlbtnCancelJaltelin
+            // 
+            this.pnlbtnCancelJaltelin.Controls.Add(this.btnCancelJaltelin);
+            this.pnlbtnCancelJaltelin.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.pnlbtnCancelJaltelin.Location = new System.Drawing.Point(0, 11);
+            this.pnlbtnCancelJaltelin.Margin = new System.Windows.Forms.Padding(5, 11, 5, 11);
+            this.pnlbtnCancelJaltelin.Size = new System.Drawing.Size(114, 41);
+            this.pnlbtnCancelJaltelin.Name = "pnlbtnCancelJaltelin";
+            this.pnlbtnCancelJaltelin.TabIndex = 2;
+            // 
+            // btnCancelJaltelin
+            // 
+            this.btnCancelJaltelin.Back_Color_On_Focuse = System.Drawing.Color.Empty;
+            this.btnCancelJaltelin.Back_Color_On_Lost_Focuse = System.Drawing.Color.Empty;
+            this.btnCancelJaltelin.CausesValidation = false;
+            this.btnCancelJaltelin.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.btnCancelJaltelin.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.btnCancelJaltelin.FlatAppearance.BorderSize = 0;
+            this.btnCancelJaltelin.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.btnCancelJaltelin.Font = new System.Drawing.Font("Tahoma", 9.75F, System.Drawing.FontStyle.Bold);
+            this.btnCancelJaltelin.Fore_Color_On_Focuse = System.Drawing.Color.Empty;
+            this.btnCancelJaltelin.Fore_Color_On_Lost_Focuse = System.Drawing.Color.Empty;
+            this.btnCancelJaltelin.Image_On_Focuse = null;
+            this.btnCancelJaltelin.Image_On_Lost_Focuse = null;
+            this.btnCancelJaltelin.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.btnCancelJaltelin.Location = new System.Drawing.Point(0, 0);
+            this.btnCancelJaltelin.Size = new System.Drawing.Size(114, 41);
+            this.btnCancelJaltelin.Text = "منصرف";
+            this.btnCancelJaltelin.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
+            this.btnCancelJaltelin.UseVisualStyleBackColor = true;
+            this.btnCancelJaltelin.Name = "btnCancelJaltelin";
+            this.btnCancelJaltelin.TabIndex = 0;
+            this.btnCancelJaltelin.Click += new System.EventHandler(this.btnCancelJaltelin_Click);
+            // 
+            // pnlbtnExitJaltelin
+            // 
+            this.pnlbtnExitJaltelin.Controls.Add(this.btnExitJaltelin);
+            this.pnlbtnExitJaltelin.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.pnlbtnExitJaltelin.Location = new System.Drawing.Point(0, 11);
+            this.pnlbtnExitJaltelin.Margin = new System.Windows.Forms.Padding(5, 11, 5, 11);
+            this.pnlbtnExitJaltelin.Size = new System.Drawing.Size(114, 41);
+            this.pnlbtnExitJaltelin.Name = "pnlbtnExitJaltelin";
+            this.pnlbtnExitJaltelin.TabIndex = 3;
+            // 
+            // btnExitJaltelin
+            // 
+            this.btnExitJaltelin.Back_Color_On_Focuse = System.Drawing.Color.Empty;
+            this.btnExitJaltelin.Back_Color_On_Lost_Focuse = System.Drawing.Color.Empty;
+            this.btnExitJaltelin.CausesValidation = false;
+            this.btnExitJaltelin.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.btnExitJaltelin.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.btnExitJaltelin.FlatAppearance.BorderSize = 0;
+            this.btnExitJaltelin.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
+            this.btnExitJaltelin.Font = new System.Drawing.Font("Tahoma", 9.75F, System.Drawing.FontStyle.Bold);
+            this.btnExitJaltelin.Fore_Color_On_Focuse = System.Drawing.Color.Empty;
+            this.btnExitJaltelin.Fore_Color_On_Lost_Focuse = System.Drawing.Color.Empty;
+            this.btnExitJaltelin.Image_On_Focuse = null;
+            this.btnExitJaltelin.Image_On_Lost_Focuse = null;
+            this.btnExitJaltelin.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.btnExitJaltelin.Location = new System.Drawing.Point(0, 0);
+            this.btnExitJaltelin.Size = new System.Drawing.Size(114, 41);
+            this.btnExitJaltelin.Text = "خروج";
+            this.btnExitJaltelin.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
+            this.btnExitJaltelin.UseVisualStyleBackColor = true;
+            this.btnExitJaltelin.Name = "btnExitJaltelin";
+            this.btnExitJaltelin.TabIndex = 0;
+            this.btnExitJaltelin.Click += new System.EventHandler(this.btnExitJaltelin_Click);
+            // 
+            // pnlFooterLine
+            // 
+            this.pnlFooterLine.BackColor = System.Drawing.Color.FromArgb(226, 232, 240);
+            this.pnlFooterLine.Dock = System.Windows.Forms.DockStyle.Top;
+            this.pnlFooterLine.Location = new System.Drawing.Point(0, 0);
+            this.pnlFooterLine.Size = new System.Drawing.Size(600, 1);
+            this.pnlFooterLine.Name = "pnlFooterLine";
+            this.pnlFooterLine.TabIndex = 1;
+            // 
+            // pnlHeader
+            // 
+            this.pnlHeader.Controls.Add(this.pnlHeaderText);
+            this.pnlHeader.Controls.Add(this.lblHeaderIcon);
+            this.pnlHeader.Controls.Add(this.pnlHeaderAccent);
+            this.pnlHeader.Controls.Add(this.pnlHeaderLine);
+            this.pnlHeader.BackColor = System.Drawing.Color.White;
+            this.pnlHeader.Dock = System.Windows.Forms.DockStyle.Top;
+            this.pnlHeader.Location = new System.Drawing.Point(0, 0);
+            this.pnlHeader.Size = new System.Drawing.Size(600, 68);
+            this.pnlHeader.Name = "pnlHeader";
+            this.pnlHeader.TabIndex = 2;
+            // 
+            // pnlHeaderText
+            // 
+            this.pnlHeaderText.Controls.Add(this.lblSubTitle);
+            this.pnlHeaderText.Controls.Add(this.lblTitr);
+            this.pnlHeaderText.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.pnlHeaderText.Location = new System.Drawing.Point(0, 0);
+            this.pnlHeaderText.Padding = new System.Windows.Forms.Padding(16, 9, 0, 0);
+            this.pnlHeaderText.Size = new System.Drawing.Size(536, 67);
+            this.pnlHeaderText.Name = "pnlHeaderText";
+            this.pnlHeaderText.TabIndex = 0;
+            // 
+            // lblSubTitle
+            // 
+            this.lblSubTitle.Dock = System.Windows.Forms.DockStyle.Top;
+            this.lblSubTitle.Font = new System.Drawing.Font("Tahoma", 8.25F);
+            this.lblSubTitle.ForeColor = System.Drawing.Color.FromArgb(100, 116, 139);
+            this.lblSubTitle.Location = new System.Drawing.Point(16, 39);
+            this.lblSubTitle.RightToLeft = System.Windows.Forms.RightToLeft.Yes;
+            this.lblSubTitle.Size = new System.Drawing.Size(520, 20);
+            this.lblSubTitle.Text = "عنوان پیش از نام اشخاص: آقای، خانم، شرکت و ...   •   برای اصلاح دوبار کلیک کنید   •   F2 ذخیره";
+            this.lblSubTitle.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.lblSubTitle.Name = "lblSubTitle";
+            this.lblSubTitle.TabIndex = 1;
+            // 
+            // lblTitr
+            // 
+            this.lblTitr.BackColor = System.Drawing.Color.Transparent;
+            this.lblTitr.Dock = System.Windows.Forms.DockStyle.Top;
+            this.lblTitr.Font = new System.Drawing.Font("Tahoma", 12.75F, System.Drawing.FontStyle.Bold);
+            this.lblTitr.ForeColor = System.Drawing.Color.FromArgb(17, 24, 39);
+            this.lblTitr.Location = new System.Drawing.Point(16, 9);
+            this.lblTitr.RightToLeft = System.Windows.Forms.RightToLeft.Yes;
+            this.lblTitr.Size = new System.Drawing.Size(520, 30);
+            this.lblTitr.Text = "ماهیت حساب";
+            this.lblTitr.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.lblTitr.Name = "lblTitr";
+            this.lblTitr.TabIndex = 0;
+            // 
+            // lblHeaderIcon
+            // 
+            this.lblHeaderIcon.Dock = System.Windows.Forms.DockStyle.Right;
+            this.lblHeaderIcon.Font = new System.Drawing.Font("Segoe MDL2 Assets", 20F);
+            this.lblHeaderIcon.ForeColor = System.Drawing.Color.FromArgb(37, 99, 235);
+            this.lblHeaderIcon.Location = new System.Drawing.Point(536, 0);
+            this.lblHeaderIcon.Size = new System.Drawing.Size(60, 67);
+            this.lblHeaderIcon.Text = "";
+            this.lblHeaderIcon.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            this.lblHeaderIcon.Name = "lblHeaderIcon";
+            this.lblHeaderIcon.TabIndex = 1;
+            // 
+            // pnlHeaderAccent
+            // 
+            this.pnlHeaderAccent.BackColor = System.Drawing.Color.FromArgb(37, 99, 235);
+            this.pnlHeaderAccent.Dock = System.Windows.Forms.DockStyle.Right;
+            this.pnlHeaderAccent.Location = new System.Drawing.Point(596, 0);
+            this.pnlHeaderAccent.Size = new System.Drawing.Size(4, 67);
+            this.pnlHeaderAccent.Name = "pnlHeaderAccent";
+            this.pnlHeaderAccent.TabIndex = 2;
+            // 
+            // pnlHeaderLine
+            // 
+            this.pnlHeaderLine.BackColor = System.Drawing.Color.FromArgb(226, 232, 240);
+            this.pnlHeaderLine.Dock = System.Windows.Forms.DockStyle.Bottom;
+            this.pnlHeaderLine.Location = new System.Drawing.Point(0, 67);
+            this.pnlHeaderLine.Size = new System.Drawing.Size(600, 1);
+            this.pnlHeaderLine.Name = "pnlHeaderLine";
+            this.pnlHeaderLine.TabIndex = 3;
+            // 
+            // frmIdentity
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
+            this.BackColor = System.Drawing.Color.FromArgb(241, 245, 249);
+            this.ClientSize = new System.Drawing.Size(600, 600);
+            this.Controls.Add(this.pnlBody);
+            this.Controls.Add(this.pnlFooter);
+            this.Controls.Add(this.pnlHeader);
+            this.Font = new System.Drawing.Font("Tahoma", 9.75F);
+            this.Margin = new System.Windows.Forms.Padding(6, 8, 6, 8);
+            this.MaximizeBox = false;
+            this.MinimumSize = new System.Drawing.Size(520, 500);
+            this.Name = "frmIdentity";
+            this.Text = "ماهیت حساب";
+            this.Load += new System.EventHandler(this.frmIdentity_Load);
+            this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.frmIdentity_KeyDown);
+            this.pnlBody.ResumeLayout(false);
+            this.cardEntry.ResumeLayout(false);
+            this.cardList.ResumeLayout(false);
+            ((System.ComponentModel.ISupportInitialize)(this.grdSearch.MasterTemplate)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.grdSearch)).EndInit();
+            this.pnlFooter.ResumeLayout(false);
+            this.tblLayoutJaltelin.ResumeLayout(false);
+            this.pnlbtnSaveJaltelin.ResumeLayout(false);
+            this.pnlbtnDeleteJaltelin.ResumeLayout(false);
+            this.pnlbtnCancelJaltelin.ResumeLayout(false);
+            this.pnlbtnExitJaltelin.ResumeLayout(false);
+            this.pnlHeader.ResumeLayout(false);
+            this.pnlHeaderText.ResumeLayout(false);
+            this.ResumeLayout(false);
+
+        }
+
+        #endregion
+
+        private System.Windows.Forms.Panel pnlBody;
+        private SettingsCard cardEntry;
+        private ObvaVo.Windows.Forms.Label lblIdentityName;
+        private ObvaVo.Windows.Forms.TextBox txtIdentityName;
+        private System.Windows.Forms.Label lblFilterHint;
+        private SettingsCard cardList;
+        private System.Windows.Forms.Label lblIdentityCount;
+        private Telerik.WinControls.UI.RadGridView grdSearch;
+        private System.Windows.Forms.Panel pnlFooter;
+        public System.Windows.Forms.TableLayoutPanel tblLayoutJaltelin;
+        private System.Windows.Forms.Panel pnlbtnSaveJaltelin;
+        public ObvaVo.Windows.Forms.Button btnSaveJaltelin;
+        private System.Windows.Forms.Panel pnlbtnDeleteJaltelin;
+        public ObvaVo.Windows.Forms.Button btnDeleteJaltelin;
+        private System.Windows.Forms.Panel pnlbtnCancelJaltelin;
+        public ObvaVo.Windows.Forms.Button btnCancelJaltelin;
+        private System.Windows.Forms.Panel pnlbtnExitJaltelin;
+        public ObvaVo.Windows.Forms.Button btnExitJaltelin;
+        private System.Windows.Forms.Panel pnlFooterLine;
+        private System.Windows.Forms.Panel pnlHeader;
+        private System.Windows.Forms.Panel pnlHeaderText;
+        private System.Windows.Forms.Label lblSubTitle;
+        private ObvaVo.Windows.Forms.Label lblTitr;
+        private System.Windows.Forms.Label lblHeaderIcon;
+        private System.Windows.Forms.Panel pnlHeaderAccent;
+        private System.Windows.Forms.Panel pnlHeaderLine;
+    }
+}
