@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using System.Xml.Linq;
 using BellaVan.Classes;
 using BellaVan.Core;
-using BellaVanModel;
 
 namespace BellaVan
 {

@@ -7,8 +7,6 @@ using System.Web;
 using Telerik.WinControls.Themes;
 
 using Telerik.WinControls.UI;
-using Hrr;
-using Hrr.Dice;
 using Timer = System.Windows.Forms.Timer;
 namespace BellaVan
 {

@@ -11,7 +11,6 @@ using static BellaVan.Classes.EnumarationAccount;
 using Telerik.WinControls.UI;
 using System.Transactions;
 using ObvaVo.Utility;
-using IHesab.Forms.persons;
 
 #endregion
 

@@ -8,7 +8,6 @@ using ObvaVo.Windows.Forms;
 using Telerik.WinControls.UI;
 using System.Data.Linq;
 using MessageBox = ObvaVo.Windows.Forms.MessageBox;
-using Transitions;
 
 namespace BellaVan
 {

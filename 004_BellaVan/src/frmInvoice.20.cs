@@ -20,12 +20,10 @@ using Stimulsoft.Report.Design;
 using Stimulsoft.Report.Dictionary;
 using Stimulsoft.Report.Chart;
 using Stimulsoft.Report;
-using EntityLib;
 using ObvaVo.Windows.Classes;
 using System.Data.Entity;
 using Norrora.DataLayer;
 using ObvaVo.Windows;
-using NorroraTax;
 using Norrora.Ministry_Of_Finance;
 
 namespace BellaVan

@@ -1,6 +1,3 @@
-using ShopManagementAdvanceFinal.Classes;
-using ShopManagementAdvanceFinal.Reports.DataSetOptionTableAdapters;
-using ShopManagementAdvanceFinal2.DataSetOption;
 using System;
 using System.Data;
 using System.Data.Linq;

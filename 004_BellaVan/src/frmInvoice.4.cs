@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using ObvaVo.Windows;
 using ObvaVo.Windows.Enumaration;
 using ObvaVo.Windows.Forms;
-using Hrr_Repository;
 using System.Data.Linq;
 using BellaVan.CustomForms;
 using Telerik.WinControls;

@@ -4,7 +4,6 @@ using System.Data.Entity;
 using System.Data.Linq.SqlClient;
 using System.Linq;
 using System.Windows.Forms;
-using ConvertCulture;
 using ObvaVo.Windows.Enumaration;
 using ObvaVo.Windows.Functions;
 using Stimulsoft.Report;

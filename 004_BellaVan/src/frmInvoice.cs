@@ -2,7 +2,6 @@ using ObvaVo;
 using ObvaVo.Windows;
 using ObvaVo.Windows.App;
 using ObvaVo.Windows.Enumaration;
-using SSP1126.Com.POSPrinter.POSPrintModel;
 using SSP1126.PcPos;
 using Stimulsoft.Report;
 using System;

@@ -1,5 +1,3 @@
-using IHesab.DataClasses;
-using IHesab.Forms;
 using System;
 using System.ComponentModel;
 using System.Diagnostics;

@@ -1,7 +1,4 @@
-using ConsoleApp1;
 using ObvaVo.Windows.Forms;
-using Ihesab.CommonNectarine;
-using Ihesab.Myapp;
 using Microsoft.Web.WebView2.Core;
 using Microsoft.Web.WebView2.WinForms;
 using Newtonsoft.Json;
@@ -22,7 +19,6 @@ using System.Windows.Forms;
 using BellaVan;
 using BellaVan.Frm_Panel;
 using BellaVan.Properties;
-using ф;
 
 
 namespace BellaVan

@@ -10,7 +10,6 @@ using System.Drawing.Drawing2D;
 using System.Drawing;
 using Newtonsoft.Json;
 using Telerik.WinControls.UI;
-using ServiceReference;
 using System.Net.NetworkInformation;
 using Telerik.WinControls.Demo.MultiPagePrinting;
 using TINYLib;

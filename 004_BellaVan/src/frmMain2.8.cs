@@ -2,14 +2,10 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using iHesabLibrary;
-using ir.ha;
 using Microsoft.Web.WebView2.WinForms;
 using Newtonsoft.Json;
-using SampleExtract;
 using Telerik.WinControls;
 using Telerik.WinControls.UI;
-using TF;
 
 namespace BellaVan
 {

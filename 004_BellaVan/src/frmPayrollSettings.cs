@@ -1,4 +1,3 @@
-using Hrr_CustomControl;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

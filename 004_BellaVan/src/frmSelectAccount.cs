@@ -2,15 +2,11 @@ using ObvaVo.Core.Classes;
 using ObvaVo.Windows.Core;
 using ObvaVo.Windows.Enumaration;
 using ObvaVo.Windows.Forms;
-using ZalranorSDK.Enums;
-using ZalranorSDK.Enums.General;
-using Spectrum.Core;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Telerik.WinControls.UI;
-using TitanShop.Model;
 
 namespace BellaVan
 {

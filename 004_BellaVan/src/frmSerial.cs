@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Telerik.WinControls.UI;
-using ERROR;
 using System.Management;
 using System.Globalization;
 using System.Text.RegularExpressions;

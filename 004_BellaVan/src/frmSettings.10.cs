@@ -10,7 +10,6 @@ using System.IO.Ports;
 using System.Data.SqlClient;
 using System.IO;
 using System.Data.OleDb;
-using MessengerSender;
 
 namespace BellaVan
 {

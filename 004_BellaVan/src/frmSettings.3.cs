@@ -1,4 +1,3 @@
-using Hrr;
 using System;
 using System.ComponentModel;
 using System.Data;

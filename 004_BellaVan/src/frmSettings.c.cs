@@ -5,15 +5,9 @@ using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Hrr;
-using Hrr.Dros;
 using ObvaVo.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using Telerik.WinControls.Themes;
-using static Hrr.Dros.clsAMotJam;
-using static Hrr.Dros.clsCurrency;
-using static Hrr.Dros.Helper;
-using static Hrr.Dros.Helper.MessageManager;
 using static BellaVan.CodeGuardReader;
 
 namespace BellaVan

@@ -7,7 +7,6 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
-using HrdClasses;
 using BellaVan.Classes;
 using BellaVan.Classes.UsbGuard;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Hrr;
 using System.Data.SqlClient;
 using System.Drawing;
 using ObvaVo.Windows.Forms;

@@ -1,4 +1,3 @@
-using Hrr.Kit.Theme;
 
 namespace BellaVan.Definition
 {

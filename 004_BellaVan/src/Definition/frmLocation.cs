@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Windows.Forms;
-using Hrr.Kit.Theme;
 using BellaVan.Core;
 using Telerik.WinControls.Data;
 
