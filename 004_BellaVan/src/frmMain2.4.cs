@@ -343,6 +343,10 @@ namespace BellaVan
                         BeginInvoke(new MethodInvoker(() => AppMessageBox.Show(moduleSeatMessage, "ظرفیت کاربران ماژول", MessageBoxButtons.OK, MessageBoxIcon.Warning)));
                 }
                 catch (Exception ex) { clsErrorLog.Write(ex, "جای کاربر ماژول‌ها"); }
+                // Guarantee sync runs in the background; LockGuaranteeStartup waits for it once the window is up.
+                clsLockGuarantee.StartSync(clsPrinterProperty.PrinterIndexMain, clsPrinterProperty.PrinterIndex1);
+                Shown += (so, se) => LockGuaranteeStartup();
+                BellaVan.Classes.Scale.clsScaleImport.Start();
             }
             splitContainer1.Panel1Collapsed = false;
             splitContainer1.Panel2Collapsed = true;

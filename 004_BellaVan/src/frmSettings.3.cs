@@ -221,7 +221,7 @@ namespace BellaVan
             }
             catch (Exception q)
             {
-                Hrr.AppMessageBox.Show("تنظیمات نرم افزار باید بروزرسانی شود." + "\n" + q.Message, "اخطار...", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                AppMessageBox.Show("تنظیمات نرم افزار باید بروزرسانی شود." + "\n" + q.Message, "اخطار...", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 // Any load failure disposes the form instead of leaving it open with partly loaded
                 // values.
                 Dispose();

@@ -1,0 +1,162 @@
+using System;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using BellaVan.Classes;
+using BellaVan.Classes.Ai;
+using BellaVan.Classes.UsbGuard;
+
+namespace BellaVan
+{
+    /// <summary>
+    /// شروع برنامه: سوییچ‌های پردازش پس‌زمینه، نصب قلاب‌های سراسری، پیدا کردن سرور SQL،
+    /// انتخاب دفتر مالی و سپس پنجرهٔ اصلی.
+    /// </summary>
+    public static class Program
+    {
+        /// <summary>نوع نسخهٔ نرم‌افزار (Enumaration.ProgramType / typeVersion).</summary>
+        public static int int_Program_Type;
+
+        /// <summary>صفحهٔ انتظار و نخی که آن را اجرا می‌کند (clsPublic.DisplaySplashScreen_Start).</summary>
+        public static frmReportSplash frs;
+        public static Thread TmainSplash;
+
+        /// <summary>مسیر تنظیمات ارتباط با سرور در Registry (همان frmServerSetting).</summary>
+        private const string DataBaseRegistryPath = @"Software\NorroraSetting\DataBase";
+
+        /// <summary>حلقهٔ پیام صفحهٔ انتظار روی نخ خودش.</summary>
+        public static void ThreadProc()
+        {
+            Application.Run(frs);
+        }
+
+        [STAThread]
+        public static int Main(string[] args)
+        {
+            clsErrorLog.Install();
+            if (HasSwitch(args, clsAiAgent.Switch)) return clsAiAgent.Run(args);
+            if (HasSwitch(args, clsUsbGuard.Switch)) return clsUsbGuard.Run();
+
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+
+            // Fonts and the input and report hooks are in place before the first form is made.
+            clsFontLoader.Load();
+            clsPersianInput.Install();
+            clsReportDecimalSeparator.Install();
+            InstallShortcutKeys();
+            InstallFormSweeps();
+            clsUsbGuard.EnsureDefault();
+
+            ReadServerSettings();
+            if (!SelectBook()) return 0;
+
+            clsErrorLog.StartHangWatchdog();
+            Application.Run(new frmMain2());
+            return 0;
+        }
+
+        private static bool HasSwitch(string[] args, string name)
+        {
+            return args.Any(a => string.Equals(a, name, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>کلیدهای میانبر سراسری فهرست clsShortcutKeys.</summary>
+        private static void InstallShortcutKeys()
+        {
+            clsCashBalanceShortcut.Install();   // F6
+            clsButtonCustom.Install();          // Ctrl+Shift+B
+            clsControlLock.Install();           // Ctrl+Shift+L
+            clsTabNavigation.Install();         // Alt + ← / →
+            clsNumericKeyShortcut.Install();    // ممیز اعشار
+            clsShortcutRemap.Install();         // کلیدهای تغییرداده‌شدهٔ فرم‌ها
+        }
+
+        /// <summary>
+        /// بررسی‌های زمان بیکاری که بی‌دست‌زدن به فرم‌ها به هر فرم باز وصل می‌شوند.
+        /// </summary>
+        private static void InstallFormSweeps()
+        {
+            clsAccess.Install();
+            clsDigits.Install();
+            clsNumberDisplay.Install();
+            clsPasswordReveal.Install();
+            clsFormScroll.Install();
+            clsGridLayout.Install();
+            clsGridMarks.Install();
+            BellaVan.CustomForms.CustomFormHost.Install();
+        }
+
+        /// <summary>سرور و حساب ورود SQL از تنظیمات ارتباط (frmServerSetting) یا clsNetworkDb.ResolveServerName.</summary>
+        private static void ReadServerSettings()
+        {
+            using (RegistryKey settings = Registry.CurrentUser.CreateSubKey(DataBaseRegistryPath))
+            {
+                clsPublic.ServerName = clsNetworkDb.ResolveServerName(settings);
+                object userId = settings.GetValue("ServerUserID", null);
+                if (userId == null)
+                {
+                    // Never saved from the server settings: SQL login sa with the default password.
+                    clsPublic.DBUserName = "sa";
+                    clsPublic.DBPassword = ReadPassword(clsNetworkDb.DefaultEncryptedPassword);
+                }
+                else
+                {
+                    // An empty user id means Windows authentication.
+                    clsPublic.DBUserName = Convert.ToString(userId);
+                    clsPublic.DBPassword = ReadPassword(Convert.ToString(settings.GetValue("ServerUserPassword", "")));
+                }
+            }
+            clsPublic.bolConnectionFromNet = !clsNetworkDb.IsLocalServer(clsPublic.ServerName);
+        }
+
+        private static string ReadPassword(string stored)
+        {
+            if (string.IsNullOrEmpty(stored)) return string.Empty;
+            try { return clsPrinter.ReturnPrinterName(stored) ?? string.Empty; }
+            catch (Exception) { return stored; }
+        }
+
+        /// <summary>
+        /// فهرست دفترهای سرور را در clsPublic.ListeDatabase می‌گذارد و دفتر کار را در clsPublic.CurrentDBName.
+        /// بدون دفتر، ساخت دفتر اول؛ با یک دفتر همان؛ با بیش از یک دفتر فهرست برای انتخاب باز می‌شود.
+        /// </summary>
+        private static bool SelectBook()
+        {
+            while (true)
+            {
+                try
+                {
+                    clsPublic.ListeDatabase = clsFinancialBook.ListBooks(clsFinancialBook.ServerConnectionString());
+                }
+                catch (Exception ex)
+                {
+                    clsErrorLog.Write(ex, "فهرست دفترهای مالی");
+                    AppMessageBox.Show("ارتباط با سرور «" + clsPublic.ServerName + "» برقرار نشد.\n\n" + ex.Message,
+                        "ارتباط با سرور", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    frmServerSetting.ShowAndRestart(null);
+                    return false;
+                }
+
+                if (clsPublic.ListeDatabase.Count == 0)
+                {
+                    using (frmFinancialBook firstBook = new frmFinancialBook(true))
+                    {
+                        if (firstBook.ShowDialog() != DialogResult.OK) return false;
+                    }
+                    continue;
+                }
+                if (clsPublic.ListeDatabase.Count == 1)
+                {
+                    clsPublic.CurrentDBName = clsPublic.ListeDatabase[0].DataBaseName;
+                    return true;
+                }
+                using (frmAccList picker = new frmAccList())
+                {
+                    return picker.ShowDialog() == DialogResult.OK;
+                }
+            }
+        }
+    }
+}

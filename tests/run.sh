@@ -1,0 +1,28 @@
+#!/usr/bin/env bash
+# Builds everything in BellaVan.sln, starts the SQL Server stand-in, runs the xunit tests under Mono and Xvfb,
+# and ends with one line "N passed, N failed".
+set -uo pipefail
+cd "$(dirname "$0")/.."
+export MONO_IOMAP=all
+dotnet build BellaVan.sln -c Release -v q -nologo || { echo "0 passed, 1 failed"; exit 1; }
+
+data=$(mktemp -d)
+port=${BELLAVAN_SQL_PORT:-14330}
+dotnet stubs/SqlServer/bin/Release/net10.0/SqlServerStandIn.dll "$port" "$data" > "$data/server.log" 2>&1 &
+server=$!
+export BELLAVAN_SQL_SERVER="127.0.0.1,$port"
+trap 'kill $server 2>/dev/null; rm -rf "$data"' EXIT
+sleep 1
+
+runner=$(ls ~/.nuget/packages/xunit.runner.console/*/tools/net472/xunit.console.exe | tail -1)
+out=$(mktemp)
+xvfb-run -a mono "$runner" tests/BellaVan.Tests/bin/Release/net48/BellaVan.Tests.dll -parallel none -noshadow 2>&1 | tee "$out"
+line=$(grep -E "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+, Skipped: [0-9]+" "$out" | tail -1)
+if [ -z "$line" ]; then echo "0 passed, 1 failed"; exit 1; fi
+total=$(sed -E 's/.*Total: ([0-9]+).*/\1/' <<<"$line")
+errors=$(sed -E 's/.*Errors: ([0-9]+).*/\1/' <<<"$line")
+failed=$(sed -E 's/.*Failed: ([0-9]+).*/\1/' <<<"$line")
+skipped=$(sed -E 's/.*Skipped: ([0-9]+).*/\1/' <<<"$line")
+failed=$((failed + errors))
+echo "$((total - failed - skipped)) passed, $failed failed"
+[ "$failed" -eq 0 ] && [ "$total" -gt 0 ]
