@@ -41,6 +41,15 @@ namespace Stimulsoft.Report.Components
     /// <summary>Components by position; a name looks one up, and an unknown name gives null.</summary>
     public class StiComponentsCollection : Collection<StiComponent>
     {
+        /// <summary>
+        /// An index past the end adds at the end: a page whose template was missing holds fewer
+        /// components than the code that places new ones next to the old ones expects.
+        /// </summary>
+        public new void Insert(int index, StiComponent item)
+        {
+            base.Insert(System.Math.Min(index, Count), item);
+        }
+
         public StiComponent this[string name]
         {
             get

@@ -71,28 +71,37 @@ namespace Stimulsoft.Report.Components
         }
 
         /// <summary>
-        /// Paints the page plainly: bands are stacked from the top margin, and each text and image
-        /// is drawn in its box. Data bands show their layout once; no data is bound here.
+        /// Paints the page plainly: bands are stacked from the top margin, page footers sit on the
+        /// bottom margin, and each text and image is drawn in its box. Data bands show their
+        /// layout once; no data is bound here.
         /// </summary>
         public void Paint(Graphics g)
         {
             GraphicsState state = g.Save();
             try
             {
-                g.PageUnit = GraphicsUnit.Millimeter;
-                float k = (float)Unit.ToMillimeters(1);
-                g.FillRectangle(Brushes.White, 0, 0, (float)PageWidth * k, (float)PageHeight * k);
-                float left = (float)Margins.Left * k;
-                float top = (float)Margins.Top * k;
+                // Device pixels: lengths go from the report unit to millimetres, then to pixels
+                // at the device's resolution; fonts keep their own point sizes.
+                g.PageUnit = GraphicsUnit.Pixel;
+                double mm = Unit.ToMillimeters(1);
+                SizeF k = new SizeF((float)(mm * g.DpiX / 25.4), (float)(mm * g.DpiY / 25.4));
+                g.FillRectangle(Brushes.White, 0, 0, (float)PageWidth * k.Width, (float)PageHeight * k.Height);
+                float left = (float)Margins.Left * k.Width;
+                float top = (float)Margins.Top * k.Height;
                 foreach (StiComponent component in Components)
                 {
-                    if (component is StiBand)
+                    if (component is StiPageFooterBand)
+                    {
+                        float bottom = (float)(PageHeight - Margins.Bottom - component.Height) * k.Height;
+                        PaintContainer(g, (StiBand)component, left, bottom, k);
+                    }
+                    else if (component is StiBand)
                     {
                         PaintContainer(g, (StiBand)component, left, top, k);
-                        top += (float)component.Height * k;
+                        top += (float)component.Height * k.Height;
                     }
                     else
-                        PaintComponent(g, component, left, (float)Margins.Top * k, k);
+                        PaintComponent(g, component, left, (float)Margins.Top * k.Height, k);
                 }
             }
             finally
@@ -101,17 +110,17 @@ namespace Stimulsoft.Report.Components
             }
         }
 
-        private static void PaintContainer(Graphics g, StiContainer container, float x, float y, float k)
+        private static void PaintContainer(Graphics g, StiContainer container, float x, float y, SizeF k)
         {
             foreach (StiComponent component in container.Components)
                 PaintComponent(g, component, x, y, k);
         }
 
-        private static void PaintComponent(Graphics g, StiComponent component, float x, float y, float k)
+        private static void PaintComponent(Graphics g, StiComponent component, float x, float y, SizeF k)
         {
             if (!component.Printable) return;
-            RectangleF box = new RectangleF(x + (float)component.Left * k, y + (float)component.Top * k,
-                (float)component.Width * k, (float)component.Height * k);
+            RectangleF box = new RectangleF(x + (float)component.Left * k.Width, y + (float)component.Top * k.Height,
+                (float)component.Width * k.Width, (float)component.Height * k.Height);
             StiContainer container = component as StiContainer;
             if (container != null)
             {
@@ -129,7 +138,7 @@ namespace Stimulsoft.Report.Components
             if (text.Brush != null)
                 using (SolidBrush back = new SolidBrush(text.Brush.PaintColor)) g.FillRectangle(back, box);
             if (text.Border != null && text.Border.Side != StiBorderSides.None)
-                using (Pen pen = new Pen(text.Border.Color, 0.2f)) g.DrawRectangle(pen, box.X, box.Y, box.Width, box.Height);
+                using (Pen pen = new Pen(text.Border.Color, 1f)) g.DrawRectangle(pen, box.X, box.Y, box.Width, box.Height);
             using (StringFormat format = new StringFormat())
             using (SolidBrush ink = new SolidBrush(text.TextBrush != null ? text.TextBrush.PaintColor : Color.Black))
             {
