@@ -1,3 +1,4 @@
+using System.Data.Entity.Infrastructure;
 using System.Data.Entity.Migrations;
 
 namespace BellaVan.CodeFirst.Migrations
@@ -10,6 +11,15 @@ namespace BellaVan.CodeFirst.Migrations
             AutomaticMigrationsEnabled = false;
             MigrationsNamespace = "BellaVan.CodeFirst.Migrations";
             CommandTimeout = 600;
+        }
+
+        /// <summary>The book the last migrator was set to; the initial migration reads its model there.</summary>
+        internal static DbConnectionInfo LastTarget { get; private set; }
+
+        public new DbConnectionInfo TargetDatabase
+        {
+            get { return base.TargetDatabase; }
+            set { base.TargetDatabase = value; LastTarget = value; }
         }
     }
 }
