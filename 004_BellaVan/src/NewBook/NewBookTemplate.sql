@@ -1002,12 +1002,12 @@ CREATE PROCEDURE [dbo].[ExistSerialListInRepository]
 AS
 BEGIN
     SET NOCOUNT ON;
-    -- سریال‌هایی که آخرین عملیاتشان ورود است
+    -- سریال‌هایی که آخرین عملیاتشان ورود است (۱ ورود، ۳ ورود انبارگردانی، ۴ ورود انتقال)
     SELECT p.ProductName, sd.ProductID AS productid, sd.SerialDetailsID AS [INDEX], sm.OperationTypeID, sd.SerialNumber
     FROM dbo.TblSerialDetails sd
     JOIN dbo.TblSerialMain sm ON sm.SerialMainID = sd.SerialMainID
     JOIN dbo.TblProduct p ON p.ProductID = sd.ProductID
-    WHERE sm.Recycle = 1 AND sm.OperationTypeID = 1
+    WHERE sm.Recycle = 1 AND sm.OperationTypeID IN (1, 3, 4)
       AND NOT EXISTS (SELECT 1 FROM dbo.TblSerialDetails sd2 JOIN dbo.TblSerialMain sm2 ON sm2.SerialMainID = sd2.SerialMainID
                       WHERE sm2.Recycle = 1 AND sd2.SerialNumber = sd.SerialNumber AND sd2.SerialDetailsID > sd.SerialDetailsID)
     ORDER BY p.ProductName, sd.SerialNumber
@@ -1338,7 +1338,7 @@ CREATE PROCEDURE [dbo].[sp_ExistSerialList] @RepositoryID INT, @ProductParentID 
 AS
 BEGIN
     SET NOCOUNT ON;
-    -- سریال‌هایی که آخرین عملیاتشان (تا تاریخ داده شده) ورود است
+    -- سریال‌هایی که آخرین عملیاتشان (تا تاریخ داده شده) ورود است (۱ ورود، ۳ ورود انبارگردانی، ۴ ورود انتقال)
     SELECT p.ProductName, sd.ProductID, CAST(ROW_NUMBER() OVER (ORDER BY p.ProductName, sd.SerialNumber) AS BIGINT) AS RowNumber,
         sm.OperationTypeID, sd.SerialNumber, ot.OperationTypeName, sd.RepositoryID, r.RepositoryName, f.FactoryName, p.FactoryID,
         p.ParentID, sm.CustomerID, ISNULL(sm.CustomerName, tc.CustomerName) AS CustomerName, g.ProductName AS ProductGroupName, p.ProductSerial,
@@ -1356,7 +1356,7 @@ BEGIN
     LEFT JOIN dbo.TblCustomer tc ON tc.CustomerID = sm.CustomerID
     LEFT JOIN dbo.TblBox b ON b.BoxID = sd.BoxID
     LEFT JOIN dbo.TblStore s ON s.StoreID = sm.StoreID
-    WHERE sm.Recycle = 1 AND sm.OperationTypeID = 1
+    WHERE sm.Recycle = 1 AND sm.OperationTypeID IN (1, 3, 4)
       AND (@SerialToDate IS NULL OR sm.OperationDate <= @SerialToDate)
       AND NOT EXISTS (SELECT 1 FROM dbo.TblSerialDetails sd2 JOIN dbo.TblSerialMain sm2 ON sm2.SerialMainID = sd2.SerialMainID
                       WHERE sm2.Recycle = 1 AND sd2.SerialNumber = sd.SerialNumber AND sd2.SerialDetailsID > sd.SerialDetailsID
@@ -1375,7 +1375,7 @@ CREATE PROCEDURE [dbo].[sp_ImportAndExportSerialReport] @ProductTypeID INT, @Rep
 AS
 BEGIN
     SET NOCOUNT ON;
-    -- @ProductTypeID: صفر همه عملیات، در غیر این صورت نوع عملیات (۱ ورود، ۲ خروج)؛ سریال «0» یعنی همه
+    -- @ProductTypeID: صفر همه عملیات، ۱ ورودها (۱، ۳، ۴)، ۲ خروج‌ها (۲، ۵، ۶ و ابطال ۹)؛ سریال «0» یعنی همه
     SELECT p.ProductName, sd.ProductID, sm.OperationTypeID, sd.SerialNumber, ot.OperationTypeName, sd.RepositoryID, r.RepositoryName,
         f.FactoryName, p.FactoryID, p.ParentID, sm.CustomerID, ISNULL(sm.CustomerName, tc.CustomerName) AS CustomerName,
         g.ProductName AS ProductGroupName, p.ProductSerial, CAST(sm.OperationDate AS DATETIME) AS OperationDate, sm.DocumentNumber,
@@ -1394,7 +1394,9 @@ BEGIN
     LEFT JOIN dbo.TblBox b ON b.BoxID = sd.BoxID
     LEFT JOIN dbo.TblStore s ON s.StoreID = sm.StoreID
     WHERE sm.Recycle = 1
-      AND (ISNULL(@ProductTypeID, 0) = 0 OR sm.OperationTypeID = @ProductTypeID)
+      AND (ISNULL(@ProductTypeID, 0) = 0
+           OR (@ProductTypeID = 1 AND sm.OperationTypeID IN (1, 3, 4))
+           OR (@ProductTypeID = 2 AND sm.OperationTypeID IN (2, 5, 6, 9)))
       AND (ISNULL(@RepositoryID, 0) = 0 OR sd.RepositoryID = @RepositoryID)
       AND (ISNULL(@ProductId, 0) = 0 OR sd.ProductID = @ProductId)
       AND (ISNULL(@FactoryID, 0) = 0 OR p.FactoryID = @FactoryID)
@@ -1421,12 +1423,12 @@ BEGIN
         CAST(NULL AS DECIMAL(18,0)) AS RepositoryTotalCount, CAST(NULL AS DECIMAL(18,0)) AS NewTotalCount,
         CAST(NULL AS DECIMAL(18,0)) AS SameSerialCount, CAST(NULL AS DECIMAL(18,0)) AS DiferentSerialCount, em.StoreID
     FROM dbo.TblSerialDetails ei
-    JOIN dbo.TblSerialMain em ON em.SerialMainID = ei.SerialMainID AND em.OperationTypeID = 1 AND em.Recycle = 1
+    JOIN dbo.TblSerialMain em ON em.SerialMainID = ei.SerialMainID AND em.OperationTypeID IN (1, 3, 4) AND em.Recycle = 1
     JOIN dbo.TblProduct p ON p.ProductID = ei.ProductID
     LEFT JOIN dbo.TblProduct g ON g.ProductID = p.ParentID AND p.ParentID > 0
     LEFT JOIN dbo.TblSerialDetails xo ON xo.SerialNumber = ei.SerialNumber AND xo.SerialDetailsID = (
         SELECT MIN(x2.SerialDetailsID) FROM dbo.TblSerialDetails x2 JOIN dbo.TblSerialMain m2 ON m2.SerialMainID = x2.SerialMainID
-        WHERE m2.Recycle = 1 AND m2.OperationTypeID <> 1 AND x2.SerialNumber = ei.SerialNumber AND x2.SerialDetailsID > ei.SerialDetailsID)
+        WHERE m2.Recycle = 1 AND m2.OperationTypeID NOT IN (1, 3, 4) AND x2.SerialNumber = ei.SerialNumber AND x2.SerialDetailsID > ei.SerialDetailsID)
     LEFT JOIN dbo.TblSerialMain xm ON xm.SerialMainID = xo.SerialMainID
     LEFT JOIN dbo.TblCustomer ec ON ec.CustomerID = em.CustomerID
     LEFT JOIN dbo.TblCustomer xc ON xc.CustomerID = xm.CustomerID
@@ -1454,9 +1456,9 @@ BEGIN
     FROM (
         SELECT b.BoxID, b.DateOfCreate, b.BoxCod, b.[Count], b.DeliveryToStoreID AS StoreID, CAST(b.DateOfDelivery AS DATETIME) AS DateOfDelivery,
             (SELECT COUNT(*) FROM dbo.TblSerialDetails sd JOIN dbo.TblSerialMain sm ON sm.SerialMainID = sd.SerialMainID
-                WHERE sd.BoxID = b.BoxID AND sm.Recycle = 1 AND sm.OperationTypeID = 1) AS EntryCount,
+                WHERE sd.BoxID = b.BoxID AND sm.Recycle = 1 AND sm.OperationTypeID IN (1, 3, 4)) AS EntryCount,
             (SELECT COUNT(*) FROM dbo.TblSerialDetails sd JOIN dbo.TblSerialMain sm ON sm.SerialMainID = sd.SerialMainID
-                WHERE sd.BoxID = b.BoxID AND sm.Recycle = 1 AND sm.OperationTypeID = 2) AS ExitCount
+                WHERE sd.BoxID = b.BoxID AND sm.Recycle = 1 AND sm.OperationTypeID IN (2, 5, 6)) AS ExitCount
         FROM dbo.TblBox b
         WHERE b.Recycle = 1
           AND (ISNULL(@StoreID, 0) = 0 OR b.DeliveryToStoreID = @StoreID)
@@ -1657,7 +1659,11 @@ GO
 SET IDENTITY_INSERT [dbo].[TblOperationType] ON;
 INSERT INTO [dbo].[TblOperationType] ([OperationTypeID], [OperationTypeName]) VALUES (1, N'ورود');
 INSERT INTO [dbo].[TblOperationType] ([OperationTypeID], [OperationTypeName]) VALUES (2, N'خروج');
-INSERT INTO [dbo].[TblOperationType] ([OperationTypeID], [OperationTypeName]) VALUES (3, N'ابطال');
+INSERT INTO [dbo].[TblOperationType] ([OperationTypeID], [OperationTypeName]) VALUES (3, N'ورود انبارگردانی');
+INSERT INTO [dbo].[TblOperationType] ([OperationTypeID], [OperationTypeName]) VALUES (4, N'ورود انتقال بین انبارها');
+INSERT INTO [dbo].[TblOperationType] ([OperationTypeID], [OperationTypeName]) VALUES (5, N'خروج انتقال بین انبارها');
+INSERT INTO [dbo].[TblOperationType] ([OperationTypeID], [OperationTypeName]) VALUES (6, N'خروج انبارگردانی');
+INSERT INTO [dbo].[TblOperationType] ([OperationTypeID], [OperationTypeName]) VALUES (9, N'ابطال');
 SET IDENTITY_INSERT [dbo].[TblOperationType] OFF;
 GO
 
@@ -1693,16 +1699,43 @@ INSERT INTO [dbo].[tblSettlement] ([ID], [Settlement]) VALUES (3, N'اعتبار
 SET IDENTITY_INSERT [dbo].[tblSettlement] OFF;
 GO
 
--- نوع شخص؛ حساب‌های تازه IdentityID = 7 می‌گیرند
+-- عنوان اشخاص؛ حساب‌های ساخته‌شده برای اشخاص، بانک و صندوق IdentityID = 7 می‌گیرند
 SET IDENTITY_INSERT [dbo].[tblIdentity] ON;
-INSERT INTO [dbo].[tblIdentity] ([IdentityID], [IdentityName]) VALUES (1, N'حقیقی');
-INSERT INTO [dbo].[tblIdentity] ([IdentityID], [IdentityName]) VALUES (2, N'حقوقی');
-INSERT INTO [dbo].[tblIdentity] ([IdentityID], [IdentityName]) VALUES (3, N'کارمند');
-INSERT INTO [dbo].[tblIdentity] ([IdentityID], [IdentityName]) VALUES (4, N'فروشنده');
-INSERT INTO [dbo].[tblIdentity] ([IdentityID], [IdentityName]) VALUES (5, N'تامین کننده');
-INSERT INTO [dbo].[tblIdentity] ([IdentityID], [IdentityName]) VALUES (6, N'بانک');
+INSERT INTO [dbo].[tblIdentity] ([IdentityID], [IdentityName]) VALUES (1, N'آقای');
+INSERT INTO [dbo].[tblIdentity] ([IdentityID], [IdentityName]) VALUES (2, N'خانم');
+INSERT INTO [dbo].[tblIdentity] ([IdentityID], [IdentityName]) VALUES (3, N'شرکت');
+INSERT INTO [dbo].[tblIdentity] ([IdentityID], [IdentityName]) VALUES (4, N'فروشگاه');
+INSERT INTO [dbo].[tblIdentity] ([IdentityID], [IdentityName]) VALUES (5, N'موسسه');
+INSERT INTO [dbo].[tblIdentity] ([IdentityID], [IdentityName]) VALUES (6, N'سازمان');
 INSERT INTO [dbo].[tblIdentity] ([IdentityID], [IdentityName]) VALUES (7, N'حساب');
 SET IDENTITY_INSERT [dbo].[tblIdentity] OFF;
+GO
+
+-- نوع حساب اشخاص (سرفصل: ۱ بدهکاران و بستانکاران تجاری، ۲ هزینه، ۳ بانک، ...)
+SET IDENTITY_INSERT [dbo].[TblCustomerAccType] ON;
+INSERT INTO [dbo].[TblCustomerAccType] ([CustomerAccTypeID], [CustomerAccTypeName], [ParentID], [AccCod], [TypeOfBalance], [Nature], [RelationID], [Recycle], [AccMainCod], [Level]) VALUES (1, N'اشخاص (بدهکاران و بستانکاران)', 0, 1, 1, 1, 1, 0, 1, 1);
+INSERT INTO [dbo].[TblCustomerAccType] ([CustomerAccTypeID], [CustomerAccTypeName], [ParentID], [AccCod], [TypeOfBalance], [Nature], [RelationID], [Recycle], [AccMainCod], [Level]) VALUES (2, N'هزینه', 58, 2, 1, 1, 1, 0, 8, 1);
+INSERT INTO [dbo].[TblCustomerAccType] ([CustomerAccTypeID], [CustomerAccTypeName], [ParentID], [AccCod], [TypeOfBalance], [Nature], [RelationID], [Recycle], [AccMainCod], [Level]) VALUES (3, N'بانک', 59, 3, 1, 1, 1, 0, 1, 1);
+INSERT INTO [dbo].[TblCustomerAccType] ([CustomerAccTypeID], [CustomerAccTypeName], [ParentID], [AccCod], [TypeOfBalance], [Nature], [RelationID], [Recycle], [AccMainCod], [Level]) VALUES (4, N'سایر حساب‌ها', 60, 4, 1, 1, 1, 0, 8, 1);
+INSERT INTO [dbo].[TblCustomerAccType] ([CustomerAccTypeID], [CustomerAccTypeName], [ParentID], [AccCod], [TypeOfBalance], [Nature], [RelationID], [Recycle], [AccMainCod], [Level]) VALUES (5, N'دارایی', 1, 5, 1, 1, 1, 0, 1, 1);
+INSERT INTO [dbo].[TblCustomerAccType] ([CustomerAccTypeID], [CustomerAccTypeName], [ParentID], [AccCod], [TypeOfBalance], [Nature], [RelationID], [Recycle], [AccMainCod], [Level]) VALUES (6, N'پیش‌پرداخت', 17, 6, 1, 1, 1, 0, 1, 1);
+INSERT INTO [dbo].[TblCustomerAccType] ([CustomerAccTypeID], [CustomerAccTypeName], [ParentID], [AccCod], [TypeOfBalance], [Nature], [RelationID], [Recycle], [AccMainCod], [Level]) VALUES (7, N'سایر دارایی‌ها', 1, 7, 1, 1, 1, 0, 1, 1);
+SET IDENTITY_INSERT [dbo].[TblCustomerAccType] OFF;
+GO
+
+-- نوع ارسال و تحویل فاکتور
+SET IDENTITY_INSERT [dbo].[TblInstallerType] ON;
+INSERT INTO [dbo].[TblInstallerType] ([InstallerTypeID], [InstallerTypeNumber], [InstallerTypeName]) VALUES (1, 1, N'تحویل حضوری');
+INSERT INTO [dbo].[TblInstallerType] ([InstallerTypeID], [InstallerTypeNumber], [InstallerTypeName]) VALUES (2, 2, N'ارسال با پیک');
+INSERT INTO [dbo].[TblInstallerType] ([InstallerTypeID], [InstallerTypeNumber], [InstallerTypeName]) VALUES (3, 3, N'ارسال پستی');
+INSERT INTO [dbo].[TblInstallerType] ([InstallerTypeID], [InstallerTypeNumber], [InstallerTypeName]) VALUES (4, 4, N'نصب توسط نصاب');
+SET IDENTITY_INSERT [dbo].[TblInstallerType] OFF;
+GO
+
+SET IDENTITY_INSERT [dbo].[TblDepartment] ON;
+INSERT INTO [dbo].[TblDepartment] ([DepartmentID], [DepartmentName]) VALUES (1, N'فروش');
+INSERT INTO [dbo].[TblDepartment] ([DepartmentID], [DepartmentName]) VALUES (2, N'پشتیبانی');
+SET IDENTITY_INSERT [dbo].[TblDepartment] OFF;
 GO
 
 SET IDENTITY_INSERT [dbo].[TblLevel] ON;
