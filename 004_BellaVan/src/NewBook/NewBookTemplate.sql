@@ -1228,8 +1228,8 @@ BEGIN
     SELECT ta.MainDocumentID, ta.AccountID, tad.AccountDetailsID, CAST(0 AS BIGINT), CAST(0 AS BIGINT),
         CAST(ta.DocumentNumber AS NVARCHAR(50)), CAST(ta.AccountDate AS DATETIME),
         CASE
-            WHEN tad.PayReceiptID = 9 AND tad.CreditorID = @CustomerID AND tad.Creditor > 0 THEN N'واریز به حساب ' + ISNULL((SELECT o.CustomerName FROM dbo.TblCustomer o WHERE o.CustomerID = tad.DebitID), N'')
-            WHEN tad.PayReceiptID = 9 AND tad.DebitID = @CustomerID AND tad.Debit > 0 THEN N'واریز از طرف ' + ISNULL((SELECT o.CustomerName FROM dbo.TblCustomer o WHERE o.CustomerID = tad.CreditorID), N'')
+            WHEN tad.PayReceiptId = 9 AND tad.CreditorID = @CustomerID AND tad.Creditor > 0 THEN N'واریز به حساب ' + ISNULL((SELECT o.CustomerName FROM dbo.TblCustomer o WHERE o.CustomerID = tad.DebitID), N'')
+            WHEN tad.PayReceiptId = 9 AND tad.DebitID = @CustomerID AND tad.Debit > 0 THEN N'واریز از طرف ' + ISNULL((SELECT o.CustomerName FROM dbo.TblCustomer o WHERE o.CustomerID = tad.CreditorID), N'')
             ELSE ISNULL(pr.PayReceiptName, ISNULL(tad.RowDescription, N''))
         END,
         ref.RefrenceName, tad.DebitID, tad.CreditorID, CAST(NULL AS MONEY), CAST(NULL AS MONEY), CAST(NULL AS MONEY), CAST(0 AS MONEY),
