@@ -91,7 +91,7 @@ namespace Telbebex.Logger
         {
             if (!string.IsNullOrWhiteSpace(indent))
                 p.WriteLine("<indent>" + indent + "</indent>");
-            p.WriteLine("<date>" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "<date>");
+            p.WriteLine("<date>" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "</date>");
             return "";
         }
 
