@@ -1,0 +1,707 @@
+// Part of a working replacement for Telerik's WinForms controls: the grid control, shown through a virtual-mode DataGridView.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Telerik.WinControls.Data;
+
+namespace Telerik.WinControls.UI
+{
+    public enum RadGridViewNewRowEnterKeyMode { None, EnterMovesToNextCell, EnterMovesToLastAddedRow, EnterMovesToNextRow }
+    public enum RadGridViewEnterKeyMode { None, EnterMovesToNextCell, EnterMovesToNextRow, EnterMovesToLastAddedRow }
+
+    /// <summary>The DataGridView a RadGridView paints and edits through.</summary>
+    [ToolboxItem(false)]
+    public class GridDataView : DataGridView
+    {
+        public GridDataView() { DoubleBuffered = true; }
+    }
+
+    /// <summary>
+    /// A grid of columns and rows kept in its MasterTemplate. The rows that pass the filters, in sorted order, are shown
+    /// in a DataGridView in virtual mode, followed by a row for adding (when allowed) and the summary rows.
+    /// </summary>
+    public class RadGridView : RadControl
+    {
+        internal readonly GridDataView View;
+        readonly GridViewTemplate master;
+        readonly GridTableElement tableElement;
+        List<GridViewRowInfo> shown = new List<GridViewRowInfo>();
+        GridViewNewRowInfo newRow;
+        GridViewRowInfo currentRow;
+        GridViewDataColumn currentColumn;
+        bool syncing, dirty, queued, columnsDirty = true, showNewRow;
+        int inViewEvent, summaryCount;
+        IInputEditor activeEditor;
+        RadGridViewBeginEditMode beginEditMode = RadGridViewBeginEditMode.BeginEditOnKeystrokeOrF2;
+
+        public RadGridView()
+        {
+            master = new GridViewTemplate { Owner = this };
+            View = new GridDataView
+            {
+                Dock = DockStyle.Fill, VirtualMode = true, AllowUserToAddRows = false, AllowUserToDeleteRows = false,
+                AutoGenerateColumns = false, MultiSelect = false, SelectionMode = DataGridViewSelectionMode.FullRowSelect,
+                EditMode = DataGridViewEditMode.EditOnKeystrokeOrF2, BackgroundColor = SystemColors.Window, BorderStyle = BorderStyle.None,
+                AllowUserToResizeRows = false, RowHeadersWidth = 24,
+            };
+            tableElement = new GridTableElement(this);
+            Controls.Add(View);
+            Hook();
+            Size = new Size(240, 150);
+        }
+
+        // ---------------- template passthrough ----------------
+        [Browsable(false)] public GridViewTemplate MasterTemplate { get { return master; } }
+        [Browsable(false)] public GridViewColumnCollection Columns { get { return master.Columns; } }
+        [Browsable(false)] public GridViewRowCollection Rows { get { return master.Rows; } }
+        [Browsable(false)] public GridViewChildRowCollection ChildRows { get { return master.ChildRows; } }
+        [Browsable(false)] public SortDescriptorCollection SortDescriptors { get { return master.SortDescriptors; } }
+        [Browsable(false)] public FilterDescriptorCollection FilterDescriptors { get { return master.FilterDescriptors; } }
+        [Browsable(false)] public GroupDescriptorCollection GroupDescriptors { get { return master.GroupDescriptors; } }
+        [Browsable(false)] public GridViewSummaryRowItemCollection SummaryRowsBottom { get { return master.SummaryRowsBottom; } }
+        [Browsable(false)] public GridViewSummaryRowItemCollection SummaryRowsTop { get { return master.SummaryRowsTop; } }
+        [Browsable(false)] public GridTableElement TableElement { get { return tableElement; } }
+        [Browsable(false)] public GridTableElement GridViewElement { get { return tableElement; } }
+        public object DataSource { get { return master.DataSource; } set { master.DataSource = value; } }
+        public string DataMember { get { return master.DataMember; } set { master.DataMember = value; } }
+        public bool AllowAddNewRow { get { return master.AllowAddNewRow; } set { master.AllowAddNewRow = value; OnTemplateChanged(true); } }
+        public bool AllowDeleteRow { get { return master.AllowDeleteRow; } set { master.AllowDeleteRow = value; } }
+        public bool AllowEditRow { get { return master.AllowEditRow; } set { master.AllowEditRow = value; } }
+        public bool ReadOnly { get { return master.ReadOnly; } set { master.ReadOnly = value; } }
+        public bool AutoGenerateColumns { get { return master.AutoGenerateColumns; } set { master.AutoGenerateColumns = value; } }
+        public GridViewAutoSizeColumnsMode AutoSizeColumnsMode { get { return master.AutoSizeColumnsMode; } set { master.AutoSizeColumnsMode = value; } }
+        public bool EnableGrouping { get { return master.EnableGrouping; } set { master.EnableGrouping = value; } }
+        public bool EnableSorting { get { return master.EnableSorting; } set { master.EnableSorting = value; } }
+        public bool EnableFiltering { get { return master.EnableFiltering; } set { master.EnableFiltering = value; } }
+        public bool EnableCustomFiltering { get { return master.EnableCustomFiltering; } set { master.EnableCustomFiltering = value; } }
+        public bool EnableAlternatingRowColor { get { return master.EnableAlternatingRowColor; } set { master.EnableAlternatingRowColor = value; OnTemplateChanged(false); } }
+        public bool ShowFilteringRow { get { return master.ShowFilteringRow; } set { master.ShowFilteringRow = value; } }
+        public bool ShowHeaderCellButtons { get { return master.ShowHeaderCellButtons; } set { master.ShowHeaderCellButtons = value; } }
+        public bool ShowRowHeaderColumn { get { return master.ShowRowHeaderColumn; } set { master.ShowRowHeaderColumn = value; OnTemplateChanged(false); } }
+        public bool ShowColumnHeaders { get { return master.ShowColumnHeaders; } set { master.ShowColumnHeaders = value; OnTemplateChanged(false); } }
+        public bool AllowColumnReorder { get { return master.AllowColumnReorder; } set { master.AllowColumnReorder = value; } }
+        public bool AllowColumnResize { get { return master.AllowColumnResize; } set { master.AllowColumnResize = value; } }
+        public bool AllowRowReorder { get { return master.AllowRowReorder; } set { master.AllowRowReorder = value; } }
+        public bool AllowColumnChooser { get { return master.AllowColumnChooser; } set { master.AllowColumnChooser = value; } }
+        public bool AllowCellContextMenu { get { return master.AllowCellContextMenu; } set { master.AllowCellContextMenu = value; } }
+        public bool AllowDragToGroup { get { return master.AllowDragToGroup; } set { master.AllowDragToGroup = value; } }
+        public bool MultiSelect { get { return master.MultiSelect; } set { master.MultiSelect = value; View.MultiSelect = value; } }
+        public GridViewSelectionMode SelectionMode { get { return master.SelectionMode; } set { master.SelectionMode = value; OnTemplateChanged(false); } }
+        public bool ShowGroupPanel { get; set; }
+        public bool AllowAutoSizeColumns { get; set; }
+        public bool AutoSizeRows { get; set; }
+        public bool StandardTab { get { return View.StandardTab; } set { View.StandardTab = value; } }
+        public bool EnableHotTracking { get; set; }
+        public bool ShowNoDataText { get; set; }
+        public bool ShowCellErrors { get; set; }
+        public bool ShowRowErrors { get; set; }
+        public bool EnableKineticScrolling { get; set; }
+        public bool UseScrollbarsInHierarchy { get; set; }
+        public RadSortOrder ColumnChooserSortOrder { get; set; }
+        public RadGridViewNewRowEnterKeyMode NewRowEnterKeyMode { get; set; }
+        public RadGridViewEnterKeyMode EnterKeyMode { get; set; }
+        public RadGridViewBeginEditMode BeginEditMode
+        {
+            get { return beginEditMode; }
+            set
+            {
+                beginEditMode = value;
+                View.EditMode = value == RadGridViewBeginEditMode.BeginEditOnKeystroke ? DataGridViewEditMode.EditOnKeystroke
+                    : value == RadGridViewBeginEditMode.BeginEditOnF2 ? DataGridViewEditMode.EditOnF2
+                    : value == RadGridViewBeginEditMode.BeginEditOnEnter ? DataGridViewEditMode.EditOnEnter
+                    : value == RadGridViewBeginEditMode.BeginEditProgrammatically ? DataGridViewEditMode.EditProgrammatically
+                    : DataGridViewEditMode.EditOnKeystrokeOrF2;
+            }
+        }
+        public override Font Font { get { return base.Font; } set { base.Font = value; View.Font = value; } }
+        public override RightToLeft RightToLeft { get { return base.RightToLeft; } set { base.RightToLeft = value; View.RightToLeft = value; } }
+
+        // ---------------- current row, column, cell, selection ----------------
+        [Browsable(false)]
+        public GridViewRowInfo CurrentRow { get { return currentRow; } set { ChangeCurrentRow(value); } }
+        [Browsable(false)]
+        public GridViewDataColumn CurrentColumn
+        {
+            get { return currentColumn; }
+            set
+            {
+                if (value == currentColumn) return;
+                var oldCell = CellOf(currentRow, currentColumn);
+                var old = currentColumn;
+                currentColumn = value;
+                OnCurrentColumnChanged(this, new CurrentColumnChangedEventArgs(old, value));
+                OnCurrentCellChanged(this, new CurrentCellChangedEventArgs(oldCell, CellOf(currentRow, value)));
+                SyncViewCurrent();
+            }
+        }
+        /// <summary>The current cell as an element, or null when there is no current row or column.</summary>
+        [Browsable(false)]
+        public GridDataCellElement CurrentCell
+        {
+            get
+            {
+                if (currentRow == null || currentColumn == null) return null;
+                object v = currentRow.GetValue(currentColumn);
+                return new GridDataCellElement(this, currentRow, currentColumn, v, currentColumn.FormatValue(v), null);
+            }
+        }
+        [Browsable(false)]
+        public IList<GridViewRowInfo> SelectedRows
+        {
+            get { var l = master.Rows.Where(r => r.IsSelected).ToList(); if (l.Count == 0 && currentRow != null && currentRow.template != null) l.Add(currentRow); return l; }
+        }
+        [Browsable(false)]
+        public IList<GridViewCellInfo> SelectedCells { get { var l = new List<GridViewCellInfo>(); if (currentRow != null && currentColumn != null) l.Add(currentRow.Cells[currentColumn]); return l; } }
+        [Browsable(false)] public bool IsInEditMode { get { return View.IsCurrentCellInEditMode; } }
+        [Browsable(false)] public IInputEditor ActiveEditor { get { return activeEditor; } }
+
+        static GridViewCellInfo CellOf(GridViewRowInfo r, GridViewColumn c) { return r == null || c == null ? null : r.Cells[c]; }
+
+        bool ChangeCurrentRow(GridViewRowInfo row)
+        {
+            if (row == currentRow) return true;
+            var e = new CurrentRowChangingEventArgs(currentRow, row);
+            OnCurrentRowChanging(this, e);
+            if (e.Cancel) return false;
+            var old = currentRow;
+            var oldCell = CellOf(old, currentColumn);
+            currentRow = row;
+            if (!master.MultiSelect) { foreach (var r in master.Rows) if (r.IsSelected && r != row) r.IsSelected = false; }
+            if (row != null) row.IsSelected = true;
+            if (row != null && currentColumn == null) currentColumn = Columns.FirstOrDefault(c => c.IsVisible);
+            OnCurrentRowChanged(this, new CurrentRowChangedEventArgs(old, row));
+            OnCurrentCellChanged(this, new CurrentCellChangedEventArgs(oldCell, CellOf(row, currentColumn)));
+            SyncViewCurrent();
+            return true;
+        }
+
+        public void ClearSelection()
+        {
+            foreach (var r in master.Rows) if (r.IsSelected) r.IsSelected = false;
+            if (!syncing && inViewEvent == 0) View.ClearSelection();
+        }
+        public void SelectAll() { foreach (var r in master.ChildRows) r.IsSelected = true; View.SelectAll(); }
+
+        // ---------------- editing ----------------
+        public bool BeginEdit()
+        {
+            if (View.CurrentCell == null) SyncViewCurrentNow();
+            return View.CurrentCell != null && View.BeginEdit(true);
+        }
+        public bool EndEdit()
+        {
+            if (!View.IsCurrentCellInEditMode) return true;
+            try { return View.EndEdit(); } catch (InvalidOperationException) { return false; }
+        }
+        public bool CancelEdit() { return View.CancelEdit(); }
+        public void BeginUpdate() { master.BeginUpdate(); }
+        public void EndUpdate() { master.EndUpdate(); }
+        public void EndUpdate(bool notify) { master.EndUpdate(); }
+        public override void Refresh() { master.Refresh(); RefreshNow(); base.Refresh(); }
+        public void BestFitColumns() { RefreshNow(); View.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCells); foreach (DataGridViewColumn c in View.Columns) ((GridViewColumn)c.Tag).Width = c.Width; }
+        public void BestFitColumns(BestFitColumnMode mode) { BestFitColumns(); }
+        internal void BestFitColumn(GridViewColumn col) { RefreshNow(); var c = ViewColumnOf(col); if (c != null) { View.AutoResizeColumn(c.Index, DataGridViewAutoSizeColumnMode.AllCells); col.Width = c.Width; } }
+
+        // ---------------- events ----------------
+        public event GridViewCellEventHandler CellClick, CellDoubleClick, CellEndEdit, CellValueChanged, ValueChanged;
+        public event GridViewCellCancelEventHandler CellBeginEdit;
+        public event CellValidatingEventHandler CellValidating;
+        public event CellValidatedEventHandler CellValidated;
+        public event CellFormattingEventHandler CellFormatting, ViewCellFormatting;
+        public event RowFormattingEventHandler RowFormatting;
+        public event GridViewRowEventHandler UserAddedRow, UserDeletedRow, DefaultValuesNeeded;
+        public event GridViewRowCancelEventHandler UserDeletingRow, UserAddingRow;
+        public event RowValidatingEventHandler RowValidating;
+        public event CurrentRowChangingEventHandler CurrentRowChanging;
+        public event CurrentRowChangedEventHandler CurrentRowChanged;
+        public event CurrentCellChangedEventHandler CurrentCellChanged;
+        public event CurrentColumnChangedEventHandler CurrentColumnChanged;
+        public event GridViewCustomFilteringEventHandler CustomFiltering;
+        public event GridViewCreateRowEventHandler CreateRow;
+        public event GridViewCollectionChangingEventHandler RowsChanging;
+        public event GridViewCollectionChangedEventHandler RowsChanged, FilterChanged, SortChanged;
+        public event GridViewBindingCompleteEventHandler DataBindingComplete;
+        public event GridViewDataErrorEventHandler DataError;
+        public event ContextMenuOpeningEventHandler ContextMenuOpening;
+        public event EventHandler SelectionChanged;
+
+        protected virtual void OnCellClick(object sender, GridViewCellEventArgs e) { var h = CellClick; if (h != null) h(this, e); }
+        protected virtual void OnCellDoubleClick(object sender, GridViewCellEventArgs e) { var h = CellDoubleClick; if (h != null) h(this, e); }
+        protected virtual void OnCellEndEdit(object sender, GridViewCellEventArgs e) { var h = CellEndEdit; if (h != null) h(this, e); }
+        protected virtual void OnCellValueChanged(object sender, GridViewCellEventArgs e) { var h = CellValueChanged; if (h != null) h(this, e); }
+        protected virtual void OnValueChanged(object sender, GridViewCellEventArgs e) { var h = ValueChanged; if (h != null) h(this, e); }
+        protected virtual void OnCellBeginEdit(object sender, GridViewCellCancelEventArgs e) { var h = CellBeginEdit; if (h != null) h(this, e); }
+        protected virtual void OnCellValidating(object sender, CellValidatingEventArgs e) { var h = CellValidating; if (h != null) h(this, e); }
+        protected virtual void OnCellValidated(object sender, CellValidatedEventArgs e) { var h = CellValidated; if (h != null) h(this, e); }
+        protected virtual void OnCellFormatting(object sender, CellFormattingEventArgs e) { var h = CellFormatting; if (h != null) h(this, e); }
+        protected virtual void OnViewCellFormatting(object sender, CellFormattingEventArgs e) { var h = ViewCellFormatting; if (h != null) h(this, e); }
+        protected virtual void OnRowFormatting(object sender, RowFormattingEventArgs e) { var h = RowFormatting; if (h != null) h(this, e); }
+        protected virtual void OnUserAddedRow(object sender, GridViewRowEventArgs e) { var h = UserAddedRow; if (h != null) h(this, e); }
+        protected virtual void OnUserDeletedRow(object sender, GridViewRowEventArgs e) { var h = UserDeletedRow; if (h != null) h(this, e); }
+        protected virtual void OnDefaultValuesNeeded(object sender, GridViewRowEventArgs e) { var h = DefaultValuesNeeded; if (h != null) h(this, e); }
+        protected virtual void OnUserDeletingRow(object sender, GridViewRowCancelEventArgs e) { var h = UserDeletingRow; if (h != null) h(this, e); }
+        protected virtual void OnUserAddingRow(object sender, GridViewRowCancelEventArgs e) { var h = UserAddingRow; if (h != null) h(this, e); }
+        protected virtual void OnRowValidating(object sender, RowValidatingEventArgs e) { var h = RowValidating; if (h != null) h(this, e); }
+        protected virtual void OnCurrentRowChanging(object sender, CurrentRowChangingEventArgs e) { var h = CurrentRowChanging; if (h != null) h(this, e); }
+        protected virtual void OnCurrentRowChanged(object sender, CurrentRowChangedEventArgs e) { var h = CurrentRowChanged; if (h != null) h(this, e); }
+        protected virtual void OnCurrentCellChanged(object sender, CurrentCellChangedEventArgs e) { var h = CurrentCellChanged; if (h != null) h(this, e); }
+        protected virtual void OnCurrentColumnChanged(object sender, CurrentColumnChangedEventArgs e) { var h = CurrentColumnChanged; if (h != null) h(this, e); }
+        protected virtual void OnCustomFiltering(object sender, GridViewCustomFilteringEventArgs e) { var h = CustomFiltering; if (h != null) h(this, e); }
+        protected virtual void OnCreateRow(object sender, GridViewCreateRowEventArgs e) { var h = CreateRow; if (h != null) h(this, e); }
+        protected virtual void OnRowsChanging(object sender, GridViewCollectionChangingEventArgs args) { var h = RowsChanging; if (h != null) h(this, args); }
+        protected virtual void OnRowsChanged(object sender, GridViewCollectionChangedEventArgs e) { var h = RowsChanged; if (h != null) h(this, e); }
+        protected virtual void OnDataBindingComplete(object sender, GridViewBindingCompleteEventArgs e) { var h = DataBindingComplete; if (h != null) h(this, e); }
+        protected virtual void OnDataError(object sender, GridViewDataErrorEventArgs e) { var h = DataError; if (h != null) h(this, e); }
+        protected virtual void OnContextMenuOpening(object sender, ContextMenuOpeningEventArgs e) { var h = ContextMenuOpening; if (h != null) h(this, e); }
+
+        // ---------------- calls from the template ----------------
+        internal void RaiseCustomFiltering(GridViewCustomFilteringEventArgs e) { OnCustomFiltering(this, e); }
+        internal void RaiseDefaultValuesNeeded(GridViewRowInfo row) { OnDefaultValuesNeeded(this, new GridViewRowEventArgs(row)); }
+        internal void RaiseCreateRow(GridViewRowInfo row) { OnCreateRow(this, new GridViewCreateRowEventArgs(row)); }
+        internal void RaiseUserAddedRow(GridViewRowInfo row) { OnUserAddedRow(this, new GridViewRowEventArgs(row)); }
+        internal void RaiseDataBindingComplete() { OnDataBindingComplete(this, new GridViewBindingCompleteEventArgs(ListChangedType.Reset)); }
+        internal void RaiseFilterChanged(NotifyCollectionChangedEventArgs e)
+        {
+            var h = FilterChanged; if (h != null) h(this, new GridViewCollectionChangedEventArgs(master, e.Action, e.NewItems, e.OldItems, e.NewStartingIndex, e.OldStartingIndex));
+        }
+        internal bool RaiseRowsChanging(NotifyCollectionChangedAction action, GridViewRowInfo row, int index)
+        {
+            var e = new GridViewCollectionChangingEventArgs(master, action, row == null ? null : new[] { row }, index);
+            OnRowsChanging(this, e);
+            return !e.Cancel;
+        }
+        internal void RaiseRowsChanged(NotifyCollectionChangedAction action, GridViewRowInfo row, int newIndex, int oldIndex)
+        {
+            if (currentRow != null && currentRow != newRow && currentRow.template == null)
+            {
+                // The current row left the grid: the next row at its place becomes current.
+                var view = master.ChildRows;
+                currentRow = null;
+                int at = Math.Min(Math.Max(oldIndex, 0), view.Count - 1);
+                ChangeCurrentRow(at >= 0 ? view[at] : null);
+            }
+            else if (action == NotifyCollectionChangedAction.Reset && currentRow != null && currentRow != newRow) { var old = currentRow; currentRow = null; OnCurrentRowChanged(this, new CurrentRowChangedEventArgs(old, null)); }
+            var list = row == null ? null : new[] { row };
+            OnRowsChanged(this, new GridViewCollectionChangedEventArgs(master, action, action == NotifyCollectionChangedAction.Remove ? null : list,
+                action == NotifyCollectionChangedAction.Remove ? list : null, newIndex, oldIndex));
+            OnTemplateChanged(true);
+        }
+        internal void OnRowsReloaded(GridViewRowInfo previous)
+        {
+            currentRow = null;
+            OnTemplateChanged(true);
+            var view = master.ChildRows;
+            if (view.Count > 0) ChangeCurrentRow(view[0]);
+            else if (previous != null) OnCurrentRowChanged(this, new CurrentRowChangedEventArgs(previous, null));
+        }
+        internal void OnCellValueChangedInternal(GridViewRowInfo row, GridViewColumn column, object oldValue)
+        {
+            if (row.template != null && row.index >= 0)
+            {
+                var e = new GridViewCellEventArgs(row, column, activeEditor);
+                OnValueChanged(this, e);
+                OnCellValueChanged(this, e);
+            }
+            if (master.SortDescriptors.Count > 0 || master.FilterDescriptors.Count > 0 || summaryCount > 0) OnTemplateChanged(false);
+            else InvalidateRow(row);
+        }
+
+        /// <summary>Marks the view stale; it is rebuilt once the current message is done.</summary>
+        internal void OnTemplateChanged(bool structure)
+        {
+            dirty = true;
+            if (structure) columnsDirty = true;
+            if (queued || !IsHandleCreated || IsDisposed) return;
+            queued = true;
+            BeginInvoke((MethodInvoker)RefreshNow);
+        }
+
+        protected override void OnHandleCreated(EventArgs e) { base.OnHandleCreated(e); dirty = true; columnsDirty = true; RefreshNow(); }
+
+        // ---------------- view building ----------------
+        internal int ViewIndexOf(GridViewRowInfo row) { return row == newRow && showNewRow ? shown.Count : shown.IndexOf(row); }
+        GridViewRowInfo RowAt(int viewIndex)
+        {
+            if (viewIndex >= 0 && viewIndex < shown.Count) return shown[viewIndex];
+            if (showNewRow && viewIndex == shown.Count) return NewRowInfo;
+            return null;
+        }
+        GridViewNewRowInfo NewRowInfo { get { if (newRow == null) newRow = new GridViewNewRowInfo(master.ViewInfo); newRow.template = master; return newRow; } }
+        int SummaryIndex(int viewIndex) { int i = viewIndex - shown.Count - (showNewRow ? 1 : 0); return i >= 0 && i < summaryCount ? i : -1; }
+        GridViewDataColumn ColumnAt(int viewColumn) { return viewColumn >= 0 && viewColumn < View.Columns.Count ? View.Columns[viewColumn].Tag as GridViewDataColumn : null; }
+        DataGridViewColumn ViewColumnOf(GridViewColumn c) { foreach (DataGridViewColumn v in View.Columns) if (v.Tag == c) return v; return null; }
+
+        /// <summary>Brings the DataGridView in line with the template: columns, row count and current cell.</summary>
+        void RefreshNow()
+        {
+            queued = false;
+            if (!dirty || master.Updating || IsDisposed) return;
+            if (inViewEvent > 0) { OnTemplateChanged(false); return; }
+            if (View.IsCurrentCellInEditMode) { try { View.EndEdit(); } catch (InvalidOperationException) { } }
+            dirty = false;
+            syncing = true;
+            try
+            {
+                if (columnsDirty) BuildColumns();
+                columnsDirty = false;
+                UpdateColumnLook();
+                shown = master.ChildRows.ToList();
+                showNewRow = master.AllowAddNewRow && master.AllowEditRow && !master.ReadOnly;
+                summaryCount = master.SummaryRowsBottom.Count;
+                View.RowHeadersVisible = master.ShowRowHeaderColumn;
+                View.ColumnHeadersVisible = master.ShowColumnHeaders;
+                View.SelectionMode = master.SelectionMode == GridViewSelectionMode.CellSelect ? DataGridViewSelectionMode.CellSelect : DataGridViewSelectionMode.FullRowSelect;
+                View.AlternatingRowsDefaultCellStyle.BackColor = master.EnableAlternatingRowColor ? Color.FromArgb(240, 244, 250) : Color.Empty;
+                View.AllowUserToResizeColumns = master.AllowColumnResize;
+                View.AllowUserToOrderColumns = false;
+                int count = shown.Count + (showNewRow ? 1 : 0) + summaryCount;
+                if (View.Columns.Count > 0)
+                {
+                    if (View.RowCount != count) { View.RowCount = 0; View.RowCount = count; }
+                    for (int i = 0; i < summaryCount; i++)
+                    {
+                        var r = View.Rows[shown.Count + (showNewRow ? 1 : 0) + i];
+                        r.ReadOnly = true;
+                        r.DefaultCellStyle.Font = new Font(Font, FontStyle.Bold);
+                        r.DefaultCellStyle.BackColor = Color.FromArgb(230, 230, 230);
+                    }
+                }
+                SyncViewCurrentNow();
+                View.Invalidate();
+            }
+            finally { syncing = false; }
+        }
+
+        void BuildColumns()
+        {
+            View.Columns.Clear();
+            foreach (var c in master.Columns)
+            {
+                if (!c.IsVisible) continue;
+                DataGridViewColumn v;
+                if (c is GridViewCheckBoxColumn) v = new DataGridViewCheckBoxColumn { ThreeState = false };
+                else if (c is GridViewImageColumn) v = new DataGridViewImageColumn { ImageLayout = DataGridViewImageCellLayout.Zoom, DefaultCellStyle = { NullValue = null } };
+                else if (c is GridViewCommandColumn) v = new DataGridViewButtonColumn { Text = ((GridViewCommandColumn)c).DefaultText, UseColumnTextForButtonValue = ((GridViewCommandColumn)c).UseDefaultText };
+                else v = new DataGridViewTextBoxColumn { ValueType = typeof(string) };
+                v.Tag = c;
+                v.SortMode = DataGridViewColumnSortMode.Programmatic;
+                View.Columns.Add(v);
+            }
+        }
+
+        void UpdateColumnLook()
+        {
+            bool fill = master.AutoSizeColumnsMode == GridViewAutoSizeColumnsMode.Fill;
+            foreach (DataGridViewColumn v in View.Columns)
+            {
+                var c = (GridViewDataColumn)v.Tag;
+                v.HeaderText = c.HeaderText;
+                v.Name = c.Name;
+                v.ReadOnly = c.ReadOnly;
+                v.AutoSizeMode = fill ? DataGridViewAutoSizeColumnMode.Fill : DataGridViewAutoSizeColumnMode.NotSet;
+                if (fill) v.FillWeight = Math.Max(1, c.Width);
+                else v.Width = Math.Max(c.MinWidth, Math.Max(5, c.Width));
+                v.MinimumWidth = Math.Max(5, c.MinWidth);
+                v.DefaultCellStyle.Alignment = Align(c.TextAlignment);
+                v.DefaultCellStyle.WrapMode = c.WrapText ? DataGridViewTriState.True : DataGridViewTriState.False;
+                v.HeaderCell.Style.Alignment = Align(c.HeaderTextAlignment);
+                var tb = v as DataGridViewTextBoxColumn;
+                var tc = c as GridViewTextBoxColumn;
+                if (tb != null && tc != null && tc.MaxLength > 0) tb.MaxInputLength = tc.MaxLength;
+                var s = c.SortOrder;
+                v.HeaderCell.SortGlyphDirection = s == RadSortOrder.Ascending ? SortOrder.Ascending : s == RadSortOrder.Descending ? SortOrder.Descending : SortOrder.None;
+            }
+        }
+
+        static DataGridViewContentAlignment Align(ContentAlignment a)
+        {
+            switch (a)
+            {
+                case ContentAlignment.TopLeft: return DataGridViewContentAlignment.TopLeft;
+                case ContentAlignment.TopCenter: return DataGridViewContentAlignment.TopCenter;
+                case ContentAlignment.TopRight: return DataGridViewContentAlignment.TopRight;
+                case ContentAlignment.MiddleCenter: return DataGridViewContentAlignment.MiddleCenter;
+                case ContentAlignment.MiddleRight: return DataGridViewContentAlignment.MiddleRight;
+                case ContentAlignment.BottomLeft: return DataGridViewContentAlignment.BottomLeft;
+                case ContentAlignment.BottomCenter: return DataGridViewContentAlignment.BottomCenter;
+                case ContentAlignment.BottomRight: return DataGridViewContentAlignment.BottomRight;
+                default: return DataGridViewContentAlignment.MiddleLeft;
+            }
+        }
+
+        void SyncViewCurrent()
+        {
+            if (syncing || inViewEvent > 0 || dirty) { if (IsHandleCreated && !IsDisposed) { dirty = true; OnTemplateChanged(false); } return; }
+            bool was = syncing; syncing = true;
+            try { SyncViewCurrentNow(); } finally { syncing = was; }
+        }
+
+        void SyncViewCurrentNow()
+        {
+            int r = currentRow == null ? -1 : ViewIndexOf(currentRow);
+            if (r < 0 || View.Columns.Count == 0) { if (View.CurrentCell != null && currentRow == null) { try { View.CurrentCell = null; } catch (InvalidOperationException) { } } return; }
+            var vc = currentColumn == null ? null : ViewColumnOf(currentColumn);
+            int c = vc != null ? vc.Index : (View.CurrentCell != null ? View.CurrentCell.ColumnIndex : FirstVisibleViewColumn());
+            if (c < 0 || r >= View.RowCount) return;
+            try { if (View.CurrentCell == null || View.CurrentCell.RowIndex != r || View.CurrentCell.ColumnIndex != c) View.CurrentCell = View[c, r]; }
+            catch (InvalidOperationException) { }
+        }
+        int FirstVisibleViewColumn() { foreach (DataGridViewColumn v in View.Columns) if (v.Visible) return v.Index; return -1; }
+
+        internal void InvalidateRow(GridViewRowInfo row)
+        {
+            int i = ViewIndexOf(row);
+            if (i >= 0 && i < View.RowCount && !dirty) View.InvalidateRow(i);
+        }
+
+        internal void EnsureVisible(GridViewRowInfo row, GridViewColumn column)
+        {
+            RefreshNow();
+            int i = ViewIndexOf(row);
+            if (i < 0 || i >= View.RowCount) return;
+            try { if (!View.Rows[i].Displayed) View.FirstDisplayedScrollingRowIndex = i; } catch (InvalidOperationException) { }
+        }
+
+        protected override RadElement HitTest(Point p)
+        {
+            var hit = View.HitTest(p.X, p.Y);
+            var row = RowAt(hit.RowIndex);
+            var col = ColumnAt(hit.ColumnIndex);
+            if (hit.Type == DataGridViewHitTestType.ColumnHeader && col != null) return new GridHeaderCellElement(this, col);
+            if (row != null && col != null) { object v = row.GetValue(col); return new GridDataCellElement(this, row, col, v, col.FormatValue(v), null); }
+            return null;
+        }
+
+        // ---------------- DataGridView events ----------------
+        void Hook()
+        {
+            View.CellValueNeeded += (s, e) => e.Value = ValueForView(e.RowIndex, e.ColumnIndex);
+            View.CellValuePushed += (s, e) => Guard(() => PushValue(e.RowIndex, e.ColumnIndex, e.Value));
+            View.CellFormatting += (s, e) => Guard(() => FormatCell(e));
+            View.CurrentCellChanged += (s, e) => { if (!syncing) Guard(ViewCurrentCellChanged); };
+            View.CellBeginEdit += (s, e) => { if (!syncing) Guard(() => ViewBeginEdit(e)); };
+            View.CellEndEdit += (s, e) => Guard(() =>
+            {
+                var row = RowAt(e.RowIndex); var col = ColumnAt(e.ColumnIndex);
+                activeEditor = null;
+                if (row != null && col != null && !syncing) OnCellEndEdit(this, new GridViewCellEventArgs(row, col, null));
+            });
+            View.CellValidating += (s, e) => { if (!syncing) Guard(() => ViewCellValidating(e)); };
+            View.CellValidated += (s, e) => { if (!syncing) Guard(() => { var r = RowAt(e.RowIndex); var c = ColumnAt(e.ColumnIndex); if (r != null && c != null) OnCellValidated(this, new CellValidatedEventArgs(r, c, r.GetValue(c))); }); };
+            View.RowValidating += (s, e) => { if (!syncing) Guard(() => { var r = RowAt(e.RowIndex); if (r != null && r != newRow) { var a = new RowValidatingEventArgs(r); OnRowValidating(this, a); e.Cancel = a.Cancel; } }); };
+            View.CellClick += (s, e) => Guard(() => { var r = RowAt(e.RowIndex); var c = ColumnAt(e.ColumnIndex); if (r != null && c != null) OnCellClick(this, new GridViewCellEventArgs(r, c, null)); });
+            View.CellDoubleClick += (s, e) => Guard(() => { var r = RowAt(e.RowIndex); var c = ColumnAt(e.ColumnIndex); if (r != null && c != null && r != newRow) OnCellDoubleClick(this, new GridViewCellEventArgs(r, c, null)); });
+            View.CellContentClick += (s, e) => Guard(() => { var r = RowAt(e.RowIndex); var c = ColumnAt(e.ColumnIndex) as GridViewCommandColumn; if (r != null && c != null) RaiseCommandCellClick(r, c); });
+            View.ColumnHeaderMouseClick += (s, e) => { if (e.Button == MouseButtons.Left) SortBy(ColumnAt(e.ColumnIndex)); };
+            View.CurrentCellDirtyStateChanged += (s, e) => { if (View.IsCurrentCellDirty && View.CurrentCell is DataGridViewCheckBoxCell) View.CommitEdit(DataGridViewDataErrorContexts.Commit); };
+            View.DataError += (s, e) => { e.ThrowException = false; var a = new GridViewDataErrorEventArgs(e.Exception, e.ColumnIndex, e.RowIndex, e.Context); OnDataError(this, a); };
+            View.EditingControlShowing += (s, e) => MakeEditor(e.Control);
+            View.SelectionChanged += (s, e) =>
+            {
+                if (syncing || !master.MultiSelect) return;
+                foreach (DataGridViewRow vr in View.Rows) { var r = RowAt(vr.Index); if (r != null && r != newRow && vr.Index < shown.Count && r.IsSelected != vr.Selected) r.IsSelected = vr.Selected; }
+                var h = SelectionChanged; if (h != null) h(this, EventArgs.Empty);
+            };
+            View.KeyDown += (s, e) => { OnKeyDown(e); if (!e.Handled) Guard(() => ViewKeyDown(e)); };
+            View.KeyUp += (s, e) => OnKeyUp(e);
+            View.KeyPress += (s, e) => OnKeyPress(e);
+            View.PreviewKeyDown += (s, e) => OnPreviewKeyDown(e);
+            View.MouseDown += (s, e) => { OnMouseDown(e); if (e.Button == MouseButtons.Right) ShowContextMenu(e.Location); };
+            View.MouseUp += (s, e) => OnMouseUp(e);
+            View.MouseClick += (s, e) => OnMouseClick(e);
+            View.MouseDoubleClick += (s, e) => OnMouseDoubleClick(e);
+            View.MouseMove += (s, e) => OnMouseMove(e);
+            View.Click += (s, e) => OnClick(e);
+            View.DoubleClick += (s, e) => OnDoubleClick(e);
+            View.GotFocus += (s, e) => OnGotFocus(e);
+            View.LostFocus += (s, e) => OnLostFocus(e);
+            View.Scroll += (s, e) => OnScroll(e);
+            View.ColumnWidthChanged += (s, e) => { var c = ColumnAt(e.Column.Index); if (c != null && !syncing && master.AutoSizeColumnsMode != GridViewAutoSizeColumnsMode.Fill) { syncing = true; try { c.Width = e.Column.Width; } finally { syncing = false; } } };
+        }
+
+        protected virtual void OnScroll(ScrollEventArgs e) { }
+        public event GridViewCellEventHandler CommandCellClick;
+        void RaiseCommandCellClick(GridViewRowInfo r, GridViewCommandColumn c) { var h = CommandCellClick; if (h != null) h(this, new GridViewCellEventArgs(r, c, null)); }
+
+        /// <summary>Runs a handler for a DataGridView event, so changes made by callers inside it are put off until it returns.</summary>
+        void Guard(Action a)
+        {
+            inViewEvent++;
+            try { a(); }
+            finally { inViewEvent--; if (inViewEvent == 0 && dirty && !queued && IsHandleCreated) { queued = true; BeginInvoke((MethodInvoker)RefreshNow); } }
+        }
+
+        object ValueForView(int rowIndex, int colIndex)
+        {
+            var col = ColumnAt(colIndex);
+            if (col == null) return null;
+            int si = SummaryIndex(rowIndex);
+            if (si >= 0)
+            {
+                if (col is GridViewCheckBoxColumn || col is GridViewImageColumn || col is GridViewCommandColumn) return null;
+                var item = master.SummaryRowsBottom[si].FirstOrDefault(x => string.Equals(x.Name, col.Name, StringComparison.OrdinalIgnoreCase));
+                return item == null ? null : item.Text(master, shown);
+            }
+            var row = RowAt(rowIndex);
+            if (row == null) return null;
+            object v = row.GetValue(col);
+            if (col is GridViewCheckBoxColumn) { try { return v != null && Convert.ToBoolean(v); } catch { return false; } }
+            if (col is GridViewImageColumn)
+            {
+                var bytes = v as byte[];
+                if (bytes != null) { try { return Image.FromStream(new System.IO.MemoryStream(bytes)); } catch (ArgumentException) { return null; } }
+                return v as Image;
+            }
+            if (col is GridViewCommandColumn) return v == null ? ((GridViewCommandColumn)col).DefaultText : Convert.ToString(v);
+            return v;
+        }
+
+        void PushValue(int rowIndex, int colIndex, object value)
+        {
+            var row = RowAt(rowIndex); var col = ColumnAt(colIndex);
+            if (row == null || col == null) return;
+            object v;
+            try { v = col.ParseValue(value); }
+            catch (Exception ex) when (ex is FormatException || ex is InvalidCastException || ex is OverflowException || ex is ArgumentException)
+            {
+                OnDataError(this, new GridViewDataErrorEventArgs(ex, colIndex, rowIndex, DataGridViewDataErrorContexts.Parsing));
+                return;
+            }
+            if (row == newRow)
+            {
+                var args = new GridViewRowCancelEventArgs(row);
+                OnUserAddingRow(this, args);
+                if (args.Cancel) return;
+                row = master.AddNewRow(true);
+                if (row.template == null) return;
+            }
+            row.SetValue(col, v);
+        }
+
+        void FormatCell(DataGridViewCellFormattingEventArgs e)
+        {
+            var col = ColumnAt(e.ColumnIndex);
+            var row = RowAt(e.RowIndex);
+            if (col == null || row == null) return;
+            object v = row.GetValue(col);
+            bool textual = View.Columns[e.ColumnIndex] is DataGridViewTextBoxColumn;
+            string text = textual ? col.FormatValue(v) : Convert.ToString(v);
+            var rowEl = new GridRowElement(this, row);
+            OnRowFormatting(this, new RowFormattingEventArgs(rowEl));
+            var cell = new GridDataCellElement(this, row, col, v, text, rowEl);
+            OnCellFormatting(this, new CellFormattingEventArgs(cell));
+            OnViewCellFormatting(this, new CellFormattingEventArgs(cell));
+            var style = row.IsAttached ? row.Cells[col].Style : null;
+            Color fore = Pick(cell.ForeColor, rowEl.ForeColor, style == null ? Color.Empty : style.ForeColor);
+            Color back = Pick(cell.IsSet(VisualElement.BackColorProperty) ? cell.BackColor : Color.Empty,
+                rowEl.IsSet(VisualElement.BackColorProperty) ? rowEl.BackColor : Color.Empty, style == null ? Color.Empty : style.BackColor);
+            Font font = cell.Font ?? rowEl.Font ?? (style == null ? null : style.Font);
+            if (!fore.IsEmpty) e.CellStyle.ForeColor = fore;
+            if (!back.IsEmpty) { e.CellStyle.BackColor = back; }
+            if (font != null) e.CellStyle.Font = font;
+            if (cell.IsSet(LightVisualElement.TextAlignmentProperty)) e.CellStyle.Alignment = Align(cell.TextAlignment);
+            if (textual)
+            {
+                e.Value = cell.Visibility == ElementVisibility.Visible ? cell.Text : "";
+                e.FormattingApplied = true;
+            }
+        }
+        static Color Pick(params Color[] colors) { foreach (var c in colors) if (!c.IsEmpty) return c; return Color.Empty; }
+
+        void ViewCurrentCellChanged()
+        {
+            var cell = View.CurrentCell;
+            if (cell == null) return;
+            var row = RowAt(cell.RowIndex);
+            var col = ColumnAt(cell.ColumnIndex);
+            if (row == null) return;
+            if (row != currentRow && !ChangeCurrentRow(row)) { OnTemplateChanged(false); return; }
+            if (col != null && col != currentColumn)
+            {
+                var oldCell = CellOf(currentRow, currentColumn);
+                var old = currentColumn;
+                currentColumn = col;
+                OnCurrentColumnChanged(this, new CurrentColumnChangedEventArgs(old, col));
+                OnCurrentCellChanged(this, new CurrentCellChangedEventArgs(oldCell, CellOf(currentRow, col)));
+            }
+        }
+
+        void ViewBeginEdit(DataGridViewCellCancelEventArgs e)
+        {
+            var row = RowAt(e.RowIndex); var col = ColumnAt(e.ColumnIndex);
+            if (row == null || col == null || col.ReadOnly || !master.AllowEditRow || !row.AllowEdit || (row.IsAttached && row.Cells[col].ReadOnly)) { e.Cancel = true; return; }
+            var a = new GridViewCellCancelEventArgs(row, col, null);
+            OnCellBeginEdit(this, a);
+            e.Cancel = a.Cancel;
+        }
+
+        void ViewCellValidating(DataGridViewCellValidatingEventArgs e)
+        {
+            var row = RowAt(e.RowIndex); var col = ColumnAt(e.ColumnIndex);
+            if (row == null || col == null) return;
+            object old = row.GetValue(col);
+            object value = old;
+            if (View.IsCurrentCellInEditMode) { try { value = col.ParseValue(e.FormattedValue); } catch (Exception) { value = e.FormattedValue; } }
+            var a = new CellValidatingEventArgs(row, col, value, old, activeEditor);
+            OnCellValidating(this, a);
+            e.Cancel = a.Cancel;
+        }
+
+        void MakeEditor(Control c)
+        {
+            var col = currentColumn;
+            if (col is GridViewDecimalColumn)
+            {
+                var d = (GridViewDecimalColumn)col;
+                var ed = new GridSpinEditor(c);
+                var el = (GridSpinEditorElement)ed.EditorElement;
+                el.DecimalPlaces = d.DecimalPlaces; el.ThousandsSeparator = d.ThousandsSeparator; el.MinValue = d.Minimum; el.MaxValue = d.Maximum;
+                activeEditor = ed;
+            }
+            else if (col is GridViewMaskBoxColumn) activeEditor = new RadMaskedEditBoxEditor(c);
+            else if (col is GridViewDateTimeColumn) activeEditor = new RadDateTimeEditor(c);
+            else activeEditor = new RadTextBoxEditor(c);
+        }
+
+        void ViewKeyDown(KeyEventArgs e)
+        {
+            if (e.KeyCode == Keys.Delete && !View.IsCurrentCellInEditMode && master.AllowDeleteRow && !master.ReadOnly && currentRow != null && currentRow.IsAttached && currentRow != newRow)
+            {
+                var row = currentRow;
+                var a = new GridViewRowCancelEventArgs(row);
+                OnUserDeletingRow(this, a);
+                if (a.Cancel) return;
+                master.Rows.Remove(row);
+                OnUserDeletedRow(this, new GridViewRowEventArgs(row));
+                e.Handled = true;
+            }
+        }
+
+        /// <summary>Sorts by a column on a header click: ascending, then descending, then unsorted.</summary>
+        void SortBy(GridViewDataColumn col)
+        {
+            if (col == null || !master.EnableSorting || !col.AllowSort) return;
+            var s = col.SortOrder;
+            master.SortDescriptors.Clear();
+            if (s == RadSortOrder.None) master.SortDescriptors.Add(col.Name, ListSortDirection.Ascending);
+            else if (s == RadSortOrder.Ascending) master.SortDescriptors.Add(col.Name, ListSortDirection.Descending);
+            var h = SortChanged; if (h != null) h(this, new GridViewCollectionChangedEventArgs(master, NotifyCollectionChangedAction.Reset, null, null, -1, -1));
+        }
+
+        void ShowContextMenu(Point p)
+        {
+            var hit = View.HitTest(p.X, p.Y);
+            var row = RowAt(hit.RowIndex); var col = ColumnAt(hit.ColumnIndex);
+            if (row == null || col == null || !master.AllowCellContextMenu) return;
+            var menu = new RadDropDownMenu();
+            object v = row.GetValue(col);
+            var a = new ContextMenuOpeningEventArgs(new GridDataCellElement(this, row, col, v, col.FormatValue(v), null), menu);
+            OnContextMenuOpening(this, a);
+            if (a.Cancel || a.ContextMenu == null || a.ContextMenu.Items.Count == 0) return;
+            a.ContextMenu.Show(View, p);
+        }
+    }
+}
