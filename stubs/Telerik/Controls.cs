@@ -40,10 +40,11 @@ namespace Telerik.WinControls.UI
     /// <summary>The tab of a page.</summary>
     public class RadPageViewItem : LightVisualElement
     {
-        internal RadPageViewItem(RadPageViewPage page, Rectangle bounds) { Page = page; Bounds = bounds; base.Text = page.Text; }
+        internal RadPageViewItem(RadPageViewPage page) { Page = page; }
         public RadPageViewPage Page { get; private set; }
-        public Rectangle Bounds { get; private set; }
-        public Rectangle ControlBoundingRectangle { get { return Bounds; } }
+        public Rectangle Bounds { get; internal set; }
+        public override Rectangle ControlBoundingRectangle { get { return Bounds; } }
+        public override string Text { get { return Page.Text; } set { Page.Text = value; } }
         public bool IsSelected { get { return Page.Owner != null && Page.Owner.SelectedPage == Page; } }
     }
 
@@ -83,7 +84,14 @@ namespace Telerik.WinControls.UI
     public class RadPageViewStripElement : LightVisualElement
     {
         readonly RadPageView owner;
-        internal RadPageViewStripElement(RadPageView owner) { this.owner = owner; ElementTreeControl = owner; }
+        internal RadPageViewStripElement(RadPageView owner)
+        {
+            this.owner = owner; ElementTreeControl = owner;
+            ContentArea = new LightVisualElement { ElementTreeControl = owner };
+            ItemContainer = new StripViewItemContainer { ElementTreeControl = owner };
+        }
+        public LightVisualElement ContentArea { get; private set; }
+        public StripViewItemContainer ItemContainer { get; private set; }
         public StripViewItemFitMode ItemFitMode { get; set; }
         public StripViewButtons StripButtons { get; set; }
         public StripViewAlignment StripAlignment { get { return owner.TabBottom ? StripViewAlignment.Bottom : StripViewAlignment.Top; } set { owner.TabBottom = value == StripViewAlignment.Bottom; } }
@@ -92,11 +100,18 @@ namespace Telerik.WinControls.UI
         public bool ShowItemCloseButton { get; set; }
     }
 
+    public class StripViewItemContainer : LightVisualElement
+    {
+        public LightVisualElement ItemLayout { get; } = new LightVisualElement();
+    }
+
     /// <summary>Pages with a strip of tabs; clicking a tab shows its page.</summary>
     public class RadPageView : RadControl
     {
         readonly RadPageViewPageCollection pages;
         readonly RadPageViewStripElement strip;
+        readonly Dictionary<RadPageViewPage, RadPageViewItem> items = new Dictionary<RadPageViewPage, RadPageViewItem>();
+        RadPageViewItem hot;
         RadPageViewPage selected;
         internal int StripHeight = 26;
         internal bool TabBottom;
@@ -110,6 +125,7 @@ namespace Telerik.WinControls.UI
         }
         public RadPageViewPageCollection Pages { get { return pages; } }
         public RadPageViewStripElement ViewElement { get { return strip; } }
+        public override RadElement GetChildAt(int index) { return index == 0 ? strip : base.GetChildAt(index); }
         public PageViewMode ViewMode { get; set; }
         public override Rectangle DisplayRectangle
         {
@@ -153,6 +169,7 @@ namespace Telerik.WinControls.UI
             base.OnControlRemoved(e);
             var p = e.Control as RadPageViewPage;
             if (p == null) return;
+            items.Remove(p);
             if (p == selected) { selected = null; SelectedPage = pages.List.FirstOrDefault(); }
             Invalidate();
             var h = PageRemoved; if (h != null) h(this, new RadPageViewEventArgs(p));
@@ -167,16 +184,36 @@ namespace Telerik.WinControls.UI
             bool rtl = RightToLeft == RightToLeft.Yes;
             foreach (var p in pages.List)
             {
-                if (!p.Enabled && false) continue;
-                int w = p.ItemSize.Width > 0 ? p.ItemSize.Width : TextRenderer.MeasureText(p.Text ?? "", Font).Width + 20;
+                var item = ItemOf(p);
+                var font = item.Font ?? Font;
+                int w = p.ItemSize.Width > 0 ? p.ItemSize.Width : TextRenderer.MeasureText(p.Text ?? "", font).Width + 20 + item.Padding.Horizontal;
+                w = Math.Max(w, item.MinSize.Width);
                 var r = new Rectangle(rtl ? ClientSize.Width - x - w : x, y, w, StripHeight);
+                item.Bounds = r;
                 list.Add(new KeyValuePair<RadPageViewPage, Rectangle>(p, r));
                 x += w + 2;
             }
             return list;
         }
-        internal RadPageViewItem ItemOf(RadPageViewPage page) { foreach (var t in Tabs()) if (t.Key == page) return new RadPageViewItem(page, t.Value); return null; }
-        protected override RadElement HitTest(Point p) { foreach (var t in Tabs()) if (t.Value.Contains(p)) return new RadPageViewItem(t.Key, t.Value); return null; }
+        internal RadPageViewItem ItemOf(RadPageViewPage page)
+        {
+            if (page == null || page.Parent != this) return null;
+            RadPageViewItem item;
+            if (!items.TryGetValue(page, out item)) items[page] = item = new RadPageViewItem(page) { ElementTreeControl = this, Parent = strip };
+            return item;
+        }
+        protected override RadElement HitTest(Point p) { foreach (var t in Tabs()) if (t.Value.Contains(p)) return ItemOf(t.Key); return strip; }
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+            var now = HitTest(e.Location) as RadPageViewItem;
+            if (now == hot) return;
+            if (hot != null) hot.RaiseMouseLeave();
+            hot = now;
+            if (hot != null) hot.RaiseMouseEnter();
+            Invalidate();
+        }
+        protected override void OnMouseLeave(EventArgs e) { base.OnMouseLeave(e); if (hot != null) { hot.RaiseMouseLeave(); hot = null; Invalidate(); } }
 
         protected override void OnMouseDown(MouseEventArgs e)
         {
@@ -188,13 +225,27 @@ namespace Telerik.WinControls.UI
             base.OnPaint(e);
             var g = e.Graphics;
             var body = DisplayRectangle; body.Inflate(1, 1);
-            g.DrawRectangle(SystemPens.ControlDark, body.X, body.Y, body.Width - 1, body.Height - 1);
+            var stripRect = new Rectangle(0, TabBottom ? ClientSize.Height - StripHeight : 0, ClientSize.Width, StripHeight);
+            if (strip.DrawFill && !strip.BackColor.IsEmpty) using (var b = new SolidBrush(strip.BackColor)) g.FillRectangle(b, stripRect);
+            if (strip.ContentArea.DrawFill && !strip.ContentArea.BackColor.IsEmpty) using (var b = new SolidBrush(strip.ContentArea.BackColor)) g.FillRectangle(b, body);
+            bool styled = strip.ContentArea.DrawBorder && strip.ContentArea.BorderBoxStyle == BorderBoxStyle.FourBorders;
+            if (!styled) g.DrawRectangle(SystemPens.ControlDark, body.X, body.Y, body.Width - 1, body.Height - 1);
+            else if (strip.ContentArea.BorderTopWidth > 0) using (var p = new Pen(strip.ContentArea.BorderTopColor.IsEmpty ? SystemColors.ControlDark : strip.ContentArea.BorderTopColor, strip.ContentArea.BorderTopWidth)) g.DrawLine(p, body.Left, body.Top, body.Right, body.Top);
             foreach (var t in Tabs())
             {
                 bool sel = t.Key == selected;
-                using (var b = new SolidBrush(sel ? SystemColors.Window : SystemColors.Control)) g.FillRectangle(b, t.Value);
-                g.DrawRectangle(SystemPens.ControlDark, t.Value.X, t.Value.Y, t.Value.Width - 1, t.Value.Height - 1);
-                TextRenderer.DrawText(g, t.Key.Text, sel ? new Font(Font, FontStyle.Bold) : Font, t.Value, t.Key.Enabled ? ForeColor : SystemColors.GrayText,
+                var item = ItemOf(t.Key);
+                Color back = item.DrawFill && !item.BackColor.IsEmpty ? item.BackColor : item.IsSet(VisualElement.BackColorProperty) ? Color.Empty : (sel ? SystemColors.Window : SystemColors.Control);
+                if (!back.IsEmpty) using (var b = new SolidBrush(back)) g.FillRectangle(b, t.Value);
+                if (item.BorderBoxStyle == BorderBoxStyle.FourBorders)
+                {
+                    if (item.BorderBottomWidth > 0 && !item.BorderBottomColor.IsEmpty)
+                        using (var b = new SolidBrush(item.BorderBottomColor)) g.FillRectangle(b, t.Value.X, t.Value.Bottom - (int)item.BorderBottomWidth, t.Value.Width, (int)item.BorderBottomWidth);
+                }
+                else g.DrawRectangle(SystemPens.ControlDark, t.Value.X, t.Value.Y, t.Value.Width - 1, t.Value.Height - 1);
+                var font = item.Font ?? (sel ? new Font(Font, FontStyle.Bold) : Font);
+                Color fore = !item.ForeColor.IsEmpty ? item.ForeColor : ForeColor;
+                TextRenderer.DrawText(g, t.Key.Text, font, t.Value, t.Key.Enabled ? fore : SystemColors.GrayText,
                     TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine);
             }
         }

@@ -20,6 +20,7 @@ namespace Telerik.WinControls
     public enum ValueSource { Unknown, DefaultValue, Inherited, Style, Local, Animation }
     public enum GradientStyles { Solid, Linear, Radial, Glass, OfficeGlass, OfficeGlassRect, Vista, Gel }
     public enum ElementVisibility { Visible, Hidden, Collapsed }
+    public enum BorderBoxStyle { SingleBorder, FourBorders, OuterInnerBorders }
     public enum RadGridViewBeginEditMode { BeginEditOnKeystroke, BeginEditOnKeystrokeOrF2, BeginEditOnF2, BeginEditOnEnter, BeginEditProgrammatically }
 
     /// <summary>A drawable part of a control. Values set locally are kept in a table so they can be reset.</summary>
@@ -47,7 +48,23 @@ namespace Telerik.WinControls
         public void ResetValue(RadProperty p) { ResetValue(p, ValueResetFlags.All); }
         public void ResetValue(RadProperty p, ValueResetFlags flags) { if (values.Remove(p)) OnPropertyChanged(p); }
         public virtual void Invalidate() { if (ElementTreeControl != null) ElementTreeControl.Invalidate(); }
+
+        public RadElementTree ElementTree { get { var rc = ElementTreeControl as RadControl; return rc != null ? rc.ElementTree : ElementTreeControl == null ? null : new RadElementTree(ElementTreeControl, null); } }
+        public Rectangle ControlBounds { get; set; }
+        public virtual Rectangle ControlBoundingRectangle { get { return ControlBounds; } }
+        public string AccessibleName { get; set; }
+        public string AccessibleDescription { get; set; }
+        public bool IsMouseOver { get; internal set; }
+        public bool AutoSize { get; set; } = true;
+        public event EventHandler MouseEnter, MouseLeave;
+        protected internal void RaiseMouseEnter() { IsMouseOver = true; var h = MouseEnter; if (h != null) h(this, EventArgs.Empty); }
+        protected internal void RaiseMouseLeave() { IsMouseOver = false; var h = MouseLeave; if (h != null) h(this, EventArgs.Empty); }
+        /// <summary>The nearest parent element of type T, or null.</summary>
+        public T FindAncestor<T>() where T : RadElement { for (var p = Parent; p != null; p = p.Parent) { var t = p as T; if (t != null) return t; } return null; }
     }
+
+    /// <summary>A shape for element borders; the look follows Windows Forms, so only its presence is kept.</summary>
+    public class ElementShape { }
 
     /// <summary>An element with colours and a font.</summary>
     public class VisualElement : RadElement
@@ -62,22 +79,17 @@ namespace Telerik.WinControls
         public Font Font { get { return Get<Font>(FontProperty, null); } set { Set(FontProperty, value); } }
     }
 
-    public class RadItem : VisualElement
-    {
-        public static readonly RadProperty TextProperty = new RadProperty("Text");
-        public virtual string Text { get { return Get<string>(TextProperty, ""); } set { Set(TextProperty, value); } }
-        public event EventHandler Click;
-        public void PerformClick() { OnClick(EventArgs.Empty); }
-        protected virtual void OnClick(EventArgs e) { var h = Click; if (h != null) h(this, e); }
-    }
-
     /// <summary>Finds the element of a control under a point.</summary>
     public class RadElementTree
     {
         readonly Func<Point, RadElement> hitTest;
         public Control Control { get; private set; }
         public RadElement RootElement { get; private set; }
-        public RadElementTree(Control control, Func<Point, RadElement> hitTest) { Control = control; this.hitTest = hitTest; RootElement = new RadElement { ElementTreeControl = control }; }
+        public RadElementTree(Control control, Func<Point, RadElement> hitTest)
+        {
+            Control = control; this.hitTest = hitTest;
+            RootElement = new RadElement { ElementTreeControl = control, ControlBounds = control == null ? Rectangle.Empty : control.Bounds };
+        }
         public RadElement GetElementAtPoint(Point p) { return hitTest != null ? hitTest(p) : null; }
     }
 
@@ -105,6 +117,8 @@ namespace Telerik.WinControls
         public RadElement RootElement { get { return ElementTree.RootElement; } }
         public bool EnableAnalytics { get; set; }
         public bool IsInitializing { get { return initCount > 0; } }
+        /// <summary>The element at an index below the root; index 0 is the control's main element.</summary>
+        public virtual RadElement GetChildAt(int index) { return index == 0 ? RootElement : null; }
         protected virtual RadElement HitTest(Point p) { return null; }
         public event EventHandler Initialized;
         public virtual void BeginInit() { initCount++; }

@@ -1,11 +1,22 @@
 // Part of a working replacement for Telerik's WinForms controls: the visual elements a grid hands to its formatting events.
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
 namespace Telerik.WinControls.UI
 {
     public enum GridUINotifyAction { Reset, DataChanged, StateChanged, RowHeightChanged, ColumnWidthChanged, Expanded, Collapsed, ViewChanged }
+
+    public class RadItem : VisualElement
+    {
+        public static readonly RadProperty TextProperty = new RadProperty("Text");
+        public virtual string Text { get { return Get<string>(TextProperty, ""); } set { string old = Text; Set(TextProperty, value); if (old != value) { var t = TextChanged; if (t != null) t(this, EventArgs.Empty); } } }
+        public event EventHandler Click, TextChanged;
+        public void PerformClick() { OnClick(EventArgs.Empty); }
+        protected virtual void OnClick(EventArgs e) { var h = Click; if (h != null) h(this, e); }
+    }
+    public class RadButtonElement : RadItem { }
 
     /// <summary>An element that can fill its background, wrap text and show an image.</summary>
     public class LightVisualElement : RadItem
@@ -32,6 +43,22 @@ namespace Telerik.WinControls.UI
         public bool DrawBorder { get { return Get(DrawBorderProperty, false); } set { Set(DrawBorderProperty, value); } }
         public Color BorderColor { get { return Get(BorderColorProperty, Color.Empty); } set { Set(BorderColorProperty, value); } }
         public Color BackColor2 { get; set; }
+        public BorderBoxStyle BorderBoxStyle { get; set; }
+        public GradientStyles BorderGradientStyle { get; set; }
+        public float BorderWidth { get; set; } = 1;
+        public float BorderTopWidth { get; set; } = 1;
+        public float BorderBottomWidth { get; set; } = 1;
+        public float BorderLeftWidth { get; set; } = 1;
+        public float BorderRightWidth { get; set; } = 1;
+        public Color BorderTopColor { get; set; }
+        public Color BorderBottomColor { get; set; }
+        public Color BorderLeftColor { get; set; }
+        public Color BorderRightColor { get; set; }
+        public Color BorderTopShadowColor { get; set; }
+        public Color BorderBottomShadowColor { get; set; }
+        public Color BorderLeftShadowColor { get; set; }
+        public Color BorderRightShadowColor { get; set; }
+        public ElementShape Shape { get; set; }
         public Size MinSize { get; set; }
         public Padding Padding { get; set; }
         public string ToolTipText { get; set; }
@@ -87,26 +114,133 @@ namespace Telerik.WinControls.UI
         public GridViewRowInfo RowInfo { get; private set; }
         public bool IsCurrent { get { return GridControl != null && GridControl.CurrentRow == RowInfo; } }
         public bool IsSelected { get { return RowInfo != null && RowInfo.IsSelected; } }
+        public GridTableElement TableElement { get { return GridControl == null ? null : GridControl.TableElement; } }
     }
 
+    public enum GridExpandAnimationType { None, Fade, Slide, ExpandAndCollapse }
+
+    public class ColumnWidthChangedEventArgs : EventArgs
+    {
+        public ColumnWidthChangedEventArgs(GridViewColumn column) { Column = column; }
+        public GridViewColumn Column { get; private set; }
+        public int ColumnIndex { get { return Column.Index; } }
+    }
+    public delegate void ColumnWidthChangedEventHandler(object sender, ColumnWidthChangedEventArgs e);
+
+    /// <summary>A view of rows, as made by a view definition.</summary>
+    public interface IRowView { }
+
+    /// <summary>Makes the table view of a grid.</summary>
+    public class TableViewDefinition
+    {
+        public virtual IRowView CreateViewUIElement(GridViewInfo viewInfo)
+        {
+            var grid = viewInfo == null || viewInfo.ViewTemplate == null ? null : viewInfo.ViewTemplate.Owner;
+            return grid == null ? null : grid.TableElement;
+        }
+    }
+
+    /// <summary>Where a column's cells start from the row start.</summary>
+    public class TableViewCellArrangeInfo
+    {
+        internal TableViewCellArrangeInfo(GridViewColumn column, float offsetX) { Column = column; OffsetX = offsetX; }
+        public GridViewColumn Column { get; private set; }
+        public float OffsetX { get; private set; }
+    }
+
+    public class TableViewLayoutImpl
+    {
+        readonly TableViewRowLayout owner;
+        internal TableViewLayoutImpl(TableViewRowLayout owner) { this.owner = owner; }
+        /// <summary>Null when the column is not shown.</summary>
+        public TableViewCellArrangeInfo GetArrangeInfo(GridViewColumn column)
+        {
+            var g = owner.Grid;
+            if (g == null || column == null) return null;
+            float x = g.OffsetOf(column);
+            return x < 0 ? null : new TableViewCellArrangeInfo(column, x);
+        }
+    }
+
+    /// <summary>Places the cells of a row side by side in column order.</summary>
     public class TableViewRowLayout
     {
-        readonly RadGridView grid;
-        internal TableViewRowLayout(RadGridView grid) { this.grid = grid; }
-        public System.Collections.Generic.IList<GridViewColumn> ScrollableColumns
+        internal RadGridView Grid;
+        public TableViewRowLayout() { LayoutImpl = new TableViewLayoutImpl(this); }
+        internal void Attach(RadGridView grid) { Grid = grid; }
+        protected TableViewLayoutImpl LayoutImpl { get; private set; }
+        internal TableViewLayoutImpl Layout { get { return LayoutImpl; } }
+        public IList<GridViewColumn> ScrollableColumns
         {
-            get { var l = new System.Collections.Generic.List<GridViewColumn>(); foreach (var c in grid.Columns) if (c.IsVisible) l.Add(c); return l; }
+            get { var l = new List<GridViewColumn>(); if (Grid != null) foreach (var c in Grid.Columns) if (c.IsVisible && !c.IsPinned) l.Add(c); return l; }
+        }
+        public virtual RectangleF ArrangeCell(RectangleF clientRect, GridCellElement cell)
+        {
+            var info = LayoutImpl.GetArrangeInfo(cell.ColumnInfo);
+            var col = cell.ColumnInfo;
+            return info == null ? RectangleF.Empty : new RectangleF(clientRect.X + info.OffsetX, clientRect.Y, col.Width, clientRect.Height);
         }
     }
     public class GridTableBodyElement : LightVisualElement
     {
-        internal GridTableBodyElement(RadGridView grid) { RowLayout = new TableViewRowLayout(grid); }
-        public TableViewRowLayout RowLayout { get; private set; }
+        readonly RadGridView grid;
+        TableViewRowLayout layout;
+        internal GridTableBodyElement(RadGridView grid) { this.grid = grid; }
+        public TableViewRowLayout RowLayout
+        {
+            get { if (layout == null) { layout = new TableViewRowLayout(); layout.Attach(grid); } return layout; }
+            set { layout = value; if (value != null) value.Attach(grid); grid.View.Invalidate(); }
+        }
+    }
+
+    /// <summary>Moves the current row or column of a grid.</summary>
+    public class GridNavigator
+    {
+        readonly RadGridView grid;
+        internal GridNavigator(RadGridView grid) { this.grid = grid; }
+        List<GridViewRowInfo> Rows { get { return grid.MasterTemplate.Flatten(); } }
+        List<GridViewDataColumn> Columns { get { var l = new List<GridViewDataColumn>(); foreach (var c in grid.Columns) if (c.IsVisible) l.Add(c); return l; } }
+        public bool SelectNextRow(int step) { return MoveRow(step); }
+        public bool SelectPreviousRow(int step) { return MoveRow(-step); }
+        public bool SelectFirstRow() { var r = Rows; return r.Count > 0 && Select(r[0]); }
+        public bool SelectLastRow() { var r = Rows; return r.Count > 0 && Select(r[r.Count - 1]); }
+        public bool SelectNextColumn() { return MoveColumn(1); }
+        public bool SelectPreviousColumn() { return MoveColumn(-1); }
+        public bool SelectFirstColumn() { var c = Columns; if (c.Count == 0) return false; grid.CurrentColumn = c[0]; return true; }
+        public bool SelectLastColumn() { var c = Columns; if (c.Count == 0) return false; grid.CurrentColumn = c[c.Count - 1]; return true; }
+        bool Select(GridViewRowInfo r) { grid.CurrentRow = r; return grid.CurrentRow == r; }
+        bool MoveRow(int step)
+        {
+            var rows = Rows;
+            int i = grid.CurrentRow == null ? -1 : rows.IndexOf(grid.CurrentRow);
+            int j = Math.Max(0, Math.Min(rows.Count - 1, i + step));
+            return rows.Count > 0 && j != i && Select(rows[j]);
+        }
+        bool MoveColumn(int step)
+        {
+            var cols = Columns;
+            int i = grid.CurrentColumn == null ? -1 : cols.IndexOf(grid.CurrentColumn);
+            int j = i + step;
+            if (j < 0 || j >= cols.Count) return false;
+            grid.CurrentColumn = cols[j];
+            return true;
+        }
     }
 
     /// <summary>The table area of a grid: row and header heights, row colours and scrolling.</summary>
-    public class GridTableElement : LightVisualElement
+    public class GridTableElement : LightVisualElement, IRowView
     {
+        /// <summary>The rows on screen now.</summary>
+        public IEnumerable<GridRowElement> VisualRows
+        {
+            get
+            {
+                var l = new List<GridRowElement>();
+                var rows = grid.MasterTemplate.Flatten();
+                for (int i = 0; i < grid.View.RowCount && i < rows.Count; i++) if (grid.View.Rows[i].Displayed) l.Add(new GridRowElement(grid, rows[i]));
+                return l;
+            }
+        }
         readonly RadGridView grid;
         internal GridTableElement(RadGridView grid) { this.grid = grid; ElementTreeControl = grid; ViewElement = new GridTableBodyElement(grid); }
         public GridTableBodyElement ViewElement { get; private set; }
@@ -138,7 +272,11 @@ namespace Telerik.WinControls.UI
     }
     public class RadTextBoxEditor : BaseGridEditor { internal RadTextBoxEditor(Control c) : base(c, new RadTextBoxEditorElement(c)) { } }
     public class GridSpinEditor : BaseGridEditor { internal GridSpinEditor(Control c) : base(c, new GridSpinEditorElement(c)) { } }
-    public class RadMaskedEditBoxEditor : BaseGridEditor { internal RadMaskedEditBoxEditor(Control c) : base(c, new RadTextBoxEditorElement(c)) { } }
+    public class RadMaskedEditBoxEditor : BaseGridEditor
+    {
+        internal RadMaskedEditBoxEditor(Control c) : base(c, new RadTextBoxEditorElement(c)) { }
+        public RadTextBoxEditorElement MaskTextBox { get { return (RadTextBoxEditorElement)EditorElement; } }
+    }
     public class RadDateTimeEditor : BaseGridEditor { internal RadDateTimeEditor(Control c) : base(c, new RadTextBoxEditorElement(c)) { } }
 
     /// <summary>The text box inside a cell editor.</summary>
@@ -157,6 +295,10 @@ namespace Telerik.WinControls.UI
         internal GridSpinEditorElement(Control c) : base(c) { }
         public int DecimalPlaces { get; set; }
         public bool ThousandsSeparator { get; set; }
+        public TextBox TextBoxControl { get { return Control as TextBox; } }
+        public bool ShowUpDownButtons { get; set; }
+        public bool InterceptArrowKeys { get; set; }
+        public bool EnableMouseWheel { get; set; }
         public decimal MinValue { get; set; } = decimal.MinValue;
         public decimal MaxValue { get; set; } = decimal.MaxValue;
         public decimal Value

@@ -41,6 +41,7 @@ namespace Telerik.WinControls.UI
         public string HeaderText { get { return header ?? name; } set { header = value; Changed("HeaderText"); } }
         public string FieldName { get { return fieldName ?? ""; } set { fieldName = value; Changed("FieldName"); } }
         public int Width { get { return width; } set { width = value; Changed("Width"); } }
+        internal void SetWidthSilently(int w) { width = w; }
         public int MinWidth { get; set; }
         public int MaxWidth { get; set; }
         public bool IsVisible { get { return visible; } set { visible = value; Changed("IsVisible"); } }
@@ -62,8 +63,17 @@ namespace Telerik.WinControls.UI
         public BestFitColumnMode AutoSizeMode { get; set; }
         public GridViewTemplate OwnerTemplate { get { return template; } }
         public int Index { get { return template == null ? -1 : template.Columns.IndexOf(this as GridViewDataColumn); } }
+        internal RadSortOrder pendingSort;
+        /// <summary>Sorting a column replaces the template's sort with this column alone.</summary>
         public RadSortOrder SortOrder
         {
+            set
+            {
+                pendingSort = value;
+                if (template == null) return;
+                template.SortDescriptors.Remove(Name);
+                if (value != RadSortOrder.None) template.SortDescriptors.Add(Name, value == RadSortOrder.Ascending ? ListSortDirection.Ascending : ListSortDirection.Descending);
+            }
             get
             {
                 if (template == null) return RadSortOrder.None;
@@ -100,6 +110,8 @@ namespace Telerik.WinControls.UI
         public bool EnableExpressionEditor { get; set; }
         public string Expression { get; set; }
         public bool DisableHTMLRendering { get; set; } = true;
+        public string DataEditFormatString { get; set; }
+        public ConditionalFormattingObjectCollection ConditionalFormattingObjectList { get; } = new ConditionalFormattingObjectCollection();
 
         /// <summary>Turns an edited text into a value of DataType; throws FormatException when it can't.</summary>
         public virtual object ParseValue(object value)
@@ -145,6 +157,7 @@ namespace Telerik.WinControls.UI
         public int MaxLength { get; set; }
         public CharacterCasing CharacterCasing { get; set; }
         public bool AcceptsReturn { get; set; }
+        public bool AutoEllipsis { get; set; }
         public bool Multiline { get; set; }
     }
 
@@ -289,7 +302,12 @@ namespace Telerik.WinControls.UI
         public GridViewDataColumn GetColumnByFieldName(string fieldName) { return this.FirstOrDefault(c => string.Equals(c.FieldName, fieldName, StringComparison.OrdinalIgnoreCase)); }
         public void BeginUpdate() { owner.BeginUpdate(); }
         public void EndUpdate() { owner.EndUpdate(); }
-        protected override void InsertItem(int index, GridViewDataColumn item) { item.template = owner; base.InsertItem(index, item); }
+        protected override void InsertItem(int index, GridViewDataColumn item)
+        {
+            item.template = owner;
+            base.InsertItem(index, item);
+            if (item.pendingSort != RadSortOrder.None && !owner.SortDescriptors.Contains(item.Name)) item.SortOrder = item.pendingSort;
+        }
         protected override void RemoveItem(int index) { this[index].template = null; base.RemoveItem(index); }
         protected override void ClearItems() { foreach (var c in this) c.template = null; base.ClearItems(); }
         protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e) { base.OnCollectionChanged(e); owner.OnStructureChanged(); }
@@ -327,6 +345,7 @@ namespace Telerik.WinControls.UI
         public Font Font { get; set; }
         public bool CustomizeFill { get; set; }
         public bool DrawFill { get; set; }
+        public void Reset() { ForeColor = BackColor = Color.Empty; Font = null; CustomizeFill = DrawFill = false; }
     }
 
     public class GridViewCellInfoCollection : IEnumerable<GridViewCellInfo>
@@ -391,8 +410,11 @@ namespace Telerik.WinControls.UI
             get { var g = Grid; return g != null && g.CurrentRow == this; }
             set { var g = Grid; if (value && g != null) g.CurrentRow = this; }
         }
-        public bool IsExpanded { get; set; }
-        public GridViewRowInfo Parent { get { return null; } }
+        public virtual bool IsExpanded { get; set; }
+        public virtual GridViewRowInfo Parent { get { return parent; } }
+        internal GridViewRowInfo parent;
+        public virtual IList<GridViewRowInfo> ChildRows { get { return new GridViewRowInfo[0]; } }
+        public virtual bool HasChildRows() { return ChildRows.Count > 0; }
         public bool IsAttached { get { return template != null; } }
 
         internal GridViewCellInfo Cell(GridViewColumn c)
@@ -462,11 +484,25 @@ namespace Telerik.WinControls.UI
     {
         public GridViewNewRowInfo(GridViewInfo viewInfo) : base(viewInfo) { }
     }
+    /// <summary>The rows that share a group key.</summary>
+    public class DataGroup
+    {
+        internal DataGroup(object key, string header) { Key = key; Header = header; }
+        public object Key { get; private set; }
+        public string Header { get; private set; }
+    }
+
+    /// <summary>A group header row; its child rows follow it in the view while it is expanded.</summary>
     public class GridViewGroupRowInfo : GridViewRowInfo
     {
-        public GridViewGroupRowInfo(GridViewInfo viewInfo) : base(viewInfo) { }
+        readonly List<GridViewRowInfo> children = new List<GridViewRowInfo>();
+        public GridViewGroupRowInfo(GridViewInfo viewInfo) : base(viewInfo) { base.IsExpanded = true; }
         public string HeaderText { get; set; }
-        public List<GridViewRowInfo> ChildRows { get; } = new List<GridViewRowInfo>();
+        internal string AutoHeader;
+        public DataGroup Group { get; internal set; }
+        internal List<GridViewRowInfo> Children { get { return children; } }
+        public override IList<GridViewRowInfo> ChildRows { get { return children.AsReadOnly(); } }
+        public override bool IsExpanded { get { return base.IsExpanded; } set { base.IsExpanded = value; if (template != null) template.OnDataViewChanged(); } }
     }
     public class GridViewTableHeaderRowInfo : GridViewRowInfo
     {
@@ -565,6 +601,7 @@ namespace Telerik.WinControls.UI
         public string Name { get; set; }
         public string FormatString { get; set; }
         public GridAggregateFunction Aggregate { get; set; }
+        public object GetSummaryValue(GridViewTemplate template) { return Compute(template, template.DataRowsShown()); }
         public string AggregateExpression { get; set; }
 
         /// <summary>Folds the aggregate over the rows' values in the column named Name.</summary>
@@ -610,4 +647,55 @@ namespace Telerik.WinControls.UI
     }
 
     public class GridViewTemplateCollection : NotifyCollection<GridViewTemplate> { }
+
+    public enum ConditionTypes { None, Equal, NotEqual, StartsWith, EndsWith, Contains, DoesNotContain, Greater, GreaterOrEqual, Less, LessOrEqual, Between, NotBetween }
+
+    /// <summary>Colours a cell, or its whole row, when the cell's value meets a condition.</summary>
+    public class ConditionalFormattingObject
+    {
+        public ConditionalFormattingObject() { Enabled = true; }
+        public ConditionalFormattingObject(string name, ConditionTypes type, string tvalue1, string tvalue2, bool applyToRow)
+        { Name = name; ConditionType = type; TValue1 = tvalue1; TValue2 = tvalue2; ApplyToRow = applyToRow; Enabled = true; }
+        public string Name { get; set; }
+        public ConditionTypes ConditionType { get; set; }
+        public string TValue1 { get; set; }
+        public string TValue2 { get; set; }
+        public bool ApplyToRow { get; set; }
+        public bool ApplyOnSelectedRows { get; set; } = true;
+        public bool Enabled { get; set; }
+        public Color CellBackColor { get; set; }
+        public Color CellForeColor { get; set; }
+        public Color RowBackColor { get; set; }
+        public Color RowForeColor { get; set; }
+        public Font CellFont { get; set; }
+        public Font RowFont { get; set; }
+        public ContentAlignment TextAlignment { get; set; }
+
+        /// <summary>True when the value meets the condition; texts are compared as numbers where both read as numbers.</summary>
+        public bool Evaluate(object value)
+        {
+            string text = value == null || value is DBNull ? "" : Convert.ToString(value, CultureInfo.CurrentCulture);
+            string a = TValue1 ?? "", b = TValue2 ?? "";
+            Func<string, int> cmp = t => FilterDescriptor.Compare(Number(text) ?? (object)text, Number(t) ?? (object)t);
+            switch (ConditionType)
+            {
+                case ConditionTypes.Equal: return string.Equals(text, a, StringComparison.OrdinalIgnoreCase) || cmp(a) == 0;
+                case ConditionTypes.NotEqual: return !string.Equals(text, a, StringComparison.OrdinalIgnoreCase) && cmp(a) != 0;
+                case ConditionTypes.StartsWith: return text.StartsWith(a, StringComparison.CurrentCultureIgnoreCase);
+                case ConditionTypes.EndsWith: return text.EndsWith(a, StringComparison.CurrentCultureIgnoreCase);
+                case ConditionTypes.Contains: return text.IndexOf(a, StringComparison.CurrentCultureIgnoreCase) >= 0;
+                case ConditionTypes.DoesNotContain: return text.IndexOf(a, StringComparison.CurrentCultureIgnoreCase) < 0;
+                case ConditionTypes.Greater: return cmp(a) > 0;
+                case ConditionTypes.GreaterOrEqual: return cmp(a) >= 0;
+                case ConditionTypes.Less: return cmp(a) < 0;
+                case ConditionTypes.LessOrEqual: return cmp(a) <= 0;
+                case ConditionTypes.Between: return cmp(a) >= 0 && cmp(b) <= 0;
+                case ConditionTypes.NotBetween: return cmp(a) < 0 || cmp(b) > 0;
+            }
+            return false;
+        }
+        static decimal? Number(string s) { decimal d; return decimal.TryParse(s, NumberStyles.Any, CultureInfo.CurrentCulture, out d) ? d : (decimal?)null; }
+        public override string ToString() { return Name; }
+    }
+    public class ConditionalFormattingObjectCollection : Collection<ConditionalFormattingObject> { }
 }

@@ -12,6 +12,8 @@ namespace Telerik.WinControls.UI
     public enum SystemRowPosition { Top, Bottom }
 
     /// <summary>Holds the columns and rows of a grid, binds to a data source, and works out the visible (filtered, sorted) rows.</summary>
+    public class MasterGridViewTemplate : GridViewTemplate { }
+
     public class GridViewTemplate : Component, ISupportInitialize
     {
         readonly GridViewColumnCollection columns;
@@ -36,7 +38,7 @@ namespace Telerik.WinControls.UI
             summaryTop = new GridViewSummaryRowItemCollection(this);
             sorts.CollectionChanged += (s, e) => OnDataViewChanged();
             filters.CollectionChanged += (s, e) => { OnDataViewChanged(); if (Owner != null) Owner.RaiseFilterChanged(e); };
-            groups.CollectionChanged += (s, e) => OnDataViewChanged();
+            groups.CollectionChanged += (s, e) => { OnDataViewChanged(); if (Owner != null) Owner.RaiseGroupByChanged(); };
         }
 
         public GridViewColumnCollection Columns { get { return columns; } }
@@ -136,12 +138,63 @@ namespace Telerik.WinControls.UI
             if (Owner != null) Owner.RaiseRowsChanged(action, row, newIndex, oldIndex);
         }
 
-        /// <summary>Visible rows: filter descriptors (by column name), then custom filtering, then sort and group order.</summary>
+        /// <summary>The data rows shown, in order, with grouped rows taken out of their groups.</summary>
+        internal List<GridViewRowInfo> DataRowsShown()
+        {
+            var l = new List<GridViewRowInfo>();
+            foreach (var r in ChildRows) { var g = r as GridViewGroupRowInfo; if (g != null) l.AddRange(g.Children); else l.Add(r); }
+            return l;
+        }
+
+        /// <summary>The rows as the view lists them: each group row, then its rows while it is expanded.</summary>
+        internal List<GridViewRowInfo> Flatten()
+        {
+            var l = new List<GridViewRowInfo>();
+            foreach (var r in ChildRows) { l.Add(r); var g = r as GridViewGroupRowInfo; if (g != null && g.IsExpanded) l.AddRange(g.Children); }
+            return l;
+        }
+
+        readonly Dictionary<string, GridViewGroupRowInfo> groupRows = new Dictionary<string, GridViewGroupRowInfo>();
+
+        /// <summary>Visible rows: filter descriptors (by column name), then custom filtering, then sort and group order; grouped rows sit under group rows.</summary>
         List<GridViewRowInfo> ComputeView()
+        {
+            var list = ComputeDataView();
+            var names = groups.SelectMany(g => g.GroupNames).Where(n => !string.IsNullOrEmpty(n.PropertyName)).ToList();
+            if (names.Count == 0) return list;
+            var result = new List<GridViewRowInfo>();
+            GridViewGroupRowInfo current = null;
+            string currentKey = null;
+            foreach (var r in list)
+            {
+                object[] key = names.Select(n => ValueOf(r, n.PropertyName)).ToArray();
+                string k = string.Join("\u0001", key.Select(o => Convert.ToString(o)));
+                if (current == null || k != currentKey)
+                {
+                    GridViewGroupRowInfo g;
+                    if (!groupRows.TryGetValue(k, out g)) groupRows[k] = g = new GridViewGroupRowInfo(ViewInfo);
+                    g.template = this;
+                    g.Children.Clear();
+                    object groupKey = key.Length == 1 ? key[0] : key;
+                    string header = string.Join(", ", names.Select((n, i) => (columns.Find(n.PropertyName) != null ? columns.Find(n.PropertyName).HeaderText : n.PropertyName) + ": " + Convert.ToString(key[i])));
+                    g.Group = new DataGroup(groupKey, header);
+                    if (g.HeaderText == null || g.HeaderText == g.AutoHeader) g.HeaderText = header;
+                    g.AutoHeader = header;
+                    result.Add(g);
+                    current = g; currentKey = k;
+                }
+                r.parent = current;
+                current.Children.Add(r);
+            }
+            return result;
+        }
+
+        List<GridViewRowInfo> ComputeDataView()
         {
             var list = new List<GridViewRowInfo>();
             foreach (var r in rows)
             {
+                r.parent = null;
                 if (!r.IsVisible) continue;
                 bool pass = filters.Count == 0 || filters.Evaluate(name => ValueOf(r, name));
                 if (EnableCustomFiltering && Owner != null)

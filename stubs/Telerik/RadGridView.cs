@@ -26,7 +26,10 @@ namespace Telerik.WinControls.UI
     public class RadGridView : RadControl
     {
         internal readonly GridDataView View;
-        readonly GridViewTemplate master;
+        readonly MasterGridViewTemplate master;
+        List<GridViewRowInfo> shownData = new List<GridViewRowInfo>();
+        TableViewDefinition viewDefinition;
+        GridNavigator navigator;
         readonly GridTableElement tableElement;
         List<GridViewRowInfo> shown = new List<GridViewRowInfo>();
         GridViewNewRowInfo newRow;
@@ -39,7 +42,7 @@ namespace Telerik.WinControls.UI
 
         public RadGridView()
         {
-            master = new GridViewTemplate { Owner = this };
+            master = new MasterGridViewTemplate { Owner = this };
             View = new GridDataView
             {
                 Dock = DockStyle.Fill, VirtualMode = true, AllowUserToAddRows = false, AllowUserToDeleteRows = false,
@@ -54,7 +57,33 @@ namespace Telerik.WinControls.UI
         }
 
         // ---------------- template passthrough ----------------
-        [Browsable(false)] public GridViewTemplate MasterTemplate { get { return master; } }
+        [Browsable(false)] public MasterGridViewTemplate MasterTemplate { get { return master; } }
+        [Browsable(false)] public GridViewInfo MasterView { get { return master.ViewInfo; } }
+        [Browsable(false)] public GridTableElement CurrentView { get { return tableElement; } }
+        [Browsable(false)] public GridNavigator GridNavigator { get { return navigator ?? (navigator = new GridNavigator(this)); } }
+        [Browsable(false)] public int RowCount { get { return master.Rows.Count; } }
+        [Browsable(false)] public int ColumnCount { get { return master.Columns.Count; } }
+        public bool AutoGenerateHierarchy { get; set; }
+        public bool EnableFastScrolling { get; set; }
+        public bool AllowShowFocusCues { get; set; }
+        public bool EnableCustomSorting { get { return master.EnableCustomSorting; } set { master.EnableCustomSorting = value; } }
+        public GridExpandAnimationType GroupExpandAnimationType { get; set; }
+        /// <summary>A view definition whose row layout may place cells differently (merged rows).</summary>
+        public TableViewDefinition ViewDefinition
+        {
+            get { return viewDefinition ?? (viewDefinition = new TableViewDefinition()); }
+            set { viewDefinition = value; if (value != null) value.CreateViewUIElement(master.ViewInfo); View.Invalidate(); }
+        }
+
+        /// <summary>Folds "Sum(col)", "Count(col)", "Avg(col)", "Min(col)" or "Max(col)" over the given rows.</summary>
+        public object Evaluate(string expression, IEnumerable<GridViewRowInfo> rows)
+        {
+            var m = System.Text.RegularExpressions.Regex.Match(expression ?? "", @"^\s*(\w+)\s*\(\s*\[?([^\]\)]+?)\]?\s*\)\s*$");
+            if (!m.Success) throw new ArgumentException("Unsupported expression: " + expression);
+            GridAggregateFunction f;
+            if (!Enum.TryParse(m.Groups[1].Value, true, out f)) f = m.Groups[1].Value.Equals("Average", StringComparison.OrdinalIgnoreCase) ? GridAggregateFunction.Avg : GridAggregateFunction.None;
+            return new GridViewSummaryItem(m.Groups[2].Value.Trim(), null, f).Compute(master, rows.ToList());
+        }
         [Browsable(false)] public GridViewColumnCollection Columns { get { return master.Columns; } }
         [Browsable(false)] public GridViewRowCollection Rows { get { return master.Rows; } }
         [Browsable(false)] public GridViewChildRowCollection ChildRows { get { return master.ChildRows; } }
@@ -227,6 +256,10 @@ namespace Telerik.WinControls.UI
         public event GridViewDataErrorEventHandler DataError;
         public event ContextMenuOpeningEventHandler ContextMenuOpening;
         public event EventHandler SelectionChanged;
+        public event GridViewCellEventHandler CellEditorInitialized;
+        public event ColumnWidthChangedEventHandler ColumnWidthChanged;
+        public event GridViewCollectionChangedEventHandler ViewColumnsChanged;
+        public event GridViewCollectionChangedEventHandler GroupByChanged;
 
         protected virtual void OnCellClick(object sender, GridViewCellEventArgs e) { var h = CellClick; if (h != null) h(this, e); }
         protected virtual void OnCellDoubleClick(object sender, GridViewCellEventArgs e) { var h = CellDoubleClick; if (h != null) h(this, e); }
@@ -263,6 +296,7 @@ namespace Telerik.WinControls.UI
         internal void RaiseCreateRow(GridViewRowInfo row) { OnCreateRow(this, new GridViewCreateRowEventArgs(row)); }
         internal void RaiseUserAddedRow(GridViewRowInfo row) { OnUserAddedRow(this, new GridViewRowEventArgs(row)); }
         internal void RaiseDataBindingComplete() { OnDataBindingComplete(this, new GridViewBindingCompleteEventArgs(ListChangedType.Reset)); }
+        internal void RaiseGroupByChanged() { var h = GroupByChanged; if (h != null) h(this, new GridViewCollectionChangedEventArgs(master, NotifyCollectionChangedAction.Reset, null, null, -1, -1)); }
         internal void RaiseFilterChanged(NotifyCollectionChangedEventArgs e)
         {
             var h = FilterChanged; if (h != null) h(this, new GridViewCollectionChangedEventArgs(master, e.Action, e.NewItems, e.OldItems, e.NewStartingIndex, e.OldStartingIndex));
@@ -348,7 +382,8 @@ namespace Telerik.WinControls.UI
                 if (columnsDirty) BuildColumns();
                 columnsDirty = false;
                 UpdateColumnLook();
-                shown = master.ChildRows.ToList();
+                shown = master.Flatten();
+                shownData = master.DataRowsShown();
                 showNewRow = master.AllowAddNewRow && master.AllowEditRow && !master.ReadOnly;
                 summaryCount = master.SummaryRowsBottom.Count;
                 View.RowHeadersVisible = master.ShowRowHeaderColumn;
@@ -377,6 +412,8 @@ namespace Telerik.WinControls.UI
 
         void BuildColumns()
         {
+            var vh = ViewColumnsChanged;
+            if (vh != null) BeginInvoke((MethodInvoker)(() => vh(this, new GridViewCollectionChangedEventArgs(master, NotifyCollectionChangedAction.Reset, null, null, -1, -1))));
             View.Columns.Clear();
             foreach (var c in master.Columns)
             {
@@ -465,6 +502,66 @@ namespace Telerik.WinControls.UI
             try { if (!View.Rows[i].Displayed) View.FirstDisplayedScrollingRowIndex = i; } catch (InvalidOperationException) { }
         }
 
+        /// <summary>Group rows are drawn as one band with their header; rows that the row layout merges get their anchor text across the band.</summary>
+        void PaintRow(DataGridViewRowPostPaintEventArgs e)
+        {
+            var row = RowAt(e.RowIndex);
+            if (row == null) return;
+            var g = row as GridViewGroupRowInfo;
+            int head = View.RowHeadersVisible ? View.RowHeadersWidth : 0;
+            bool rtl = View.RightToLeft == RightToLeft.Yes;
+            var band = new Rectangle(rtl ? e.RowBounds.X : e.RowBounds.X + head, e.RowBounds.Y, Math.Max(0, e.RowBounds.Width - head), e.RowBounds.Height - 1);
+            if (g != null)
+            {
+                using (var b = new SolidBrush(Color.FromArgb(232, 236, 242))) e.Graphics.FillRectangle(b, band);
+                string text = (g.IsExpanded ? "\u25BE " : "\u25B8 ") + g.HeaderText;
+                TextRenderer.DrawText(e.Graphics, text, new Font(View.Font, FontStyle.Bold), band, View.ForeColor,
+                    TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine | (rtl ? TextFormatFlags.Right | TextFormatFlags.RightToLeft : TextFormatFlags.Left));
+                return;
+            }
+            var layout = tableElement.ViewElement.RowLayout;
+            if (viewDefinition == null || layout.GetType() == typeof(TableViewRowLayout)) return;
+            layout.Attach(this);
+            // Lays the cells out; a merged row gives one cell a wider place and the others none.
+            var client = new RectangleF(0, 0, band.Width, band.Height);
+            GridViewDataColumn anchor = null; RectangleF anchorRect = RectangleF.Empty; bool merged = false;
+            foreach (var c in layout.ScrollableColumns.OfType<GridViewDataColumn>())
+            {
+                object v = row.GetValue(c);
+                var cell = new GridDataCellElement(this, row, c, v, c.FormatValue(v), new GridRowElement(this, row));
+                var info = layout.Layout.GetArrangeInfo(c);
+                var r = layout.ArrangeCell(client, cell);
+                if (info == null) continue;
+                if (Math.Abs(r.X - info.OffsetX) > 0.5f || Math.Abs(r.Width - c.Width) > 0.5f) merged = true;
+                if (r.Width > anchorRect.Width) { anchor = c; anchorRect = r; }
+            }
+            if (!merged || anchor == null) return;
+            var rect = new Rectangle((int)anchorRect.X - View.HorizontalScrollingOffset, band.Y, (int)anchorRect.Width, band.Height);
+            rect.X = rtl ? band.Right - rect.X - rect.Width : band.X + rect.X;
+            object value = row.GetValue(anchor);
+            var el = new GridDataCellElement(this, row, anchor, value, anchor.FormatValue(value), new GridRowElement(this, row));
+            OnCellFormatting(this, new CellFormattingEventArgs(el));
+            OnViewCellFormatting(this, new CellFormattingEventArgs(el));
+            Color back = row.IsSelected ? View.DefaultCellStyle.SelectionBackColor : (!el.BackColor.IsEmpty ? el.BackColor : View.DefaultCellStyle.BackColor);
+            Color fore = row.IsSelected ? View.DefaultCellStyle.SelectionForeColor : (!el.ForeColor.IsEmpty ? el.ForeColor : View.DefaultCellStyle.ForeColor);
+            using (var b = new SolidBrush(back)) e.Graphics.FillRectangle(b, rect);
+            TextRenderer.DrawText(e.Graphics, el.Text, el.Font ?? View.Font, rect, fore,
+                TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | (el.TextWrap ? TextFormatFlags.WordBreak : TextFormatFlags.SingleLine) | (rtl ? TextFormatFlags.Right | TextFormatFlags.RightToLeft : TextFormatFlags.Left));
+        }
+
+        /// <summary>Column offsets from the row start, in column order, with the widths shown.</summary>
+        internal float OffsetOf(GridViewColumn column)
+        {
+            float x = 0;
+            foreach (DataGridViewColumn v in View.Columns.Cast<DataGridViewColumn>().OrderBy(c => c.DisplayIndex))
+            {
+                if (!v.Visible) continue;
+                if (v.Tag == column) return x;
+                x += v.Width;
+            }
+            return -1;
+        }
+
         protected override RadElement HitTest(Point p)
         {
             var hit = View.HitTest(p.X, p.Y);
@@ -492,6 +589,8 @@ namespace Telerik.WinControls.UI
             View.CellValidating += (s, e) => { if (!syncing) Guard(() => ViewCellValidating(e)); };
             View.CellValidated += (s, e) => { if (!syncing) Guard(() => { var r = RowAt(e.RowIndex); var c = ColumnAt(e.ColumnIndex); if (r != null && c != null) OnCellValidated(this, new CellValidatedEventArgs(r, c, r.GetValue(c))); }); };
             View.RowValidating += (s, e) => { if (!syncing) Guard(() => { var r = RowAt(e.RowIndex); if (r != null && r != newRow) { var a = new RowValidatingEventArgs(r); OnRowValidating(this, a); e.Cancel = a.Cancel; } }); };
+            View.RowPostPaint += (s, e) => Guard(() => PaintRow(e));
+            View.CellClick += (s, e) => Guard(() => { var g = RowAt(e.RowIndex) as GridViewGroupRowInfo; if (g != null) g.IsExpanded = !g.IsExpanded; });
             View.CellClick += (s, e) => Guard(() => { var r = RowAt(e.RowIndex); var c = ColumnAt(e.ColumnIndex); if (r != null && c != null) OnCellClick(this, new GridViewCellEventArgs(r, c, null)); });
             View.CellDoubleClick += (s, e) => Guard(() => { var r = RowAt(e.RowIndex); var c = ColumnAt(e.ColumnIndex); if (r != null && c != null && r != newRow) OnCellDoubleClick(this, new GridViewCellEventArgs(r, c, null)); });
             View.CellContentClick += (s, e) => Guard(() => { var r = RowAt(e.RowIndex); var c = ColumnAt(e.ColumnIndex) as GridViewCommandColumn; if (r != null && c != null) RaiseCommandCellClick(r, c); });
@@ -519,7 +618,13 @@ namespace Telerik.WinControls.UI
             View.GotFocus += (s, e) => OnGotFocus(e);
             View.LostFocus += (s, e) => OnLostFocus(e);
             View.Scroll += (s, e) => OnScroll(e);
-            View.ColumnWidthChanged += (s, e) => { var c = ColumnAt(e.Column.Index); if (c != null && !syncing && master.AutoSizeColumnsMode != GridViewAutoSizeColumnsMode.Fill) { syncing = true; try { c.Width = e.Column.Width; } finally { syncing = false; } } };
+            View.ColumnWidthChanged += (s, e) =>
+            {
+                var c = ColumnAt(e.Column.Index);
+                if (c == null) return;
+                c.SetWidthSilently(e.Column.Width);
+                if (!syncing) { var h = ColumnWidthChanged; if (h != null) h(this, new ColumnWidthChangedEventArgs(c)); }
+            };
         }
 
         protected virtual void OnScroll(ScrollEventArgs e) { }
@@ -543,10 +648,10 @@ namespace Telerik.WinControls.UI
             {
                 if (col is GridViewCheckBoxColumn || col is GridViewImageColumn || col is GridViewCommandColumn) return null;
                 var item = master.SummaryRowsBottom[si].FirstOrDefault(x => string.Equals(x.Name, col.Name, StringComparison.OrdinalIgnoreCase));
-                return item == null ? null : item.Text(master, shown);
+                return item == null ? null : item.Text(master, shownData);
             }
             var row = RowAt(rowIndex);
-            if (row == null) return null;
+            if (row == null || row is GridViewGroupRowInfo) return null;
             object v = row.GetValue(col);
             if (col is GridViewCheckBoxColumn) { try { return v != null && Convert.ToBoolean(v); } catch { return false; } }
             if (col is GridViewImageColumn)
@@ -585,7 +690,7 @@ namespace Telerik.WinControls.UI
         {
             var col = ColumnAt(e.ColumnIndex);
             var row = RowAt(e.RowIndex);
-            if (col == null || row == null) return;
+            if (col == null || row == null || row is GridViewGroupRowInfo) return;
             object v = row.GetValue(col);
             bool textual = View.Columns[e.ColumnIndex] is DataGridViewTextBoxColumn;
             string text = textual ? col.FormatValue(v) : Convert.ToString(v);
@@ -599,6 +704,13 @@ namespace Telerik.WinControls.UI
             Color back = Pick(cell.IsSet(VisualElement.BackColorProperty) ? cell.BackColor : Color.Empty,
                 rowEl.IsSet(VisualElement.BackColorProperty) ? rowEl.BackColor : Color.Empty, style == null ? Color.Empty : style.BackColor);
             Font font = cell.Font ?? rowEl.Font ?? (style == null ? null : style.Font);
+            foreach (var c in master.Columns)
+                foreach (var cf in c.ConditionalFormattingObjectList)
+                {
+                    if (!cf.Enabled || (!cf.ApplyToRow && c != col) || !cf.Evaluate(row.GetValue(c))) continue;
+                    if (c == col) { if (!cf.CellBackColor.IsEmpty) back = cf.CellBackColor; if (!cf.CellForeColor.IsEmpty) fore = cf.CellForeColor; if (cf.CellFont != null) font = cf.CellFont; }
+                    if (cf.ApplyToRow) { if (!cf.RowBackColor.IsEmpty) back = cf.RowBackColor; if (!cf.RowForeColor.IsEmpty) fore = cf.RowForeColor; if (cf.RowFont != null) font = cf.RowFont; }
+                }
             if (!fore.IsEmpty) e.CellStyle.ForeColor = fore;
             if (!back.IsEmpty) { e.CellStyle.BackColor = back; }
             if (font != null) e.CellStyle.Font = font;
@@ -632,7 +744,7 @@ namespace Telerik.WinControls.UI
         void ViewBeginEdit(DataGridViewCellCancelEventArgs e)
         {
             var row = RowAt(e.RowIndex); var col = ColumnAt(e.ColumnIndex);
-            if (row == null || col == null || col.ReadOnly || !master.AllowEditRow || !row.AllowEdit || (row.IsAttached && row.Cells[col].ReadOnly)) { e.Cancel = true; return; }
+            if (row == null || col == null || row is GridViewGroupRowInfo || col.ReadOnly || !master.AllowEditRow || !row.AllowEdit || (row.IsAttached && row.Cells[col].ReadOnly)) { e.Cancel = true; return; }
             var a = new GridViewCellCancelEventArgs(row, col, null);
             OnCellBeginEdit(this, a);
             e.Cancel = a.Cancel;
