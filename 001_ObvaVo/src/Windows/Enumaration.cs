@@ -25,6 +25,8 @@ namespace ObvaVo.Windows
             ReceiveSMS = 16,
             ReceiveFax = 17,
             ReceiceEmail = 18
+            ,
+            پیامک_تحویل_کالا_به_نصاب = 19
         }
 
         public enum Text_Input_Type
@@ -34,6 +36,19 @@ namespace ObvaVo.Windows
             Number = 2,
             Date = 3,
             Time = 4,
+            // Other names the forms use. Free text:
+            All = Text, AllChar = Text, String = Text, Text_String = Text, Normal = Text, NormalText = Text,
+            General = Text, None = Text, Lable = Text, string_Size_Null_or_whitespace = Text,
+            AllPersianLetter = Text, PersianCharacterOnly = Text,
+            // whole numbers:
+            Int = Number, Intiger = Number, int_32 = Number, int_64 = Number, LongNumber = Number,
+            Numeric = Number, Numeric_Without_Decimal = Number, Continuous_Numeric = Number,
+            Only_Number = Number, Digit_Only = Number,
+            // amounts, which keep one decimal mark:
+            Money = Currency, Double = Currency, Int_and_Decimal = Currency, Numeric_With_Decimal = Currency,
+            Only_Number_With_Coma = Currency,
+            // a signed number has no filter of its own, so it is typed as free text.
+            PositivNegativeNumber = 5,
         }
 
         public enum Document_Type
@@ -43,6 +58,57 @@ namespace ObvaVo.Windows
             Ok_Mode = 2,
             View_Mode = 3,
             Delete_Mode = 4,
+            // Other modes the forms use. Their names are written into and compared with form tags,
+            // so each keeps a value of its own.
+            Edit = 5,
+            View = 6,
+            New = 7,
+            New_Doc = 8,
+            Edit_Document = 9,
+            New_Document = 10,
+            اصلاح_سند = 11,
+            Edit_Doc = 12,
+            Delete = 13,
+            delete = 14,
+            Save = 15,
+            show = 16,
+            View_Doc = 17,
+            Add_Document = 18,
+            Print = 19,
+            Ahead = 20,
+            lngInvoiceID = 21,
+            Search = 22,
+            NormalAndNotViewing = 23,
+            ViewingAndPerview = 24,
+            Invoice = 25,
+            Return = 26,
+            PreInvoice = 27,
+            VariziKala = 28,
+            BargashtForush = 29,
+            Forush = 30,
+            Order_Invoice = 31,
+            Khoroj_Invoice = 32,
+            View_Document = 33,
+            ReciveCheck = 34,
+            DayfoteEgtebary = 35,
+            EditIncomeCheck = 36,
+            EditOutgoingCheck = 37,
+            Sanim_Invoice = 38,
+            Sanim = 39,
+            Add_New = 40,
+            ReadOnly = 41,
+            پیش_نمایش_فاکتور = 42,
+            جدید = 43,
+            NewDocument = 44,
+            EditDocument = 45,
+            Vorod = 46,
+            Preview = 47,
+            viewtype = 48,
+            edittype = 49,
+            ImmediatePayment = 50,
+            DeleteDocument = 51,
+            AddDocument = 52,
+            Insert = 53,
         }
 
         public enum UserControlType
@@ -50,29 +116,58 @@ namespace ObvaVo.Windows
             Header = 0,
             Body = 1,
             Footer = 2,
+            // Other names the forms use: header and footer strips take those colours, the rest the body's.
+            Header1 = Header, ReportHeader = Header, HeaderBackColor = Header,
+            FooterPanel = Footer, FooterBackColor = Footer, FooterBody = Footer, Footer_Body = Footer,
+            Default = Body, Normal = Body, _None = Body, Myform = Body, MainForm = Body, Child = Body, DetailMaster = Body,
+            Search = Body, frmJaltelin = Body, PanelHeaderFooterBody = Body, FormSter = Body, Transparent = Body,
+            TransparentBackColor = Body, Gray_One = Body, Gray_Three = Body, Font_Color_Button = Body,
+            HeaderBody = Body, Header_Footer = Body,
         }
 
         public enum Input_Languege
         {
             Farsi = 0,
             English = 1
+            ,
+            // Other names the forms use. Persian and Arabic are typed right to left.
+            Persian = Farsi, fa_IR = Farsi, Fa_Ir = Farsi, Arabic = Farsi, EN = English,
+            // No language: the direction is left as it is.
+            None = 2, Normal = None
         }
 
         public enum FormType
         {
             DataEntry = 0,
             Report = 1,
+            Dialog = 2,
+            Form = 3,
+            Question = 4,
+            Other = 5,
+            AdvanceForm = 6,
+            Setting = 7,
+            Modal = 8,
+            AddUpdateWithHelp = 9,
+            InputForm = 10,
+            Search = 11,
+            Tasvir = 12,
+            DashBord = 13,
+            MaterialForm = 14,
+            Alert = 15,
+            Professional = 16,
+            Child = 17,
         }
 
         /// <summary>
         /// There is no zero member, so default(Recycle) is not any named value. The same holds for
-        /// enumSaveOrUpdate, Invoice_And_PayReceipt_Type and NoeGozareshe_Serial.
+        /// enumSaveOrUpdate and NoeGozareshe_Serial.
         /// </summary>
         public enum Recycle
         {
             Exist = 1,
             Edit = 2,
             Delete = 3,
+            Valid = Exist, INUSEDATA = Exist, Deleted = Delete, RECYCLEDDATA = Delete,
         }
 
         public enum enumSaveOrUpdate
@@ -99,6 +194,7 @@ namespace ObvaVo.Windows
             None = 0,
             Percent = 1,
             TomanOrRial = 2,
+            Nothing = None, Value = TomanOrRial,
         }
 
         /// <summary>
@@ -123,6 +219,66 @@ namespace ObvaVo.Windows
             CheckeBargashti = 14,
             KhorojeEnteghalAzAnbar = 15,
             VorodEnteghalBeAnbar = 16,
+
+            // Other names the forms use for the same types; the stored number stays the one above.
+            Buy = FactoreKharid, Buye = FactoreKharid, Kharid = FactoreKharid, Parchess = FactoreKharid,
+            Purchase = FactoreKharid, PURCHASE = FactoreKharid, PurchaseFactor = FactoreKharid,
+            PurchaseInvoice = FactoreKharid, InvoicePurchase = FactoreKharid, FactorForBuy = FactoreKharid,
+            enumInvoice_BUY = FactoreKharid, Form_Of_Bought_Goods = FactoreKharid, فاکتور_خرید = FactoreKharid,
+            خرید = FactoreKharid,
+            Sales = FactoreForosh, Sell = FactoreForosh, Sale = FactoreForosh, Forush = FactoreForosh,
+            Forosh = FactoreForosh, SalesInvoice = FactoreForosh, SaleInvoice = FactoreForosh,
+            InvoiceSales = FactoreForosh, InvoiceSale = FactoreForosh, FactorForSales = FactoreForosh,
+            enumInvoice_Sale = FactoreForosh, Form_Of_Saled_Goods = FactoreForosh, Normal_Invoice = FactoreForosh,
+            فاکتور_فروش = FactoreForosh, فروش = FactoreForosh,
+            Return_Buy = BargashtAzKharid, ReturnBuy = BargashtAzKharid, BuyReturn = BargashtAzKharid,
+            PurchaseReturn = BargashtAzKharid, PurchaseReturnInvoice = BargashtAzKharid,
+            ReturnPurchase = BargashtAzKharid, ReturnOfBuys = BargashtAzKharid, ReturnFromBuy = BargashtAzKharid,
+            ParchessRevert = BargashtAzKharid, BargashtKharid = BargashtAzKharid, FactorForBuyRe = BargashtAzKharid,
+            enumInvoice_Return_BuyBack = BargashtAzKharid, Form_Of_Return_By_Bought = BargashtAzKharid,
+            فاکتور_برگشت_خرید = BargashtAzKharid, فاکتور_برگشت_از_خرید = BargashtAzKharid, برگشت_خرید = BargashtAzKharid,
+            Return_Sell = BarGashtAzForosh, ReturnSell = BarGashtAzForosh, SellReturn = BarGashtAzForosh,
+            SalesReturn = BarGashtAzForosh, SalesReturnInvoice = BarGashtAzForosh, SaleReturnInvoice = BarGashtAzForosh,
+            ReturnOfSales = BarGashtAzForosh, ReturnFromSales = BarGashtAzForosh, SalesRevert = BarGashtAzForosh,
+            BargashtForush = BarGashtAzForosh, BargashtForoosh = BarGashtAzForosh, BackFromSale = BarGashtAzForosh,
+            FactorForSalesRe = BarGashtAzForosh, enumInvoice_Return_SaleBack = BarGashtAzForosh,
+            Form_Of_Return_By_Saled = BarGashtAzForosh, InvoiceBazargardan = BarGashtAzForosh,
+            فاکتور_برگشت_از_فروش = BarGashtAzForosh, برگشت_فروش = BarGashtAzForosh,
+            PreInvoice = PishFactor, Pish_Factor = PishFactor, Proforma = PishFactor, Proforma_Invoice = PishFactor,
+            FactorForBasket = PishFactor, Form_Of_Sale_preInvoice = PishFactor, enumInvoice_Temp_Sale = PishFactor,
+            پیش_فاکتور_فروش = PishFactor, فاکتور_پیش_فروش = PishFactor,
+            BuyAmani = KharideAmani, ConsignmentPurchase = KharideAmani,
+            SanadeDaryaft = Daryaft, Receipt = Daryaft, PayReceiptIn = Daryaft, InReceiptCash = Daryaft,
+            SanadePardakht = Pardakht, Payment = Pardakht, PayReceiptOut = Pardakht, PayReceiptCash = Pardakht,
+            Consignment = ForosheAmani, SellAmani = ForosheAmani, ConsignmentSales = ForosheAmani,
+            enumInvoice_Consignment_Sale = ForosheAmani, فروش_امانی = ForosheAmani,
+            AccountingDocument = SanadeHesabdari, Account = SanadeHesabdari, سند_حسابداری = SanadeHesabdari,
+            سند_عادي_حسابداری = SanadeHesabdari,
+            PecheckRaghami_to_Bank = GozashtaneCheckBeHesab,
+            Cheque_ReceivedBounced = CheckeBargashti,
+            Invoice_Repository_Exit = KhorojeEnteghalAzAnbar, Exit = KhorojeEnteghalAzAnbar, Khoroj_Invoice = KhorojeEnteghalAzAnbar,
+            Invoice_Repository_Enter = VorodEnteghalBeAnbar, Vorod_Invoice = VorodEnteghalBeAnbar,
+
+            // Types the forms use that have no number above; each takes the next free one.
+            None = 0,
+            PreInvoicePurchase = 17, enumInvoice_Temp_BUY = PreInvoicePurchase,
+            FactorForBuyOrder = 18,
+            OrderSalesInvoice = 19, سفارش = OrderSalesInvoice,
+            Estelam_To_Invoice = 20,
+            InvoiceAggregated = 21,
+            DailyCash = 22,
+            PecheckPardakhti_from_Bank = 23,
+            Asnad_Zimmat_Tahvildar_and_Hesab_Bank = 24,
+            PayFactor = 25,
+            فاکتور_تحویل_کالا = 26,
+            فروش_سریع = 27,
+            فاکتور_انبار = 28,
+            RepositoryExitForSale = 29,
+            RepositoryExitForUse = 30, فاکتور_پشتیبانی_مصرف = RepositoryExitForUse,
+            ConversionDoc = 31,
+            enumInvoice_Consignment_BuyBack = 32,
+            enumInvoice_Consignment_ReturnSaleBack = 33,
+            enumInvoice_Consignment_ReturnBuyBack = 34,
         }
 
         public enum NoeGozareshe_Serial
@@ -131,6 +287,42 @@ namespace ObvaVo.Windows
             VorodOKhorojeSerial = 2,
             VorodeSerial = 3,
             KhorojeSerial = 4,
+            Anbargardani = 5,
+            Ebtali = 6,
+        }
+
+
+        /// <summary>
+        /// Product kinds as stored in ProductTypeID; physical goods are 1.
+        /// </summary>
+        public enum ProductType
+        {
+            کالای_فیزیکی = 1,
+        }
+
+        /// <summary>
+        /// Kinds of rows in the bank table (Type); a bank account is 0.
+        /// </summary>
+        public enum ManageBatnek
+        {
+            BankAccount = 0,
+        }
+
+        /// <summary>
+        /// Account kinds (AccountType) take the number of the document type that makes them.
+        /// </summary>
+        public enum Account_Type
+        {
+            Asnad_Zemmat_Tahvildar = Invoice_And_PayReceipt_Type.Asnad_Zimmat_Tahvildar_and_Hesab_Bank,
+        }
+
+        /// <summary>
+        /// Whether a payroll row was paid or received, as the payment (9) and receipt (8) document types.
+        /// </summary>
+        public enum Payreceipt_Status
+        {
+            دریافت_شده = Invoice_And_PayReceipt_Type.Daryaft,
+            پرداخت_شده = Invoice_And_PayReceipt_Type.Pardakht,
         }
 
     }

@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using ObvaVo.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 
 namespace ObvaVo.Windows.Forms
 {

@@ -1,4 +1,4 @@
-using ObvaVo.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -16,7 +16,7 @@ namespace ObvaVo.Windows.Forms
     public class TextBox : System.Windows.Forms.TextBox
     {
         /// <summary>
-        /// Set after OnTextChanged rewrites Text, so the TextChanged raised by that rewrite returns
+        /// Set before OnTextChanged rewrites Text, so the TextChanged raised by that rewrite returns
         /// at once and is not filtered a second time.
         /// </summary>
         Boolean bolTextChange = false;
@@ -175,18 +175,20 @@ namespace ObvaVo.Windows.Forms
                     try
                     {
                         // Used only as a check. If the kept text does not parse as a decimal, the
-                        // catch leaves Text unchanged. Both paths set bolTextChange, so the next
-                        // change event is skipped.
+                        // catch leaves Text unchanged.
                         decText = decimal.Parse(strNewText);
                         // '.' is shown as '/', the decimal mark that OnKeyPress also produces.
-                        if ((strNewText.Contains(".") && _input_text_type == Text_Input_Type.Number) || (_input_text_type == Text_Input_Type.Currency)) this.Text = strNewText.Replace(".", "/"); else this.Text = strNewText.ToString();
+                        string strFiltered = ((strNewText.Contains(".") && _input_text_type == Text_Input_Type.Number) || (_input_text_type == Text_Input_Type.Currency)) ? strNewText.Replace(".", "/") : strNewText;
+                        // Only a rewrite that changes the text raises TextChanged, so only then is the next
+                        // change skipped.
+                        bolTextChange = strFiltered != this.Text;
+                        this.Text = strFiltered;
 
                     }
                     catch (Exception)
                     {
 
                     }
-                    finally { bolTextChange = true; }
             }
 
 
