@@ -58,57 +58,38 @@ namespace ObvaVo.Windows
             Ok_Mode = 2,
             View_Mode = 3,
             Delete_Mode = 4,
-            // Other modes the forms use. Their names are written into and compared with form tags,
-            // so each keeps a value of its own.
-            Edit = 5,
-            View = 6,
-            New = 7,
-            New_Doc = 8,
-            Edit_Document = 9,
-            New_Document = 10,
-            اصلاح_سند = 11,
-            Edit_Doc = 12,
-            Delete = 13,
-            delete = 14,
-            Save = 15,
-            show = 16,
-            View_Doc = 17,
-            Add_Document = 18,
-            Print = 19,
-            Ahead = 20,
-            lngInvoiceID = 21,
-            Search = 22,
-            NormalAndNotViewing = 23,
-            ViewingAndPerview = 24,
-            Invoice = 25,
-            Return = 26,
-            PreInvoice = 27,
-            VariziKala = 28,
-            BargashtForush = 29,
-            Forush = 30,
-            Order_Invoice = 31,
-            Khoroj_Invoice = 32,
-            View_Document = 33,
-            ReciveCheck = 34,
-            DayfoteEgtebary = 35,
-            EditIncomeCheck = 36,
-            EditOutgoingCheck = 37,
-            Sanim_Invoice = 38,
-            Sanim = 39,
-            Add_New = 40,
-            ReadOnly = 41,
-            پیش_نمایش_فاکتور = 42,
-            جدید = 43,
-            NewDocument = 44,
-            EditDocument = 45,
-            Vorod = 46,
-            Preview = 47,
-            viewtype = 48,
-            edittype = 49,
-            ImmediatePayment = 50,
-            DeleteDocument = 51,
-            AddDocument = 52,
-            Insert = 53,
+            // Other names the forms use for these modes. A form's tag holds the mode's name, and
+            // another form compares it with the name it knows, so the same mode is one value.
+            New = Save_Mode, New_Doc = Save_Mode, New_Document = Save_Mode, NewDocument = Save_Mode, Add_Document = Save_Mode, AddDocument = Save_Mode, Add_New = Save_Mode, Save = Save_Mode, Insert = Save_Mode, جدید = Save_Mode,
+            Edit = Edit_Mode, Edit_Doc = Edit_Mode, Edit_Document = Edit_Mode, EditDocument = Edit_Mode, edittype = Edit_Mode, edit_mode = Edit_Mode, اصلاح_سند = Edit_Mode,
+            View = View_Mode, View_Doc = View_Mode, View_Document = View_Mode, viewtype = View_Mode, show = View_Mode, ReadOnly = View_Mode,
+            Delete = Delete_Mode, delete = Delete_Mode, DeleteDocument = Delete_Mode,
+            // Other modes, each with a value of its own.
+            Print = 5,
+            Ahead = 6,
+            lngInvoiceID = 7,
+            Search = 8,
+            NormalAndNotViewing = 9,
+            ViewingAndPerview = 10,
+            Invoice = 11,
+            Return = 12,
+            PreInvoice = 13,
+            VariziKala = 14,
+            BargashtForush = 15,
+            Forush = 16,
+            Order_Invoice = 17,
+            Khoroj_Invoice = 18,
+            ReciveCheck = 19,
+            DayfoteEgtebary = 20,
+            EditIncomeCheck = 21,
+            EditOutgoingCheck = 22,
+            Sanim_Invoice = 23,
+            Sanim = 24,
+            پیش_نمایش_فاکتور = 25,
+            Vorod = 26,
+            Preview = 27,
+            ImmediatePayment = 28,
+            Document_Cantineu = 29,
         }
 
         public enum UserControlType
@@ -323,6 +304,18 @@ namespace ObvaVo.Windows
         {
             دریافت_شده = Invoice_And_PayReceipt_Type.Daryaft,
             پرداخت_شده = Invoice_And_PayReceipt_Type.Pardakht,
+        }
+
+        /// <summary>
+        /// Editions that Program.int_Program_Type holds. 3 and 4 are the editions that keep offices
+        /// as their parties; the group-ticket and transportation editions take numbers of their own.
+        /// </summary>
+        public enum ProgramType
+        {
+            Student = 3,
+            DevelopmentCompanyEitelaf = 4,
+            GroupTicket = 5,
+            Transportation = 6,
         }
 
     }
