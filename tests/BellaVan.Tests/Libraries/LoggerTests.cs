@@ -10,7 +10,7 @@ namespace BellaVan.Tests.Libraries
     public class LoggerTests
     {
         [Fact]
-        public void LoggedEventReachesTheHourlyFileOfTheListener()
+        public void TerminalEventReachesTheHourlyFileOfTheListener()
         {
             // Without LogBasePath in the settings the listener writes below its default folder,
             // a relative path here, so the test runs in a folder of its own.
@@ -22,15 +22,20 @@ namespace BellaVan.Tests.Libraries
             {
                 Logger logger = Logger.getLogger("libraries-test");
                 SimpleLogListener2 listener = new SimpleLogListener2();
+                SimpleConfiguration cfg = new SimpleConfiguration();
+                cfg.put("Folder", "pos");
+                listener.setConfiguration(cfg);
                 logger.addListener(listener);
                 for (int i = 0; i < 50 && Directory.GetFiles(dir, "*", SearchOption.AllDirectories).Length == 0; i++)
                     Thread.Sleep(100);
 
-                Logger.log(new LogEvent(new SimpleLogSource(logger, "test"), "sale", "invoice 12 saved"));
+                Logger.log(new LogEvent(new SimpleLogSource(logger, "test"), "sale", "invoice 12 saved"), "T1");
                 listener.close();
 
                 string file = Directory.GetFiles(dir, "*", SearchOption.AllDirectories).Single();
-                Assert.Contains("[sale]\tinvoice 12 saved", File.ReadAllText(file));
+                string text = File.ReadAllText(file);
+                Assert.Contains("<termid type='pos@T1' value='T1'>", text);
+                Assert.Contains("[sale]\tinvoice 12 saved", text);
                 Assert.Contains(Path.Combine("newlog", SimpleLogListener2.GetDirectoryName(DateTime.Now)), file);
             }
             finally
