@@ -20,7 +20,7 @@ namespace PersianMessageBox
         internal PictureBox PictureBox1;
         internal ImageList ImageList1;
 
-        /// <summary>1-based position of the button that has the focus when shown; 0 or a position the form lacks keeps Button1.</summary>
+        /// <summary>1-based position of the default button (focus and Enter); 0 or a position the form lacks keeps Button1.</summary>
         internal int buttonSelected;
 
         /// <summary>Sound played when shown, in ImageList1's order: 0 warning, 1 error, 2 information, 3 question; -1 none.</summary>
@@ -124,8 +124,12 @@ namespace PersianMessageBox
         protected override void OnShown(System.EventArgs e)
         {
             base.OnShown(e);
+            // The default button has the focus and answers Enter.
             if (this.buttonSelected >= 1 && this.buttonSelected <= this.buttons.Length)
+            {
+                this.AcceptButton = this.buttons[this.buttonSelected - 1];
                 this.buttons[this.buttonSelected - 1].Focus();
+            }
 
             if (this.sound == 0)
                 SystemSounds.Exclamation.Play();

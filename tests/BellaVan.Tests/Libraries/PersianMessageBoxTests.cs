@@ -31,5 +31,24 @@ namespace BellaVan.Tests.Libraries
             Assert.Equal(new[] { "بله", "خیر" }, labels);
             Assert.True(hasPicture);
         }
+
+        [Fact]
+        public void EnterAnswersWithTheChosenDefaultButton()
+        {
+            Timer timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "حذف");
+                if (box == null)
+                    return;
+                timer.Stop();
+                box.AcceptButton.PerformClick();
+            };
+            timer.Start();
+
+            DialogResult result = PersianMessageBox.MessageBox.Show("حذف شود؟", "حذف", MessageBoxButtons.YesNo, MessageBoxIcon.Information, MessageBoxDefaultButton.Button2);
+
+            Assert.Equal(DialogResult.No, result);
+        }
     }
 }
