@@ -24,8 +24,7 @@ namespace ObvaVo.Windows
             SenEmail = 11,
             ReceiveSMS = 16,
             ReceiveFax = 17,
-            ReceiceEmail = 18
-            ,
+            ReceiceEmail = 18,
             پیامک_تحویل_کالا_به_نصاب = 19
         }
 
@@ -109,8 +108,7 @@ namespace ObvaVo.Windows
         public enum Input_Languege
         {
             Farsi = 0,
-            English = 1
-            ,
+            English = 1,
             // Other names the forms use. Persian and Arabic are typed right to left.
             Persian = Farsi, fa_IR = Farsi, Fa_Ir = Farsi, Arabic = Farsi, EN = English,
             // No language: the direction is left as it is.
