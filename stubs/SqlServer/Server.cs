@@ -1,0 +1,124 @@
+// Stand-in for SQL Server: the server's databases. master.sqlite holds the catalog
+// (__standin_databases, shown as sys.databases); each database is one SQLite file beside it.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Microsoft.Data.Sqlite;
+
+namespace SqlServerStandIn
+{
+    sealed class Server
+    {
+        public readonly string DataDir;
+        public readonly bool LogEnabled;
+        public readonly object Lock = new object();
+        readonly List<Session> sessions = new List<Session>();
+        int nextSpid = 51;
+
+        public Server(string dataDir, bool log)
+        {
+            DataDir = dataDir;
+            LogEnabled = log;
+            Directory.CreateDirectory(dataDir);
+            using var c = Open(MasterPath);
+            Exec(c, @"CREATE TABLE IF NOT EXISTS __standin_databases(name NVARCHAR(128) COLLATE NOCASE PRIMARY KEY, database_id INT, create_date DATETIME,
+                service_broker_guid UNIQUEIDENTIFIER, is_read_committed_snapshot_on BIT, is_auto_close_on BIT, user_access_desc NVARCHAR(60), file_name NVARCHAR(260));
+              INSERT OR IGNORE INTO __standin_databases VALUES('master', 1, " + Translator.Now(false) + @", upper(hex(randomblob(16))), 0, 0, 'MULTI_USER', 'master.sqlite');
+              CREATE VIEW IF NOT EXISTS sys_databases AS SELECT name, database_id, create_date, service_broker_guid, is_read_committed_snapshot_on, is_auto_close_on,
+                user_access_desc, 0 AS state, 'ONLINE' AS state_desc, 100 AS compatibility_level, 'SQL_Latin1_General_CP1_CI_AS' AS collation_name,
+                'SIMPLE' AS recovery_model_desc, 0 AS is_read_only FROM __standin_databases;
+              CREATE VIEW IF NOT EXISTS sysdatabases AS SELECT name, database_id AS dbid, create_date AS crdate, file_name AS filename FROM __standin_databases;");
+        }
+
+        public string MasterPath => Path.Combine(DataDir, "master.sqlite");
+
+        public static SqliteConnection Open(string path)
+        {
+            var c = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = path, Pooling = false, DefaultTimeout = 30 }.ToString());
+            c.Open();
+            Exec(c, "PRAGMA busy_timeout=15000; PRAGMA journal_mode=WAL; PRAGMA foreign_keys=ON;");
+            return c;
+        }
+
+        public static void Exec(SqliteConnection c, string sql)
+        {
+            using var cmd = c.CreateCommand();
+            cmd.CommandText = sql;
+            cmd.ExecuteNonQuery();
+        }
+
+        public int Register(Session s) { lock (Lock) { sessions.Add(s); return nextSpid++; } }
+        public void Unregister(Session s) { lock (Lock) sessions.Remove(s); }
+        public bool InUse(string db, Session except) { lock (Lock) return sessions.Any(x => x != except && string.Equals(x.Database, db, StringComparison.OrdinalIgnoreCase)); }
+
+        /// <summary>File of a database, or null when the catalog does not list it.</summary>
+        public string FileOf(string db)
+        {
+            using var c = Open(MasterPath);
+            using var cmd = c.CreateCommand();
+            cmd.CommandText = "SELECT name, file_name FROM __standin_databases WHERE name = @n";
+            cmd.Parameters.AddWithValue("@n", db);
+            using var r = cmd.ExecuteReader();
+            return r.Read() ? Path.Combine(DataDir, r.GetString(1)) : null;
+        }
+
+        public string CanonicalName(string db)
+        {
+            using var c = Open(MasterPath);
+            using var cmd = c.CreateCommand();
+            cmd.CommandText = "SELECT name FROM __standin_databases WHERE name = @n";
+            cmd.Parameters.AddWithValue("@n", db);
+            return cmd.ExecuteScalar() as string ?? db;
+        }
+
+        public void CreateDatabase(string name)
+        {
+            lock (Lock)
+            {
+                if (FileOf(name) != null) throw new SqlError(1801, "Database '" + name + "' already exists. Choose a different database name.");
+                if (name.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0 || name.Length == 0 || name.Length > 128)
+                    throw new SqlError(102, "Incorrect syntax near '" + name + "'.");
+                string file = name.ToLowerInvariant() + ".sqlite";
+                for (int i = 2; File.Exists(Path.Combine(DataDir, file)); i++) file = name.ToLowerInvariant() + "_" + i + ".sqlite";
+                using (var db = Open(Path.Combine(DataDir, file))) Session.EnsureMeta(db);
+                using var c = Open(MasterPath);
+                using var cmd = c.CreateCommand();
+                cmd.CommandText = "INSERT INTO __standin_databases VALUES(@n, (SELECT MAX(MAX(database_id) + 1, 5) FROM __standin_databases), "
+                    + Translator.Now(false) + ", upper(hex(randomblob(16))), 0, 0, 'MULTI_USER', @f)";
+                cmd.Parameters.AddWithValue("@n", name);
+                cmd.Parameters.AddWithValue("@f", file);
+                cmd.ExecuteNonQuery();
+            }
+        }
+
+        public void DropDatabase(string name, Session by)
+        {
+            lock (Lock)
+            {
+                string file = FileOf(name);
+                if (file == null) throw new SqlError(3701, "Cannot drop the database '" + name + "', because it does not exist or you do not have permission.");
+                if (name.Equals("master", StringComparison.OrdinalIgnoreCase)) throw new SqlError(3708, "Cannot drop the database 'master' because it is a system database.");
+                if (InUse(name, null)) throw new SqlError(3702, "Cannot drop database \"" + name + "\" because it is currently in use.");
+                using (var c = Open(MasterPath))
+                using (var cmd = c.CreateCommand())
+                {
+                    cmd.CommandText = "DELETE FROM __standin_databases WHERE name = @n";
+                    cmd.Parameters.AddWithValue("@n", name);
+                    cmd.ExecuteNonQuery();
+                }
+                foreach (var f in new[] { file, file + "-wal", file + "-shm" }) if (File.Exists(f)) File.Delete(f);
+            }
+        }
+
+        public void SetOption(string db, string column, object value)
+        {
+            using var c = Open(MasterPath);
+            using var cmd = c.CreateCommand();
+            cmd.CommandText = "UPDATE __standin_databases SET " + column + " = @v WHERE name = @n";
+            cmd.Parameters.AddWithValue("@v", value);
+            cmd.Parameters.AddWithValue("@n", db);
+            if (cmd.ExecuteNonQuery() == 0) throw new SqlError(5011, "User does not have permission to alter database '" + db + "', the database does not exist, or the database is not in a state that allows access checks.");
+        }
+    }
+}

@@ -1,0 +1,538 @@
+// Stand-in for SQL Server: one login's session. Runs batches and RPC calls statement by
+// statement on the SQLite file of the current database and writes the results as TDS tokens.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Microsoft.Data.Sqlite;
+
+namespace SqlServerStandIn
+{
+    sealed class Var { public SqlType Type; public object Value; }
+
+    sealed class Scope
+    {
+        public readonly Dictionary<string, Var> Vars = new Dictionary<string, Var>(StringComparer.OrdinalIgnoreCase);
+        public string Proc;
+    }
+
+    sealed class ReturnSignal : Exception { public int? Status; }
+    sealed class LoopSignal : Exception { public bool Break; }
+
+    sealed partial class Session : IDisposable
+    {
+        readonly Server server;
+        readonly string user;
+        readonly int spid;
+        public string Database;
+        SqliteConnection conn;
+        TokenWriter w;
+        Scope scope = new Scope();
+        int procDepth;
+        int tranCount;
+        long? lastIdentity;
+        long rowCount;
+        bool noCount;
+        SqlError lastError;
+        readonly Dictionary<string, Dictionary<string, SqlType>> columnCache = new Dictionary<string, Dictionary<string, SqlType>>(StringComparer.OrdinalIgnoreCase);
+        Dictionary<string, SqlType> currentColumns;
+
+        public Session(Server server, string user)
+        {
+            this.server = server;
+            this.user = user;
+            spid = server.Register(this);
+        }
+
+        public void Log(string s) { if (server.LogEnabled) Console.WriteLine("[" + spid + "] " + s); }
+
+        public void Dispose()
+        {
+            server.Unregister(this);
+            conn?.Dispose();
+            conn = null;
+        }
+
+        /// <summary>Switches to a database; the error text, or null.</summary>
+        public string Use(string db)
+        {
+            string file = server.FileOf(db);
+            if (file == null) return "Database '" + db + "' does not exist. Make sure that the name is entered correctly.";
+            if (tranCount > 0) { try { Server.Exec(conn, "ROLLBACK"); } catch { } tranCount = 0; }
+            conn?.Dispose();
+            Database = server.CanonicalName(db);
+            conn = Server.Open(file);
+            EnsureMeta(conn);
+            columnCache.Clear();
+            Functions.Register(this, conn);
+            if (!Database.Equals("master", StringComparison.OrdinalIgnoreCase))
+            {
+                using var cmd = conn.CreateCommand();
+                cmd.CommandText = "ATTACH DATABASE @f AS mcat";
+                cmd.Parameters.AddWithValue("@f", server.MasterPath);
+                cmd.ExecuteNonQuery();
+                Server.Exec(conn, "CREATE TEMP VIEW sys_databases AS SELECT * FROM mcat.sys_databases; CREATE TEMP VIEW sysdatabases AS SELECT * FROM mcat.sysdatabases;");
+            }
+            Server.Exec(conn, SysViews);
+            return null;
+        }
+
+        public static void EnsureMeta(SqliteConnection c) => Server.Exec(c, @"
+CREATE TABLE IF NOT EXISTS __standin_columns(tbl TEXT COLLATE NOCASE, ord INT, col TEXT COLLATE NOCASE, type TEXT, nullable INT, is_identity INT, def TEXT,
+  default_name TEXT, default_def TEXT, PRIMARY KEY(tbl, col));
+CREATE TABLE IF NOT EXISTS __standin_constraints(tbl TEXT COLLATE NOCASE, name TEXT COLLATE NOCASE, kind TEXT, def TEXT, ref_tbl TEXT);
+CREATE TABLE IF NOT EXISTS __standin_procs(name TEXT COLLATE NOCASE PRIMARY KEY, source TEXT, create_date TEXT);");
+
+        const string SysViews = @"
+CREATE TEMP VIEW sys_objects AS
+  SELECT m.rowid AS object_id, m.name AS name, 1 AS schema_id, 0 AS parent_object_id, CASE m.type WHEN 'table' THEN 'U' ELSE 'V' END AS type,
+    CASE m.type WHEN 'table' THEN 'USER_TABLE' ELSE 'VIEW' END AS type_desc, 0 AS is_ms_shipped
+  FROM main.sqlite_master m WHERE m.type IN ('table','view') AND m.name NOT LIKE 'sqlite%' AND m.name NOT LIKE '\_\_standin%' ESCAPE '\'
+  UNION ALL SELECT 1000000 + p.rowid, p.name, 1, 0, 'P', 'SQL_STORED_PROCEDURE', 0 FROM main.__standin_procs p
+  UNION ALL SELECT 2000000 + c.rowid, c.name, 1, (SELECT m.rowid FROM main.sqlite_master m WHERE m.name = c.tbl AND m.type = 'table'), c.kind,
+    CASE c.kind WHEN 'F' THEN 'FOREIGN_KEY_CONSTRAINT' WHEN 'D' THEN 'DEFAULT_CONSTRAINT' WHEN 'PK' THEN 'PRIMARY_KEY_CONSTRAINT' ELSE 'UNIQUE_CONSTRAINT' END, 0
+  FROM main.__standin_constraints c;
+CREATE TEMP VIEW sys_tables AS SELECT * FROM sys_objects WHERE type = 'U';
+CREATE TEMP VIEW sys_views AS SELECT * FROM sys_objects WHERE type = 'V';
+CREATE TEMP VIEW sys_procedures AS SELECT * FROM sys_objects WHERE type = 'P';
+CREATE TEMP VIEW sys_foreign_keys AS SELECT o.*, (SELECT m.rowid FROM main.sqlite_master m WHERE m.name = c.ref_tbl AND m.type = 'table') AS referenced_object_id
+  FROM sys_objects o JOIN main.__standin_constraints c ON o.object_id = 2000000 + c.rowid WHERE o.type = 'F';
+CREATE TEMP VIEW sys_default_constraints AS SELECT o.*, c.default_def AS definition, c.ord AS parent_column_id
+  FROM sys_objects o JOIN main.__standin_columns c ON o.name = c.default_name WHERE o.type = 'D';
+CREATE TEMP VIEW sys_schemas AS SELECT 1 AS schema_id, 'dbo' AS name;
+CREATE TEMP VIEW sys_columns AS
+  SELECT o.object_id AS object_id, c.col AS name, c.ord AS column_id, __type_id(c.type) AS system_type_id, __type_id(c.type) AS user_type_id,
+    __max_length(c.type) AS max_length, __precision(c.type) AS precision, __scale(c.type) AS scale, c.nullable AS is_nullable,
+    c.is_identity AS is_identity, 0 AS is_computed, 0 AS is_rowguidcol
+  FROM main.__standin_columns c JOIN sys_objects o ON o.name = c.tbl AND o.type = 'U';
+CREATE TEMP VIEW INFORMATION_SCHEMA_TABLES AS SELECT __db_name() AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, name AS TABLE_NAME,
+  CASE type WHEN 'U' THEN 'BASE TABLE' ELSE 'VIEW' END AS TABLE_TYPE FROM sys_objects WHERE type IN ('U','V');
+CREATE TEMP VIEW INFORMATION_SCHEMA_COLUMNS AS SELECT __db_name() AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, c.tbl AS TABLE_NAME, c.col AS COLUMN_NAME,
+  c.ord AS ORDINAL_POSITION, c.default_def AS COLUMN_DEFAULT, CASE c.nullable WHEN 1 THEN 'YES' ELSE 'NO' END AS IS_NULLABLE, __type_name(c.type) AS DATA_TYPE,
+  __char_length(c.type) AS CHARACTER_MAXIMUM_LENGTH, __precision(c.type) AS NUMERIC_PRECISION, __scale(c.type) AS NUMERIC_SCALE
+  FROM main.__standin_columns c;
+CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CATALOG, 'dbo' AS ROUTINE_SCHEMA, name AS ROUTINE_NAME,
+  'PROCEDURE' AS ROUTINE_TYPE FROM main.__standin_procs;";
+
+        // ---------------------------------------------------------------- entry points
+
+        /// <summary>The reset a pooled connection asks for: variables, options, transaction and database.</summary>
+        public void Reset(string loginDb, bool endTran, TokenWriter writer)
+        {
+            if (endTran && tranCount > 0) { try { Server.Exec(conn, "ROLLBACK"); } catch (SqliteException) { } tranCount = 0; }
+            scope = new Scope();
+            noCount = false;
+            fmtOnly = false;
+            lastIdentity = null;
+            if (!string.Equals(Database, loginDb, StringComparison.OrdinalIgnoreCase) && server.FileOf(loginDb) != null)
+            {
+                string old = Database;
+                Use(loginDb);
+                writer.EnvChange(1, Database, old);
+            }
+        }
+
+        public void RunBatch(string sql, TokenWriter writer)
+        {
+            w = writer;
+            scope = new Scope();
+            procDepth = 0;
+            Log("batch: " + sql);
+            try
+            {
+                var stmts = Parser.Parse(sql);
+                ExecList(stmts);
+            }
+            catch (SqlError e) { SendError(e); }
+            catch (ReturnSignal) { }
+            catch (LoopSignal) { }
+            w.Done(0, 0, 0, false);
+        }
+
+        public void RunRpc(string name, List<RpcParam> ps, TokenWriter writer, bool last)
+        {
+            w = writer;
+            procDepth = 0;
+            int more = last ? 0 : 1;
+            Log("rpc " + name + " " + string.Join(", ", ps.Select(p => p.Name + "=" + p.Value)));
+            try
+            {
+                string bare = BareName(name);
+                if (bare.Equals("sp_reset_connection", StringComparison.OrdinalIgnoreCase))
+                {
+                    if (tranCount > 0) { Server.Exec(conn, "ROLLBACK"); tranCount = 0; }
+                    w.Done(more, 0, 0, false, 0xFE);
+                    return;
+                }
+                if (bare.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase))
+                {
+                    if (ps.Count == 0 || !(ps[0].Value is string stmt)) throw new SqlError(214, "Procedure expects parameter '@statement' of type 'ntext/nchar/nvarchar'.");
+                    var sc = new Scope { Proc = "sp_executesql" };
+                    if (ps.Count > 1 && ps[1].Value is string defs) DeclareParams(sc, Lexer.Lex(defs));
+                    for (int i = 2; i < ps.Count; i++)
+                    {
+                        var p = ps[i];
+                        if (!sc.Vars.TryGetValue(p.Name, out var v)) sc.Vars[p.Name] = v = new Var { Type = p.Type };
+                        v.Value = Coerce(p.Value, v.Type);
+                    }
+                    var saved = scope;
+                    scope = sc;
+                    procDepth = 1;
+                    try
+                    {
+                        try { ExecList(Parser.Parse(stmt)); }
+                        catch (ReturnSignal) { }
+                    }
+                    finally { scope = saved; procDepth = 0; }
+                    int ord = 0;
+                    foreach (var p in ps)
+                    {
+                        if (p.Output && sc.Vars.TryGetValue(p.Name, out var v))
+                            w.ReturnValue(ord, p.Name, (v.Type ?? p.Type).ForResult(false), v.Value);
+                        ord++;
+                    }
+                    w.ReturnStatus(0);
+                    w.Done(more, 0, 0, false, 0xFE);
+                    return;
+                }
+                var args = ps.Select(p => new ProcArg { Name = string.IsNullOrEmpty(p.Name) ? null : p.Name, Value = p.Value, Type = p.Type, Output = p.Output }).ToList();
+                int status = CallProc(bare, args);
+                w.ReturnStatus(status);
+                for (int i = 0; i < args.Count; i++)
+                    if (args[i].Output) w.ReturnValue(i, ps[i].Name, (args[i].OutType ?? args[i].Type).ForResult(false), args[i].OutValue);
+                w.Done(more, 0, 0, false, 0xFE);
+            }
+            catch (SqlError e)
+            {
+                SendError(e, final: false);
+                w.Done(2 | more, 0, 0, false, 0xFE);
+            }
+            catch (ReturnSignal) { w.Done(more, 0, 0, false, 0xFE); }
+        }
+
+        void SendError(SqlError e, bool final = true)
+        {
+            Log("error " + e.Number + ": " + e.Message);
+            w.Error(e.Number, e.Class, e.Message, scope?.Proc);
+            if (final) w.Done(2 | 1, 0, 0, false, procDepth > 0 ? (byte)0xFF : (byte)0xFD);
+        }
+
+        void StmtDone(int curCmd, long count, bool hasCount)
+        {
+            w.Done(1, curCmd, count, hasCount && !noCount, procDepth > 0 ? (byte)0xFF : (byte)0xFD);
+        }
+
+        // ---------------------------------------------------------------- control flow
+
+        void ExecList(List<Stmt> list)
+        {
+            foreach (var st in list) Exec(st);
+        }
+
+        void Exec(Stmt st)
+        {
+            switch (st)
+            {
+                case BlockStmt b: ExecList(b.Body); break;
+                case IfStmt i:
+                    if (Truth(i.Cond)) Exec(i.Then);
+                    else if (i.Else != null) Exec(i.Else);
+                    break;
+                case WhileStmt wh:
+                    for (int guard = 0; Truth(wh.Cond); guard++)
+                    {
+                        if (guard > 1000000) throw new SqlError(50000, "WHILE loop runs away.");
+                        try { Exec(wh.Body); }
+                        catch (LoopSignal ls) { if (ls.Break) break; }
+                    }
+                    break;
+                case TryStmt t:
+                    tryDepth++;
+                    try { Exec(t.Try); }
+                    catch (SqlError e)
+                    {
+                        tryDepth--;
+                        lastError = e;
+                        Exec(t.Catch);
+                        break;
+                    }
+                    tryDepth--;
+                    break;
+                case SqlStmt s:
+                    try
+                    {
+                        try { Simple(s); }
+                        catch (SqliteException e) { throw MapError(e, s); }
+                        catch (InvalidCastException e) { throw new SqlError(245, e.Message); }
+                        catch (FormatException e) { throw new SqlError(245, "Conversion failed: " + e.Message); }
+                        catch (OverflowException e) { throw new SqlError(8115, "Arithmetic overflow error: " + e.Message); }
+                    }
+                    catch (SqlError e) when (!e.BatchAbort && tryDepth == 0)
+                    {
+                        lastError = e;
+                        SendError(e);
+                    }
+                    break;
+            }
+        }
+
+        int tryDepth;
+
+        bool Truth(List<Token> cond)
+        {
+            var toks = new List<Token> { Token.W("SELECT"), Token.W("CASE"), Token.W("WHEN") };
+            toks.AddRange(cond);
+            toks.AddRange(Lexer.Lex("THEN 1 ELSE 0 END"));
+            var r = Query(toks);
+            return r.Rows.Count > 0 && Convert.ToInt64(r.Rows[0][0]) == 1;
+        }
+
+        // ---------------------------------------------------------------- errors
+
+        SqlError MapError(SqliteException e, SqlStmt s)
+        {
+            string m = e.Message;
+            int at = m.IndexOf("SQLite Error", StringComparison.Ordinal);
+            string msg = m.Contains("': ") ? m.Substring(m.IndexOf("': ", StringComparison.Ordinal) + 3) : m;
+            string after(string p) => msg.Substring(msg.IndexOf(p, StringComparison.Ordinal) + p.Length).Trim().TrimEnd('.', '\'');
+            if (msg.Contains("no such table:")) return new SqlError(208, "Invalid object name '" + Unview(after("no such table:")) + "'.");
+            if (msg.Contains("no such column:")) return new SqlError(207, "Invalid column name '" + after("no such column:") + "'.");
+            if (msg.Contains("no such function:")) return new SqlError(195, "'" + after("no such function:") + "' is not a recognized built-in function name.");
+            if (msg.Contains("UNIQUE constraint failed:") || e.SqliteExtendedErrorCode == 1555 || e.SqliteExtendedErrorCode == 2067)
+            {
+                string cols = msg.Contains("failed:") ? after("failed:") : "";
+                string tbl = cols.Contains('.') ? cols.Substring(0, cols.IndexOf('.')) : cols;
+                return new SqlError(2627, "Violation of PRIMARY KEY or UNIQUE KEY constraint on " + cols + ". Cannot insert duplicate key in object 'dbo." + tbl + "'. The statement has been terminated.", 14, false);
+            }
+            if (msg.Contains("NOT NULL constraint failed:"))
+            {
+                string col = after("failed:");
+                string tbl = col.Contains('.') ? col.Substring(0, col.IndexOf('.')) : "";
+                if (col.Contains('.')) col = col.Substring(col.IndexOf('.') + 1);
+                return new SqlError(515, "Cannot insert the value NULL into column '" + col + "', table '" + Database + ".dbo." + tbl + "'; column does not allow nulls. The statement has been terminated.", 16, false);
+            }
+            if (msg.Contains("FOREIGN KEY constraint failed"))
+                return new SqlError(547, "The statement conflicted with a FOREIGN KEY or REFERENCE constraint in database \"" + Database + "\". The statement has been terminated.", 16, false);
+            if (msg.Contains("CHECK constraint failed"))
+                return new SqlError(547, "The statement conflicted with the CHECK constraint " + after("failed:") + ". The statement has been terminated.", 16, false);
+            if (msg.Contains("already exists"))
+                return new SqlError(2714, "There is already an object named " + msg.Substring(msg.IndexOf(' ') + 1).Replace(" already exists", "") + " in the database.");
+            if (msg.Contains("syntax error") || msg.Contains("incomplete input"))
+                return new SqlError(102, "Incorrect syntax (SQL Server stand-in could not translate the statement: " + Short(s.Source) + "): " + msg);
+            if (e.SqliteErrorCode == 5 || e.SqliteErrorCode == 6)
+                return new SqlError(1222, "Lock request time out period exceeded.");
+            return new SqlError(50000, "SQL Server stand-in could not run the statement " + Short(s.Source) + ": " + msg);
+        }
+
+        static string Unview(string n)
+        {
+            n = n.Trim('"');
+            if (n.StartsWith("sys_")) return "sys." + n.Substring(4);
+            if (n.StartsWith("INFORMATION_SCHEMA_")) return "INFORMATION_SCHEMA." + n.Substring(19);
+            if (n.StartsWith("main.")) n = n.Substring(5);
+            return n;
+        }
+
+        static string Short(string s) { s = s.Replace("\r", " ").Replace("\n", " "); return s.Length > 300 ? s.Substring(0, 300) + "..." : s; }
+
+        static SqlError CannotTranslate(SqlStmt s) =>
+            new SqlError(50000, "SQL Server stand-in cannot translate this statement: " + Short(s.Source));
+
+        // ---------------------------------------------------------------- variables
+
+        public SqlType VarType(string name) => scope.Vars.TryGetValue(name, out var v) ? v.Type : null;
+
+        public SqlType ColumnType(string column) =>
+            currentColumns != null && currentColumns.TryGetValue(column, out var t) ? t : null;
+
+        static string BareName(string n)
+        {
+            var toks = Lexer.Lex(n);
+            var last = toks.LastOrDefault(x => x.IsName);
+            return last == null ? n : last.Name;
+        }
+
+        /// <summary>Declares "@a int, @b nvarchar(10) = N'x' OUTPUT" style lists (parameters or DECLARE).</summary>
+        void DeclareParams(Scope sc, List<Token> t, List<(string name, List<Token> def, bool output)> info = null)
+        {
+            foreach (var part in SplitTop(t, 0, t.Count))
+            {
+                if (part.Count == 0) continue;
+                int i = 0;
+                if (part[i].Kind != Tk.Var) throw new SqlError(102, "Incorrect syntax near '" + part[i] + "'.");
+                string name = part[i++].Text;
+                if (i < part.Count && part[i].Is("AS")) i++;
+                int ts = i;
+                while (i < part.Count && !part[i].IsOp("=") && !part[i].Is("OUTPUT") && !part[i].Is("OUT") && !part[i].Is("READONLY") && !part[i].Is("VARYING")) i++;
+                var typeToks = part.GetRange(ts, i - ts);
+                if (typeToks.Count > 0 && typeToks[0].Is("TABLE"))
+                    throw new SqlError(50000, "SQL Server stand-in cannot translate table variable " + name + ".");
+                var type = Translator.ParseType(typeToks);
+                List<Token> def = null;
+                bool output = false;
+                while (i < part.Count)
+                {
+                    if (part[i].IsOp("="))
+                    {
+                        int e = i + 1;
+                        while (e < part.Count && !part[e].Is("OUTPUT") && !part[e].Is("OUT") && !part[e].Is("READONLY")) e++;
+                        def = part.GetRange(i + 1, e - i - 1);
+                        i = e;
+                        continue;
+                    }
+                    if (part[i].Is("OUTPUT") || part[i].Is("OUT")) output = true;
+                    i++;
+                }
+                var v = new Var { Type = type };
+                sc.Vars[name] = v;
+                if (def != null && info == null) v.Value = Coerce(Eval(def), type);
+                info?.Add((name, def, output));
+            }
+        }
+
+        static List<List<Token>> SplitTop(List<Token> t, int from, int to)
+        {
+            var parts = new List<List<Token>> { new List<Token>() };
+            int d = 0;
+            for (int i = from; i < to; i++)
+            {
+                if (t[i].Kind == Tk.LParen) d++;
+                if (t[i].Kind == Tk.RParen) d--;
+                if (d == 0 && t[i].Kind == Tk.Comma) { parts.Add(new List<Token>()); continue; }
+                parts[parts.Count - 1].Add(t[i]);
+            }
+            return parts;
+        }
+
+        /// <summary>Value of an expression, evaluated by SQLite.</summary>
+        object Eval(List<Token> expr)
+        {
+            var toks = new List<Token> { Token.W("SELECT") };
+            toks.AddRange(expr);
+            var r = Query(toks);
+            return r.Rows.Count > 0 ? r.Rows[0][0] : null;
+        }
+
+        static object Coerce(object v, SqlType t)
+        {
+            if (v == null || v is DBNull || t == null) return v is DBNull ? null : v;
+            try { return Values.FromSqlite(Values.ToSqlite(v), t); }
+            catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException)
+            { throw new SqlError(245, "Conversion failed when converting the value '" + v + "' to data type " + t + "."); }
+        }
+
+        object SpecialVar(string name)
+        {
+            switch (name.ToLowerInvariant())
+            {
+                case "@__rowcount": return rowCount;
+                case "@__trancount": return (long)tranCount;
+                case "@__error": return (long)(lastError?.Number ?? 0);
+                case "@__spid": return (long)spid;
+                case "@__version": return "Microsoft SQL Server 2008 R2 (SQL Server stand-in on SQLite) 10.50.1600.1";
+                case "@__servername": return "STANDIN";
+                case "@__servicename": return "MSSQLSERVER";
+                case "@__language": return "us_english";
+                case "@__datefirst": return 7L;
+                case "@__max_precision": return 38L;
+                case "@__fetch_status": return -1L;
+                case "@__options": return 0L;
+                case "@__nestlevel": return (long)procDepth;
+            }
+            throw new SqlError(137, "Must declare the scalar variable \"" + name.Replace("@__", "@@") + "\".");
+        }
+
+        // ---------------------------------------------------------------- running SQL on SQLite
+
+        sealed class Result
+        {
+            public List<Column> Columns = new List<Column>();
+            public List<object[]> Rows = new List<object[]>();
+            public long Changes;
+            public bool HasColumns;
+        }
+
+        /// <summary>Translates and runs one statement; converts the rows to T-SQL typed values.</summary>
+        Result Query(List<Token> tsql)
+        {
+            var tr = new Translator(this);
+            currentColumns = ColumnsOf(tsql);
+            var hints = Hints(tsql);
+            var toks = tr.Pass(tsql);
+            string sql = Lexer.Render(toks);
+            using var cmd = conn.CreateCommand();
+            cmd.CommandText = sql;
+            foreach (var name in toks.Where(t => t.Kind == Tk.Var).Select(t => t.Text).Distinct(StringComparer.OrdinalIgnoreCase))
+            {
+                object val;
+                if (scope.Vars.TryGetValue(name, out var v)) val = v.Value;
+                else val = SpecialVar(name);
+                cmd.Parameters.AddWithValue(name, Values.ToSqlite(val));
+            }
+            Log("  sqlite: " + sql);
+            var res = new Result();
+            using (var rd = cmd.ExecuteReader())
+            {
+                if (rd.FieldCount > 0)
+                {
+                    res.HasColumns = true;
+                    var raw = new List<object[]>();
+                    while (rd.Read())
+                    {
+                        var row = new object[rd.FieldCount];
+                        rd.GetValues(row);
+                        raw.Add(row);
+                    }
+                    var schema = rd.GetSchemaTable();
+                    for (int i = 0; i < rd.FieldCount; i++)
+                    {
+                        string bt = schema.Rows[i]["BaseTableName"] as string, bc = schema.Rows[i]["BaseColumnName"] as string;
+                        SqlType type = null;
+                        bool identity = false;
+                        if (!string.IsNullOrEmpty(bt) && !string.IsNullOrEmpty(bc))
+                        {
+                            var cols = TableColumns(bt);
+                            if (cols != null && cols.TryGetValue(bc, out var ct)) { type = ct; identity = IdentityColumn(bt) == bc; }
+                            else if (bt == "__standin_databases" || bt == "sys_databases")
+                                type = SqlType.Parse(schema.Rows[i]["DataTypeName"] as string);
+                        }
+                        if (type == null && hints != null && i < hints.Count) type = hints[i];
+                        if (type == null) { int col = i; type = Values.Infer(raw.Select(r => r[col])); }
+                        string name = rd.GetName(i);
+                        res.Columns.Add(new Column { Name = name, Type = type, Identity = identity });
+                    }
+                    foreach (var r in raw)
+                    {
+                        for (int i = 0; i < r.Length; i++) r[i] = Values.FromSqlite(r[i], res.Columns[i].Type);
+                        res.Rows.Add(r);
+                    }
+                    for (int i = 0; i < res.Columns.Count; i++)
+                    {
+                        int col = i;
+                        bool longValues = res.Rows.Any(r => (r[col] is string str && str.Length > 4000) || (r[col] is byte[] b && b.Length > 8000));
+                        res.Columns[i].Type = res.Columns[i].Type.ForResult(longValues);
+                    }
+                }
+                while (rd.NextResult()) { }
+                res.Changes = rd.RecordsAffected;
+            }
+            return res;
+        }
+
+        void Send(Result r, int curCmd)
+        {
+            if (r.HasColumns)
+            {
+                w.ColMetadata(r.Columns);
+                foreach (var row in r.Rows) w.Row(r.Columns, row);
+                rowCount = r.Rows.Count;
+                StmtDone(0xC1, r.Rows.Count, true);
+            }
+            else
+            {
+                rowCount = Math.Max(0, r.Changes);
+                StmtDone(curCmd, rowCount, true);
+            }
+        }
+    }
+}

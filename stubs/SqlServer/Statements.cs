@@ -1,0 +1,689 @@
+// Stand-in for SQL Server: the statements of a session (DML, DDL kept with its T-SQL column
+// types, variables, transactions, stored procedures, EXEC, database commands).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Microsoft.Data.Sqlite;
+
+namespace SqlServerStandIn
+{
+    sealed class ProcArg
+    {
+        public string Name;
+        public object Value;
+        public SqlType Type;
+        public bool Output;
+        public bool UseDefault;
+        public object OutValue;
+        public SqlType OutType;
+    }
+
+    sealed partial class Session
+    {
+        public object LastIdentity => lastIdentity;
+        public string DataDir => server.DataDir;
+        public string User => user;
+        public SqlError LastError => lastError;
+        bool fmtOnly;
+        long tranId;
+        readonly HashSet<string> savepoints = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+        static bool W(List<Token> t, int i, string word) => i < t.Count && t[i].Is(word);
+
+        void Simple(SqlStmt s)
+        {
+            var t = s.Toks;
+            string k = t[0].Kind == Tk.Word ? t[0].Text.ToUpperInvariant() : "";
+            switch (k)
+            {
+                case "USE":
+                    {
+                        string old = Database, db = t[1].Name;
+                        string err = Use(db);
+                        if (err != null) throw new SqlError(911, err);
+                        w.EnvChange(1, Database, old);
+                        return;
+                    }
+                case "DECLARE":
+                    if (t.Count > 2 && t[2].Is("CURSOR")) throw CannotTranslate(s);
+                    DeclareParams(scope, t.GetRange(1, t.Count - 1));
+                    return;
+                case "SET": SetStatement(s); return;
+                case "SELECT":
+                    if (t.Count > 2 && t[1].Kind == Tk.Var && t[2].Kind == Tk.Op && (t[2].Text == "=" || t[2].Text.Length == 2 && t[2].Text[1] == '='))
+                    { SelectAssign(t); return; }
+                    if (t.Any(x => x.Is("INTO")) && IntoAtTop(t)) throw CannotTranslate(s);
+                    if (fmtOnly) { SendFmtOnly(t); return; }
+                    Send(Query(t), 0xC1);
+                    return;
+                case "WITH":
+                    Send(Query(t), 0xC1);
+                    return;
+                case "INSERT": Dml(s, 0xC3); return;
+                case "UPDATE": Dml(s, 0xC5); return;
+                case "DELETE": Dml(s, 0xC4); return;
+                case "CREATE": Create(s); return;
+                case "ALTER": Alter(s); return;
+                case "DROP": Drop(s); return;
+                case "TRUNCATE":
+                    {
+                        string tbl = NameAfter(t, 2, out _);
+                        Run("DELETE FROM " + Q(tbl));
+                        try { Run("DELETE FROM main.sqlite_sequence WHERE name = " + Lit(tbl)); } catch (SqliteException) { }
+                        StmtDone(0, 0, false);
+                        return;
+                    }
+                case "EXEC": case "EXECUTE": ExecStatement(s); return;
+                case "RETURN":
+                    throw new ReturnSignal { Status = t.Count > 1 ? (int?)Convert.ToInt32(Eval(t.GetRange(1, t.Count - 1))) : null };
+                case "PRINT": w.Info(Convert.ToString(Eval(t.GetRange(1, t.Count - 1)), CultureInfo.InvariantCulture)); return;
+                case "RAISERROR":
+                    {
+                        int close = t.FindLastIndex(x => x.Kind == Tk.RParen);
+                        var args = SplitTop(t, 2, close);
+                        object msg = Eval(args[0]);
+                        int sev = args.Count > 1 ? Convert.ToInt32(Eval(args[1])) : 16;
+                        string text = msg is string ms ? ms : "Error " + msg;
+                        for (int i = 3; i < args.Count; i++)
+                        {
+                            int at = text.IndexOf('%');
+                            while (at >= 0 && at + 1 < text.Length && text[at + 1] == '%') at = text.IndexOf('%', at + 2);
+                            if (at < 0) break;
+                            int end = at + 1;
+                            while (end < text.Length && !char.IsLetter(text[end])) end++;
+                            text = text.Substring(0, at) + Convert.ToString(Eval(args[i]), CultureInfo.InvariantCulture) + text.Substring(Math.Min(text.Length, end + 1));
+                        }
+                        if (sev <= 10) { w.Info(text); return; }
+                        throw new SqlError(msg is string ? 50000 : Convert.ToInt32(msg), text, (byte)Math.Min(sev, 25), false);
+                    }
+                case "THROW":
+                    {
+                        if (t.Count == 1) throw lastError ?? new SqlError(10704, "To rethrow an error, a THROW statement must be used inside a CATCH block.");
+                        var args = SplitTop(t, 1, t.Count);
+                        throw new SqlError(Convert.ToInt32(Eval(args[0])), Convert.ToString(Eval(args[1]), CultureInfo.InvariantCulture), 16, false);
+                    }
+                case "BEGIN": Tran("BEGIN", t); return;
+                case "COMMIT": Tran("COMMIT", t); return;
+                case "ROLLBACK": Tran("ROLLBACK", t); return;
+                case "SAVE": Tran("SAVE", t); return;
+                case "BREAK": throw new LoopSignal { Break = true };
+                case "CONTINUE": throw new LoopSignal { Break = false };
+            }
+            throw CannotTranslate(s);
+        }
+
+        static bool IntoAtTop(List<Token> t)
+        {
+            int d = 0;
+            foreach (var x in t)
+            {
+                if (x.Kind == Tk.LParen) d++; else if (x.Kind == Tk.RParen) d--;
+                else if (d == 0 && x.Is("INTO")) return true;
+            }
+            return false;
+        }
+
+        // ---------------------------------------------------------------- helpers
+
+        static string Q(string name) => "\"" + name.Replace("\"", "\"\"") + "\"";
+        static string Lit(string v) => v == null ? "NULL" : "'" + v.Replace("'", "''") + "'";
+
+        /// <summary>Last part of a possibly qualified name starting at i; end is the index after it.</summary>
+        static string NameAfter(List<Token> t, int i, out int end)
+        {
+            string name = null;
+            while (i < t.Count)
+            {
+                if (t[i].Kind == Tk.Dot) { i++; continue; }
+                if (!t[i].IsName) break;
+                name = t[i].Name;
+                i++;
+                if (i >= t.Count || t[i].Kind != Tk.Dot) break;
+            }
+            end = i;
+            if (name == null) throw new SqlError(102, "Incorrect syntax near '" + (i < t.Count ? t[i].ToString() : "end") + "'.");
+            return name;
+        }
+
+        long Run(string sql, params (string, object)[] ps)
+        {
+            Log("  sqlite: " + sql);
+            using var cmd = conn.CreateCommand();
+            cmd.CommandText = sql;
+            foreach (var (n, v) in ps) cmd.Parameters.AddWithValue(n, v ?? DBNull.Value);
+            return cmd.ExecuteNonQuery();
+        }
+
+        object RunScalar(string sql, params (string, object)[] ps)
+        {
+            using var cmd = conn.CreateCommand();
+            cmd.CommandText = sql;
+            foreach (var (n, v) in ps) cmd.Parameters.AddWithValue(n, v ?? DBNull.Value);
+            var r = cmd.ExecuteScalar();
+            return r is DBNull ? null : r;
+        }
+
+        void Invalidate() { columnCache.Clear(); tableNames = null; }
+
+        HashSet<string> tableNames;
+
+        Dictionary<string, SqlType> TableColumns(string tbl)
+        {
+            if (columnCache.TryGetValue(tbl, out var d)) return d;
+            d = new Dictionary<string, SqlType>(StringComparer.OrdinalIgnoreCase);
+            using (var cmd = conn.CreateCommand())
+            {
+                cmd.CommandText = "SELECT col, type FROM main.__standin_columns WHERE tbl = @t ORDER BY ord";
+                cmd.Parameters.AddWithValue("@t", tbl);
+                using var r = cmd.ExecuteReader();
+                while (r.Read()) d[r.GetString(0)] = SqlType.Parse(r.IsDBNull(1) ? "" : r.GetString(1));
+            }
+            if (d.Count == 0) d = null;
+            columnCache[tbl] = d;
+            return d;
+        }
+
+        string IdentityColumn(string tbl) =>
+            RunScalar("SELECT col FROM main.__standin_columns WHERE tbl = @t AND is_identity = 1", ("@t", tbl)) as string;
+
+        bool TableExists(string tbl, string type = "table") =>
+            RunScalar("SELECT 1 FROM main.sqlite_master WHERE type = @ty AND name = @n COLLATE NOCASE", ("@ty", type), ("@n", tbl)) != null;
+
+        /// <summary>Column types of the tables a statement names (for + between strings and hints).</summary>
+        Dictionary<string, SqlType> ColumnsOf(List<Token> t)
+        {
+            if (tableNames == null)
+            {
+                tableNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+                using var cmd = conn.CreateCommand();
+                cmd.CommandText = "SELECT DISTINCT tbl FROM main.__standin_columns";
+                using var r = cmd.ExecuteReader();
+                while (r.Read()) tableNames.Add(r.GetString(0));
+            }
+            var d = new Dictionary<string, SqlType>(StringComparer.OrdinalIgnoreCase);
+            foreach (var n in t.Where(x => x.IsName && tableNames.Contains(x.Name)).Select(x => x.Name).Distinct(StringComparer.OrdinalIgnoreCase))
+            {
+                var cols = TableColumns(n);
+                if (cols != null) foreach (var kv in cols) if (!d.ContainsKey(kv.Key)) d[kv.Key] = kv.Value;
+            }
+            return d;
+        }
+
+        // ---------------------------------------------------------------- result type hints
+
+        static readonly HashSet<string> ClauseEnd = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "FROM", "INTO", "WHERE", "GROUP", "ORDER", "UNION", "HAVING", "EXCEPT", "INTERSECT", "OPTION", "FOR" };
+
+        static int SelectListStart(List<Token> t, int i)
+        {
+            i++;
+            if (W(t, i, "DISTINCT") || W(t, i, "ALL")) i++;
+            if (W(t, i, "TOP"))
+            {
+                i++;
+                if (i < t.Count && t[i].Kind == Tk.LParen) { int d = 0; do { if (t[i].Kind == Tk.LParen) d++; if (t[i].Kind == Tk.RParen) d--; i++; } while (d > 0); }
+                else i++;
+                if (W(t, i, "PERCENT")) i++;
+                if (W(t, i, "WITH") && W(t, i + 1, "TIES")) i += 2;
+            }
+            return i;
+        }
+
+        static List<List<Token>> SelectItems(List<Token> t, int selectAt)
+        {
+            int i = SelectListStart(t, selectAt), d = 0, e = i;
+            for (; e < t.Count; e++)
+            {
+                if (t[e].Kind == Tk.LParen) d++; else if (t[e].Kind == Tk.RParen) { if (d == 0) break; d--; }
+                else if (d == 0 && (t[e].Kind == Tk.Semi || (t[e].Kind == Tk.Word && ClauseEnd.Contains(t[e].Text)))) break;
+            }
+            return SplitTop(t, i, e);
+        }
+
+        List<SqlType> Hints(List<Token> t)
+        {
+            int sel = 0;
+            if (t.Count == 0) return null;
+            if (t[0].Is("WITH"))
+            {
+                int d = 0; sel = -1;
+                for (int i = 0; i < t.Count; i++)
+                {
+                    if (t[i].Kind == Tk.LParen) d++; else if (t[i].Kind == Tk.RParen) d--;
+                    else if (d == 0 && t[i].Is("SELECT")) { sel = i; break; }
+                }
+                if (sel < 0) return null;
+            }
+            else if (!t[0].Is("SELECT")) return null;
+            var items = SelectItems(t, sel);
+            var hints = new List<SqlType>();
+            foreach (var item in items)
+            {
+                if (item.Count == 0) return null;
+                if (item[item.Count - 1].IsOp("*")) return null;
+                var expr = item;
+                if (item.Count >= 3 && item[item.Count - 2].Is("AS")) expr = item.GetRange(0, item.Count - 2);
+                else if (item.Count >= 3 && item[1].IsOp("=") && item[0].IsName) expr = item.GetRange(2, item.Count - 2);
+                else if (item.Count >= 2 && item[item.Count - 1].IsName && (item[item.Count - 2].IsName || item[item.Count - 2].Kind == Tk.RParen || item[item.Count - 2].Kind == Tk.Str || item[item.Count - 2].Kind == Tk.Num))
+                    expr = item.GetRange(0, item.Count - 1);
+                hints.Add(ExprType(expr));
+            }
+            return hints;
+        }
+
+        SqlType ExprType(List<Token> e)
+        {
+            if (e.Count == 0) return null;
+            var f = e[0];
+            bool whole(int open) { int d = 0; for (int i = open; i < e.Count; i++) { if (e[i].Kind == Tk.LParen) d++; if (e[i].Kind == Tk.RParen && --d == 0) return i == e.Count - 1; } return false; }
+            if (f.Kind == Tk.LParen && whole(0))
+            {
+                var inner = e.GetRange(1, e.Count - 2);
+                if (inner.Count > 0 && inner[0].Is("SELECT")) { var saved = currentColumns; currentColumns = ColumnsOf(inner); var h = Hints(inner); currentColumns = saved; return h?.FirstOrDefault(); }
+                return ExprType(inner);
+            }
+            if (e.Count == 1)
+            {
+                if (f.Kind == Tk.Str) return SqlType.Parse("nvarchar(" + Math.Max(1, f.Value.Length) + ")");
+                if (f.Kind == Tk.Num) return f.Text.Contains('.') ? SqlType.Parse("decimal(38," + (f.Text.Length - f.Text.IndexOf('.') - 1) + ")") : SqlType.Parse(long.Parse(f.Text) > int.MaxValue ? "bigint" : "int");
+                if (f.Kind == Tk.Var) return f.Text.StartsWith("@@") ? (f.Text.Equals("@@IDENTITY", StringComparison.OrdinalIgnoreCase) ? SqlType.Parse("decimal(38,0)") : SqlType.Parse(f.Text.Equals("@@VERSION", StringComparison.OrdinalIgnoreCase) ? "nvarchar(300)" : "int")) : VarType(f.Text);
+                if (f.IsName) return ColumnType(f.Name);
+            }
+            if (e.Count == 3 && e[0].IsName && e[1].Kind == Tk.Dot && e[2].IsName) return ColumnType(e[2].Name);
+            if (f.Is("CASE"))
+            {
+                for (int i = 1; i < e.Count; i++)
+                    if (e[i].Is("THEN"))
+                    {
+                        int j = i + 1, d = 0;
+                        while (j < e.Count && !(d == 0 && (e[j].Is("WHEN") || e[j].Is("ELSE") || e[j].Is("END")))) { if (e[j].Kind == Tk.LParen) d++; if (e[j].Kind == Tk.RParen) d--; j++; }
+                        return ExprType(e.GetRange(i + 1, j - i - 1));
+                    }
+            }
+            if (f.Kind == Tk.Word && e.Count > 2 && e[1].Kind == Tk.LParen && whole(1))
+            {
+                string fn = f.Text.ToUpperInvariant();
+                var args = SplitTop(e, 2, e.Count - 1);
+                switch (fn)
+                {
+                    case "CAST":
+                    case "TRY_CAST":
+                        {
+                            var a = args[0]; int asAt = a.FindLastIndex(x => x.Is("AS"));
+                            return asAt > 0 ? Translator.ParseType(a.GetRange(asAt + 1, a.Count - asAt - 1)) : null;
+                        }
+                    case "CONVERT": case "TRY_CONVERT": return Translator.ParseType(args[0]);
+                    case "COUNT": return SqlType.Parse("int");
+                    case "COUNT_BIG": return SqlType.Parse("bigint");
+                    case "SCOPE_IDENTITY": case "IDENT_CURRENT": return SqlType.Parse("decimal(38,0)");
+                    case "GETDATE": case "SYSDATETIME": case "GETUTCDATE": case "DATEADD": case "EOMONTH": return SqlType.Parse("datetime");
+                    case "DATEDIFF": case "DATEPART": case "YEAR": case "MONTH": case "DAY": case "LEN": case "CHARINDEX": case "DATALENGTH":
+                    case "OBJECT_ID": case "DB_ID": case "ISNUMERIC": case "ISDATE": case "@@ROWCOUNT": case "COL_LENGTH": case "ERROR_NUMBER": return SqlType.Parse("int");
+                    case "NEWID": return SqlType.Parse("uniqueidentifier");
+                    case "DB_NAME": case "OBJECT_NAME": case "SCHEMA_NAME": case "USER_NAME": case "SUSER_SNAME": case "ERROR_MESSAGE": case "DATENAME": case "CONCAT":
+                    case "HOST_NAME": case "APP_NAME": case "FORMAT": return SqlType.Parse("nvarchar(4000)");
+                    case "SERVERPROPERTY": return null;
+                    case "AVG": case "SUM":
+                        {
+                            var at = ExprType(args[0]);
+                            if (at != null && at.Name == "decimal") return SqlType.Parse("decimal(38," + at.Scale + ")");
+                            if (at != null && (at.Name == "tinyint" || at.Name == "smallint" || at.Name == "bit")) return SqlType.Parse("int");
+                            return at;
+                        }
+                    case "MIN": case "MAX": case "ISNULL": case "COALESCE": case "ABS": case "ROUND": case "NULLIF": case "LTRIM": case "RTRIM": case "UPPER": case "LOWER":
+                    case "SUBSTRING": case "LEFT": case "RIGHT": case "REPLACE": case "CEILING": case "FLOOR":
+                        foreach (var a in args) { var at = ExprType(a); if (at != null) return at; }
+                        return null;
+                }
+            }
+            // arithmetic: the type of the first operand with a type, decimal/float win over int
+            SqlType best = null;
+            foreach (var part in SplitOps(e))
+            {
+                var pt = ExprType(part);
+                if (pt == null) continue;
+                if (pt.IsString && e.Any(x => x.IsOp("+"))) return SqlType.Parse("nvarchar(4000)");
+                if (best == null || Rank(pt) > Rank(best)) best = pt;
+            }
+            return best;
+        }
+
+        static int Rank(SqlType t) => t.Name switch { "float" => 5, "real" => 4, "decimal" => 3, "money" => 3, "bigint" => 2, "int" => 1, _ => 0 };
+
+        static IEnumerable<List<Token>> SplitOps(List<Token> e)
+        {
+            var cur = new List<Token>();
+            int d = 0;
+            foreach (var x in e)
+            {
+                if (x.Kind == Tk.LParen) d++; if (x.Kind == Tk.RParen) d--;
+                if (d == 0 && x.Kind == Tk.Op && (x.Text == "+" || x.Text == "-" || x.Text == "*" || x.Text == "/" || x.Text == "%"))
+                { if (cur.Count > 0) yield return cur; cur = new List<Token>(); continue; }
+                cur.Add(x);
+            }
+            if (cur.Count > 0 && cur.Count < e.Count) yield return cur;
+        }
+
+        // ---------------------------------------------------------------- SET, SELECT @v =, transactions
+
+        void SetStatement(SqlStmt s)
+        {
+            var t = s.Toks;
+            if (t.Count > 2 && t[1].Kind == Tk.Var)
+            {
+                string name = t[1].Text;
+                if (!scope.Vars.TryGetValue(name, out var v)) throw new SqlError(137, "Must declare the scalar variable \"" + name + "\".");
+                string op = t[2].Text;
+                var expr = t.GetRange(3, t.Count - 3);
+                if (op.Length == 2 && op[1] == '=')
+                {
+                    var full = new List<Token> { t[1], Token.O(op.Substring(0, 1)), Token.O("(", Tk.LParen) };
+                    full.AddRange(expr); full.Add(Token.O(")", Tk.RParen));
+                    expr = full;
+                }
+                else if (op != "=") throw new SqlError(102, "Incorrect syntax near '" + op + "'.");
+                v.Value = Coerce(Eval(expr), v.Type);
+                return;
+            }
+            string opt = t.Count > 1 ? t[1].Text?.ToUpperInvariant() : "";
+            bool on = t.Count > 0 && t[t.Count - 1].Is("ON");
+            switch (opt)
+            {
+                case "NOCOUNT": noCount = on; return;
+                case "FMTONLY": fmtOnly = on; return;
+                case "IDENTITY_INSERT":
+                    {
+                        string tbl = NameAfter(t, 2, out _);
+                        if (!TableExists(tbl)) throw new SqlError(208, "Invalid object name '" + tbl + "'.");
+                        if (IdentityColumn(tbl) == null) throw new SqlError(8106, "Table '" + tbl + "' does not have the identity property. Cannot perform SET operation.");
+                        return;
+                    }
+                case "ANSI_NULLS": case "QUOTED_IDENTIFIER": case "ANSI_PADDING": case "ANSI_WARNINGS": case "ARITHABORT": case "CONCAT_NULL_YIELDS_NULL":
+                case "NUMERIC_ROUNDABORT": case "XACT_ABORT": case "TRANSACTION": case "DATEFORMAT": case "DATEFIRST": case "LANGUAGE": case "TEXTSIZE":
+                case "LOCK_TIMEOUT": case "DEADLOCK_PRIORITY": case "IMPLICIT_TRANSACTIONS": case "NO_BROWSETABLE": case "ANSI_NULL_DFLT_ON": case "CURSOR_CLOSE_ON_COMMIT":
+                case "ANSI_DEFAULTS": case "ROWCOUNT": case "STATISTICS": case "SHOWPLAN_ALL": case "SHOWPLAN_XML": case "NOEXEC" when !on:
+                    return;
+            }
+            throw CannotTranslate(s);
+        }
+
+        void SelectAssign(List<Token> t)
+        {
+            int start = SelectListStart(t, 0);
+            var items = SelectItems(t, 0);
+            int consumed = start + items.Sum(x => x.Count) + items.Count - 1;
+            var sel = new List<Token> { Token.W("SELECT") };
+            var targets = new List<(string name, string op)>();
+            for (int i = 0; i < items.Count; i++)
+            {
+                var it = items[i];
+                if (it.Count < 3 || it[0].Kind != Tk.Var) throw new SqlError(141, "A SELECT statement that assigns a value to a variable must not be combined with data-retrieval operations.");
+                targets.Add((it[0].Text, it[1].Text));
+                if (i > 0) sel.Add(Token.O(",", Tk.Comma));
+                sel.AddRange(it.GetRange(2, it.Count - 2));
+            }
+            sel.AddRange(t.GetRange(consumed, t.Count - consumed));
+            var r = Query(sel);
+            foreach (var row in r.Rows)
+                for (int i = 0; i < targets.Count; i++)
+                {
+                    if (!scope.Vars.TryGetValue(targets[i].name, out var v)) throw new SqlError(137, "Must declare the scalar variable \"" + targets[i].name + "\".");
+                    object val = row[i];
+                    if (targets[i].op == "+=") val = v.Value is string || val is string ? (Convert.ToString(v.Value) + Convert.ToString(val)) : (object)(Convert.ToDecimal(v.Value ?? 0) + Convert.ToDecimal(val ?? 0));
+                    v.Value = Coerce(val, v.Type);
+                }
+            rowCount = r.Rows.Count;
+        }
+
+        void Tran(string kind, List<Token> t)
+        {
+            string name = t.Count > 1 && !(t[t.Count - 1].Is("TRAN") || t[t.Count - 1].Is("TRANSACTION") || t[t.Count - 1].Is("WORK")) ? t[t.Count - 1].Name ?? t[t.Count - 1].Text : null;
+            switch (kind)
+            {
+                case "BEGIN":
+                    if (tranCount == 0) { Run("BEGIN"); tranId++; w.EnvChangeBytes(8, BitConverter.GetBytes(tranId), null); }
+                    tranCount++;
+                    break;
+                case "COMMIT":
+                    if (tranCount == 0) throw new SqlError(3902, "The COMMIT TRANSACTION request has no corresponding BEGIN TRANSACTION.");
+                    if (--tranCount == 0) { Run("COMMIT"); savepoints.Clear(); w.EnvChangeBytes(9, new byte[0], BitConverter.GetBytes(tranId)); }
+                    break;
+                case "ROLLBACK":
+                    if (tranCount == 0) throw new SqlError(3903, "The ROLLBACK TRANSACTION request has no corresponding BEGIN TRANSACTION.");
+                    if (name != null && savepoints.Contains(name)) { Run("ROLLBACK TO " + Q(name)); break; }
+                    Run("ROLLBACK");
+                    tranCount = 0;
+                    w.EnvChangeBytes(10, new byte[0], BitConverter.GetBytes(tranId));
+                    savepoints.Clear();
+                    break;
+                case "SAVE":
+                    if (tranCount == 0) throw new SqlError(628, "Cannot issue SAVE TRANSACTION when there is no active transaction.");
+                    Run("SAVEPOINT " + Q(name ?? "sp"));
+                    savepoints.Add(name ?? "sp");
+                    break;
+            }
+        }
+
+        void SendFmtOnly(List<Token> t)
+        {
+            // SET FMTONLY ON: the columns of the result, no rows.
+            var where = new List<Token>(t);
+            var r = Query(Lexer.Lex("SELECT * FROM (" + Lexer.Render(t) + ") WHERE 0 = 1"));
+            r.HasColumns = true;
+            w.ColMetadata(r.Columns);
+            StmtDone(0xC1, 0, true);
+        }
+
+        // ---------------------------------------------------------------- INSERT / UPDATE / DELETE
+
+        void Dml(SqlStmt s, int curCmd)
+        {
+            if (fmtOnly) { StmtDone(curCmd, 0, false); return; }
+            var t = new List<Token>(s.Toks);
+            string table = null;
+            if (t[0].Is("INSERT"))
+            {
+                if (!W(t, 1, "INTO")) t.Insert(1, Token.W("INTO"));
+                table = NameAfter(t, 2, out int after);
+                if (table.StartsWith("@")) throw CannotTranslate(s);
+                if (W(t, after, "EXEC") || W(t, after, "EXECUTE")) throw CannotTranslate(s);
+            }
+            else if (t[0].Is("DELETE"))
+            {
+                if (W(t, 1, "TOP")) throw CannotTranslate(s);
+                if (!W(t, 1, "FROM")) t.Insert(1, Token.W("FROM"));
+                NameAfter(t, 2, out int after);
+                if (t.Skip(after).Any(x => x.Is("FROM")) && t.Skip(after).TakeWhile(x => !x.Is("WHERE")).Any(x => x.Is("FROM"))) throw CannotTranslate(s);
+            }
+            else if (t[0].Is("UPDATE"))
+            {
+                if (W(t, 1, "TOP")) throw CannotTranslate(s);
+                // SET a.col = ... : SQLite takes no qualifier on the assigned column
+                int d = 0;
+                bool inSet = false;
+                for (int i = 1; i < t.Count; i++)
+                {
+                    if (t[i].Kind == Tk.LParen) d++; else if (t[i].Kind == Tk.RParen) d--;
+                    if (d != 0) continue;
+                    if (t[i].Is("SET")) inSet = true;
+                    else if (t[i].Is("FROM") || t[i].Is("WHERE") || t[i].Is("OUTPUT")) inSet = false;
+                    if (inSet && (t[i].Is("SET") || t[i].Kind == Tk.Comma) && i + 3 < t.Count && t[i + 1].IsName && t[i + 2].Kind == Tk.Dot && t[i + 3].IsName)
+                        t.RemoveRange(i + 1, 2);
+                }
+            }
+            MoveOutput(s, t);
+            var r = Query(t);
+            if (table != null && r.Changes > 0 && IdentityColumn(table) != null)
+                lastIdentity = (long)RunScalar("SELECT last_insert_rowid()");
+            Send(r, curCmd);
+        }
+
+        /// <summary>OUTPUT inserted.x / deleted.x becomes SQLite's RETURNING x.</summary>
+        void MoveOutput(SqlStmt s, List<Token> t)
+        {
+            int d = 0, at = -1;
+            for (int i = 0; i < t.Count; i++)
+            {
+                if (t[i].Kind == Tk.LParen) d++; else if (t[i].Kind == Tk.RParen) d--;
+                else if (d == 0 && t[i].Is("OUTPUT")) { at = i; break; }
+            }
+            if (at < 0) return;
+            int end = at + 1;
+            d = 0;
+            for (; end < t.Count; end++)
+            {
+                if (t[end].Kind == Tk.LParen) d++; else if (t[end].Kind == Tk.RParen) d--;
+                else if (d == 0 && (t[end].Is("VALUES") || t[end].Is("SELECT") || t[end].Is("DEFAULT") || t[end].Is("WHERE") || t[end].Is("FROM"))) break;
+                if (d == 0 && t[end].Is("INTO")) throw CannotTranslate(s);
+            }
+            var cols = t.GetRange(at + 1, end - at - 1);
+            t.RemoveRange(at, end - at);
+            var ret = new List<Token> { Token.W("RETURNING") };
+            for (int i = 0; i < cols.Count; i++)
+            {
+                if ((cols[i].Is("inserted") || cols[i].Is("deleted")) && i + 1 < cols.Count && cols[i + 1].Kind == Tk.Dot) { i++; continue; }
+                ret.Add(cols[i]);
+            }
+            t.AddRange(ret);
+        }
+
+        // ---------------------------------------------------------------- EXEC and procedures
+
+        void ExecStatement(SqlStmt s)
+        {
+            var t = s.Toks;
+            int i = 1;
+            if (i < t.Count && t[i].Kind == Tk.LParen)
+            {
+                var sql = Convert.ToString(Eval(t.GetRange(i, t.Count - i)), CultureInfo.InvariantCulture);
+                var saved = scope;
+                scope = new Scope { Proc = saved.Proc };
+                try { ExecList(Parser.Parse(sql)); }
+                finally { scope = saved; }
+                return;
+            }
+            string retVar = null;
+            if (t.Count > 2 && t[i].Kind == Tk.Var && t[i + 1].IsOp("=")) { retVar = t[i].Text; i += 2; }
+            if (i < t.Count && t[i].Kind == Tk.Var && retVar == null)
+            {
+                // EXEC @sql-variable: not a procedure name
+                throw CannotTranslate(s);
+            }
+            string proc = NameAfter(t, i, out int after);
+            var args = new List<ProcArg>();
+            var outVars = new List<string>();
+            if (after < t.Count)
+                foreach (var part in SplitTop(t, after, t.Count))
+                {
+                    if (part.Count == 0) continue;
+                    var a = new ProcArg();
+                    var e = part;
+                    if (e.Count > 2 && e[0].Kind == Tk.Var && e[1].IsOp("=")) { a.Name = e[0].Text; e = e.GetRange(2, e.Count - 2); }
+                    if (e.Count > 1 && (e[e.Count - 1].Is("OUTPUT") || e[e.Count - 1].Is("OUT"))) { a.Output = true; e = e.GetRange(0, e.Count - 1); }
+                    if (e.Count == 1 && e[0].Is("DEFAULT")) a.UseDefault = true;
+                    else if (e.Count == 1 && e[0].Kind == Tk.Var && !e[0].Text.StartsWith("@@") && scope.Vars.TryGetValue(e[0].Text, out var v)) { a.Value = v.Value; a.Type = v.Type; }
+                    else a.Value = Eval(e);
+                    args.Add(a);
+                    outVars.Add(a.Output && e.Count == 1 && e[0].Kind == Tk.Var ? e[0].Text : null);
+                }
+            int status;
+            if (proc.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase))
+            {
+                if (args.Count == 0) throw new SqlError(201, "Procedure or function 'sp_executesql' expects parameter '@statement', which was not supplied.");
+                var sc = new Scope { Proc = scope.Proc };
+                if (args.Count > 1 && args[1].Value is string defs) DeclareParams(sc, Lexer.Lex(defs));
+                for (int j = 2; j < args.Count; j++)
+                {
+                    if (args[j].Name == null || !sc.Vars.TryGetValue(args[j].Name, out var v)) throw new SqlError(8178, "The parameterized query expects a parameter which was not supplied.");
+                    v.Value = Coerce(args[j].Value, v.Type);
+                }
+                var saved = scope;
+                scope = sc;
+                try { try { ExecList(Parser.Parse(Convert.ToString(args[0].Value))); } catch (ReturnSignal) { } }
+                finally { scope = saved; }
+                for (int j = 2; j < args.Count; j++)
+                    if (outVars[j] != null && scope.Vars.TryGetValue(outVars[j], out var ov)) ov.Value = Coerce(sc.Vars[args[j].Name].Value, ov.Type);
+                status = 0;
+            }
+            else
+            {
+                procDepth++;
+                try { status = CallProc(proc, args); }
+                finally { procDepth--; }
+                for (int j = 0; j < args.Count; j++)
+                    if (outVars[j] != null && scope.Vars.TryGetValue(outVars[j], out var ov)) ov.Value = Coerce(args[j].OutValue, ov.Type);
+            }
+            if (retVar != null)
+            {
+                if (!scope.Vars.TryGetValue(retVar, out var rv)) throw new SqlError(137, "Must declare the scalar variable \"" + retVar + "\".");
+                rv.Value = status;
+            }
+            if (procDepth == 0) { w.ReturnStatus(status); w.Done(1, 0xE0, 0, false, 0xFE); }
+        }
+
+        /// <summary>Runs a stored procedure kept by CREATE PROCEDURE; returns its status.</summary>
+        int CallProc(string name, List<ProcArg> args)
+        {
+            var source = RunScalar("SELECT source FROM main.__standin_procs WHERE name = @n", ("@n", name)) as string;
+            if (source == null) throw new SqlError(2812, "Could not find stored procedure '" + name + "'.");
+            var t = Lexer.Lex(source);
+            int i = 1;
+            if (W(t, i, "OR")) i += 2;
+            i++; // PROC / PROCEDURE
+            NameAfter(t, i, out i);
+            if (i < t.Count && t[i].Kind == Tk.Semi) i += 2;
+            int asAt = -1, d = 0;
+            for (int j = i; j < t.Count; j++)
+            {
+                if (t[j].Kind == Tk.LParen) d++; else if (t[j].Kind == Tk.RParen) d--;
+                else if (d == 0 && t[j].Is("AS") && !(j > 0 && t[j - 1].Kind == Tk.Var)) { asAt = j; break; }
+            }
+            if (asAt < 0) throw new SqlError(102, "Incorrect syntax in procedure '" + name + "'.");
+            var ptoks = t.GetRange(i, asAt - i);
+            int withAt = ptoks.FindIndex(x => x.Is("WITH"));
+            if (withAt >= 0) ptoks = ptoks.GetRange(0, withAt);
+            if (ptoks.Count > 1 && ptoks[0].Kind == Tk.LParen && ptoks[ptoks.Count - 1].Kind == Tk.RParen) ptoks = ptoks.GetRange(1, ptoks.Count - 2);
+            var sc = new Scope { Proc = name };
+            var info = new List<(string name, List<Token> def, bool output)>();
+            if (ptoks.Count > 0) DeclareParams(sc, ptoks, info);
+            var given = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            for (int j = 0; j < args.Count; j++)
+            {
+                var a = args[j];
+                string pn = a.Name;
+                if (pn == null)
+                {
+                    if (j >= info.Count) throw new SqlError(8144, "Procedure or function " + name + " has too many arguments specified.");
+                    pn = info[j].name;
+                }
+                if (!sc.Vars.TryGetValue(pn, out var v)) throw new SqlError(8145, pn + " is not a parameter for procedure " + name + ".");
+                if (a.UseDefault) continue;
+                v.Value = Coerce(a.Value, v.Type);
+                given.Add(pn);
+            }
+            var saved = scope;
+            bool savedNoCount = noCount;
+            scope = sc;
+            try
+            {
+                foreach (var p in info)
+                    if (!given.Contains(p.name))
+                    {
+                        if (p.def == null && !p.output) throw new SqlError(201, "Procedure or function '" + name + "' expects parameter '" + p.name + "', which was not supplied.");
+                        if (p.def != null) sc.Vars[p.name].Value = Coerce(Eval(p.def), sc.Vars[p.name].Type);
+                    }
+                int? status = 0;
+                var body = source.Substring(t[asAt].End);
+                try { ExecList(Parser.Parse(body)); }
+                catch (ReturnSignal r) { status = r.Status; }
+                for (int j = 0; j < args.Count; j++)
+                {
+                    string pn = args[j].Name ?? (j < info.Count ? info[j].name : null);
+                    if (pn != null && sc.Vars.TryGetValue(pn, out var v)) { args[j].OutValue = v.Value; args[j].OutType = v.Type; }
+                }
+                return status ?? 0;
+            }
+            finally { scope = saved; noCount = savedNoCount; }
+        }
+    }
+}
