@@ -25,7 +25,7 @@ namespace SqlServerStandIn
             {
                 var client = listener.AcceptTcpClient();
                 client.NoDelay = true;
-                var conn = new TdsConnection(client.GetStream(), server, new Shared(), false);
+                var conn = new TdsConnection(client.GetStream(), server);
                 new Thread(conn.Run) { IsBackground = true }.Start();
             }
         }

@@ -8,17 +8,7 @@ using System.Text;
 
 namespace SqlServerStandIn
 {
-    /// <summary>What the SMP (MARS) sessions of one physical connection share: login, session, sizes.</summary>
-    sealed class Shared
-    {
-        public readonly object Lock = new object();
-        public Session Session;
-        public int PacketSize = 4096;
-        public uint TdsVersion = 0x71000001;
-        public string LoginDatabase;
-    }
-
-    /// <summary>One client connection (or one MARS session of it): reads messages, hands them to the session, writes the answer.</summary>
+    /// <summary>One client connection: reads messages, hands them to the session, writes the answer.</summary>
     sealed class TdsConnection
     {
         const byte PktBatch = 1, PktRpc = 3, PktReply = 4, PktAttention = 6, PktTransMgr = 14, PktLogin7 = 16, PktPrelogin = 18;
@@ -26,21 +16,16 @@ namespace SqlServerStandIn
 
         readonly Stream stream;
         readonly Server server;
-        readonly Shared shared;
-        readonly bool child;
+        Session session;
+        int packetSize = 4096;
+        uint tdsVersion = 0x71000001;
+        string loginDatabase;
 
-        public TdsConnection(Stream stream, Server server, Shared shared, bool child)
+        public TdsConnection(Stream stream, Server server)
         {
             this.stream = stream;
             this.server = server;
-            this.shared = shared;
-            this.child = child;
         }
-
-        Session session { get => shared.Session; set => shared.Session = value; }
-        int packetSize { get => shared.PacketSize; set => shared.PacketSize = value; }
-        uint tdsVersion { get => shared.TdsVersion; set => shared.TdsVersion = value; }
-        string loginDatabase { get => shared.LoginDatabase; set => shared.LoginDatabase = value; }
 
         public bool Wide => tdsVersion >= 0x72000000;
 
@@ -53,14 +38,8 @@ namespace SqlServerStandIn
                     byte type, status;
                     byte[] msg = ReadMessage(out type, out status);
                     if (msg == null) break;
-                    if (type == PktPrelogin && !child)
-                    {
-                        bool mars = SendPrelogin(msg);
-                        if (mars) { new Smp(stream, server, shared).Run(); return; }
-                        continue;
-                    }
+                    if (type == PktPrelogin) { SendPrelogin(); continue; }
                     byte[] reply;
-                    lock (shared.Lock)
                     {
                         var w = new TokenWriter(this);
                         if ((status & 0x18) != 0 && session != null) session.Reset(loginDatabase, (status & 0x08) != 0, w);
@@ -89,11 +68,8 @@ namespace SqlServerStandIn
             catch (Exception e) { Console.Error.WriteLine("connection failed: " + e); }
             finally
             {
-                if (!child)
-                {
-                    lock (shared.Lock) session?.Dispose();
-                    try { stream.Dispose(); } catch { }
-                }
+                session?.Dispose();
+                try { stream.Dispose(); } catch { }
             }
         }
 
@@ -155,12 +131,10 @@ namespace SqlServerStandIn
             stream.Flush();
         }
 
-        /// <summary>Answers PRELOGIN: no encryption; MARS as the client asks. True when MARS is on.</summary>
-        bool SendPrelogin(byte[] req)
+        /// <summary>Answers PRELOGIN: no encryption, no MARS (Mono's managed SNI does not get past
+        /// login once MARS is granted, so a client asking for it runs without it).</summary>
+        void SendPrelogin()
         {
-            byte mars = 0;
-            for (int i = 0; i + 4 < req.Length && req[i] != 0xFF; i += 5)
-                if (req[i] == 4) { int off = (req[i + 1] << 8) | req[i + 2]; if (off < req.Length) mars = req[off]; }
             // VERSION, ENCRYPTION (2 = not supported), INSTOPT, THREADID, MARS, terminator.
             var opts = new List<(byte, byte[])>
             {
@@ -168,7 +142,7 @@ namespace SqlServerStandIn
                 (1, new byte[] { 2 }),
                 (2, new byte[] { 0 }),
                 (3, new byte[] { 0, 0, 0, 0 }),
-                (4, new byte[] { mars }),
+                (4, new byte[] { 0 }),
             };
             var ms = new MemoryStream();
             int offset = opts.Count * 5 + 1;
@@ -182,7 +156,6 @@ namespace SqlServerStandIn
             ms.WriteByte(0xFF);
             foreach (var (_, data) in opts) ms.Write(data, 0, data.Length);
             Send(PktReply, ms.ToArray());
-            return mars == 1;
         }
 
         static string LoginString(byte[] msg, int at)
