@@ -284,6 +284,23 @@ namespace SqlServerStandIn
                 StmtDone(0, 0, false);
                 return;
             }
+            Run("SAVEPOINT __standin_ddl");
+            try
+            {
+                CreateTableRows(tbl, cols, cons, ident);
+                Run("RELEASE __standin_ddl");
+            }
+            catch
+            {
+                Run("ROLLBACK TO __standin_ddl");
+                Run("RELEASE __standin_ddl");
+                throw;
+            }
+            StmtDone(0, 0, false);
+        }
+
+        void CreateTableRows(string tbl, List<ColDef> cols, List<(string kind, string name, string def, string refTbl, List<string> cols)> cons, ColDef ident)
+        {
             int ord = 1;
             foreach (var c in cols)
                 Run("INSERT INTO main.__standin_columns VALUES(@t, @o, @c, @ty, @n, @id, @def, @dn, @dd)",
@@ -294,7 +311,6 @@ namespace SqlServerStandIn
             Run("CREATE TABLE " + Q(tbl) + " (" + TableBody(tbl) + ")");
             if (ident != null && ident.Seed != 1)
                 Run("INSERT INTO main.sqlite_sequence(name, seq) VALUES(@n, @s)", ("@n", tbl), ("@s", ident.Seed - 1));
-            StmtDone(0, 0, false);
         }
 
         /// <summary>Column and constraint list of a table, from the kept definitions.</summary>

@@ -136,7 +136,9 @@ namespace SqlServerStandIn
                 if (!StartWords.Contains(w)) continue;
                 if (i > 0 && t[i - 1].Kind == Tk.Dot) continue;
                 string prev = i > s ? t[i - 1].Text?.ToUpperInvariant() : "";
-                if (prev == "UNION" || prev == "ALL" || prev == "EXCEPT" || prev == "INTERSECT" || prev == "FOR" || prev == "ON") continue;
+                if (prev == "UNION" || prev == "ALL" || prev == "EXCEPT" || prev == "INTERSECT") continue;
+                if (prev == "FOR" && k == "DECLARE") continue;
+                if (prev == "ON" && (w == "DELETE" || w == "UPDATE") && (k == "ALTER" || k == "CREATE")) continue;
                 if (k == "GRANT" || k == "DENY" || k == "REVOKE" || k == "MERGE") continue;
                 switch (w)
                 {
@@ -152,11 +154,11 @@ namespace SqlServerStandIn
                         break;
                     case "SET":
                         if ((k == "UPDATE" || k == "ALTER") && !seenSet) { seenSet = true; continue; }
-                        if (prev == "DELETE" || prev == "UPDATE") continue;
+                        if ((prev == "DELETE" || prev == "UPDATE") && (k == "ALTER" || k == "CREATE")) continue;
                         if (k == "WITH" && seenMain && !seenSet) { seenSet = true; continue; }
                         break;
-                    case "DROP": case "ALTER": case "CREATE":
-                        if (k == "ALTER") continue;
+                    case "DROP": case "ALTER":
+                        if (k == "ALTER" && i + 1 < t.Count && (t[i + 1].Is("COLUMN") || t[i + 1].Is("CONSTRAINT") || t[i + 1].Is("INDEX"))) continue;
                         break;
                     case "ROLLBACK":
                         if (prev == "WITH") continue;

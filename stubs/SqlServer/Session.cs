@@ -458,6 +458,7 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
             var tr = new Translator(this);
             currentColumns = ColumnsOf(tsql);
             var hints = Hints(tsql);
+            var noName = unnamed;
             var toks = tr.Pass(tsql);
             string sql = Lexer.Render(toks);
             using var cmd = conn.CreateCommand();
@@ -497,8 +498,11 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
                                 type = SqlType.Parse(schema.Rows[i]["DataTypeName"] as string);
                         }
                         if (type == null && hints != null && i < hints.Count) type = hints[i];
-                        if (type == null) { int col = i; type = Values.Infer(raw.Select(r => r[col])); }
                         string name = rd.GetName(i);
+                        if (type == null && name.StartsWith("is_") && sql.Contains("\"sys_"))
+                        { int col = i; if (raw.All(r => r[col] is DBNull || r[col] is long l && (l == 0 || l == 1))) type = SqlType.Parse("bit"); }
+                        if (type == null) { int col = i; type = Values.Infer(raw.Select(r => r[col])); }
+                        if (noName != null && i < noName.Count && noName[i] && noName.Count == rd.FieldCount) name = "";
                         res.Columns.Add(new Column { Name = name, Type = type, Identity = identity });
                     }
                     foreach (var r in raw)

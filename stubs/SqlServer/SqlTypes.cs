@@ -63,14 +63,9 @@ namespace SqlServerStandIn
         /// <summary>The SQLite declared type used in CREATE TABLE (affinity follows from it).</summary>
         public string SqliteDecl()
         {
-            switch (Name)
-            {
-                case "decimal": return "DECIMAL(" + Precision + "," + Scale + ")";
-                default:
-                    if (Length == -1) return Name.ToUpperInvariant() + "(MAX)";
-                    if (Length > 0) return Name.ToUpperInvariant() + "(" + Length + ")";
-                    return Name.ToUpperInvariant();
-            }
+            if (Name == "decimal") return "DECIMAL(" + Precision + "," + Scale + ")";
+            if (Length > 0) return Name.ToUpperInvariant() + "(" + Length + ")";
+            return Name.ToUpperInvariant();
         }
 
         /// <summary>Bytes in sys.columns.max_length.</summary>
@@ -118,7 +113,8 @@ namespace SqlServerStandIn
             return r;
         }
 
-        public override string ToString() => SqliteDecl().ToLowerInvariant();
+        /// <summary>The T-SQL spelling, e.g. nvarchar(max), decimal(18,2).</summary>
+        public override string ToString() => Length == -1 ? Name + "(max)" : SqliteDecl().ToLowerInvariant();
     }
 
     sealed class Column

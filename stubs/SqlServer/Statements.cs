@@ -240,8 +240,11 @@ namespace SqlServerStandIn
             return SplitTop(t, i, e);
         }
 
+        List<bool> unnamed;
+
         List<SqlType> Hints(List<Token> t)
         {
+            unnamed = null;
             int sel = 0;
             if (t.Count == 0) return null;
             if (t[0].Is("WITH"))
@@ -257,16 +260,19 @@ namespace SqlServerStandIn
             else if (!t[0].Is("SELECT")) return null;
             var items = SelectItems(t, sel);
             var hints = new List<SqlType>();
+            unnamed = new List<bool>();
             foreach (var item in items)
             {
                 if (item.Count == 0) return null;
-                if (item[item.Count - 1].IsOp("*")) return null;
+                if (item[item.Count - 1].IsOp("*")) { unnamed = null; return null; }
                 var expr = item;
                 if (item.Count >= 3 && item[item.Count - 2].Is("AS")) expr = item.GetRange(0, item.Count - 2);
                 else if (item.Count >= 3 && item[1].IsOp("=") && item[0].IsName) expr = item.GetRange(2, item.Count - 2);
-                else if (item.Count >= 2 && item[item.Count - 1].IsName && (item[item.Count - 2].IsName || item[item.Count - 2].Kind == Tk.RParen || item[item.Count - 2].Kind == Tk.Str || item[item.Count - 2].Kind == Tk.Num))
+                else if (item.Count >= 2 && item[item.Count - 1].IsName && !item[item.Count - 1].Is("END") && (item[item.Count - 2].IsName || item[item.Count - 2].Kind == Tk.RParen || item[item.Count - 2].Kind == Tk.Str || item[item.Count - 2].Kind == Tk.Num))
                     expr = item.GetRange(0, item.Count - 1);
                 hints.Add(ExprType(expr));
+                // an expression without an alias has no column name in T-SQL
+                unnamed.Add(expr == item && !(item.Count == 1 && item[0].IsName) && !(item.Count == 3 && item[0].IsName && item[1].Kind == Tk.Dot && item[2].IsName));
             }
             return hints;
         }
