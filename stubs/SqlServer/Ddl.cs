@@ -530,7 +530,7 @@ namespace SqlServerStandIn
                 {
                     case "DATABASE": server.DropDatabase(name, this); break;
                     case "TABLE":
-                        if (name.StartsWith("#")) { Run("DROP TABLE " + (ifExists ? "IF EXISTS " : "") + "temp." + Q(name)); break; }
+                        if (name.StartsWith("#")) { Run("DROP TABLE " + (ifExists ? "IF EXISTS " : "") + "temp." + Q(name)); Invalidate(); break; }
                         if (!TableExists(name)) { if (ifExists) break; throw new SqlError(3701, "Cannot drop the table '" + name + "', because it does not exist or you do not have permission."); }
                         if (RunScalar("SELECT name FROM main.__standin_constraints WHERE kind = 'F' AND ref_tbl = @n AND tbl <> @n", ("@n", name)) is string fk)
                             throw new SqlError(3726, "Could not drop object '" + name + "' because it is referenced by a FOREIGN KEY constraint '" + fk + "'.");

@@ -219,6 +219,33 @@ namespace SqlServerStandIn
                 string type = Null(a, 1) ? null : S(a[1]).Trim().ToUpperInvariant();
                 return Scalar(c, "SELECT object_id FROM sys_objects WHERE name = @a0 COLLATE NOCASE AND (@a1 IS NULL OR type = @a1 OR (@a1 = 'P' AND type = 'P'))", n, type);
             });
+            F(c, "__object_definition", a => Null(a, 0) ? null : Scalar(c,
+                "SELECT source FROM main.__standin_procs WHERE 1000000 + rowid = @a0 UNION ALL SELECT sql FROM main.sqlite_master WHERE type = 'view' AND rowid = @a0", L(a[0])));
+            F(c, "__columnproperty", a =>
+            {
+                if (Null(a, 0) || Null(a, 1) || Null(a, 2)) return null;
+                using var cmd = c.CreateCommand();
+                cmd.CommandText = "SELECT c.type, c.nullable, c.is_identity FROM main.__standin_columns c JOIN sys_objects o ON o.name = c.tbl WHERE o.object_id = @a0 AND c.col = @a1";
+                cmd.Parameters.AddWithValue("@a0", L(a[0]));
+                cmd.Parameters.AddWithValue("@a1", S(a[1]));
+                using var r = cmd.ExecuteReader();
+                if (!r.Read()) return null;
+                var t = SqlType.Parse(r.GetString(0));
+                switch (S(a[2]).ToLowerInvariant())
+                {
+                    case "isidentity": return r.GetInt64(2);
+                    case "allowsnull": return r.GetInt64(1);
+                    case "precision": return (long)(t.Name == "decimal" ? t.Precision : t.IsString ? t.Length : 0);
+                    case "scale": return (long)t.Scale;
+                    case "iscomputed": return 0L;
+                    default: return null;
+                }
+            });
+            // the stand-in has one login with every permission
+            F(c, "__has_perms_by_name", a => 1L);
+            F(c, "__is_member", a => 1L);
+            F(c, "__context_info", a => s.ContextInfo);
+            F(c, "__applock_mode", a => Null(a, 1) ? null : s.AppLockMode(S(a[1])));
             F(c, "__object_name", a => Null(a, 0) ? null : Scalar(c, "SELECT name FROM sys_objects WHERE object_id = @a0", L(a[0])));
             F(c, "__db_id", a => Scalar(c, "SELECT database_id FROM sys_databases WHERE name = @a0 COLLATE NOCASE", Null(a, 0) ? s.Database : S(a[0])));
             F(c, "__db_name", a => Null(a, 0) ? s.Database : Scalar(c, "SELECT name FROM sys_databases WHERE database_id = @a0", L(a[0])));

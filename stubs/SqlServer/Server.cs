@@ -23,15 +23,22 @@ namespace SqlServerStandIn
             Directory.CreateDirectory(dataDir);
             using var c = Open(MasterPath);
             Exec(c, @"CREATE TABLE IF NOT EXISTS __standin_databases(name NVARCHAR(128) COLLATE NOCASE PRIMARY KEY, database_id INT, create_date DATETIME,
-                service_broker_guid UNIQUEIDENTIFIER, is_read_committed_snapshot_on BIT, is_auto_close_on BIT, user_access_desc NVARCHAR(60), file_name NVARCHAR(260));
-              INSERT OR IGNORE INTO __standin_databases VALUES('master', 1, " + Translator.Now(false) + @", upper(hex(randomblob(16))), 0, 0, 'MULTI_USER', 'master.sqlite');
+                service_broker_guid UNIQUEIDENTIFIER, is_read_committed_snapshot_on BIT, is_auto_close_on BIT, user_access_desc NVARCHAR(60), file_name NVARCHAR(260),
+                family_guid UNIQUEIDENTIFIER);
+              INSERT OR IGNORE INTO __standin_databases VALUES('master', 1, " + Translator.Now(false) + @", " + NewGuidSql + @", 0, 0, 'MULTI_USER', 'master.sqlite', " + NewGuidSql + @");
               CREATE VIEW IF NOT EXISTS sys_databases AS SELECT name, database_id, create_date, service_broker_guid, is_read_committed_snapshot_on, is_auto_close_on,
                 user_access_desc, 0 AS state, 'ONLINE' AS state_desc, 100 AS compatibility_level, 'SQL_Latin1_General_CP1_CI_AS' AS collation_name,
                 'SIMPLE' AS recovery_model_desc, 0 AS is_read_only FROM __standin_databases;
-              CREATE VIEW IF NOT EXISTS sysdatabases AS SELECT name, database_id AS dbid, create_date AS crdate, file_name AS filename FROM __standin_databases;");
+              CREATE VIEW IF NOT EXISTS sysdatabases AS SELECT name, database_id AS dbid, create_date AS crdate, file_name AS filename FROM __standin_databases;
+              CREATE VIEW IF NOT EXISTS sys_database_recovery_status AS SELECT database_id, family_guid FROM __standin_databases;
+              CREATE VIEW IF NOT EXISTS sys_master_files AS SELECT database_id, 1 AS file_id, 0 AS type, 'ROWS' AS type_desc, name, file_name AS physical_name, 0 AS state FROM __standin_databases;");
         }
 
         public string MasterPath => Path.Combine(DataDir, "master.sqlite");
+
+        const string NewGuidSql = "upper(substr(hex(randomblob(16)), 1, 8) || '-' || substr(hex(randomblob(16)), 1, 4) || '-' || substr(hex(randomblob(16)), 1, 4) || '-' || substr(hex(randomblob(16)), 1, 4) || '-' || substr(hex(randomblob(16)), 1, 12))";
+
+        public IEnumerable<Session> Sessions() { lock (Lock) return sessions.ToList(); }
 
         public static SqliteConnection Open(string path)
         {
@@ -46,6 +53,53 @@ namespace SqlServerStandIn
             using var cmd = c.CreateCommand();
             cmd.CommandText = sql;
             cmd.ExecuteNonQuery();
+        }
+
+        // application locks (sp_getapplock): resource -> owning session and whether the transaction owns it
+        readonly Dictionary<string, (Session owner, bool tran, string mode)> appLocks = new Dictionary<string, (Session, bool, string)>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>0 granted, 1 granted after waiting, -1 timed out.</summary>
+        public int GetAppLock(Session s, string resource, string mode, bool tran, int timeoutMs)
+        {
+            var start = DateTime.UtcNow;
+            bool waited = false;
+            while (true)
+            {
+                lock (Lock)
+                {
+                    if (!appLocks.TryGetValue(resource, out var held) || held.owner == s)
+                    {
+                        appLocks[resource] = (s, tran, mode);
+                        return waited ? 1 : 0;
+                    }
+                }
+                if (timeoutMs >= 0 && (DateTime.UtcNow - start).TotalMilliseconds >= timeoutMs) return -1;
+                waited = true;
+                System.Threading.Thread.Sleep(20);
+            }
+        }
+
+        public bool ReleaseAppLock(Session s, string resource)
+        {
+            lock (Lock)
+            {
+                if (!appLocks.TryGetValue(resource, out var held) || held.owner != s) return false;
+                appLocks.Remove(resource);
+                return true;
+            }
+        }
+
+        public string AppLockMode(Session s, string resource)
+        {
+            lock (Lock) return appLocks.TryGetValue(resource, out var held) && held.owner == s ? held.mode : "NoLock";
+        }
+
+        /// <summary>Drops the locks a session's transaction (or, with all, the session) holds.</summary>
+        public void ReleaseAppLocks(Session s, bool all)
+        {
+            lock (Lock)
+                foreach (var k in appLocks.Where(x => x.Value.owner == s && (all || x.Value.tran)).Select(x => x.Key).ToList())
+                    appLocks.Remove(k);
         }
 
         public int Register(Session s) { lock (Lock) { sessions.Add(s); return nextSpid++; } }
@@ -85,7 +139,7 @@ namespace SqlServerStandIn
                 using var c = Open(MasterPath);
                 using var cmd = c.CreateCommand();
                 cmd.CommandText = "INSERT INTO __standin_databases VALUES(@n, (SELECT MAX(MAX(database_id) + 1, 5) FROM __standin_databases), "
-                    + Translator.Now(false) + ", upper(hex(randomblob(16))), 0, 0, 'MULTI_USER', @f)";
+                    + Translator.Now(false) + ", " + NewGuidSql + ", 0, 0, 'MULTI_USER', @f, " + NewGuidSql + ")";
                 cmd.Parameters.AddWithValue("@n", name);
                 cmd.Parameters.AddWithValue("@f", file);
                 cmd.ExecuteNonQuery();

@@ -48,6 +48,7 @@ namespace SqlServerStandIn
 
         public void Dispose()
         {
+            server.ReleaseAppLocks(this, true);
             server.Unregister(this);
             conn?.Dispose();
             conn = null;
@@ -71,7 +72,8 @@ namespace SqlServerStandIn
                 cmd.CommandText = "ATTACH DATABASE @f AS mcat";
                 cmd.Parameters.AddWithValue("@f", server.MasterPath);
                 cmd.ExecuteNonQuery();
-                Server.Exec(conn, "CREATE TEMP VIEW sys_databases AS SELECT * FROM mcat.sys_databases; CREATE TEMP VIEW sysdatabases AS SELECT * FROM mcat.sysdatabases;");
+                Server.Exec(conn, "CREATE TEMP VIEW sys_databases AS SELECT * FROM mcat.sys_databases; CREATE TEMP VIEW sysdatabases AS SELECT * FROM mcat.sysdatabases;"
+                    + "CREATE TEMP VIEW sys_database_recovery_status AS SELECT * FROM mcat.sys_database_recovery_status; CREATE TEMP VIEW sys_master_files AS SELECT * FROM mcat.sys_master_files;");
             }
             Server.Exec(conn, SysViews);
             return null;
@@ -105,6 +107,24 @@ CREATE TEMP VIEW sys_columns AS
     __max_length(c.type) AS max_length, __precision(c.type) AS precision, __scale(c.type) AS scale, c.nullable AS is_nullable,
     c.is_identity AS is_identity, 0 AS is_computed, 0 AS is_rowguidcol
   FROM main.__standin_columns c JOIN sys_objects o ON o.name = c.tbl AND o.type = 'U';
+CREATE TEMP VIEW sys_indexes AS
+  SELECT o.object_id AS object_id, m.name AS name, m.rowid AS index_id, 2 AS type, 'NONCLUSTERED' AS type_desc,
+    CASE WHEN m.sql LIKE 'CREATE UNIQUE%' THEN 1 ELSE 0 END AS is_unique, 0 AS is_primary_key, 0 AS is_unique_constraint, 0 AS is_disabled, NULL AS filter_definition
+  FROM main.sqlite_master m JOIN sys_objects o ON o.name = m.tbl_name AND o.type = 'U' WHERE m.type = 'index' AND m.sql IS NOT NULL
+  UNION ALL SELECT o.parent_object_id, o.name, o.object_id, CASE o.type WHEN 'PK' THEN 1 ELSE 2 END, CASE o.type WHEN 'PK' THEN 'CLUSTERED' ELSE 'NONCLUSTERED' END,
+    1, CASE o.type WHEN 'PK' THEN 1 ELSE 0 END, CASE o.type WHEN 'UQ' THEN 1 ELSE 0 END, 0, NULL
+  FROM sys_objects o WHERE o.type IN ('PK','UQ')
+  UNION ALL SELECT o.object_id, 'PK_' || o.name, 1, 1, 'CLUSTERED', 1, 1, 0, 0, NULL
+  FROM sys_objects o JOIN main.__standin_columns c ON c.tbl = o.name AND c.is_identity = 1 WHERE o.type = 'U';
+CREATE TEMP VIEW sys_index_columns AS
+  SELECT i.object_id AS object_id, i.index_id AS index_id, c.ord AS column_id, ii.seqno + 1 AS key_ordinal, 0 AS is_included_column, 0 AS is_descending_key
+  FROM sys_indexes i JOIN main.sqlite_master m ON m.type = 'index' AND m.name = i.name JOIN pragma_index_info(m.name) ii
+  JOIN main.__standin_columns c ON c.tbl = m.tbl_name AND c.col = ii.name
+  UNION ALL SELECT o.object_id, 1, c.ord, 1, 0, 0 FROM sys_objects o JOIN main.__standin_columns c ON c.tbl = o.name AND c.is_identity = 1 WHERE o.type = 'U';
+CREATE TEMP VIEW sys_key_constraints AS SELECT * FROM sys_objects WHERE type IN ('PK','UQ');
+CREATE TEMP VIEW sys_check_constraints AS SELECT * FROM sys_objects WHERE type = 'C';
+CREATE TEMP VIEW sys_identity_columns AS SELECT c.* FROM sys_columns c WHERE c.is_identity = 1;
+CREATE TEMP VIEW sys_sql_modules AS SELECT o.object_id AS object_id, __object_definition(o.object_id) AS definition FROM sys_objects o WHERE o.type IN ('P','V');
 CREATE TEMP VIEW INFORMATION_SCHEMA_TABLES AS SELECT __db_name() AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, name AS TABLE_NAME,
   CASE type WHEN 'U' THEN 'BASE TABLE' ELSE 'VIEW' END AS TABLE_TYPE FROM sys_objects WHERE type IN ('U','V');
 CREATE TEMP VIEW INFORMATION_SCHEMA_COLUMNS AS SELECT __db_name() AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, c.tbl AS TABLE_NAME, c.col AS COLUMN_NAME,
@@ -113,6 +133,25 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_COLUMNS AS SELECT __db_name() AS TABLE_CATAL
   FROM main.__standin_columns c;
 CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CATALOG, 'dbo' AS ROUTINE_SCHEMA, name AS ROUTINE_NAME,
   'PROCEDURE' AS ROUTINE_TYPE FROM main.__standin_procs;";
+
+        public string HostName = "", AppName = "";
+        public int Spid => spid;
+        public byte[] ContextInfo;
+
+        /// <summary>sys.sysprocesses and sys.dm_exec_sessions as temp tables of the server's current sessions.</summary>
+        void RefreshSessionTables()
+        {
+            Server.Exec(conn, @"CREATE TEMP TABLE IF NOT EXISTS sys_sysprocesses(spid SMALLINT, dbid SMALLINT, loginame NCHAR(128), hostname NCHAR(128), program_name NCHAR(128), status NCHAR(30));
+                CREATE TEMP TABLE IF NOT EXISTS sys_dm_exec_sessions(session_id SMALLINT, database_id SMALLINT, is_user_process BIT, login_name NVARCHAR(128), host_name NVARCHAR(128), program_name NVARCHAR(128), status NVARCHAR(30));
+                CREATE TEMP VIEW IF NOT EXISTS sysprocesses AS SELECT * FROM sys_sysprocesses;
+                DELETE FROM sys_sysprocesses; DELETE FROM sys_dm_exec_sessions;");
+            foreach (var x in server.Sessions())
+            {
+                var id = Convert.ToInt64(RunScalar("SELECT database_id FROM sys_databases WHERE name = @n", ("@n", x.Database ?? "master")) ?? 1L);
+                Run("INSERT INTO sys_sysprocesses VALUES(@s, @d, @l, @h, @p, 'runnable')", ("@s", x.Spid), ("@d", id), ("@l", x.User), ("@h", x.HostName), ("@p", x.AppName));
+                Run("INSERT INTO sys_dm_exec_sessions VALUES(@s, @d, 1, @l, @h, @p, 'running')", ("@s", x.Spid), ("@d", id), ("@l", x.User), ("@h", x.HostName), ("@p", x.AppName));
+            }
+        }
 
         // ---------------------------------------------------------------- entry points
 
@@ -144,6 +183,8 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
                 ExecList(stmts);
             }
             catch (SqlError e) { SendError(e); }
+            catch (SqliteException e) { SendError(MapError(e, sql)); }
+            catch (Exception e) when (!(e is ReturnSignal || e is LoopSignal)) { SendError(new SqlError(50000, "SQL Server stand-in failed: " + e.Message)); }
             catch (ReturnSignal) { }
             catch (LoopSignal) { }
             w.Done(0, 0, 0, false);
@@ -208,6 +249,12 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
                 w.Done(2 | more, 0, 0, false, 0xFE);
             }
             catch (ReturnSignal) { w.Done(more, 0, 0, false, 0xFE); }
+            catch (Exception e)
+            {
+                var err = e is SqliteException se ? MapError(se, name) : new SqlError(50000, "SQL Server stand-in failed: " + e.Message);
+                SendError(err, final: false);
+                w.Done(2 | more, 0, 0, false, 0xFE);
+            }
         }
 
         void SendError(SqlError e, bool final = true)
@@ -262,10 +309,12 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
                     try
                     {
                         try { Simple(s); }
-                        catch (SqliteException e) { throw MapError(e, s); }
+                        catch (SqliteException e) { throw MapError(e, s.Source); }
                         catch (InvalidCastException e) { throw new SqlError(245, e.Message); }
                         catch (FormatException e) { throw new SqlError(245, "Conversion failed: " + e.Message); }
                         catch (OverflowException e) { throw new SqlError(8115, "Arithmetic overflow error: " + e.Message); }
+                        catch (Exception e) when (!(e is SqlError || e is ReturnSignal || e is LoopSignal))
+                        { throw new SqlError(50000, "SQL Server stand-in failed on " + Short(s.Source) + ": " + e.Message); }
                     }
                     catch (SqlError e) when (!e.BatchAbort && tryDepth == 0)
                     {
@@ -283,13 +332,17 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
             var toks = new List<Token> { Token.W("SELECT"), Token.W("CASE"), Token.W("WHEN") };
             toks.AddRange(cond);
             toks.AddRange(Lexer.Lex("THEN 1 ELSE 0 END"));
-            var r = Query(toks);
-            return r.Rows.Count > 0 && Convert.ToInt64(r.Rows[0][0]) == 1;
+            try
+            {
+                var r = Query(toks);
+                return r.Rows.Count > 0 && Convert.ToInt64(r.Rows[0][0]) == 1;
+            }
+            catch (SqliteException e) { throw MapError(e, Lexer.Render(cond)); }
         }
 
         // ---------------------------------------------------------------- errors
 
-        SqlError MapError(SqliteException e, SqlStmt s)
+        SqlError MapError(SqliteException e, string source)
         {
             string m = e.Message;
             int at = m.IndexOf("SQLite Error", StringComparison.Ordinal);
@@ -318,10 +371,10 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
             if (msg.Contains("already exists"))
                 return new SqlError(2714, "There is already an object named " + msg.Substring(msg.IndexOf(' ') + 1).Replace(" already exists", "") + " in the database.");
             if (msg.Contains("syntax error") || msg.Contains("incomplete input"))
-                return new SqlError(102, "Incorrect syntax (SQL Server stand-in could not translate the statement: " + Short(s.Source) + "): " + msg);
+                return new SqlError(102, "Incorrect syntax (SQL Server stand-in could not translate the statement: " + Short(source) + "): " + msg);
             if (e.SqliteErrorCode == 5 || e.SqliteErrorCode == 6)
                 return new SqlError(1222, "Lock request time out period exceeded.");
-            return new SqlError(50000, "SQL Server stand-in could not run the statement " + Short(s.Source) + ": " + msg);
+            return new SqlError(50000, "SQL Server stand-in could not run the statement " + Short(source) + ": " + msg);
         }
 
         static string Unview(string n)
@@ -461,6 +514,7 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
             var noName = unnamed;
             var toks = tr.Pass(tsql);
             string sql = Lexer.Render(toks);
+            if (sql.Contains("\"sys_sysprocesses\"") || sql.Contains("\"sys_dm_exec_sessions\"") || sql.Contains("sysprocesses")) RefreshSessionTables();
             using var cmd = conn.CreateCommand();
             cmd.CommandText = sql;
             foreach (var name in toks.Where(t => t.Kind == Tk.Var).Select(t => t.Text).Distinct(StringComparer.OrdinalIgnoreCase))

@@ -25,6 +25,7 @@ namespace SqlServerStandIn
         public string DataDir => server.DataDir;
         public string User => user;
         public SqlError LastError => lastError;
+        public string AppLockMode(string resource) => server.AppLockMode(this, Database + ":" + resource);
         bool fmtOnly;
         long tranId;
         readonly HashSet<string> savepoints = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
@@ -53,7 +54,7 @@ namespace SqlServerStandIn
                 case "SELECT":
                     if (t.Count > 2 && t[1].Kind == Tk.Var && t[2].Kind == Tk.Op && (t[2].Text == "=" || t[2].Text.Length == 2 && t[2].Text[1] == '='))
                     { SelectAssign(t); return; }
-                    if (t.Any(x => x.Is("INTO")) && IntoAtTop(t)) throw CannotTranslate(s);
+                    if (t.Any(x => x.Is("INTO")) && IntoAtTop(t)) { SelectInto(s, t); return; }
                     if (fmtOnly) { SendFmtOnly(t); return; }
                     Send(Query(t), 0xC1);
                     return;
@@ -111,6 +112,42 @@ namespace SqlServerStandIn
                 case "CONTINUE": throw new LoopSignal { Break = false };
             }
             throw CannotTranslate(s);
+        }
+
+        /// <summary>SELECT ... INTO t FROM ...: a new table with the result's column types, filled with its rows.</summary>
+        void SelectInto(SqlStmt s, List<Token> t)
+        {
+            int d = 0, at = -1;
+            for (int i = 0; i < t.Count; i++)
+            {
+                if (t[i].Kind == Tk.LParen) d++; else if (t[i].Kind == Tk.RParen) d--;
+                else if (d == 0 && t[i].Is("INTO")) { at = i; break; }
+            }
+            string tbl = NameAfter(t, at + 1, out int end);
+            var sel = new List<Token>(t);
+            sel.RemoveRange(at, end - at);
+            var r = Query(sel);
+            bool temp = tbl.StartsWith("#");
+            if (temp ? RunScalar("SELECT 1 FROM temp.sqlite_master WHERE name = @n", ("@n", tbl)) != null : TableExists(tbl))
+                throw new SqlError(2714, "There is already an object named '" + tbl + "' in the database.");
+            var cols = r.Columns.Select(c => new ColDef { Name = c.Name, Type = c.Type.ToString() }).ToList();
+            if (temp)
+            {
+                Run("CREATE TEMP TABLE " + Q(tbl) + " (" + string.Join(", ", cols.Select(RenderColumn)) + ")");
+                Invalidate();
+            }
+            else
+            {
+                Run("SAVEPOINT __standin_ddl");
+                try { CreateTableRows(tbl, cols, new List<(string, string, string, string, List<string>)>(), null); Run("RELEASE __standin_ddl"); }
+                catch { Run("ROLLBACK TO __standin_ddl"); Run("RELEASE __standin_ddl"); throw; }
+                Invalidate();
+            }
+            string ins = "INSERT INTO " + (temp ? "temp." : "") + Q(tbl) + " VALUES (" + string.Join(", ", cols.Select((c, i) => "@v" + i)) + ")";
+            foreach (var row in r.Rows)
+                Run(ins, row.Select((v, i) => ("@v" + i, Values.ToSqlite(v))).ToArray());
+            rowCount = r.Rows.Count;
+            StmtDone(0xC3, r.Rows.Count, true);
         }
 
         static bool IntoAtTop(List<Token> t)
@@ -172,6 +209,16 @@ namespace SqlServerStandIn
         {
             if (columnCache.TryGetValue(tbl, out var d)) return d;
             d = new Dictionary<string, SqlType>(StringComparer.OrdinalIgnoreCase);
+            if (tbl.StartsWith("#"))
+            {
+                // temp tables keep their T-SQL types as SQLite's declared types
+                using var tc = conn.CreateCommand();
+                tc.CommandText = "SELECT name, type FROM pragma_table_info(@t, 'temp')";
+                tc.Parameters.AddWithValue("@t", tbl);
+                using var tr = tc.ExecuteReader();
+                while (tr.Read()) d[tr.GetString(0)] = SqlType.Parse(tr.GetString(1)) ?? SqlType.Parse("nvarchar(4000)");
+                return d.Count == 0 ? null : d;
+            }
             using (var cmd = conn.CreateCommand())
             {
                 cmd.CommandText = "SELECT col, type FROM main.__standin_columns WHERE tbl = @t ORDER BY ord";
@@ -285,7 +332,7 @@ namespace SqlServerStandIn
             if (f.Kind == Tk.LParen && whole(0))
             {
                 var inner = e.GetRange(1, e.Count - 2);
-                if (inner.Count > 0 && inner[0].Is("SELECT")) { var saved = currentColumns; currentColumns = ColumnsOf(inner); var h = Hints(inner); currentColumns = saved; return h?.FirstOrDefault(); }
+                if (inner.Count > 0 && inner[0].Is("SELECT")) { var saved = currentColumns; var savedNames = unnamed; currentColumns = ColumnsOf(inner); var h = Hints(inner); currentColumns = saved; unnamed = savedNames; return h?.FirstOrDefault(); }
                 return ExprType(inner);
             }
             if (e.Count == 1)
@@ -397,9 +444,17 @@ namespace SqlServerStandIn
             {
                 case "NOCOUNT": noCount = on; return;
                 case "FMTONLY": fmtOnly = on; return;
+                case "CONTEXT_INFO":
+                    {
+                        var v = Eval(t.GetRange(2, t.Count - 2));
+                        var b = v is byte[] bytes ? bytes : v == null ? new byte[0] : BitConverter.GetBytes(Convert.ToInt32(v));
+                        ContextInfo = b.Length == 0 ? null : b.Concat(new byte[Math.Max(0, 128 - b.Length)]).Take(128).ToArray();
+                        return;
+                    }
                 case "IDENTITY_INSERT":
                     {
                         string tbl = NameAfter(t, 2, out _);
+                        if (tbl.StartsWith("#")) return;
                         if (!TableExists(tbl)) throw new SqlError(208, "Invalid object name '" + tbl + "'.");
                         if (IdentityColumn(tbl) == null) throw new SqlError(8106, "Table '" + tbl + "' does not have the identity property. Cannot perform SET operation.");
                         return;
@@ -452,13 +507,14 @@ namespace SqlServerStandIn
                     break;
                 case "COMMIT":
                     if (tranCount == 0) throw new SqlError(3902, "The COMMIT TRANSACTION request has no corresponding BEGIN TRANSACTION.");
-                    if (--tranCount == 0) { Run("COMMIT"); savepoints.Clear(); w.EnvChangeBytes(9, new byte[0], BitConverter.GetBytes(tranId)); }
+                    if (--tranCount == 0) { Run("COMMIT"); savepoints.Clear(); server.ReleaseAppLocks(this, false); w.EnvChangeBytes(9, new byte[0], BitConverter.GetBytes(tranId)); }
                     break;
                 case "ROLLBACK":
                     if (tranCount == 0) throw new SqlError(3903, "The ROLLBACK TRANSACTION request has no corresponding BEGIN TRANSACTION.");
                     if (name != null && savepoints.Contains(name)) { Run("ROLLBACK TO " + Q(name)); break; }
                     Run("ROLLBACK");
                     tranCount = 0;
+                    server.ReleaseAppLocks(this, false);
                     w.EnvChangeBytes(10, new byte[0], BitConverter.GetBytes(tranId));
                     savepoints.Clear();
                     break;
@@ -499,7 +555,20 @@ namespace SqlServerStandIn
                 if (W(t, 1, "TOP")) throw CannotTranslate(s);
                 if (!W(t, 1, "FROM")) t.Insert(1, Token.W("FROM"));
                 NameAfter(t, 2, out int after);
-                if (t.Skip(after).Any(x => x.Is("FROM")) && t.Skip(after).TakeWhile(x => !x.Is("WHERE")).Any(x => x.Is("FROM"))) throw CannotTranslate(s);
+                int from2 = TopLevel(t, "FROM", after);
+                if (from2 >= 0)
+                {
+                    // DELETE x FROM T x JOIN ... WHERE ...: delete the rows of T that the join selects
+                    string target = NameAfter(t, 2, out _);
+                    var src = FindSource(t, from2 + 1, target);
+                    if (src.table == null) throw CannotTranslate(s);
+                    var sub = new List<Token> { Token.W("SELECT"), Token.Id(src.alias), Token.O(".", Tk.Dot), Token.W("rowid") };
+                    sub.AddRange(t.GetRange(from2, t.Count - from2));
+                    var n = Lexer.Lex("DELETE FROM");
+                    n.Add(Token.Id(src.table)); n.Add(Token.W("WHERE")); n.Add(Token.W("rowid")); n.Add(Token.W("IN")); n.Add(Token.O("(", Tk.LParen));
+                    n.AddRange(sub); n.Add(Token.O(")", Tk.RParen));
+                    t = n;
+                }
             }
             else if (t[0].Is("UPDATE"))
             {
@@ -517,11 +586,114 @@ namespace SqlServerStandIn
                         t.RemoveRange(i + 1, 2);
                 }
             }
+            if (t[0].Is("UPDATE") && TopLevel(t, "FROM", 1) >= 0) t = UpdateFrom(s, t);
             MoveOutput(s, t);
             var r = Query(t);
             if (table != null && r.Changes > 0 && IdentityColumn(table) != null)
                 lastIdentity = (long)RunScalar("SELECT last_insert_rowid()");
             Send(r, curCmd);
+        }
+
+        static int TopLevel(List<Token> t, string word, int from)
+        {
+            int d = 0;
+            for (int i = from; i < t.Count; i++)
+            {
+                if (t[i].Kind == Tk.LParen) d++; else if (t[i].Kind == Tk.RParen) d--;
+                else if (d == 0 && t[i].Is(word)) return i;
+            }
+            return -1;
+        }
+
+        static readonly HashSet<string> JoinWords = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "JOIN", "INNER", "LEFT", "RIGHT", "FULL", "CROSS", "OUTER", "WHERE", "ON", "OPTION", "GROUP", "ORDER" };
+
+        /// <summary>The table source in a FROM clause named or aliased as target: table, alias, token span.</summary>
+        static (string table, string alias, int start, int end) FindSource(List<Token> t, int from, string target)
+        {
+            int d = 0;
+            for (int i = from; i < t.Count; i++)
+            {
+                if (t[i].Kind == Tk.LParen) d++; else if (t[i].Kind == Tk.RParen) d--;
+                if (d != 0 || !t[i].IsName || JoinWords.Contains(t[i].Name) && t[i].Kind == Tk.Word) continue;
+                bool afterSep = i == from || t[i - 1].Kind == Tk.Comma || t[i - 1].Is("JOIN");
+                if (!afterSep) continue;
+                string table = NameAfter(t, i, out int e);
+                string alias = table;
+                int end = e;
+                if (W(t, e, "AS")) { alias = t[e + 1].Name; end = e + 2; }
+                else if (e < t.Count && t[e].IsName && !(t[e].Kind == Tk.Word && JoinWords.Contains(t[e].Text))) { alias = t[e].Name; end = e + 1; }
+                if (alias.Equals(target, StringComparison.OrdinalIgnoreCase) || table.Equals(target, StringComparison.OrdinalIgnoreCase))
+                    return (table, alias, i, end);
+            }
+            return (null, null, -1, -1);
+        }
+
+        /// <summary>UPDATE x SET ... FROM T x JOIN D ON c WHERE w  becomes  UPDATE T AS x SET ... FROM D WHERE (c) AND (w).</summary>
+        List<Token> UpdateFrom(SqlStmt s, List<Token> t)
+        {
+            int from = TopLevel(t, "FROM", 1), where = TopLevel(t, "WHERE", from);
+            int set = TopLevel(t, "SET", 1);
+            string target = NameAfter(t, 1, out _);
+            var src = FindSource(t, from + 1, target);
+            if (src.table == null) throw CannotTranslate(s);
+            int fromEnd = where < 0 ? t.Count : where;
+            var fromItems = t.GetRange(from + 1, fromEnd - from - 1);
+            int st = src.start - from - 1, en = src.end - from - 1;
+            var conds = new List<List<Token>>();
+            // the target's own ON condition (when it is joined) goes to WHERE
+            int cut = st;
+            if (st > 0)
+            {
+                int j = st - 1;
+                while (j > 0 && (fromItems[j].Is("JOIN") || fromItems[j].Is("INNER"))) j--;
+                if (fromItems[j].Kind == Tk.Comma) cut = j; else cut = j + 1;
+                if (fromItems[cut].Is("LEFT") || fromItems[cut].Is("RIGHT") || fromItems[cut].Is("FULL")) throw CannotTranslate(s);
+            }
+            int after = en;
+            if (after < fromItems.Count && fromItems[after].Is("ON"))
+            {
+                int e = after + 1, d = 0;
+                while (e < fromItems.Count && !(d == 0 && fromItems[e].Kind == Tk.Word && JoinWords.Contains(fromItems[e].Text) && !fromItems[e].Is("ON"))) { if (fromItems[e].Kind == Tk.LParen) d++; if (fromItems[e].Kind == Tk.RParen) d--; e++; }
+                conds.Add(fromItems.GetRange(after + 1, e - after - 1));
+                after = e;
+            }
+            var rest = new List<Token>(fromItems.GetRange(0, cut));
+            var tail = fromItems.GetRange(after, fromItems.Count - after);
+            if (rest.Count == 0)
+            {
+                // the target came first: the next source loses its JOIN keyword and its ON condition moves to WHERE
+                int k = 0;
+                if (k < tail.Count && tail[k].Kind == Tk.Comma) k++;
+                else
+                {
+                    if (k < tail.Count && tail[k].Is("INNER")) k++;
+                    if (k < tail.Count && !tail[k].Is("JOIN")) { if (tail.Count > 0) throw CannotTranslate(s); }
+                    else k++;
+                }
+                int e = k;
+                int d = 0;
+                while (e < tail.Count && !(d == 0 && (tail[e].Is("ON") || tail[e].Kind == Tk.Comma || (tail[e].Kind == Tk.Word && JoinWords.Contains(tail[e].Text))))) { if (tail[e].Kind == Tk.LParen) d++; if (tail[e].Kind == Tk.RParen) d--; e++; }
+                rest.AddRange(tail.GetRange(k, e - k));
+                if (e < tail.Count && tail[e].Is("ON"))
+                {
+                    int c = e + 1; d = 0;
+                    while (c < tail.Count && !(d == 0 && tail[c].Kind == Tk.Word && JoinWords.Contains(tail[c].Text) && !tail[c].Is("ON"))) { if (tail[c].Kind == Tk.LParen) d++; if (tail[c].Kind == Tk.RParen) d--; c++; }
+                    conds.Add(tail.GetRange(e + 1, c - e - 1));
+                    e = c;
+                }
+                rest.AddRange(tail.GetRange(e, tail.Count - e));
+            }
+            else rest.AddRange(tail);
+            var n = new List<Token> { Token.W("UPDATE"), Token.Id(src.table), Token.W("AS"), Token.Id(src.alias) };
+            n.AddRange(t.GetRange(set, from - set));
+            if (rest.Count > 0) { n.Add(Token.W("FROM")); n.AddRange(rest); }
+            if (where >= 0) conds.Add(t.GetRange(where + 1, t.Count - where - 1));
+            for (int i = 0; i < conds.Count; i++)
+            {
+                n.Add(Token.W(i == 0 ? "WHERE" : "AND"));
+                n.Add(Token.O("(", Tk.LParen)); n.AddRange(conds[i]); n.Add(Token.O(")", Tk.RParen));
+            }
+            return n;
         }
 
         /// <summary>OUTPUT inserted.x / deleted.x becomes SQLite's RETURNING x.</summary>
@@ -630,6 +802,26 @@ namespace SqlServerStandIn
         /// <summary>Runs a stored procedure kept by CREATE PROCEDURE; returns its status.</summary>
         int CallProc(string name, List<ProcArg> args)
         {
+            if (name.Equals("sp_getapplock", StringComparison.OrdinalIgnoreCase) || name.Equals("sp_releaseapplock", StringComparison.OrdinalIgnoreCase))
+            {
+                string[] order = { "@Resource", "@LockMode", "@LockOwner", "@LockTimeout", "@DbPrincipal" };
+                if (name.Equals("sp_releaseapplock", StringComparison.OrdinalIgnoreCase)) order = new[] { "@Resource", "@LockOwner", "@DbPrincipal" };
+                var a = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+                for (int ai = 0; ai < args.Count; ai++) a[args[ai].Name ?? (ai < order.Length ? order[ai] : "@x" + ai)] = args[ai].Value;
+                if (!a.TryGetValue("@Resource", out var res) || res == null) throw new SqlError(201, "Procedure or function '" + name + "' expects parameter '@Resource', which was not supplied.");
+                string key = Database + ":" + res;
+                bool tran = !(a.TryGetValue("@LockOwner", out var own) && string.Equals(Convert.ToString(own), "Session", StringComparison.OrdinalIgnoreCase));
+                if (tran && tranCount == 0) throw new SqlError(1223, "Cannot obtain the lock on resource '" + res + "' because there is no active transaction (@LockOwner = 'Transaction').", 16, false);
+                if (name.Equals("sp_releaseapplock", StringComparison.OrdinalIgnoreCase))
+                {
+                    if (server.ReleaseAppLock(this, key)) return 0;
+                    throw new SqlError(1223, "Cannot release the application lock (Database Principal: 'public', Resource: '" + res + "') because it is not currently held.", 16, false);
+                }
+                string mode = a.TryGetValue("@LockMode", out var m) ? Convert.ToString(m) : "Exclusive";
+                int timeout = a.TryGetValue("@LockTimeout", out var to) && to != null ? Convert.ToInt32(to) : -1;
+                return server.GetAppLock(this, key, mode, tran, timeout);
+            }
+
             var source = RunScalar("SELECT source FROM main.__standin_procs WHERE name = @n", ("@n", name)) as string;
             if (source == null) throw new SqlError(2812, "Could not find stored procedure '" + name + "'.");
             var t = Lexer.Lex(source);

@@ -170,10 +170,10 @@ namespace SqlServerStandIn
             int requested = BitConverter.ToInt32(msg, 8);
             // TDS 7.3 (SQL Server 2008) for 7.3+ clients, 7.2 for 7.2 clients, else 7.1.
             tdsVersion = clientVersion >= 0x73000000 ? 0x730B0003u : clientVersion >= 0x72000000 ? 0x72090002u : 0x71000001u;
-            string user = LoginString(msg, 40), app = LoginString(msg, 48), database = LoginString(msg, 68);
+            string user = LoginString(msg, 40), app = LoginString(msg, 48), database = LoginString(msg, 68), host = LoginString(msg, 36);
             if (string.IsNullOrEmpty(database)) database = "master";
             loginDatabase = database;
-            session = new Session(server, user);
+            session = new Session(server, user) { HostName = host, AppName = app };
             string error = session.Use(database);
             if (error != null)
             {

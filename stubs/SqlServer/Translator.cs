@@ -23,7 +23,8 @@ namespace SqlServerStandIn
             ["SQUARE"] = "__square", ["ROUND"] = "__round", ["ERROR_MESSAGE"] = "__error_message", ["ERROR_NUMBER"] = "__error_number",
             ["ERROR_SEVERITY"] = "__error_severity", ["ERROR_STATE"] = "__error_state", ["ERROR_LINE"] = "__error_line",
             ["ERROR_PROCEDURE"] = "__error_procedure", ["REVERSE"] = "__reverse", ["STUFF"] = "__stuff", ["EOMONTH"] = "__eomonth",
-            ["ISNUMERIC"] = "__isnumeric", ["ISDATE"] = "__isdate", ["OBJECT_NAME"] = "__object_name", ["TYPE_NAME"] = "__type_name",
+            ["ISNUMERIC"] = "__isnumeric", ["ISDATE"] = "__isdate", ["OBJECT_NAME"] = "__object_name", ["OBJECT_DEFINITION"] = "__object_definition", ["COLUMNPROPERTY"] = "__columnproperty",
+            ["HAS_PERMS_BY_NAME"] = "__has_perms_by_name", ["CONTEXT_INFO"] = "__context_info", ["APPLOCK_MODE"] = "__applock_mode", ["IS_MEMBER"] = "__is_member", ["IS_SRVROLEMEMBER"] = "__is_member", ["TYPE_NAME"] = "__type_name",
             ["STR"] = "__str", ["FORMAT"] = "__format", ["TRY_CAST"] = "CAST", ["TRY_CONVERT"] = "CONVERT", ["NCHAR"] = "char", ["UNICODE"] = "unicode",
             ["ASCII"] = "unicode", ["CHAR"] = "char", ["LOG"] = "__log", ["EXP"] = "__exp", ["STRING_AGG"] = "group_concat",
         };
@@ -131,10 +132,11 @@ namespace SqlServerStandIn
                 {
                     if (t[i + 2].Kind == Tk.Dot) { i += 2; continue; }
                     if (i + 4 < t.Count && t[i + 3].Kind == Tk.Dot && t[i + 2].IsName && (t[i + 2].Name.Equals("dbo", StringComparison.OrdinalIgnoreCase) || t[i + 2].Name.Equals("sys", StringComparison.OrdinalIgnoreCase) || t[i + 2].Name.Equals("INFORMATION_SCHEMA", StringComparison.OrdinalIgnoreCase)))
-                    { continue; }
+                    { i++; continue; }
                     string sch = k.Name;
-                    if (sch.Equals("dbo", StringComparison.OrdinalIgnoreCase) && t[i + 2].IsName && (i == 0 || t[i - 1].Kind != Tk.Dot)) { i++; continue; }
-                    if ((sch.Equals("sys", StringComparison.OrdinalIgnoreCase) || sch.Equals("INFORMATION_SCHEMA", StringComparison.OrdinalIgnoreCase)) && t[i + 2].IsName && (i == 0 || t[i - 1].Kind != Tk.Dot))
+                    bool qualified = o.Count > 0 && o[o.Count - 1].Kind == Tk.Dot;
+                    if (sch.Equals("dbo", StringComparison.OrdinalIgnoreCase) && t[i + 2].IsName && !qualified) { i++; continue; }
+                    if ((sch.Equals("sys", StringComparison.OrdinalIgnoreCase) || sch.Equals("INFORMATION_SCHEMA", StringComparison.OrdinalIgnoreCase)) && t[i + 2].IsName && !qualified)
                     {
                         string view = (sch.Equals("sys", StringComparison.OrdinalIgnoreCase) ? "sys_" : "INFORMATION_SCHEMA_") + t[i + 2].Name.ToLowerInvariant();
                         o.Add(new Token { Kind = Tk.Ident, Value = view, Space = k.Space });
@@ -146,13 +148,15 @@ namespace SqlServerStandIn
                     i = Top(t, i, o);
                     continue;
                 }
+                if (k.Kind == Tk.Word && k.Text.StartsWith("#")) { o.Add(new Token { Kind = Tk.Ident, Value = k.Text, Space = k.Space }); continue; }
+                if (k.Is("OPTION") && call && i > 0)
+                { i = Match(t, i + 1); continue; } // query hints: OPTION (RECOMPILE)
+                if (k.Is("WITH") && call && i > 0)
+                { i = Match(t, i + 1); continue; } // table hints: WITH (NOLOCK), WITH (UPDLOCK, HOLDLOCK)
                 if (k.Kind == Tk.Word && !call)
                 {
-                    if (k.Text.StartsWith("#")) { o.Add(new Token { Kind = Tk.Ident, Value = k.Text, Space = k.Space }); continue; }
                     if (k.Is("CURRENT_TIMESTAMP")) { o.AddRange(Lexer.Lex(Now(false))); continue; }
                     if (k.Is("COLLATE") && i + 1 < t.Count) { o.Add(k); o.Add(Token.W("NOCASE")); i++; continue; }
-                    if (k.Is("WITH") && i + 1 < t.Count && t[i + 1].Kind == Tk.LParen && i > 0)
-                    { i = Match(t, i + 1); continue; } // table hints
                     if (k.Is("OFFSET") && i + 2 < t.Count && (t[i + 2].Is("ROWS") || t[i + 2].Is("ROW")))
                     {
                         // OFFSET n ROWS [FETCH NEXT m ROWS ONLY]
