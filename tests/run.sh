@@ -7,12 +7,12 @@ export MONO_IOMAP=all
 dotnet build BellaVan.sln -c Release -v q -nologo || { echo "0 passed, 1 failed"; exit 1; }
 
 data=$(mktemp -d)
-port=${BELLAVAN_SQL_PORT:-14330}
+port=${BELLAVAN_SQL_PORT:-$(python3 -c 'import socket; s = socket.socket(); s.bind(("127.0.0.1", 0)); print(s.getsockname()[1])')}
 dotnet stubs/SqlServer/bin/Release/net10.0/SqlServerStandIn.dll "$port" "$data" > "$data/server.log" 2>&1 &
 server=$!
 export BELLAVAN_SQL_SERVER="127.0.0.1,$port"
 trap 'kill $server 2>/dev/null; rm -rf "$data"' EXIT
-sleep 1
+for i in $(seq 50); do (echo > "/dev/tcp/127.0.0.1/$port") 2>/dev/null && break; sleep 0.2; done
 
 runner=$(ls ~/.nuget/packages/xunit.runner.console/*/tools/net472/xunit.console.exe | tail -1)
 out=$(mktemp)

@@ -12,8 +12,8 @@ namespace BellaVan.Tests.Libraries
         [Fact]
         public void TerminalEventReachesTheHourlyFileOfTheListener()
         {
-            // Without LogBasePath in the settings the listener writes below its default folder,
-            // a relative path here, so the test runs in a folder of its own.
+            // The test settings point LogBasePath at a relative folder, so the test runs in a
+            // folder of its own.
             string cwd = Environment.CurrentDirectory;
             string dir = Path.Combine(Path.GetTempPath(), "logtest-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
