@@ -244,7 +244,7 @@ namespace Telerik.WinControls.UI
         readonly RadGridView grid;
         internal GridTableElement(RadGridView grid) { this.grid = grid; ElementTreeControl = grid; ViewElement = new GridTableBodyElement(grid); }
         public GridTableBodyElement ViewElement { get; private set; }
-        public int RowHeight { get { return grid.View.RowTemplate.Height; } set { grid.View.RowTemplate.Height = value; grid.OnTemplateChanged(true); } }
+        public int RowHeight { get { return grid.View.RowTemplate.Height; } set { grid.View.RowTemplate.Height = value; grid.rowsStale = true; grid.OnTemplateChanged(false); } }
         public int TableHeaderHeight { get { return grid.View.ColumnHeadersHeight; } set { grid.View.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing; grid.View.ColumnHeadersHeight = Math.Max(4, value); } }
         public int GroupHeaderHeight { get; set; }
         public int FilterRowHeight { get; set; }

@@ -534,6 +534,8 @@ namespace Telerik.WinControls.UI
             Add(row);
             return row;
         }
+        public new void Add(GridViewRowInfo row) { base.Add(row); }
+        public new void Insert(int index, GridViewRowInfo row) { base.Insert(index, row); }
         public GridViewDataRowInfo NewRow() { return new GridViewDataRowInfo(owner.ViewInfo); }
         /// <summary>Adds an empty row (a new item when bound), fills its defaults and makes it current.</summary>
         public GridViewRowInfo AddNew() { return owner.AddNewRow(false); }

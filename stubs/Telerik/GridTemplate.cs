@@ -55,9 +55,11 @@ namespace Telerik.WinControls.UI
         public GridViewChildRowCollection ChildRows { get { return childRows ?? (childRows = new GridViewChildRowCollection(ComputeView())); } }
         public GridViewChildRowCollection DataView { get { return ChildRows; } }
 
-        public bool AllowAddNewRow { get; set; } = true;
+        bool _allowAddNewRow = true;
+        public bool AllowAddNewRow { get { return _allowAddNewRow; } set { _allowAddNewRow = value; Changed(); } }
         public bool AllowDeleteRow { get; set; } = true;
-        public bool AllowEditRow { get; set; } = true;
+        bool _allowEditRow = true;
+        public bool AllowEditRow { get { return _allowEditRow; } set { _allowEditRow = value; Changed(); } }
         public bool ReadOnly { get { return !AllowEditRow; } set { AllowEditRow = !value; Changed(); } }
         public bool AutoGenerateColumns { get; set; } = true;
         public GridViewAutoSizeColumnsMode AutoSizeColumnsMode { get { return autoSize; } set { autoSize = value; Changed(); } }
@@ -68,15 +70,19 @@ namespace Telerik.WinControls.UI
         public bool EnableCustomFiltering { get; set; }
         public bool EnableCustomSorting { get; set; }
         public bool EnableCustomGrouping { get; set; }
-        public bool EnableAlternatingRowColor { get; set; }
+        bool _enableAlternatingRowColor;
+        public bool EnableAlternatingRowColor { get { return _enableAlternatingRowColor; } set { _enableAlternatingRowColor = value; Changed(); } }
         public bool EnablePaging { get; set; }
         public bool AllowDragToGroup { get; set; } = true;
         public bool ShowFilteringRow { get; set; } = true;
         public bool ShowHeaderCellButtons { get; set; }
         public bool ShowFilterCellOperatorText { get; set; } = true;
-        public bool ShowRowHeaderColumn { get; set; } = true;
-        public bool ShowColumnHeaders { get; set; } = true;
-        public bool ShowTotals { get; set; }
+        bool _showRowHeaderColumn = true;
+        public bool ShowRowHeaderColumn { get { return _showRowHeaderColumn; } set { _showRowHeaderColumn = value; Changed(); } }
+        bool _showColumnHeaders = true;
+        public bool ShowColumnHeaders { get { return _showColumnHeaders; } set { _showColumnHeaders = value; Changed(); } }
+        bool _showTotals;
+        public bool ShowTotals { get { return _showTotals; } set { _showTotals = value; Changed(); } }
         public bool ShowGroupedColumns { get; set; }
         public bool AllowCellContextMenu { get; set; } = true;
         public bool AllowColumnHeaderContextMenu { get; set; } = true;
@@ -88,7 +94,8 @@ namespace Telerik.WinControls.UI
         public bool AllowSearchRow { get; set; }
         public bool AutoExpandGroups { get; set; }
         public bool MultiSelect { get; set; }
-        public GridViewSelectionMode SelectionMode { get; set; }
+        GridViewSelectionMode selectionMode;
+        public GridViewSelectionMode SelectionMode { get { return selectionMode; } set { selectionMode = value; Changed(); } }
         public SystemRowPosition AddNewRowPosition { get; set; }
         public ScrollState VerticalScrollState { get; set; }
         public ScrollState HorizontalScrollState { get; set; }

@@ -16,7 +16,21 @@ namespace Telerik.WinControls.UI
     [ToolboxItem(false)]
     public class GridDataView : DataGridView
     {
+        internal RadGridView Owner;
         public GridDataView() { DoubleBuffered = true; }
+        /// <summary>Enter moves to the next cell when the grid's enter key mode asks for it.</summary>
+        protected override bool ProcessDialogKey(Keys keyData)
+        {
+            if (keyData == Keys.Enter && Owner != null && CurrentCell != null && Owner.EnterMovesToNextCell(CurrentCell.RowIndex))
+            {
+                if (IsCurrentCellInEditMode && !EndEdit()) return true;
+                int col = CurrentCell.ColumnIndex, row = CurrentCell.RowIndex;
+                for (int c = col + 1; c < ColumnCount; c++) if (Columns[c].Visible) { CurrentCell = this[c, row]; return true; }
+                if (row + 1 < RowCount) for (int c = 0; c < ColumnCount; c++) if (Columns[c].Visible) { CurrentCell = this[c, row + 1]; return true; }
+                return true;
+            }
+            return base.ProcessDialogKey(keyData);
+        }
     }
 
     /// <summary>
@@ -36,6 +50,7 @@ namespace Telerik.WinControls.UI
         GridViewRowInfo currentRow;
         GridViewDataColumn currentColumn;
         bool syncing, dirty, queued, columnsDirty = true, showNewRow;
+        internal bool rowsStale;
         int inViewEvent, summaryCount;
         IInputEditor activeEditor;
         RadGridViewBeginEditMode beginEditMode = RadGridViewBeginEditMode.BeginEditOnKeystrokeOrF2;
@@ -50,6 +65,7 @@ namespace Telerik.WinControls.UI
                 EditMode = DataGridViewEditMode.EditOnKeystrokeOrF2, BackgroundColor = SystemColors.Window, BorderStyle = BorderStyle.None,
                 AllowUserToResizeRows = false, RowHeadersWidth = 24,
             };
+            View.Owner = this;
             tableElement = new GridTableElement(this);
             Controls.Add(View);
             Hook();
@@ -392,10 +408,13 @@ namespace Telerik.WinControls.UI
                 View.AlternatingRowsDefaultCellStyle.BackColor = master.EnableAlternatingRowColor ? Color.FromArgb(240, 244, 250) : Color.Empty;
                 View.AllowUserToResizeColumns = master.AllowColumnResize;
                 View.AllowUserToOrderColumns = false;
+                View.AutoSizeRowsMode = AutoSizeRows ? DataGridViewAutoSizeRowsMode.AllCells : DataGridViewAutoSizeRowsMode.None;
                 int count = shown.Count + (showNewRow ? 1 : 0) + summaryCount;
                 if (View.Columns.Count > 0)
                 {
-                    if (View.RowCount != count) { View.RowCount = 0; View.RowCount = count; }
+                    int first = View.FirstDisplayedScrollingRowIndex;
+                    if (View.RowCount != count || rowsStale) { View.RowCount = 0; View.RowCount = count; }
+                    rowsStale = false;
                     for (int i = 0; i < summaryCount; i++)
                     {
                         var r = View.Rows[shown.Count + (showNewRow ? 1 : 0) + i];
@@ -403,6 +422,7 @@ namespace Telerik.WinControls.UI
                         r.DefaultCellStyle.Font = new Font(Font, FontStyle.Bold);
                         r.DefaultCellStyle.BackColor = Color.FromArgb(230, 230, 230);
                     }
+                    if (first > 0 && first < count) { try { View.FirstDisplayedScrollingRowIndex = first; } catch (InvalidOperationException) { } }
                 }
                 SyncViewCurrentNow();
                 View.Invalidate();
@@ -412,6 +432,8 @@ namespace Telerik.WinControls.UI
 
         void BuildColumns()
         {
+            var want = master.Columns.Where(c => c.IsVisible).ToList();
+            if (want.Count == View.Columns.Count && want.Select((c, i) => View.Columns[i].Tag == c && KindMatches(View.Columns[i], c)).All(b => b)) return;
             var vh = ViewColumnsChanged;
             if (vh != null) BeginInvoke((MethodInvoker)(() => vh(this, new GridViewCollectionChangedEventArgs(master, NotifyCollectionChangedAction.Reset, null, null, -1, -1))));
             View.Columns.Clear();
@@ -427,6 +449,14 @@ namespace Telerik.WinControls.UI
                 v.SortMode = DataGridViewColumnSortMode.Programmatic;
                 View.Columns.Add(v);
             }
+        }
+
+        static bool KindMatches(DataGridViewColumn v, GridViewDataColumn c)
+        {
+            if (c is GridViewCheckBoxColumn) return v is DataGridViewCheckBoxColumn;
+            if (c is GridViewImageColumn) return v is DataGridViewImageColumn;
+            if (c is GridViewCommandColumn) return v is DataGridViewButtonColumn;
+            return v is DataGridViewTextBoxColumn;
         }
 
         void UpdateColumnLook()
@@ -590,6 +620,13 @@ namespace Telerik.WinControls.UI
             View.CellValidated += (s, e) => { if (!syncing) Guard(() => { var r = RowAt(e.RowIndex); var c = ColumnAt(e.ColumnIndex); if (r != null && c != null) OnCellValidated(this, new CellValidatedEventArgs(r, c, r.GetValue(c))); }); };
             View.RowValidating += (s, e) => { if (!syncing) Guard(() => { var r = RowAt(e.RowIndex); if (r != null && r != newRow) { var a = new RowValidatingEventArgs(r); OnRowValidating(this, a); e.Cancel = a.Cancel; } }); };
             View.RowPostPaint += (s, e) => Guard(() => PaintRow(e));
+            View.CellPainting += (s, e) =>
+            {
+                // Summary rows show no check boxes, images or buttons.
+                if (e.RowIndex < 0 || SummaryIndex(e.RowIndex) < 0 || e.ColumnIndex < 0 || View.Columns[e.ColumnIndex] is DataGridViewTextBoxColumn) return;
+                e.PaintBackground(e.CellBounds, false);
+                e.Handled = true;
+            };
             View.CellClick += (s, e) => Guard(() => { var g = RowAt(e.RowIndex) as GridViewGroupRowInfo; if (g != null) g.IsExpanded = !g.IsExpanded; });
             View.CellClick += (s, e) => Guard(() => { var r = RowAt(e.RowIndex); var c = ColumnAt(e.ColumnIndex); if (r != null && c != null) OnCellClick(this, new GridViewCellEventArgs(r, c, null)); });
             View.CellDoubleClick += (s, e) => Guard(() => { var r = RowAt(e.RowIndex); var c = ColumnAt(e.ColumnIndex); if (r != null && c != null && r != newRow) OnCellDoubleClick(this, new GridViewCellEventArgs(r, c, null)); });
@@ -628,6 +665,10 @@ namespace Telerik.WinControls.UI
         }
 
         protected virtual void OnScroll(ScrollEventArgs e) { }
+        internal bool EnterMovesToNextCell(int viewRow)
+        {
+            return RowAt(viewRow) == newRow && newRow != null ? NewRowEnterKeyMode == RadGridViewNewRowEnterKeyMode.EnterMovesToNextCell : EnterKeyMode == RadGridViewEnterKeyMode.EnterMovesToNextCell;
+        }
         public event GridViewCellEventHandler CommandCellClick;
         void RaiseCommandCellClick(GridViewRowInfo r, GridViewCommandColumn c) { var h = CommandCellClick; if (h != null) h(this, new GridViewCellEventArgs(r, c, null)); }
 
