@@ -409,6 +409,7 @@ namespace Telerik.WinControls.UI
         public bool ReadOnly { get { return box.ReadOnly; } set { box.ReadOnly = value; } }
         public HorizontalAlignment TextAlignment { get { return box.TextAlign; } set { box.TextAlign = value; } }
         public NumericUpDown TextBoxControl { get { return box; } }
+        protected override void OnGotFocus(EventArgs e) { base.OnGotFocus(e); box.Focus(); }
         public override string Text { get { return box.Text; } set { box.Text = value; } }
         public event EventHandler ValueChanged;
     }
@@ -434,6 +435,7 @@ namespace Telerik.WinControls.UI
         public HorizontalAlignment TextAlign { get { return box.TextAlign; } set { box.TextAlign = value; } }
         public bool ReadOnly { get { return box.ReadOnly; } set { box.ReadOnly = value; } }
         public MaskedTextBox MaskedTextBox { get { return box; } }
+        protected override void OnGotFocus(EventArgs e) { base.OnGotFocus(e); box.Focus(); }
         public void SelectAll() { box.SelectAll(); }
         public event EventHandler ValueChanged;
     }
@@ -455,6 +457,7 @@ namespace Telerik.WinControls.UI
         public DateTime MaxDate { get { return picker.MaxDate; } set { picker.MaxDate = value; } }
         public bool ShowUpDown { get { return picker.ShowUpDown; } set { picker.ShowUpDown = value; } }
         public System.Globalization.CultureInfo Culture { get; set; }
+        protected override void OnGotFocus(EventArgs e) { base.OnGotFocus(e); picker.Focus(); }
         public override string Text { get { return picker.Text; } set { picker.Text = value; } }
         public event EventHandler ValueChanged;
     }

@@ -227,7 +227,7 @@ namespace Telerik.WinControls.UI
         public object DataSource { get; set; }
         public string DisplayMember { get; set; }
         public string ValueMember { get; set; }
-        public RadDropDownStyle DropDownStyle { get; set; }
+        public RadDropDownStyle DropDownStyle { get; set; } = RadDropDownStyle.DropDownList;
         public bool AutoCompleteMode { get; set; }
         /// <summary>The display text for a stored value, looked up in DataSource by ValueMember.</summary>
         public override string FormatValue(object value)
@@ -235,6 +235,25 @@ namespace Telerik.WinControls.UI
             object display = Lookup(value, ValueMember, DisplayMember);
             return base.FormatValue(display ?? value);
         }
+        /// <summary>An edited display text becomes the value of the matching item; a drop-down list accepts only its items.</summary>
+        public override object ParseValue(object value)
+        {
+            var text = value as string;
+            if (text == null || DataSource == null) return base.ParseValue(value);
+            foreach (object item in GridViewTemplate.ListOf(DataSource))
+                if (string.Equals(Convert.ToString(GridViewTemplate.ReadMember(item, DisplayMember)), text.Trim(), StringComparison.CurrentCultureIgnoreCase))
+                    return GridViewTemplate.ReadMember(item, ValueMember);
+            if (text.Trim().Length == 0) return null;
+            if (DropDownStyle == RadDropDownStyle.DropDownList) throw new FormatException("Not in the list: " + text);
+            return text;
+        }
+        internal IEnumerable<string> DisplayTexts()
+        {
+            var list = GridViewTemplate.ListOf(DataSource);
+            if (list == null) yield break;
+            foreach (object item in list) yield return Convert.ToString(GridViewTemplate.ReadMember(item, DisplayMember));
+        }
+
         internal object Lookup(object key, string from, string to)
         {
             var list = GridViewTemplate.ListOf(DataSource);
@@ -463,7 +482,7 @@ namespace Telerik.WinControls.UI
                 }
                 pd.SetValue(DataBoundItem, v);
                 var drv = DataBoundItem as System.Data.DataRowView;
-                if (drv != null && drv.IsEdit && !drv.IsNew) drv.EndEdit();
+                if (drv != null && template != null) template.Commit(drv);
             }
             else values[column] = value;
             if (!Equals(old, value) && template != null) template.OnCellValueChanged(this, column, old);
@@ -594,6 +613,8 @@ namespace Telerik.WinControls.UI
         }
         internal void ClearSilently() { foreach (var r in this) { r.template = null; r.index = -1; } base.ClearItems(); }
         internal void AddSilently(GridViewRowInfo r) { r.template = owner; r.index = Count; base.InsertItem(Count, r); }
+        internal void InsertSilently(int index, GridViewRowInfo r) { r.template = owner; base.InsertItem(index, r); Renumber(); }
+        internal void RemoveSilently(GridViewRowInfo r) { int i = IndexOf(r); if (i < 0) return; base.RemoveItem(i); r.template = null; r.index = -1; Renumber(); }
     }
 
     public class GridViewSummaryItem

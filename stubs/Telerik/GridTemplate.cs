@@ -339,7 +339,35 @@ namespace Telerik.WinControls.UI
             if (e.ListChangedType == ListChangedType.PropertyDescriptorAdded || e.ListChangedType == ListChangedType.PropertyDescriptorDeleted
                 || e.ListChangedType == ListChangedType.PropertyDescriptorChanged) { Bind(); return; }
             if (adding) return;
+            if (e.ListChangedType == ListChangedType.ItemAdded && e.NewIndex >= 0 && e.NewIndex < boundList.Count)
+            {
+                object item = boundList[e.NewIndex];
+                if (rows.Any(r => ReferenceEquals(r.DataBoundItem, item))) { Changed(); return; }
+                rows.InsertSilently(Math.Min(e.NewIndex, rows.Count), new GridViewDataRowInfo(ViewInfo) { DataBoundItem = item });
+                childRows = null;
+                if (Owner != null) Owner.OnTemplateChanged(false);
+                return;
+            }
+            if (e.ListChangedType == ListChangedType.ItemDeleted)
+            {
+                var live = new HashSet<object>(boundList.Cast<object>());
+                foreach (var r in rows.Where(r => r.DataBoundItem != null && !live.Contains(r.DataBoundItem)).ToList()) rows.RemoveSilently(r);
+                childRows = null;
+                if (Owner != null) Owner.OnRowsRemovedOutside();
+                return;
+            }
             LoadBoundRows();
+        }
+
+        /// <summary>Ends the edit of a new or changed data-table row once it holds valid values; the list's own change notice is not taken as a reload.</summary>
+        internal void Commit(System.Data.DataRowView drv)
+        {
+            if (!drv.IsEdit && !drv.IsNew) return;
+            adding = true;
+            try { drv.EndEdit(); }
+            catch (System.Data.DataException) { }
+            catch (ArgumentException) { }
+            finally { adding = false; }
         }
 
         bool adding;
@@ -362,8 +390,6 @@ namespace Telerik.WinControls.UI
                         item = et == null ? null : Activator.CreateInstance(et);
                         boundList.Add(item);
                     }
-                    var drv = item as System.Data.DataRowView;
-                    if (drv != null) drv.EndEdit();
                 }
                 finally { adding = false; }
                 row = new GridViewDataRowInfo(ViewInfo) { DataBoundItem = item };
@@ -374,6 +400,8 @@ namespace Telerik.WinControls.UI
             if (Owner != null) Owner.RaiseCreateRow(row);
             rows.Add(row);
             if (row.index < 0) { row.template = null; return row; }
+            var newDrv = row.DataBoundItem as System.Data.DataRowView;
+            if (newDrv != null) Commit(newDrv);
             if (Owner != null) { Owner.CurrentRow = row; if (byUser) Owner.RaiseUserAddedRow(row); }
             return row;
         }

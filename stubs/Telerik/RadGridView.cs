@@ -339,10 +339,23 @@ namespace Telerik.WinControls.UI
                 action == NotifyCollectionChangedAction.Remove ? list : null, newIndex, oldIndex));
             OnTemplateChanged(true);
         }
+        internal void OnRowsRemovedOutside()
+        {
+            if (currentRow != null && currentRow != newRow && currentRow.template == null)
+            {
+                var view = master.ChildRows;
+                currentRow = null;
+                ChangeCurrentRow(view.Count > 0 ? view[0] : null);
+            }
+            OnTemplateChanged(false);
+        }
         internal void OnRowsReloaded(GridViewRowInfo previous)
         {
             currentRow = null;
             OnTemplateChanged(true);
+            // A reload of the same list keeps the current item current.
+            var same = previous == null || previous.DataBoundItem == null ? null : master.Rows.FirstOrDefault(r => Equals(r.DataBoundItem, previous.DataBoundItem));
+            if (same != null) { currentRow = same; same.IsSelected = true; SyncViewCurrent(); return; }
             var view = master.ChildRows;
             if (view.Count > 0) ChangeCurrentRow(view[0]);
             else if (previous != null) OnCurrentRowChanged(this, new CurrentRowChangedEventArgs(previous, null));
@@ -652,7 +665,6 @@ namespace Telerik.WinControls.UI
             View.MouseMove += (s, e) => OnMouseMove(e);
             View.Click += (s, e) => OnClick(e);
             View.DoubleClick += (s, e) => OnDoubleClick(e);
-            View.GotFocus += (s, e) => OnGotFocus(e);
             View.LostFocus += (s, e) => OnLostFocus(e);
             View.Scroll += (s, e) => OnScroll(e);
             View.ColumnWidthChanged += (s, e) =>
@@ -665,6 +677,8 @@ namespace Telerik.WinControls.UI
         }
 
         protected virtual void OnScroll(ScrollEventArgs e) { }
+        /// <summary>Focus given to the grid goes on to its table.</summary>
+        protected override void OnGotFocus(EventArgs e) { base.OnGotFocus(e); if (!View.Focused && View.CanFocus) View.Focus(); }
         internal bool EnterMovesToNextCell(int viewRow)
         {
             return RowAt(viewRow) == newRow && newRow != null ? NewRowEnterKeyMode == RadGridViewNewRowEnterKeyMode.EnterMovesToNextCell : EnterKeyMode == RadGridViewEnterKeyMode.EnterMovesToNextCell;
@@ -815,6 +829,16 @@ namespace Telerik.WinControls.UI
                 activeEditor = ed;
             }
             else if (col is GridViewMaskBoxColumn) activeEditor = new RadMaskedEditBoxEditor(c);
+            else if (col is GridViewComboBoxColumn && c is TextBox)
+            {
+                // The list's display texts are offered while typing.
+                var tb = (TextBox)c;
+                var source = new AutoCompleteStringCollection();
+                source.AddRange(((GridViewComboBoxColumn)col).DisplayTexts().ToArray());
+                try { tb.AutoCompleteCustomSource = source; tb.AutoCompleteSource = AutoCompleteSource.CustomSource; tb.AutoCompleteMode = AutoCompleteMode.SuggestAppend; }
+                catch (NotImplementedException) { }
+                activeEditor = new RadTextBoxEditor(c);
+            }
             else if (col is GridViewDateTimeColumn) activeEditor = new RadDateTimeEditor(c);
             else activeEditor = new RadTextBoxEditor(c);
         }
