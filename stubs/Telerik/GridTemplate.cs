@@ -397,8 +397,8 @@ namespace Telerik.WinControls.UI
             else row = new GridViewDataRowInfo(ViewInfo);
             row.template = this;
             if (Owner != null) Owner.RaiseDefaultValuesNeeded(row);
-            if (Owner != null) Owner.RaiseCreateRow(row);
-            rows.Add(row);
+            if (Owner != null) { Owner.RaiseCreateRow(row); Owner.adding = true; }
+            try { rows.Add(row); } finally { if (Owner != null) Owner.adding = false; }
             if (row.index < 0) { row.template = null; return row; }
             var newDrv = row.DataBoundItem as System.Data.DataRowView;
             if (newDrv != null) Commit(newDrv);

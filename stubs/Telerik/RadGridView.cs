@@ -50,7 +50,7 @@ namespace Telerik.WinControls.UI
         GridViewRowInfo currentRow;
         GridViewDataColumn currentColumn;
         bool syncing, dirty, queued, columnsDirty = true, showNewRow;
-        internal bool rowsStale;
+        internal bool rowsStale, adding;
         int inViewEvent, summaryCount;
         IInputEditor activeEditor;
         RadGridViewBeginEditMode beginEditMode = RadGridViewBeginEditMode.BeginEditOnKeystrokeOrF2;
@@ -196,7 +196,7 @@ namespace Telerik.WinControls.UI
         [Browsable(false)]
         public IList<GridViewRowInfo> SelectedRows
         {
-            get { var l = master.Rows.Where(r => r.IsSelected).ToList(); if (l.Count == 0 && currentRow != null && currentRow.template != null) l.Add(currentRow); return l; }
+            get { return master.Rows.Where(r => r.IsSelected).ToList(); }
         }
         [Browsable(false)]
         public IList<GridViewCellInfo> SelectedCells { get { var l = new List<GridViewCellInfo>(); if (currentRow != null && currentColumn != null) l.Add(currentRow.Cells[currentColumn]); return l; } }
@@ -334,6 +334,7 @@ namespace Telerik.WinControls.UI
                 ChangeCurrentRow(at >= 0 ? view[at] : null);
             }
             else if (action == NotifyCollectionChangedAction.Reset && currentRow != null && currentRow != newRow) { var old = currentRow; currentRow = null; OnCurrentRowChanged(this, new CurrentRowChangedEventArgs(old, null)); }
+            else if (action == NotifyCollectionChangedAction.Add && currentRow == null && row != null && row.IsVisible && !adding) ChangeCurrentRow(row);
             var list = row == null ? null : new[] { row };
             OnRowsChanged(this, new GridViewCollectionChangedEventArgs(master, action, action == NotifyCollectionChangedAction.Remove ? null : list,
                 action == NotifyCollectionChangedAction.Remove ? list : null, newIndex, oldIndex));
