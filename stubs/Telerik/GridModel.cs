@@ -386,7 +386,8 @@ namespace Telerik.WinControls.UI
     {
         public GridViewInfo(GridViewTemplate template) { ViewTemplate = template; }
         public GridViewTemplate ViewTemplate { get; private set; }
-        public GridViewRowCollection Rows { get { return ViewTemplate.Rows; } }
+        /// <summary>The rows at the top of the view: group rows when grouped, else the rows that pass the filters.</summary>
+        public IList<GridViewRowInfo> Rows { get { return ViewTemplate.ChildRows; } }
         public GridViewChildRowCollection ChildRows { get { return ViewTemplate.ChildRows; } }
         public GridViewRowInfo CurrentRow { get { var g = ViewTemplate.Owner; return g == null ? null : g.CurrentRow; } }
     }
