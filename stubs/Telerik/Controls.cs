@@ -108,6 +108,7 @@ namespace Telerik.WinControls.UI
     /// <summary>Pages with a strip of tabs; clicking a tab shows its page.</summary>
     public class RadPageView : RadControl
     {
+        protected override Size DefaultSize { get { return new Size(400, 300); } }
         readonly RadPageViewPageCollection pages;
         readonly RadPageViewStripElement strip;
         readonly Dictionary<RadPageViewPage, RadPageViewItem> items = new Dictionary<RadPageViewPage, RadPageViewItem>();
@@ -121,7 +122,6 @@ namespace Telerik.WinControls.UI
             pages = new RadPageViewPageCollection(this);
             strip = new RadPageViewStripElement(this);
             SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint, true);
-            Size = new Size(400, 300);
         }
         public RadPageViewPageCollection Pages { get { return pages; } }
         public RadPageViewStripElement ViewElement { get { return strip; } }
@@ -255,11 +255,11 @@ namespace Telerik.WinControls.UI
     /// <summary>A group box that draws a header over a frame; children sit inside its padding.</summary>
     public class RadGroupBox : RadControl
     {
+        protected override Size DefaultSize { get { return new Size(200, 100); } }
         public RadGroupBox()
         {
             SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.ContainerControl, true);
             Padding = new Padding(2, 18, 2, 2);
-            Size = new Size(200, 100);
         }
         public string HeaderText { get { return Text; } set { Text = value; Invalidate(); } }
         public RadGroupBoxStyle GroupBoxStyle { get; set; }
@@ -288,8 +288,9 @@ namespace Telerik.WinControls.UI
     /// <summary>A progress bar that paints its value between Minimum and Maximum, with optional text.</summary>
     public class RadProgressBar : RadControl
     {
+        protected override Size DefaultSize { get { return new Size(130, 24); } }
         int min, max = 100, value1, value2;
-        public RadProgressBar() { SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint, true); Size = new Size(130, 24); }
+        public RadProgressBar() { SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint, true); }
         public int Minimum { get { return min; } set { min = value; Invalidate(); } }
         public int Maximum { get { return max; } set { max = value; Invalidate(); } }
         public int Value1 { get { return value1; } set { value1 = Math.Max(min, Math.Min(max, value)); Invalidate(); } }
@@ -322,13 +323,13 @@ namespace Telerik.WinControls.UI
     /// <summary>An endless bar that moves a block while waiting.</summary>
     public class RadWaitingBar : RadControl
     {
+        protected override Size DefaultSize { get { return new Size(130, 24); } }
         readonly Timer timer = new Timer { Interval = 40 };
         int offset;
         public RadWaitingBar()
         {
             SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint, true);
             timer.Tick += (s, e) => { offset = (offset + 6) % Math.Max(1, Width + 60); Invalidate(); };
-            Size = new Size(130, 24);
         }
         public WaitingBarStyles WaitingStyle { get; set; }
         public bool ShowText { get; set; }
@@ -387,11 +388,12 @@ namespace Telerik.WinControls.UI
     /// <summary>A number box: a NumericUpDown with the editor's property names.</summary>
     public class RadSpinEditor : RadControl
     {
+        protected override Size DefaultSize { get { return new Size(100, 20); } }
         readonly NumericUpDown box = new NumericUpDown { Dock = DockStyle.Fill, Maximum = 100, Minimum = 0 };
         public RadSpinEditor()
         {
             Controls.Add(box);
-            Size = new Size(100, 20);
+
             box.ValueChanged += (s, e) => { var h = ValueChanged; if (h != null) h(this, e); };
             box.KeyDown += (s, e) => OnKeyDown(e);
             box.KeyPress += (s, e) => OnKeyPress(e);
@@ -417,11 +419,12 @@ namespace Telerik.WinControls.UI
     /// <summary>A masked text box.</summary>
     public class RadMaskedEditBox : RadControl
     {
+        protected override Size DefaultSize { get { return new Size(100, 20); } }
         readonly MaskedTextBox box = new MaskedTextBox { Dock = DockStyle.Fill };
         public RadMaskedEditBox()
         {
             Controls.Add(box);
-            Size = new Size(100, 20);
+
             box.TextChanged += (s, e) => { OnTextChanged(e); var h = ValueChanged; if (h != null) h(this, e); };
             box.KeyDown += (s, e) => OnKeyDown(e);
             box.KeyPress += (s, e) => OnKeyPress(e);
@@ -443,11 +446,12 @@ namespace Telerik.WinControls.UI
     /// <summary>A date and time picker.</summary>
     public class RadDateTimePicker : RadControl
     {
+        protected override Size DefaultSize { get { return new Size(160, 20); } }
         readonly DateTimePicker picker = new DateTimePicker { Dock = DockStyle.Fill };
         public RadDateTimePicker()
         {
             Controls.Add(picker);
-            Size = new Size(160, 20);
+
             picker.ValueChanged += (s, e) => { var h = ValueChanged; if (h != null) h(this, e); };
         }
         public DateTime Value { get { return picker.Value; } set { picker.Value = value; } }

@@ -40,7 +40,9 @@ namespace Telerik.WinControls.UI
         public string Name { get { return name; } set { name = value ?? ""; Changed("Name"); } }
         public string HeaderText { get { return header ?? name; } set { header = value; Changed("HeaderText"); } }
         public string FieldName { get { return fieldName ?? ""; } set { fieldName = value; Changed("FieldName"); } }
-        public int Width { get { return width; } set { width = value; Changed("Width"); } }
+        public int Width { get { return width; } set { width = value; FillWeight = value; Changed("Width"); } }
+        /// <summary>The width set by code; in fill mode it is the column's share, while Width follows what is shown.</summary>
+        internal int FillWeight = 100;
         internal void SetWidthSilently(int w) { width = w; }
         public int MinWidth { get; set; }
         public int MaxWidth { get; set; }

@@ -396,8 +396,10 @@ namespace Telerik.WinControls.UI
             }
             else row = new GridViewDataRowInfo(ViewInfo);
             row.template = this;
+            row.index = rows.Count;
             if (Owner != null) Owner.RaiseDefaultValuesNeeded(row);
             if (Owner != null) { Owner.RaiseCreateRow(row); Owner.adding = true; }
+            row.index = -1;
             try { rows.Add(row); } finally { if (Owner != null) Owner.adding = false; }
             if (row.index < 0) { row.template = null; return row; }
             var newDrv = row.DataBoundItem as System.Data.DataRowView;

@@ -22,13 +22,14 @@ namespace Telerik.WinControls.UI
     /// <summary>A drop-down list: hosts a ComboBox.</summary>
     public class RadDropDownList : RadControl
     {
+        protected override Size DefaultSize { get { return new Size(125, 20); } }
         readonly ComboBox box = new ComboBox { Dock = DockStyle.Fill };
         readonly RadDropDownListElement element;
         public RadDropDownList()
         {
             element = new RadDropDownListElement(box) { ElementTreeControl = this };
             Controls.Add(box);
-            Size = new Size(125, 20);
+
             box.SelectedIndexChanged += (s, e) => { var h = SelectedIndexChanged; if (h != null) h(this, e); };
         }
         public RadDropDownListElement DropDownListElement { get { return element; } }

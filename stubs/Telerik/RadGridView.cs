@@ -39,6 +39,7 @@ namespace Telerik.WinControls.UI
     /// </summary>
     public class RadGridView : RadControl
     {
+        protected override Size DefaultSize { get { return new Size(240, 150); } }
         internal readonly GridDataView View;
         readonly MasterGridViewTemplate master;
         List<GridViewRowInfo> shownData = new List<GridViewRowInfo>();
@@ -69,7 +70,6 @@ namespace Telerik.WinControls.UI
             tableElement = new GridTableElement(this);
             Controls.Add(View);
             Hook();
-            Size = new Size(240, 150);
         }
 
         // ---------------- template passthrough ----------------
@@ -231,9 +231,13 @@ namespace Telerik.WinControls.UI
         public void SelectAll() { foreach (var r in master.ChildRows) r.IsSelected = true; View.SelectAll(); }
 
         // ---------------- editing ----------------
+        /// <summary>Opens the editor on the current cell; inside the table's own events it opens once they are done.</summary>
         public bool BeginEdit()
         {
-            if (View.CurrentCell == null) SyncViewCurrentNow();
+            if (inViewEvent > 0) { if (IsHandleCreated) BeginInvoke((MethodInvoker)(() => BeginEdit())); return true; }
+            RefreshNow();
+            bool was = syncing; syncing = true;
+            try { SyncViewCurrentNow(); } finally { syncing = was; }
             return View.CurrentCell != null && View.BeginEdit(true);
         }
         public bool EndEdit()
@@ -363,7 +367,7 @@ namespace Telerik.WinControls.UI
         }
         internal void OnCellValueChangedInternal(GridViewRowInfo row, GridViewColumn column, object oldValue)
         {
-            if (row.template != null && row.index >= 0)
+            if (row.template != null && row.index >= 0 && row.index < master.Rows.Count && master.Rows[row.index] == row)
             {
                 var e = new GridViewCellEventArgs(row, column, activeEditor);
                 OnValueChanged(this, e);
@@ -483,7 +487,7 @@ namespace Telerik.WinControls.UI
                 v.Name = c.Name;
                 v.ReadOnly = c.ReadOnly;
                 v.AutoSizeMode = fill ? DataGridViewAutoSizeColumnMode.Fill : DataGridViewAutoSizeColumnMode.NotSet;
-                if (fill) v.FillWeight = Math.Max(1, c.Width);
+                if (fill) v.FillWeight = Math.Max(1, c.FillWeight);
                 else v.Width = Math.Max(c.MinWidth, Math.Max(5, c.Width));
                 v.MinimumWidth = Math.Max(5, c.MinWidth);
                 v.DefaultCellStyle.Alignment = Align(c.TextAlignment);
