@@ -66,8 +66,11 @@ namespace Telerik.WinControls.UI
         GridViewAutoSizeColumnsMode autoSize;
         public bool EnableGrouping { get; set; } = true;
         public bool EnableSorting { get; set; } = true;
-        public bool EnableFiltering { get; set; }
-        public bool EnableCustomFiltering { get; set; }
+        bool enableFiltering;
+        /// <summary>Filter descriptors take effect only while filtering is on.</summary>
+        public bool EnableFiltering { get { return enableFiltering; } set { enableFiltering = value; OnDataViewChanged(); } }
+        bool enableCustomFiltering;
+        public bool EnableCustomFiltering { get { return enableCustomFiltering; } set { enableCustomFiltering = value; OnDataViewChanged(); } }
         public bool EnableCustomSorting { get; set; }
         public bool EnableCustomGrouping { get; set; }
         bool _enableAlternatingRowColor;
@@ -132,7 +135,7 @@ namespace Telerik.WinControls.UI
         }
         internal void OnCellValueChanged(GridViewRowInfo row, GridViewColumn column, object oldValue)
         {
-            if (sorts.Count > 0 || filters.Count > 0) childRows = null;
+            if (sorts.Count > 0 || filters.Count > 0 || groups.Count > 0 || enableCustomFiltering) childRows = null;
             if (Owner != null) Owner.OnCellValueChangedInternal(row, column, oldValue);
         }
         internal bool OnRowsChanging(NotifyCollectionChangedAction action, GridViewRowInfo row, int index)
@@ -203,7 +206,7 @@ namespace Telerik.WinControls.UI
             {
                 r.parent = null;
                 if (!r.IsVisible) continue;
-                bool pass = filters.Count == 0 || filters.Evaluate(name => ValueOf(r, name));
+                bool pass = !enableFiltering || filters.Count == 0 || filters.Evaluate(name => ValueOf(r, name));
                 if (EnableCustomFiltering && Owner != null)
                 {
                     var e = new GridViewCustomFilteringEventArgs(r, pass);

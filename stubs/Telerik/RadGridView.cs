@@ -373,7 +373,7 @@ namespace Telerik.WinControls.UI
                 OnValueChanged(this, e);
                 OnCellValueChanged(this, e);
             }
-            if (master.SortDescriptors.Count > 0 || master.FilterDescriptors.Count > 0 || summaryCount > 0) OnTemplateChanged(false);
+            if (master.SortDescriptors.Count > 0 || master.FilterDescriptors.Count > 0 || master.GroupDescriptors.Count > 0 || master.EnableCustomFiltering || summaryCount > 0) OnTemplateChanged(false);
             else InvalidateRow(row);
         }
 
