@@ -556,45 +556,63 @@ namespace Telerik.WinControls.UI
             var row = RowAt(e.RowIndex);
             if (row == null) return;
             var g = row as GridViewGroupRowInfo;
-            int head = View.RowHeadersVisible ? View.RowHeadersWidth : 0;
             bool rtl = View.RightToLeft == RightToLeft.Yes;
-            var band = new Rectangle(rtl ? e.RowBounds.X : e.RowBounds.X + head, e.RowBounds.Y, Math.Max(0, e.RowBounds.Width - head), e.RowBounds.Height - 1);
+            var flags = TextFormatFlags.VerticalCenter | (rtl ? TextFormatFlags.Right | TextFormatFlags.RightToLeft : TextFormatFlags.Left);
             if (g != null)
             {
+                var band = Span(View.Columns.Cast<DataGridViewColumn>(), e.RowBounds);
                 using (var b = new SolidBrush(Color.FromArgb(232, 236, 242))) e.Graphics.FillRectangle(b, band);
                 string text = (g.IsExpanded ? "\u25BE " : "\u25B8 ") + g.HeaderText;
-                TextRenderer.DrawText(e.Graphics, text, new Font(View.Font, FontStyle.Bold), band, View.ForeColor,
-                    TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine | (rtl ? TextFormatFlags.Right | TextFormatFlags.RightToLeft : TextFormatFlags.Left));
+                TextRenderer.DrawText(e.Graphics, text, new Font(View.Font, FontStyle.Bold), band, View.ForeColor, flags | TextFormatFlags.SingleLine);
                 return;
             }
             var layout = tableElement.ViewElement.RowLayout;
             if (viewDefinition == null || layout.GetType() == typeof(TableViewRowLayout)) return;
             layout.Attach(this);
-            // Lays the cells out; a merged row gives one cell a wider place and the others none.
-            var client = new RectangleF(0, 0, band.Width, band.Height);
-            GridViewDataColumn anchor = null; RectangleF anchorRect = RectangleF.Empty; bool merged = false;
+            // The row layout places each cell; in a merged row one cell takes the place of several and the others get none.
+            var client = new RectangleF(0, 0, e.RowBounds.Width, e.RowBounds.Height);
+            var placed = new List<KeyValuePair<GridViewDataColumn, RectangleF>>();
+            bool merged = false;
             foreach (var c in layout.ScrollableColumns.OfType<GridViewDataColumn>())
             {
                 object v = row.GetValue(c);
-                var cell = new GridDataCellElement(this, row, c, v, c.FormatValue(v), new GridRowElement(this, row));
                 var info = layout.Layout.GetArrangeInfo(c);
-                var r = layout.ArrangeCell(client, cell);
                 if (info == null) continue;
+                var r = layout.ArrangeCell(client, new GridDataCellElement(this, row, c, v, c.FormatValue(v), new GridRowElement(this, row)));
                 if (Math.Abs(r.X - info.OffsetX) > 0.5f || Math.Abs(r.Width - c.Width) > 0.5f) merged = true;
-                if (r.Width > anchorRect.Width) { anchor = c; anchorRect = r; }
+                placed.Add(new KeyValuePair<GridViewDataColumn, RectangleF>(c, r));
             }
-            if (!merged || anchor == null) return;
-            var rect = new Rectangle((int)anchorRect.X - View.HorizontalScrollingOffset, band.Y, (int)anchorRect.Width, band.Height);
-            rect.X = rtl ? band.Right - rect.X - rect.Width : band.X + rect.X;
-            object value = row.GetValue(anchor);
-            var el = new GridDataCellElement(this, row, anchor, value, anchor.FormatValue(value), new GridRowElement(this, row));
+            if (!merged || placed.Count == 0) return;
+            var anchor = placed.OrderByDescending(p => p.Value.Width).First();
+            // The anchor covers the columns whose own places start inside its place.
+            var covered = placed.Where(p => { var i = layout.Layout.GetArrangeInfo(p.Key); return i != null && i.OffsetX >= anchor.Value.X - 0.5f && i.OffsetX < anchor.Value.Right - 0.5f; })
+                .Select(p => ViewColumnOf(p.Key)).Where(v => v != null);
+            var rect = Span(covered, e.RowBounds);
+            if (rect.Width <= 0) return;
+            var col = anchor.Key;
+            object value = row.GetValue(col);
+            var el = new GridDataCellElement(this, row, col, value, col.FormatValue(value), new GridRowElement(this, row));
             OnCellFormatting(this, new CellFormattingEventArgs(el));
             OnViewCellFormatting(this, new CellFormattingEventArgs(el));
             Color back = row.IsSelected ? View.DefaultCellStyle.SelectionBackColor : (!el.BackColor.IsEmpty ? el.BackColor : View.DefaultCellStyle.BackColor);
             Color fore = row.IsSelected ? View.DefaultCellStyle.SelectionForeColor : (!el.ForeColor.IsEmpty ? el.ForeColor : View.DefaultCellStyle.ForeColor);
             using (var b = new SolidBrush(back)) e.Graphics.FillRectangle(b, rect);
             TextRenderer.DrawText(e.Graphics, el.Text, el.Font ?? View.Font, rect, fore,
-                TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | (el.TextWrap ? TextFormatFlags.WordBreak : TextFormatFlags.SingleLine) | (rtl ? TextFormatFlags.Right | TextFormatFlags.RightToLeft : TextFormatFlags.Left));
+                flags | TextFormatFlags.EndEllipsis | (el.TextWrap ? TextFormatFlags.WordBreak : TextFormatFlags.SingleLine));
+        }
+
+        /// <summary>The part of a row that the given columns take on screen now.</summary>
+        Rectangle Span(IEnumerable<DataGridViewColumn> cols, Rectangle rowBounds)
+        {
+            Rectangle r = Rectangle.Empty;
+            foreach (var c in cols)
+            {
+                if (!c.Visible) continue;
+                var d = View.GetColumnDisplayRectangle(c.Index, false);
+                if (d.Width <= 0) continue;
+                r = r.IsEmpty ? d : Rectangle.Union(r, d);
+            }
+            return r.IsEmpty ? Rectangle.Empty : new Rectangle(r.X, rowBounds.Y, r.Width - 1, rowBounds.Height - 1);
         }
 
         /// <summary>Column offsets from the row start, in column order, with the widths shown.</summary>
