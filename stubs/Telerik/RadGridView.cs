@@ -19,8 +19,17 @@ namespace Telerik.WinControls.UI
         internal RadGridView Owner;
         public GridDataView() { DoubleBuffered = true; }
         /// <summary>Enter moves to the next cell when the grid's enter key mode asks for it.</summary>
+        internal bool EnterRaised;
         protected override bool ProcessDialogKey(Keys keyData)
         {
+            // The table takes Enter before its KeyDown; the grid's KeyDown handlers see it first here.
+            if ((keyData & Keys.KeyCode) == Keys.Enter && Owner != null)
+            {
+                var k = new KeyEventArgs(keyData);
+                Owner.RaiseKeyDown(k);
+                EnterRaised = true;
+                if (k.Handled) return true;
+            }
             if (keyData == Keys.Enter && Owner != null && CurrentCell != null && Owner.EnterMovesToNextCell(CurrentCell.RowIndex))
             {
                 if (IsCurrentCellInEditMode && !EndEdit()) return true;
@@ -677,7 +686,13 @@ namespace Telerik.WinControls.UI
                 foreach (DataGridViewRow vr in View.Rows) { var r = RowAt(vr.Index); if (r != null && r != newRow && vr.Index < shown.Count && r.IsSelected != vr.Selected) r.IsSelected = vr.Selected; }
                 var h = SelectionChanged; if (h != null) h(this, EventArgs.Empty);
             };
-            View.KeyDown += (s, e) => { OnKeyDown(e); if (!e.Handled) Guard(() => ViewKeyDown(e)); };
+            View.KeyDown += (s, e) =>
+            {
+                bool seen = e.KeyCode == Keys.Enter && View.EnterRaised;
+                View.EnterRaised = false;
+                if (!seen) OnKeyDown(e);
+                if (!e.Handled) Guard(() => ViewKeyDown(e));
+            };
             View.KeyUp += (s, e) => OnKeyUp(e);
             View.KeyPress += (s, e) => OnKeyPress(e);
             View.PreviewKeyDown += (s, e) => OnPreviewKeyDown(e);
@@ -700,6 +715,7 @@ namespace Telerik.WinControls.UI
         }
 
         protected virtual void OnScroll(ScrollEventArgs e) { }
+        internal void RaiseKeyDown(KeyEventArgs e) { OnKeyDown(e); }
         /// <summary>Focus given to the grid goes on to its table.</summary>
         protected override void OnGotFocus(EventArgs e) { base.OnGotFocus(e); if (!View.Focused && View.CanFocus) View.Focus(); }
         internal bool EnterMovesToNextCell(int viewRow)
