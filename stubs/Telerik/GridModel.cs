@@ -40,7 +40,9 @@ namespace Telerik.WinControls.UI
         public string Name { get { return name; } set { name = value ?? ""; Changed("Name"); } }
         public string HeaderText { get { return header ?? name; } set { header = value; Changed("HeaderText"); } }
         public string FieldName { get { return fieldName ?? ""; } set { fieldName = value; Changed("FieldName"); } }
-        public int Width { get { return width; } set { width = value; Changed("Width"); } }
+        public int Width { get { return width; } set { width = value; FillWeight = value; Changed("Width"); } }
+        /// <summary>The width set by code; in fill mode it is the column's share, while Width follows what is shown.</summary>
+        internal int FillWeight = 100;
         internal void SetWidthSilently(int w) { width = w; }
         public int MinWidth { get; set; }
         public int MaxWidth { get; set; }
@@ -227,7 +229,7 @@ namespace Telerik.WinControls.UI
         public object DataSource { get; set; }
         public string DisplayMember { get; set; }
         public string ValueMember { get; set; }
-        public RadDropDownStyle DropDownStyle { get; set; }
+        public RadDropDownStyle DropDownStyle { get; set; } = RadDropDownStyle.DropDownList;
         public bool AutoCompleteMode { get; set; }
         /// <summary>The display text for a stored value, looked up in DataSource by ValueMember.</summary>
         public override string FormatValue(object value)
@@ -235,6 +237,25 @@ namespace Telerik.WinControls.UI
             object display = Lookup(value, ValueMember, DisplayMember);
             return base.FormatValue(display ?? value);
         }
+        /// <summary>An edited display text becomes the value of the matching item; a drop-down list accepts only its items.</summary>
+        public override object ParseValue(object value)
+        {
+            var text = value as string;
+            if (text == null || DataSource == null) return base.ParseValue(value);
+            foreach (object item in GridViewTemplate.ListOf(DataSource))
+                if (string.Equals(Convert.ToString(GridViewTemplate.ReadMember(item, DisplayMember)), text.Trim(), StringComparison.CurrentCultureIgnoreCase))
+                    return GridViewTemplate.ReadMember(item, ValueMember);
+            if (text.Trim().Length == 0) return null;
+            if (DropDownStyle == RadDropDownStyle.DropDownList) throw new FormatException("Not in the list: " + text);
+            return text;
+        }
+        internal IEnumerable<string> DisplayTexts()
+        {
+            var list = GridViewTemplate.ListOf(DataSource);
+            if (list == null) yield break;
+            foreach (object item in list) yield return Convert.ToString(GridViewTemplate.ReadMember(item, DisplayMember));
+        }
+
         internal object Lookup(object key, string from, string to)
         {
             var list = GridViewTemplate.ListOf(DataSource);
@@ -367,7 +388,8 @@ namespace Telerik.WinControls.UI
     {
         public GridViewInfo(GridViewTemplate template) { ViewTemplate = template; }
         public GridViewTemplate ViewTemplate { get; private set; }
-        public GridViewRowCollection Rows { get { return ViewTemplate.Rows; } }
+        /// <summary>The rows at the top of the view: group rows when grouped, else the rows that pass the filters.</summary>
+        public IList<GridViewRowInfo> Rows { get { return ViewTemplate.ChildRows; } }
         public GridViewChildRowCollection ChildRows { get { return ViewTemplate.ChildRows; } }
         public GridViewRowInfo CurrentRow { get { var g = ViewTemplate.Owner; return g == null ? null : g.CurrentRow; } }
     }
@@ -463,7 +485,7 @@ namespace Telerik.WinControls.UI
                 }
                 pd.SetValue(DataBoundItem, v);
                 var drv = DataBoundItem as System.Data.DataRowView;
-                if (drv != null && drv.IsEdit && !drv.IsNew) drv.EndEdit();
+                if (drv != null && template != null) template.Commit(drv);
             }
             else values[column] = value;
             if (!Equals(old, value) && template != null) template.OnCellValueChanged(this, column, old);
@@ -534,6 +556,8 @@ namespace Telerik.WinControls.UI
             Add(row);
             return row;
         }
+        public new void Add(GridViewRowInfo row) { base.Add(row); }
+        public new void Insert(int index, GridViewRowInfo row) { base.Insert(index, row); }
         public GridViewDataRowInfo NewRow() { return new GridViewDataRowInfo(owner.ViewInfo); }
         /// <summary>Adds an empty row (a new item when bound), fills its defaults and makes it current.</summary>
         public GridViewRowInfo AddNew() { return owner.AddNewRow(false); }
@@ -592,6 +616,8 @@ namespace Telerik.WinControls.UI
         }
         internal void ClearSilently() { foreach (var r in this) { r.template = null; r.index = -1; } base.ClearItems(); }
         internal void AddSilently(GridViewRowInfo r) { r.template = owner; r.index = Count; base.InsertItem(Count, r); }
+        internal void InsertSilently(int index, GridViewRowInfo r) { r.template = owner; base.InsertItem(index, r); Renumber(); }
+        internal void RemoveSilently(GridViewRowInfo r) { int i = IndexOf(r); if (i < 0) return; base.RemoveItem(i); r.template = null; r.index = -1; Renumber(); }
     }
 
     public class GridViewSummaryItem

@@ -55,28 +55,37 @@ namespace Telerik.WinControls.UI
         public GridViewChildRowCollection ChildRows { get { return childRows ?? (childRows = new GridViewChildRowCollection(ComputeView())); } }
         public GridViewChildRowCollection DataView { get { return ChildRows; } }
 
-        public bool AllowAddNewRow { get; set; } = true;
+        bool _allowAddNewRow = true;
+        public bool AllowAddNewRow { get { return _allowAddNewRow; } set { _allowAddNewRow = value; Changed(); } }
         public bool AllowDeleteRow { get; set; } = true;
-        public bool AllowEditRow { get; set; } = true;
+        bool _allowEditRow = true;
+        public bool AllowEditRow { get { return _allowEditRow; } set { _allowEditRow = value; Changed(); } }
         public bool ReadOnly { get { return !AllowEditRow; } set { AllowEditRow = !value; Changed(); } }
         public bool AutoGenerateColumns { get; set; } = true;
         public GridViewAutoSizeColumnsMode AutoSizeColumnsMode { get { return autoSize; } set { autoSize = value; Changed(); } }
         GridViewAutoSizeColumnsMode autoSize;
         public bool EnableGrouping { get; set; } = true;
         public bool EnableSorting { get; set; } = true;
-        public bool EnableFiltering { get; set; }
-        public bool EnableCustomFiltering { get; set; }
+        bool enableFiltering;
+        /// <summary>Filter descriptors take effect only while filtering is on.</summary>
+        public bool EnableFiltering { get { return enableFiltering; } set { enableFiltering = value; OnDataViewChanged(); } }
+        bool enableCustomFiltering;
+        public bool EnableCustomFiltering { get { return enableCustomFiltering; } set { enableCustomFiltering = value; OnDataViewChanged(); } }
         public bool EnableCustomSorting { get; set; }
         public bool EnableCustomGrouping { get; set; }
-        public bool EnableAlternatingRowColor { get; set; }
+        bool _enableAlternatingRowColor;
+        public bool EnableAlternatingRowColor { get { return _enableAlternatingRowColor; } set { _enableAlternatingRowColor = value; Changed(); } }
         public bool EnablePaging { get; set; }
         public bool AllowDragToGroup { get; set; } = true;
         public bool ShowFilteringRow { get; set; } = true;
         public bool ShowHeaderCellButtons { get; set; }
         public bool ShowFilterCellOperatorText { get; set; } = true;
-        public bool ShowRowHeaderColumn { get; set; } = true;
-        public bool ShowColumnHeaders { get; set; } = true;
-        public bool ShowTotals { get; set; }
+        bool _showRowHeaderColumn = true;
+        public bool ShowRowHeaderColumn { get { return _showRowHeaderColumn; } set { _showRowHeaderColumn = value; Changed(); } }
+        bool _showColumnHeaders = true;
+        public bool ShowColumnHeaders { get { return _showColumnHeaders; } set { _showColumnHeaders = value; Changed(); } }
+        bool _showTotals;
+        public bool ShowTotals { get { return _showTotals; } set { _showTotals = value; Changed(); } }
         public bool ShowGroupedColumns { get; set; }
         public bool AllowCellContextMenu { get; set; } = true;
         public bool AllowColumnHeaderContextMenu { get; set; } = true;
@@ -88,7 +97,8 @@ namespace Telerik.WinControls.UI
         public bool AllowSearchRow { get; set; }
         public bool AutoExpandGroups { get; set; }
         public bool MultiSelect { get; set; }
-        public GridViewSelectionMode SelectionMode { get; set; }
+        GridViewSelectionMode selectionMode;
+        public GridViewSelectionMode SelectionMode { get { return selectionMode; } set { selectionMode = value; Changed(); } }
         public SystemRowPosition AddNewRowPosition { get; set; }
         public ScrollState VerticalScrollState { get; set; }
         public ScrollState HorizontalScrollState { get; set; }
@@ -125,7 +135,7 @@ namespace Telerik.WinControls.UI
         }
         internal void OnCellValueChanged(GridViewRowInfo row, GridViewColumn column, object oldValue)
         {
-            if (sorts.Count > 0 || filters.Count > 0) childRows = null;
+            if (sorts.Count > 0 || filters.Count > 0 || groups.Count > 0 || enableCustomFiltering) childRows = null;
             if (Owner != null) Owner.OnCellValueChangedInternal(row, column, oldValue);
         }
         internal bool OnRowsChanging(NotifyCollectionChangedAction action, GridViewRowInfo row, int index)
@@ -196,7 +206,7 @@ namespace Telerik.WinControls.UI
             {
                 r.parent = null;
                 if (!r.IsVisible) continue;
-                bool pass = filters.Count == 0 || filters.Evaluate(name => ValueOf(r, name));
+                bool pass = !enableFiltering || filters.Count == 0 || filters.Evaluate(name => ValueOf(r, name));
                 if (EnableCustomFiltering && Owner != null)
                 {
                     var e = new GridViewCustomFilteringEventArgs(r, pass);
@@ -332,7 +342,35 @@ namespace Telerik.WinControls.UI
             if (e.ListChangedType == ListChangedType.PropertyDescriptorAdded || e.ListChangedType == ListChangedType.PropertyDescriptorDeleted
                 || e.ListChangedType == ListChangedType.PropertyDescriptorChanged) { Bind(); return; }
             if (adding) return;
+            if (e.ListChangedType == ListChangedType.ItemAdded && e.NewIndex >= 0 && e.NewIndex < boundList.Count)
+            {
+                object item = boundList[e.NewIndex];
+                if (rows.Any(r => ReferenceEquals(r.DataBoundItem, item))) { Changed(); return; }
+                rows.InsertSilently(Math.Min(e.NewIndex, rows.Count), new GridViewDataRowInfo(ViewInfo) { DataBoundItem = item });
+                childRows = null;
+                if (Owner != null) Owner.OnTemplateChanged(false);
+                return;
+            }
+            if (e.ListChangedType == ListChangedType.ItemDeleted)
+            {
+                var live = new HashSet<object>(boundList.Cast<object>());
+                foreach (var r in rows.Where(r => r.DataBoundItem != null && !live.Contains(r.DataBoundItem)).ToList()) rows.RemoveSilently(r);
+                childRows = null;
+                if (Owner != null) Owner.OnRowsRemovedOutside();
+                return;
+            }
             LoadBoundRows();
+        }
+
+        /// <summary>Ends the edit of a new or changed data-table row once it holds valid values; the list's own change notice is not taken as a reload.</summary>
+        internal void Commit(System.Data.DataRowView drv)
+        {
+            if (!drv.IsEdit && !drv.IsNew) return;
+            adding = true;
+            try { drv.EndEdit(); }
+            catch (System.Data.DataException) { }
+            catch (ArgumentException) { }
+            finally { adding = false; }
         }
 
         bool adding;
@@ -355,18 +393,20 @@ namespace Telerik.WinControls.UI
                         item = et == null ? null : Activator.CreateInstance(et);
                         boundList.Add(item);
                     }
-                    var drv = item as System.Data.DataRowView;
-                    if (drv != null) drv.EndEdit();
                 }
                 finally { adding = false; }
                 row = new GridViewDataRowInfo(ViewInfo) { DataBoundItem = item };
             }
             else row = new GridViewDataRowInfo(ViewInfo);
             row.template = this;
+            row.index = rows.Count;
             if (Owner != null) Owner.RaiseDefaultValuesNeeded(row);
-            if (Owner != null) Owner.RaiseCreateRow(row);
-            rows.Add(row);
+            if (Owner != null) { Owner.RaiseCreateRow(row); Owner.adding = true; }
+            row.index = -1;
+            try { rows.Add(row); } finally { if (Owner != null) Owner.adding = false; }
             if (row.index < 0) { row.template = null; return row; }
+            var newDrv = row.DataBoundItem as System.Data.DataRowView;
+            if (newDrv != null) Commit(newDrv);
             if (Owner != null) { Owner.CurrentRow = row; if (byUser) Owner.RaiseUserAddedRow(row); }
             return row;
         }
