@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 
 namespace BellaVan
 {

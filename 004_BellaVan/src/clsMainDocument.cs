@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Data.Linq;
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 
 namespace BellaVan
 {

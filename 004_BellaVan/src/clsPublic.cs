@@ -19,10 +19,9 @@ using System.IO.Compression;
 using System.Drawing;
 using System.Drawing.Imaging;
 using BellaVan.Core;
-using BellaVan.Reports;
 using BellaVan.Classes;
 using System.Globalization;
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 using System.Threading;
 using System.Transactions;
 

@@ -1,5 +1,5 @@
 using System;
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 using ObvaVo.Windows.Forms;
 using Norrora.Forms;
 using BellaVan.Classes;

@@ -1,7 +1,7 @@
 namespace BellaVan
 {
     using ObvaVo.Windows.Forms;
-    using ObvaVo.Windows.Enumaration;
+    using static ObvaVo.Windows.Enumaration;
     using System;
     using System.Collections.Generic;
     using System.Data.Linq.SqlClient;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using ObvaVo.Windows;
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 using System.Linq;
 using Norrora.Forms;
 using Telerik.WinControls;

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using ObvaVo.Windows.Forms;
 using Telerik.WinControls.UI;
 using BellaVan.Core;
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 using System.Transactions;
 using System.Data.Linq;
 using Telerik.WinControls.Data;

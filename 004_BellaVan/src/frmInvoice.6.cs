@@ -4,7 +4,7 @@ using System.Data.Entity;
 using System.Data.Linq.SqlClient;
 using System.Linq;
 using System.Windows.Forms;
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 using ObvaVo.Windows.Functions;
 using Stimulsoft.Report;
 using Telerik.WinControls;

@@ -1,7 +1,7 @@
 using ObvaVo;
 using ObvaVo.Windows;
 using ObvaVo.Windows.App;
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 using SSP1126.PcPos;
 using Stimulsoft.Report;
 using System;

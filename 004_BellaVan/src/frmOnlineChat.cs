@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using Telerik.WinControls;
 using Telerik.WinControls.UI;
 using ObvaVo.General;
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 
 
 namespace BellaVan

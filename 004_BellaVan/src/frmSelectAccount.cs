@@ -1,6 +1,6 @@
 using ObvaVo.Core.Classes;
 using ObvaVo.Windows.Core;
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 using ObvaVo.Windows.Forms;
 using System;
 using System.Collections.Generic;

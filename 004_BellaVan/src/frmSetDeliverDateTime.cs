@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 using Stimulsoft.Report;
 using Stimulsoft.Report.Dictionary;
 using BellaVan.Core;

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Data.Linq;
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 using Document_Type = ObvaVo.Windows.Enumaration.Document_Type;
 using Telerik.WinControls.UI;
 namespace BellaVan

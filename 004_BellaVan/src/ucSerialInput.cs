@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using System.Windows.Forms;
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 using ObvaVo.Windows.Forms;
 using BellaVan.Properties;
 

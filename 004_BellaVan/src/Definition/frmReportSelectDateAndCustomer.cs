@@ -3,7 +3,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 using Button = ObvaVo.Windows.Forms.Button;
 using Label = ObvaVo.Windows.Forms.Label;
 using MaskedTextBox = ObvaVo.Windows.Forms.MaskedTextBox;

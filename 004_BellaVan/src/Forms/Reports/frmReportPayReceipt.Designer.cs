@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using ObvaVo.Windows.Forms;
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 using Markable.MarkableReport.Utility;
 using Telerik.WinControls.UI;
 using Label = ObvaVo.Windows.Forms.Label;
