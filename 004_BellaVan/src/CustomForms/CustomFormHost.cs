@@ -185,9 +185,9 @@ namespace BellaVan.CustomForms
                 && DateTime.UtcNow >= s.QuietUntil && IsFree(form)
                 && (ReferenceEquals(Form.ActiveForm, form) || Form.ActiveForm == null))
             {
-                // At most one prompt is shown per tick: the first BeforeSave slot not yet shown
+                // At most one prompt is shown per tick: the first Before slot not yet shown
                 // for this document.
-                var next = s.Slots.FirstOrDefault(x => x.Link.Placement == LinkPlacement.BeforeSave
+                var next = s.Slots.FirstOrDefault(x => x.Link.Placement == LinkPlacement.Before
                     && x.Link.OnNew && !x.BeforeDone);
                 if (next != null)
                     ShowBefore(next);

@@ -7,7 +7,6 @@ using Stimulsoft.Report.Components;
 using Stimulsoft.Report.Export;
 using BellaVan.Classes;
 using BellaVan.Forms_Report;
-using BellaVan.Report;
 using Telerik.WinControls.Data;
 
 namespace BellaVan.Letters

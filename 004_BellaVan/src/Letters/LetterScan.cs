@@ -6,7 +6,6 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using ObvaVo.TpicoApp.Helpers;
 
 namespace BellaVan.Letters
 {

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using BellaVan.Classes.PcPos;
-using BellaVan.Dialog;
 using BellaVan.TouchPos.Controls;
 
 namespace BellaVan.TouchPos {

@@ -39,11 +39,11 @@ namespace BellaVan.Training
         public string LetterTemplateName() { try { var t = LetterTemplateId == 0 ? null : BellaVan.Letters.LetterDb.Template(LetterTemplateId); return t == null ? "(قالب حذف شده)" : t.Name; } catch (Exception ex) { clsErrorLog.Write(ex, "نام قالب نامه چاپ آموزش"); return ""; } }
         /// <summary>
         /// A parse failure keeps the entries read before it. Missing or unknown fields fall back:
-        /// an unrecognised starter becomes Course, a bad template id becomes 0, and copies are
+        /// an unrecognised starter becomes MemberList, a bad template id becomes 0, and copies are
         /// clamped to 1..99 (for example "150" gives 99, and "0" or "abc" gives 1). Entries with an
         /// empty id are dropped.
         /// </summary>
-        public static List<TrainingCustomPrint> All() { var list = new List<TrainingCustomPrint>(); try { var v = TrainingDb.Layout(CatalogKey); if (string.IsNullOrEmpty(v)) return list; foreach (var e in XElement.Parse(v).Elements("print")) { TrainingStarter s; int tpl, copies; list.Add(new TrainingCustomPrint { Id = (string)e.Attribute("id") ?? "", Name = (string)e.Attribute("name") ?? "", Starter = Enum.TryParse((string)e.Attribute("starter") ?? "", out s) ? s : TrainingStarter.Course, PassedOnly = (string)e.Attribute("passed") == "1", LetterTemplateId = int.TryParse((string)e.Attribute("template") ?? "", out tpl) ? tpl : 0, Copies = int.TryParse((string)e.Attribute("copies") ?? "", out copies) && copies > 1 ? Math.Min(copies, 99) : 1 }); } } catch (Exception ex) { clsErrorLog.Write(ex, "فهرست چاپ\u200Cهای دلخواه آموزش"); } return list.Where(p => p.Id.Length > 0).ToList(); }
+        public static List<TrainingCustomPrint> All() { var list = new List<TrainingCustomPrint>(); try { var v = TrainingDb.Layout(CatalogKey); if (string.IsNullOrEmpty(v)) return list; foreach (var e in XElement.Parse(v).Elements("print")) { TrainingStarter s; int tpl, copies; list.Add(new TrainingCustomPrint { Id = (string)e.Attribute("id") ?? "", Name = (string)e.Attribute("name") ?? "", Starter = Enum.TryParse((string)e.Attribute("starter") ?? "", out s) ? s : TrainingStarter.MemberList, PassedOnly = (string)e.Attribute("passed") == "1", LetterTemplateId = int.TryParse((string)e.Attribute("template") ?? "", out tpl) ? tpl : 0, Copies = int.TryParse((string)e.Attribute("copies") ?? "", out copies) && copies > 1 ? Math.Min(copies, 99) : 1 }); } } catch (Exception ex) { clsErrorLog.Write(ex, "فهرست چاپ\u200Cهای دلخواه آموزش"); } return list.Where(p => p.Id.Length > 0).ToList(); }
         /// <summary>
         /// An empty list saves null rather than an empty prints element.
         /// </summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using BellaVan.Core;
-using BellaVan.Kit;
 
 namespace BellaVan.Training
 {

@@ -493,7 +493,7 @@ ALTER TABLE [dbo].[TblTrainingMember] ADD [Quality] nvarchar(30) NOT NULL CONSTR
                 var m = new TrainingMember
                 {
                     Key = r.MemberKey, Row = r.RowNo, CustomerId = r.CustomerID, Name = r.Name ?? "", NationalCode = r.NationalCode ?? "",
-                    Status = Enum.IsDefined(typeof(MemberStatus), r.Status) ? (MemberStatus)r.Status : MemberStatus.Invited,
+                    Status = Enum.IsDefined(typeof(MemberStatus), r.Status) ? (MemberStatus)r.Status : MemberStatus.Registered,
                     Score = r.Score, Quality = (r.Quality ?? "").Trim(),
                     CertificateNo = r.CertificateNo ?? "", CertificateDate = r.CertificateDate, Description = r.Description ?? ""
                 };
@@ -650,7 +650,7 @@ ALTER TABLE [dbo].[TblTrainingMember] ADD [Quality] nvarchar(30) NOT NULL CONSTR
                     var sessionKeys = new HashSet<Guid>(c.Sessions.Select(s => s.Key));
                     InsertMany(db, "TblTrainingAttendance", "SessionKey, MemberKey, CourseID, State",
                         c.Members.SelectMany(m => m.Attendance
-                            .Where(a => a.Value != Presence.Unset && sessionKeys.Contains(a.Key))
+                            .Where(a => a.Value != Presence.None && sessionKeys.Contains(a.Key))
                             .Select(a => new object[] { a.Key, m.Key, id, (byte)a.Value })).ToList());
                     InsertMany(db, "TblTrainingStage", "StageKey, CourseID, RowNo, Title, PlannedDate, DoneDate, StartTime, EndDate, EndTime, DaysManual, HoursManual, TeacherID, TeacherName, Location, Done, Description",
                         c.Stages.Select(g => new object[] { g.Key, id, g.Row, Cut(g.Title, 200), g.Planned.HasValue ? g.Planned.Value.Date : (object)null,
@@ -823,7 +823,7 @@ ALTER TABLE [dbo].[TblTrainingMember] ADD [Quality] nvarchar(30) NOT NULL CONSTR
                 ExecutorRank = (r.ExecutorRank ?? "").Trim(), ApproverRank = (r.ApproverRank ?? "").Trim(),
                 Location = r.Location ?? "", Start = r.StartDate, End = r.EndDate,
                 Hours = r.Hours, Capacity = r.Capacity, PassScore = r.PassScore,
-                Status = Enum.IsDefined(typeof(CourseStatus), r.Status) ? (CourseStatus)r.Status : CourseStatus.Open,
+                Status = Enum.IsDefined(typeof(CourseStatus), r.Status) ? (CourseStatus)r.Status : CourseStatus.Planned,
                 Description = r.Description ?? "", UserId = r.UserID, CreatedAt = r.CreatedAt, CountOfChange = r.CountOfChange,
                 MemberCount = r.MemberCount, PassedCount = r.PassedCount, SessionCount = r.SessionCount, SessionHours = r.SessionHours,
                 StageCount = r.StageCount, StagesDone = r.StagesDone

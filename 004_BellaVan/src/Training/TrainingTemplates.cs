@@ -360,7 +360,7 @@ namespace BellaVan.Training
                 if (chosen != null) chosen(saved);
             };
 
-            var text = LetterKit.ToolButton("قالب تازه (متن)", 59157, TrainingKit.Accent, () => run(0, TemplateMode.TextTemplate));
+            var text = LetterKit.ToolButton("قالب تازه (متن)", 59157, TrainingKit.Accent, () => run(0, TemplateMode.Text));
             var visual = LetterKit.ToolButton("قالب تازه (فرم روی تصویر)", 59557, TrainingKit.Accent, () => run(0, TemplateMode.Form));
             var designer = LetterKit.ToolButton("طراحی قالب انتخاب‌شده", 59280, TrainingKit.Accent, () =>
             {

@@ -3,6 +3,8 @@ using System.Drawing;
 
 namespace BellaVan.Wheel
 {
+    // WheelItem, WheelInfo and WheelSpin are built from WheelItem.cs (properties and ValidityFor); this copy stays out of the build.
+#if WHEEL_FIELD_MODELS
     /// <summary>یک گزینه روی چرخ.</summary>
     public class WheelItem
     {
@@ -35,6 +37,7 @@ namespace BellaVan.Wheel
         public DateTime? ValidFrom;
         public DateTime? ValidTo;
     }
+#endif
 
     /// <summary>تولید رنگ تصادفی دل‌پذیر برای گزینه‌ها (با فضای HSL).</summary>
     public static class WheelStore

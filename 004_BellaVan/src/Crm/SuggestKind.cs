@@ -1,0 +1,5 @@
+namespace BellaVan.Crm
+{
+    /// <summary>نوع پیشنهاد فروش</summary>
+    public enum SuggestKind { Replenish, WinBack, CrossSell, UpSell, Clearance, Popular }
+}
