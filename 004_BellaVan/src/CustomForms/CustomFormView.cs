@@ -283,7 +283,7 @@ namespace BellaVan.CustomForms
         /// <summary>
         /// برگه جدید: پیوست‌ها و مقدارها پاک می‌شوند و پیش‌فرض‌های قالب دوباره نوشته می‌شوند.
         /// </summary>
-        public void Reset(LinkInfo info)
+        public void Reset(LinkInfo info = null)
         {
             context = info;
             // The file lists are cleared before SetValues, whose refresh then shows the attachment

@@ -20,7 +20,7 @@ namespace BellaVan.CustomForms
         public CustomValue()
         { }
 
-        public CustomValue(string text, decimal? number)
+        public CustomValue(string text, decimal? number = null)
         {
             Text = text ?? "";
             Number = number;

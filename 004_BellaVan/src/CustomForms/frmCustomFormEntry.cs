@@ -262,7 +262,7 @@ namespace BellaVan.CustomForms
             }
         }
 
-        private string PostTitle(CustomPost p) => p.Kind == PostingKind.Invoice
+        private string PostTitle(CustomPost p) => p.Kind == (byte)PostingKind.Invoice
             ? CustomFormPosting.InvoiceTitle(def.Posting.InvoiceType) + " شماره " + p.Number
             : p.Title;
 

@@ -227,7 +227,7 @@ namespace BellaVan.Letters
             Resize += delegate { Arrange(); };
         }
 
-        public Label Add(int row, string caption, Control input, int width, int height = 0)
+        public Label Add(int row, string caption, Control input, int width = 0, int height = 0)
         {
             while (rows.Count <= row) rows.Add(new List<Slot>());
             Label cap = null;

@@ -66,7 +66,7 @@ namespace BellaVan.ReceiptOcr
         }
 
         public GlyphRead Match(byte[] feature, float aspect, int glyphTop, int glyphBottom,
-                               DigitBand? band, byte script)
+                               DigitBand? band = null, byte script = CharScript.Any)
         {
             var per = new float[OtherIndex + 1];
             char altCh = '?';

@@ -518,7 +518,7 @@ namespace BellaVan.ReceiptOcr
         sealed class Cand { public Segment Seg; public string Text; }
 
         void Put(string key, string label, string value, string raw, double confidence,
-            NumberRun run, params string[] checks)
+            NumberRun run = null, params string[] checks)
         {
             // The first value stored for a key wins. Later calls, including fallbacks, never
             // overwrite it.

@@ -138,7 +138,7 @@ namespace BellaVan.TouchPos
             // --- result tiles ----------------------------------------------------
             _grid = new Controls.TileGrid
             {
-                Dock = DockStyle.Fill, TileStyle = Controls.TileStyle.Row, RowHeight = 84,
+                Dock = DockStyle.Fill, TileStyle = TouchPos.Controls.TileStyle.Row, RowHeight = 84,
                 EmptyText = "نام، موبایل یا کد مشتری را بنویسید"
             };
             _grid.TileClick += delegate(object s, Controls.TileEventArgs e)

@@ -86,7 +86,7 @@ namespace BellaVan.TouchPos
 
             _grid = new Controls.TileGrid
             {
-                Dock = DockStyle.Fill, TileStyle = Controls.TileStyle.Row, RowHeight = 84,
+                Dock = DockStyle.Fill, TileStyle = TouchPos.Controls.TileStyle.Row, RowHeight = 84,
                 EmptyText = "فاکتوری در این روز ثبت نشده است"
             };
             _grid.TileClick += delegate(object s, Controls.TileEventArgs e)

@@ -744,7 +744,7 @@ ALTER TABLE [dbo].[TblTrainingMember] ADD [Quality] nvarchar(30) NOT NULL CONSTR
         {
             // Skipped when no person custom fields are defined, since their table is only expected
             // in that case.
-            if (map.Count == 0 || Kit.TrainingKit.CustomFields().Count == 0) return;
+            if (map.Count == 0 || TrainingKit.CustomFields().Count == 0) return;
             try
             {
                 var ids = map.Keys.ToList();

@@ -349,7 +349,7 @@ namespace BellaVan.Training
         /// و برگرداندن شناسهٔ تازه که فهرست را مجدد می‌سازد.
         /// </summary>
         public static FlowLayoutPanel Buttons(IWin32Window owner, ComboBox combo,
-                                              Func<string> presetName, Func<TrainingCourse> course, Action<int> chosen)
+                                              Func<string> presetName, Func<TrainingCourse> course = null, Action<int> chosen = null)
         {
             // After designing, the list is rebuilt around the returned id, which is the old id
             // when nothing was saved, and chosen receives that same id.
