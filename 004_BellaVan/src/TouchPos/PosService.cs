@@ -11,11 +11,11 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Transactions;
-using BellaVan.CodeFirst;
 using BellaVan.Core;
 
 namespace BellaVan.TouchPos
 {
+    using BellaVan.CodeFirst;
     /// <summary>
     /// All the data access for the touch sales screen. SaveOrder creates the master document
     /// row first, on its own, to obtain MainDocumentID, and then writes the invoice that
