@@ -3,6 +3,11 @@ using System.Drawing;
 using System.Windows.Forms;
 using ObvaVo.Windows.Forms;
 using BellaVan.Forms_Report;
+using Button = System.Windows.Forms.Button;
+using ComboBox = System.Windows.Forms.ComboBox;
+using Label = System.Windows.Forms.Label;
+using TextBox = System.Windows.Forms.TextBox;
+using MaskedTextBox = ObvaVo.Windows.Forms.MaskedTextBox;
 
 namespace BellaVan.Crm
 {

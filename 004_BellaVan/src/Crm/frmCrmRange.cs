@@ -4,6 +4,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using BellaVan.Forms_Report;
 using MaskedTextBox = ObvaVo.Windows.Forms.MaskedTextBox;
+using Button = System.Windows.Forms.Button;
+using Label = System.Windows.Forms.Label;
 
 namespace BellaVan.Crm
 {

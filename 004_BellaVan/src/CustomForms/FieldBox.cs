@@ -8,6 +8,11 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using MaskedTextBox = ObvaVo.Windows.Forms.MaskedTextBox;
+using Button = System.Windows.Forms.Button;
+using ComboBox = System.Windows.Forms.ComboBox;
+using Label = System.Windows.Forms.Label;
+using RadioButton = System.Windows.Forms.RadioButton;
+using TextBox = System.Windows.Forms.TextBox;
 
 namespace BellaVan.CustomForms
 {
