@@ -337,8 +337,11 @@ namespace BellaVan.Wheel
                         g.DrawPie(edge, rect.X, rect.Y, rect.Width, rect.Height, start, step);
                         var state = g.Save();
                         g.TranslateTransform(center.X, center.Y);
-                        g.RotateTransform(start + step / 2f);
-                        var textRect = new RectangleF(size * 0.14f, -fontSize * 1.4f, size * 0.34f, fontSize * 2.8f);
+                        // Text on the left half is turned half a circle so it never reads upside down.
+                        float mid = ((start + step / 2f) % 360f + 360f) % 360f;
+                        bool flip = mid > 90f && mid < 270f;
+                        g.RotateTransform(flip ? mid + 180f : mid);
+                        var textRect = new RectangleF(flip ? -size * 0.48f : size * 0.14f, -fontSize * 1.4f, size * 0.34f, fontSize * 2.8f);
                         var ink = Items[i].Color.GetBrightness() > 0.6f ? Brushes.Black : Brushes.White;
                         g.DrawString(Items[i].Text, font, ink, textRect, sf);
                         g.Restore(state);

@@ -48,8 +48,8 @@ namespace BellaVan.Wheel
             var top = new Panel { Dock = DockStyle.Top, Height = 78, Padding = new Padding(12, 8, 12, 0), BackColor = Color.White };
             var bar = new FlowLayoutPanel { Dock = DockStyle.Fill, RightToLeft = RightToLeft.Yes, WrapContents = false };
             txtTitle.Width = 260; txtTitle.MaxLength = 100;
-            numFrom.Width = 110; numFrom.Maximum = 3650;
-            numTo.Width = 110; numTo.Maximum = 3650;
+            numFrom.Width = 170; numFrom.Maximum = 3650;
+            numTo.Width = 170; numTo.Maximum = 3650;
             bar.Controls.Add(Field("عنوان گردونه", txtTitle));
             bar.Controls.Add(Field("اعتبار جایزه از (روز بعد)", numFrom));
             bar.Controls.Add(Field("تا (روز بعد؛ صفر: بی‌پایان)", numTo));
