@@ -109,7 +109,7 @@ namespace BellaVan.CustomForms
             Controls.Add(CheckFormKit.Banner(Text, "فقط رکوردهایی که همه این شرط‌ها را دارند در فهرست و گزارش خلاصه می‌آیند", "\uE71C", def.AccentColor));
         }
 
-        private Button Tool(string text, string key, int glyph, Color hover, Action action)
+        internal static Button Tool(string text, string key, int glyph, Color hover, Action action)
         {
             var b = new KitButton(text, key, ((char)glyph).ToString(), false, hover);
             // The width is the caption and key text plus room for the glyph, and more when a key

@@ -70,18 +70,18 @@ namespace BellaVan.CustomForms
             txtFrom = DateBox(); txtTo = DateBox();
             txtSearch = new TextBox { Width = 180, RightToLeft = RightToLeft.Yes, Font = CheckFormKit.Regular(9.5f), Margin = new Padding(0, 8, 6, 0) };
             txtSearch.TextChanged += (s, e) => ApplyFilter();
-            btnFilter = Tool("فیلتر", null, 0xE71C, false, EditFilter);
+            btnFilter = frmCustomForms.Tool("فیلتر", null, 0xE71C, false, EditFilter);
             foreach (Control c in new Control[]
             {
-                Tool("ثبت جدید", "Ins", 0xE710, true, NewRecord),
-                Tool("اصلاح", "F3", 0xE70F, false, EditRecord),
-                Tool("حذف", "Del", 0xE74D, false, DeleteRecord),
-                Tool("چاپ", "F4", 0xE749, false, PrintRecord),
-                Tool("سند مرتبط", "F6", 0xE8A7, false, OpenPosts),
+                frmCustomForms.Tool("ثبت جدید", "Ins", 0xE710, true, NewRecord),
+                frmCustomForms.Tool("اصلاح", "F3", 0xE70F, false, EditRecord),
+                frmCustomForms.Tool("حذف", "Del", 0xE74D, false, DeleteRecord),
+                frmCustomForms.Tool("چاپ", "F4", 0xE749, false, PrintRecord),
+                frmCustomForms.Tool("سند مرتبط", "F6", 0xE8A7, false, OpenPosts),
                 Caption("از تاریخ"), txtFrom, Caption("تا"), txtTo,
-                Tool("نمایش", "F5", 0xE72C, false, Reload),
+                frmCustomForms.Tool("نمایش", "F5", 0xE72C, false, Reload),
                 Caption("جستجو"), txtSearch, btnFilter,
-                Tool("Excel", null, 0xE80A, false, ExportCsv)
+                frmCustomForms.Tool("Excel", null, 0xE80A, false, ExportCsv)
             })
                 tools.Controls.Add(c);
 
@@ -117,17 +117,6 @@ namespace BellaVan.CustomForms
         private static Label Caption(string text)
         {
             return new Label { Text = text, AutoSize = true, ForeColor = CheckFormKit.Muted, Margin = new Padding(0, 12, 4, 0), RightToLeft = RightToLeft.Yes };
-        }
-
-        private Button Tool(string text, string key, int glyph, bool primary, Action action)
-        {
-            var b = new KitButton(text, key, ((char)glyph).ToString(), primary, primary ? Color.White : CheckFormKit.Accent);
-            b.Width = TextRenderer.MeasureText(text + key, b.Font).Width + (key == null ? 48 : 70);
-            b.Height = 38;
-            b.Margin = new Padding(0, 0, 6, 0);
-            b.TabStop = false;
-            b.Click += (s, e) => action();
-            return b;
         }
 
         protected override void OnShown(EventArgs e)

@@ -113,7 +113,7 @@ namespace BellaVan.CustomForms
             Controls.Add(CheckFormKit.Banner("فرم‌ساز", "فرم‌های دلخواه بسازید، به فاکتورها، اسناد و تعریف‌ها وصل کنید و اطلاعاتشان را ثبت و گزارش بگیرید" + "   •   Ins فرم جدید   •   Enter طراحی", '\uE8A5'.ToString(), accent));
         }
 
-        Button Tool(string text, string key, int glyph, bool primary, Action action)
+        internal static Button Tool(string text, string key, int glyph, bool primary, Action action)
         {
             KitButton b = new KitButton(text, key, ((char)glyph).ToString(), primary, primary ? Color.White : CheckFormKit.Accent);
             // Icon-only buttons are 40 px wide. Otherwise the width is the measured text plus 48

@@ -56,7 +56,7 @@ namespace BellaVan.CustomForms
             grid.Columns.Add(new DataGridViewComboBoxColumn
             {
                 Name = "clmType", HeaderText = "نوع", Width = 110, DisplayMember = "Text", ValueMember = "Value", FlatStyle = FlatStyle.Flat,
-                DataSource = CustomFormText.ColumnTypes.Select(t => new Item((int)t, CustomFormText.Title(t))).ToList()
+                DataSource = CustomFormText.ColumnTypes.Select(t => new frmCustomFormFilter.Item((int)t, CustomFormText.Title(t))).ToList()
             });
             grid.Columns.Add(new DataGridViewTextBoxColumn { Name = "clmWidth", HeaderText = "عرض", Width = 60 });
             grid.Columns.Add(new DataGridViewCheckBoxColumn { Name = "clmRequired", HeaderText = "اجباری", Width = 55 });
@@ -66,17 +66,17 @@ namespace BellaVan.CustomForms
             grid.Columns.Add(new DataGridViewComboBoxColumn
             {
                 Name = "clmResult", HeaderText = "نتیجه فرمول", Width = 90, DisplayMember = "Text", ValueMember = "Value", FlatStyle = FlatStyle.Flat,
-                DataSource = CustomFormText.Results.Select((t, i) => new Item(i, t)).ToList()
+                DataSource = CustomFormText.Results.Select((t, i) => new frmCustomFormFilter.Item(i, t)).ToList()
             });
             grid.Columns.Add(new DataGridViewComboBoxColumn
             {
                 Name = "clmTotal", HeaderText = "جمع پایین", Width = 90, DisplayMember = "Text", ValueMember = "Value", FlatStyle = FlatStyle.Flat,
-                DataSource = CustomFormText.Totals.Select((t, i) => new Item(i, t)).ToList()
+                DataSource = CustomFormText.Totals.Select((t, i) => new frmCustomFormFilter.Item(i, t)).ToList()
             });
             grid.Columns.Add(new DataGridViewComboBoxColumn
             {
                 Name = "clmFill", HeaderText = "از کالا", Width = 120, DisplayMember = "Text", ValueMember = "Value", FlatStyle = FlatStyle.Flat,
-                DataSource = ProductFill.Builtin.Select(p => new Item(p.Key, p.Value)).ToList()
+                DataSource = ProductFill.Builtin.Select(p => new frmCustomFormFilter.Item(p.Key, p.Value)).ToList()
             });
             grid.Columns.Add(new DataGridViewTextBoxColumn { Name = "clmDefault", HeaderText = "پیش‌فرض", Width = 90 });
             grid.Columns.Add(new DataGridViewTextBoxColumn { Name = "clmOptions", HeaderText = "گزینه‌ها (با ، جدا)", Width = 160, AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill });
@@ -89,10 +89,10 @@ namespace BellaVan.CustomForms
                 Dock = DockStyle.Top, Height = 48, FlowDirection = FlowDirection.RightToLeft, RightToLeft = RightToLeft.No,
                 WrapContents = false, Padding = new Padding(12, 5, 12, 5), BackColor = Color.White
             };
-            toolbar.Controls.Add(Tool("افزودن ستون", "Ins", 0xE710, CheckFormKit.Success, AddRow));
-            toolbar.Controls.Add(Tool("حذف ستون", "Del", 0xE74D, CheckFormKit.Danger, RemoveRow));
-            toolbar.Controls.Add(Tool("بالا", null, 0xE70E, CheckFormKit.Accent, () => MoveRow(-1)));
-            toolbar.Controls.Add(Tool("پایین", null, 0xE70D, CheckFormKit.Accent, () => MoveRow(1)));
+            toolbar.Controls.Add(frmCustomFormFilter.Tool("افزودن ستون", "Ins", 0xE710, CheckFormKit.Success, AddRow));
+            toolbar.Controls.Add(frmCustomFormFilter.Tool("حذف ستون", "Del", 0xE74D, CheckFormKit.Danger, RemoveRow));
+            toolbar.Controls.Add(frmCustomFormFilter.Tool("بالا", null, 0xE70E, CheckFormKit.Accent, () => MoveRow(-1)));
+            toolbar.Controls.Add(frmCustomFormFilter.Tool("پایین", null, 0xE70D, CheckFormKit.Accent, () => MoveRow(1)));
 
             var hint = new Label
             {
@@ -119,17 +119,6 @@ namespace BellaVan.CustomForms
             Controls.Add(root);
             Controls.Add(CheckFormKit.Footer(lblMessage, new Button[] { ok, cancel }));
             Controls.Add(CheckFormKit.Banner(Text, "ستون‌های جدول «" + gridField.Label + "»؛ فرمول ردیف و جمع ستون", "\uE80A", def.AccentColor));
-        }
-
-        private Button Tool(string text, string key, int glyph, Color hover, Action action)
-        {
-            var b = new KitButton(text, key, ((char)glyph).ToString(), false, hover);
-            b.Width = TextRenderer.MeasureText(text + key, b.Font).Width + (key == null ? 48 : 70);
-            b.Height = 36;
-            b.Margin = new Padding(0, 0, 6, 0);
-            b.TabStop = false;
-            b.Click += (s, e) => action();
-            return b;
         }
 
         protected override void OnLoad(EventArgs e)
@@ -245,14 +234,6 @@ namespace BellaVan.CustomForms
             if (keyData == Keys.Insert) { AddRow(); return true; }
             if (keyData == Keys.Delete && !grid.IsCurrentCellInEditMode) { RemoveRow(); return true; }
             return base.ProcessCmdKey(ref msg, keyData);
-        }
-
-        private sealed class Item
-        {
-            public object Value { get; set; }
-            public string Text { get; set; }
-            public Item(object value, string text) { Value = value; Text = text; }
-            public override string ToString() { return Text; }
         }
     }
 }

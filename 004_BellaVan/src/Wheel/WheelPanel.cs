@@ -61,14 +61,14 @@ namespace BellaVan.Wheel
             txtMobile.MaxLength = 20;
             txtMobile.RightToLeft = RightToLeft.No;
 
-            btnSpin = MakeButton("چرخاندن گردونه", Color.FromArgb(217, 119, 6), (s, e) => Spin());
-            btnPresent = MakeButton("نمایش تمام‌صفحه (F11)", Color.FromArgb(37, 99, 235), (s, e) => { if (PresentClicked != null) PresentClicked(this, EventArgs.Empty); });
-            btnVoucher = MakeButton("چاپ برگه جایزه", Color.FromArgb(124, 58, 237), (s, e) => PrintVoucher());
+            btnSpin = frmWheelReport.MakeButton("چرخاندن گردونه", Color.FromArgb(217, 119, 6), (s, e) => Spin(), 0);
+            btnPresent = frmWheelReport.MakeButton("نمایش تمام‌صفحه (F11)", Color.FromArgb(37, 99, 235), (s, e) => { if (PresentClicked != null) PresentClicked(this, EventArgs.Empty); }, 0);
+            btnVoucher = frmWheelReport.MakeButton("چاپ برگه جایزه", Color.FromArgb(124, 58, 237), (s, e) => PrintVoucher(), 0);
             btnVoucher.Enabled = false;
-            var btnReport = MakeButton("گزارش چرخش‌ها", Color.FromArgb(100, 116, 139), (s, e) =>
+            var btnReport = frmWheelReport.MakeButton("گزارش چرخش‌ها", Color.FromArgb(100, 116, 139), (s, e) =>
             {
                 using (var frm = new frmWheelReport(wheel == null ? 0 : wheel.Id)) frm.ShowDialog(FindForm());
-            });
+            }, 0);
 
             lblResult.Dock = DockStyle.Top;
             lblResult.Height = 90;
@@ -275,14 +275,6 @@ namespace BellaVan.Wheel
         }
 
         private static Control Gap() { return new Panel { Height = 10 }; }
-
-        private static Button MakeButton(string text, Color color, EventHandler click)
-        {
-            var b = new Button { Text = text, Height = 42, FlatStyle = FlatStyle.Flat, BackColor = color, ForeColor = Color.White, Cursor = Cursors.Hand, Font = new Font("Tahoma", 10f, FontStyle.Bold, GraphicsUnit.Point, 178), UseVisualStyleBackColor = false };
-            b.FlatAppearance.BorderSize = 0;
-            b.Click += click;
-            return b;
-        }
 
         protected override void Dispose(bool disposing)
         {

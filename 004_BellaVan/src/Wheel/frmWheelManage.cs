@@ -40,8 +40,8 @@ namespace BellaVan.Wheel
             lstWheels.Dock = DockStyle.Fill; lstWheels.IntegralHeight = false; lstWheels.ItemHeight = 22;
             lstWheels.SelectedIndexChanged += (s, e) => ShowWheel(lstWheels.SelectedItem as WheelInfo);
             var lbar = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 48, RightToLeft = RightToLeft.Yes, WrapContents = false, Padding = new Padding(0, 6, 0, 0) };
-            lbar.Controls.Add(MakeButton("گردونه جدید", Color.FromArgb(22, 163, 74), (s, e) => NewWheel(), 110));
-            lbar.Controls.Add(MakeButton("حذف", Color.FromArgb(220, 38, 38), (s, e) => DeleteWheel(), 80));
+            lbar.Controls.Add(frmWheelReport.MakeButton("گردونه جدید", Color.FromArgb(22, 163, 74), (s, e) => NewWheel(), 110));
+            lbar.Controls.Add(frmWheelReport.MakeButton("حذف", Color.FromArgb(220, 38, 38), (s, e) => DeleteWheel(), 80));
             left.Controls.Add(lstWheels); left.Controls.Add(lbar); left.Controls.Add(ltitle);
 
             // مشخصات گردونه
@@ -50,9 +50,9 @@ namespace BellaVan.Wheel
             txtTitle.Width = 260; txtTitle.MaxLength = 100;
             numFrom.Width = 170; numFrom.Maximum = 3650;
             numTo.Width = 170; numTo.Maximum = 3650;
-            bar.Controls.Add(Field("عنوان گردونه", txtTitle));
-            bar.Controls.Add(Field("اعتبار جایزه از (روز بعد)", numFrom));
-            bar.Controls.Add(Field("تا (روز بعد؛ صفر: بی‌پایان)", numTo));
+            bar.Controls.Add(frmWheelReport.Field("عنوان گردونه", txtTitle));
+            bar.Controls.Add(frmWheelReport.Field("اعتبار جایزه از (روز بعد)", numFrom));
+            bar.Controls.Add(frmWheelReport.Field("تا (روز بعد؛ صفر: بی‌پایان)", numTo));
             top.Controls.Add(bar);
 
             // خانه‌ها
@@ -68,15 +68,15 @@ namespace BellaVan.Wheel
             grid.CellDoubleClick += (s, e) => { if (e.RowIndex >= 0 && e.ColumnIndex == 1) ChooseColor(grid.Rows[e.RowIndex]); };
 
             var ibar = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 48, RightToLeft = RightToLeft.Yes, WrapContents = false, Padding = new Padding(12, 6, 12, 0), BackColor = Color.White };
-            ibar.Controls.Add(MakeButton("افزودن خانه", Color.FromArgb(22, 163, 74), (s, e) => AddItem("", WheelStore.NextRandomColor()), 110));
-            ibar.Controls.Add(MakeButton("حذف خانه", Color.FromArgb(220, 38, 38), (s, e) => RemoveItem(), 100));
-            ibar.Controls.Add(MakeButton("بالا", Color.FromArgb(100, 116, 139), (s, e) => MoveItem(-1), 60));
-            ibar.Controls.Add(MakeButton("پایین", Color.FromArgb(100, 116, 139), (s, e) => MoveItem(1), 60));
-            ibar.Controls.Add(MakeButton("رنگ‌های تازه", Color.FromArgb(124, 58, 237), (s, e) => RecolorAll(), 120));
+            ibar.Controls.Add(frmWheelReport.MakeButton("افزودن خانه", Color.FromArgb(22, 163, 74), (s, e) => AddItem("", WheelStore.NextRandomColor()), 110));
+            ibar.Controls.Add(frmWheelReport.MakeButton("حذف خانه", Color.FromArgb(220, 38, 38), (s, e) => RemoveItem(), 100));
+            ibar.Controls.Add(frmWheelReport.MakeButton("بالا", Color.FromArgb(100, 116, 139), (s, e) => MoveItem(-1), 60));
+            ibar.Controls.Add(frmWheelReport.MakeButton("پایین", Color.FromArgb(100, 116, 139), (s, e) => MoveItem(1), 60));
+            ibar.Controls.Add(frmWheelReport.MakeButton("رنگ‌های تازه", Color.FromArgb(124, 58, 237), (s, e) => RecolorAll(), 120));
 
             var bottom = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 56, RightToLeft = RightToLeft.Yes, WrapContents = false, Padding = new Padding(12, 8, 12, 0), BackColor = Color.White };
-            bottom.Controls.Add(MakeButton("ذخیره (F2)", Color.FromArgb(37, 99, 235), (s, e) => Save(), 120));
-            bottom.Controls.Add(MakeButton("بستن (Esc)", Color.FromArgb(100, 116, 139), (s, e) => Close(), 110));
+            bottom.Controls.Add(frmWheelReport.MakeButton("ذخیره (F2)", Color.FromArgb(37, 99, 235), (s, e) => Save(), 120));
+            bottom.Controls.Add(frmWheelReport.MakeButton("بستن (Esc)", Color.FromArgb(100, 116, 139), (s, e) => Close(), 110));
             lblMessage.AutoSize = false; lblMessage.Size = new Size(420, 34); lblMessage.TextAlign = ContentAlignment.MiddleRight;
             lblMessage.ForeColor = Color.FromArgb(75, 85, 99);
             bottom.Controls.Add(lblMessage);
@@ -87,20 +87,6 @@ namespace BellaVan.Wheel
             Controls.Add(top);
             Controls.Add(bottom);
             Controls.Add(left);
-        }
-
-        private static Panel Field(string caption, Control input)
-        {
-            var p = new Panel { Size = new Size(input.Width + 8, 58), Margin = new Padding(0, 0, 6, 0) };
-            var l = new Label { Text = caption, Dock = DockStyle.Top, Height = 20, ForeColor = Color.FromArgb(75, 85, 99), TextAlign = ContentAlignment.BottomRight };
-            input.Dock = DockStyle.Top; p.Controls.Add(input); p.Controls.Add(l);
-            return p;
-        }
-
-        private static Button MakeButton(string text, Color color, EventHandler click, int width)
-        {
-            var b = new Button { Text = text, Size = new Size(width, 34), FlatStyle = FlatStyle.Flat, BackColor = color, ForeColor = Color.White, Cursor = Cursors.Hand, Font = new Font("Tahoma", 9.75f, FontStyle.Bold, GraphicsUnit.Point, 178), UseVisualStyleBackColor = false };
-            b.FlatAppearance.BorderSize = 0; b.Click += click; return b;
         }
 
         private void LoadWheels(int selectId)

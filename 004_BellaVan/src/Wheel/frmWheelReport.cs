@@ -111,7 +111,7 @@ namespace BellaVan.Wheel
             g.AlternatingRowsDefaultCellStyle.BackColor = Color.FromArgb(248, 250, 252);
         }
 
-        private static Panel Field(string caption, Control input)
+        internal static Panel Field(string caption, Control input)
         {
             // The height of 58 matches Pad, so fields and buttons share one baseline. Pad places
             // the button at y=20, just under the 20px caption.
@@ -122,7 +122,7 @@ namespace BellaVan.Wheel
             return p;
         }
         private static Panel Pad(Button b) { var p = new Panel { Size = new Size(b.Width + 8, 58), Margin = new Padding(0, 0, 4, 0) }; b.Location = new Point(4, 20); p.Controls.Add(b); return p; }
-        private static Button MakeButton(string text, Color color, EventHandler click, int width)
+        internal static Button MakeButton(string text, Color color, EventHandler click, int width)
         {
             var b = new Button { Text = text, Size = new Size(width, 34), FlatStyle = FlatStyle.Flat, BackColor = color, ForeColor = Color.White, Cursor = Cursors.Hand, Font = new Font("Tahoma", 9.75f, FontStyle.Bold, GraphicsUnit.Point, 178), UseVisualStyleBackColor = false };
             b.FlatAppearance.BorderSize = 0; b.Click += click; return b;
