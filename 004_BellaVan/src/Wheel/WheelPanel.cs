@@ -33,6 +33,7 @@ namespace BellaVan.Wheel
         private WheelSpin lastSpin;
         private bool presentation;
         private bool loading;
+        private bool loadedOnce;
 
         // چرخش: زاویه از start به target در duration میلی‌ثانیه با کند شدن تدریجی
         private double startAngle, targetAngle;
@@ -96,7 +97,18 @@ namespace BellaVan.Wheel
             timer.Tick += (s, e) => Step();
         }
 
-        /// <summary>حالت نمایش: فقط چرخ؛ کلیک روی چرخ یا فاصله آن را می‌چرخاند.</summary>
+        /// <summary>نخستین بار که دیده می‌شود گردونه‌ها را می‌خواند (مثل زبانهٔ گردونه در صفحهٔ اصلی).</summary>
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            if (Visible && !loadedOnce && !DesignMode)
+            {
+                loadedOnce = true;
+                Reload();
+            }
+        }
+
+        /// <summary>حالت نمایش: فقط چرخ؛ کلیک روی چرخ آن را می‌چرخاند.</summary>
         public bool Presentation
         {
             get { return presentation; }
