@@ -699,7 +699,7 @@ ALTER TABLE [dbo].[TblTrainingMember] ADD [Quality] nvarchar(30) NOT NULL CONSTR
                 Action = "حذف", TableName = "dbo.TblTrainingCourse", TableTitle = "دوره آموزشی",
                 RecordKey = c.Id.ToString(CultureInfo.InvariantCulture),
                 Details = clsDigits.Convert("دوره شماره " + c.Number + " «" + c.Title + "»" + (c.MemberCount > 0 ? "، " + c.MemberCount + " شرکت\u200Cکننده" : "")),
-                Batch = clsAuditLog.NewBatch(), RestoreKind = (byte)clsAuditLog.RestoreKind.Recycle,
+                Batch = clsAuditLog.NewBatch(), RestoreKind = (byte)1,
                 RestoreMember = "Recycle", RestoreValue = "0"
             });
             return true;
