@@ -1,4 +1,3 @@
-using Adapters;
 using Microsoft.Web.WebView2.Core;
 using System;
 using System.Collections.Generic;
@@ -6,7 +5,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Security.Policy;
 using Telerik.WinControls.UI;
-using BellaVan.TimeDateCustom;
 
 namespace BellaVan.Classes
 {

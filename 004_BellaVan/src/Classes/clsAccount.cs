@@ -10,7 +10,6 @@ using System.Security.Principal;
 using ObvaVo;
 using System.Windows.Forms;
 using Telerik.WinControls.UI;
-using BellaVan.Tables;
 
 using BellaVan.Core;
 

@@ -6,7 +6,6 @@ using System.Net;
 using System.Text;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
-using BellaVan.Data;
 using BellaVan.Properties;
 using BellaVan.tc.iran.webservice;
 

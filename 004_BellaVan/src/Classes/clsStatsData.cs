@@ -149,7 +149,7 @@ namespace BellaVan.Classes
         static string balanceBook;
         const int BalanceCacheSeconds = 120;
 
-        static List<CustomerTotalAmountResult> Balances(Reportdbml.BellaVanRepositorydbmlDataContext db, bool refresh)
+        static List<CustomerTotalAmountResult> Balances(BellaVanRepositorydbmlDataContext db, bool refresh)
         {
             lock (balanceLock)
             {

@@ -9,12 +9,10 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Transactions;
-using Hrr;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Telerik.WinControls.UI;
 using BellaVan.Classes.PdfInvoice;
-using BellaVan.Forms.Accounting;
 
 namespace BellaVan.Classes.Ai
 {

@@ -5,12 +5,8 @@ using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using BellaVan.Classes.Invoice;
-using BellaVan.Classes.Purchase;
-using BellaVan.Classes.SalePreInvoiceClasses;
 using BellaVan.Core;
 using Telerik.WinControls;
-using BellaVan.Forms_Invoice;
 using BellaVan.Forms_Report;
 
 namespace BellaVan.Classes.Ai

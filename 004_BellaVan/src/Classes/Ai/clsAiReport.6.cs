@@ -3,11 +3,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using BellaVan.Classes.Ai.Skills;
 using BellaVan.Crm;
-using BellaVan.DAL;
-using BellaVan.Pinza.RTK.Shared;
-using static BellaVan.Classes.Ai.clsAiSpells;
 
 namespace BellaVan.Classes.Ai
 {
