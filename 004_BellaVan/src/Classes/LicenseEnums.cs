@@ -56,4 +56,13 @@ namespace BellaVan.Classes
         Alert = 2,
         Bad = 3
     }
+
+    /// <summary>وضعیت کلید یک ماژول</summary>
+    public enum ModuleLicenseStatus
+    {
+        None = 0,
+        Valid = 1,
+        Expired = 2,
+        Invalid = 3
+    }
 }

@@ -148,7 +148,7 @@ namespace BellaVan.Classes
 			string strTitr = (bolEdit == true) ? "اصلاح " : "مشاهده ";
 			#endregion
 			#region Load Factor
-			TblInvoice objInvoice = BellaVan.Classes.clsPublic.BellaVanRepositorydbmlDataContextInstance.TblInvoices
+			TblInvoice objInvoice = BellaVan.clsPublic.BellaVanRepositorydbmlDataContextInstance.TblInvoices
 				.Where(i => (i.InvoiceID == lngInvoiceId)).FirstOrDefault();
 			if (objInvoice == null)
 			{
@@ -245,7 +245,7 @@ namespace BellaVan.Classes
             string strOpen = (bolEdit == true) ? (Enumaration.Document_Type.Edit).ToString() : (Enumaration.Document_Type.View).ToString();
 			// Only records with Recycle equal to 1 are found. Otherwise the user gets a message
 			// and no form opens.
-			TblAccount objAccount = (from a in BellaVan.Classes.clsPublic.BellaVanRepositorydbmlDataContextInstance.TblAccounts
+			TblAccount objAccount = (from a in BellaVan.clsPublic.BellaVanRepositorydbmlDataContextInstance.TblAccounts
 									 where a.DocumentNumber == lngDocumentNumber && a.Recycle == 1
 									 select a).FirstOrDefault();
 			if (objAccount == null)
@@ -334,7 +334,7 @@ namespace BellaVan.Classes
 		public static string InvoiceIcon(long lngInvoiceId)
 		{
 			// An unknown ID falls back to "other", the same as an unknown invoice type.
-			TblInvoice objInvoice = BellaVan.Classes.clsPublic.BellaVanRepositorydbmlDataContextInstance.TblInvoices
+			TblInvoice objInvoice = BellaVan.clsPublic.BellaVanRepositorydbmlDataContextInstance.TblInvoices
 				.Where(i => (i.InvoiceID == lngInvoiceId)).FirstOrDefault();
 			if (objInvoice == null) return "other";
 			switch ((Enumaration.Invoice_And_PayReceipt_Type)objInvoice.InvoiceType)

@@ -58,8 +58,8 @@ namespace BellaVan.Classes
                 foreach (var group in movements.GroupBy(m => m.ProductID))
                 {
                     List<CostMovement> productMovements = group.ToList();
-                    CostOfGoodsResult beforePeriod = engine.Snapshot(productMovements, from.AddDays(-1));
-                    CostOfGoodsResult atEnd = engine.Snapshot(productMovements, dateTo.Date);
+                    CostSnapshot beforePeriod = engine.Snapshot(productMovements, from.AddDays(-1));
+                    CostSnapshot atEnd = engine.Snapshot(productMovements, dateTo.Date);
                     beginInventory += beforePeriod.StockValue;
                     endInventory += atEnd.StockValue;
                 }

@@ -266,7 +266,7 @@ namespace BellaVan.Classes
         {
             var result = new StatsResult(from, to);
 
-            using (var db = new Reportdbml.BellaVanRepositorydbmlDataContext(Classes.clsPublic.strConnectionString))
+            using (var db = new BellaVanRepositorydbmlDataContext(clsPublic.strConnectionString))
             {
                 // Tracking is turned off because this context is only read from.
                 db.ObjectTrackingEnabled = false;

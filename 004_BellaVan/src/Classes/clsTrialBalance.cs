@@ -35,7 +35,7 @@ namespace BellaVan.Classes
         // Amount     : مبلغ سطر یا null.
         // Total      : جمع سطر یا null.
         // Indent     : میزان تورفتگی.
-        public StatementLine(StatementLineType lineType, string title, decimal? amount, decimal? total, int indent)
+        public StatementLine(StatementLineType lineType, string title, decimal? amount = null, decimal? total = null, int indent = 0)
         {
             // Values are stored without checks, so Title may be null and Indent may be negative.
             LineType = lineType;
