@@ -115,23 +115,11 @@ namespace BellaVan.Classes
         StockHigh = 5
     }
 
-    /// <summary>گروه یک سطر تراز دو ستونی؛ Other سطر حساب‌هایی است که در هیچ گروه نیامده‌اند</summary>
+    /// <summary>نوع سطر تراز دو ستونی؛ Other حساب کلی است که زیر گروه‌های ترازنامه نیامده است</summary>
     public enum TwoColumnRow
     {
-        Cash,
-        Bank,
-        Receivable,
-        Payable,
+        Account,
         Inventory,
-        FixedAsset,
-        Capital,
-        Sales,
-        SalesReturn,
-        Purchase,
-        PurchaseReturn,
-        CostOfSales,
-        Expense,
-        Income,
         Other
     }
 }
