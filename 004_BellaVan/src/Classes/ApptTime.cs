@@ -7,7 +7,7 @@ using System.Text;
 namespace BellaVan.Classes
 {
     /// <summary>نام وضعیت و رنگ هر وضعیت در همه‌جا یکسان است.</summary>
-    public static class ApptStatusInfo
+    public static partial class ApptStatusInfo
     {
         public static string Name(byte status)
         {

@@ -42,9 +42,9 @@ namespace BellaVan.Classes
         private const int ColDebit = 8;
         private const int ColCredit = 9;
 
-        private static DailyBookDef Def(int no, string title, string hint, bool hasTable)
+        private static DailyBookDef Def(int no, string title, string hint, bool empty)
         {
-            return new DailyBookDef { No = no, Title = title, Hint = hint, HasTable = hasTable };
+            return new DailyBookDef { No = no, Title = title, Hint = hint, HasTable = empty };
         }
 
         public static DailyBookDef Find(int no)

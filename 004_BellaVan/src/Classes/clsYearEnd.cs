@@ -358,7 +358,7 @@ namespace BellaVan.Classes
                 // The main document is saved first so its generated id exists for the header, and
                 // the header is saved before its detail rows. Document and serial number 1 assume
                 // the new book holds no documents yet.
-                var main = new TblMainDocument { StoreID = storeId, CustomerID = 0, RefrenceID = (int)clsDocumentType.EmptyDocument, DocumentSerialNumber = 1 };
+                var main = new TblMainDocument { StoreID = storeId, CustomerID = 0, RefrenceID = (int)EnumarationAccount.AccountNoeSanad.SanadeHesabdari, DocumentSerialNumber = 1 };
                 db.TblMainDocuments.InsertOnSubmit(main);
                 db.SubmitChanges();
                 var account = new TblAccount
@@ -374,7 +374,7 @@ namespace BellaVan.Classes
                     UserID = userId,
                     MainDocumentID = main.MainDocumentID,
                     AccountDateTimeRegister = DateTime.Now,
-                    AccountType = (int)clsDocumentType.EmptyDocument
+                    AccountType = (int)EnumarationAccount.AccountNoeSanad.SanadeHesabdari
                 };
                 db.TblAccounts.InsertOnSubmit(account);
                 db.SubmitChanges();
@@ -388,13 +388,13 @@ namespace BellaVan.Classes
                     {
                         AccountID = account.AccountID, BankId = 0, CashID = 0, DraftCostID = 0,
                         Debit = 0, Creditor = line.Amount, DebitID = line.Debit, CreditorID = line.Credit,
-                        PayReceiptID = (int)clsDetailType.Document, RowDescription = text, RowIndex = index++
+                        PayReceiptID = (int)EnumarationAccount.PayReciptType.SanadeHesabdari, RowDescription = text, RowIndex = index++
                     });
                     db.TblAccountDetails.InsertOnSubmit(new TblAccountDetail
                     {
                         AccountID = account.AccountID, BankId = 0, CashID = 0, DraftCostID = 0,
                         Debit = line.Amount, Creditor = 0, DebitID = line.Debit, CreditorID = line.Credit,
-                        PayReceiptID = (int)clsDetailType.Document, RowDescription = text, RowIndex = index++
+                        PayReceiptID = (int)EnumarationAccount.PayReciptType.SanadeHesabdari, RowDescription = text, RowIndex = index++
                     });
                 }
                 db.SubmitChanges();
