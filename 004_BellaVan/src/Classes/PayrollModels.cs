@@ -6,9 +6,9 @@ namespace BellaVan.Classes
     /// <summary>روش پرداخت حقوق (همان MethodOfSalaryID کارمند)</summary>
     public enum PayMethod : byte
     {
-        Monthly = 1,
+        Hourly = 1,
         Daily = 2,
-        Hourly = 3
+        Monthly = 3
     }
 
     /// <summary>نوع روز در جدول تردد (ستون Kind)؛ جای هر نام در PayrollCalc.KindNames همین مقدار است</summary>
@@ -30,6 +30,17 @@ namespace BellaVan.Classes
         public int? Out;
         public AttendanceKind Kind;
         public string Note = "";
+
+        /// <summary>دقیقه‌های کار بین ورود و خروج؛ خروج پیش از ورود یعنی شیفت از نیمه‌شب گذشته</summary>
+        public int Minutes
+        {
+            get
+            {
+                if (!In.HasValue || !Out.HasValue) return 0;
+                int m = Out.Value - In.Value;
+                return m < 0 ? m + 24 * 60 : m;
+            }
+        }
     }
 
     /// <summary>جمع تردد یک کارمند در یک ماه</summary>
