@@ -32,7 +32,7 @@ namespace BellaVan.Classes
             {
                 if (oOldAccount !=null)
                 {
-                    oOldAccount.Recycle = (int)Recycle_State.Delete;
+                    oOldAccount.Recycle = (int)Recycle.Delete;
                     dc.SubmitChanges();
                 }
                 return 0;               
@@ -169,7 +169,7 @@ namespace BellaVan.Classes
                 // is reused, so an edited invoice keeps its number.
                 if (oOldAccount != null)
                 {
-                    oOldAccount.Recycle = (int)Recycle_State.EditDocument;
+                    oOldAccount.Recycle = (int)Recycle.Edit;
                     lngOldDocumentNumber = oOldAccount.DocumentNumber;
                     dc.SubmitChanges();
                 }
@@ -178,14 +178,14 @@ namespace BellaVan.Classes
                     StoreID = clsPublic.StoreId,
                     Automatic = 1,
                     MainDocumentID = r.MainDocumentID,
-                    Recycle = (int)Recycle_State.Ok,
+                    Recycle = (int)Recycle.Exist,
                     CustomerID = r.TblCustomer.CustomerID,
                     AccountDate = r.InvoiceDate,
                     Description = r.Description,
                     DocumentNumber = (lngOldDocumentNumber == 0 ? MaxDocumentNumber() : lngOldDocumentNumber),
                     UserID = clsPublic.shortUserID,
                     AccountDateTimeRegister = clsPublic.ServerDateTim(),
-                    AccountType = (int)ledgerListType.NormalAccount,
+                    AccountType = (int)EnumarationAccount.AccountNoeSanad.SanadeHesabdari,
                     BillNumber = r.DocumentNumber,
                     DraftID = r.InvoiceID
                 };
@@ -216,7 +216,7 @@ namespace BellaVan.Classes
         /// </summary>
         public static System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<long, byte>> InvoicesWithoutDocument ()
         {
-            byte exist = (byte)Recycle_State.Ok; byte buy = (byte)Invoice_And_PayReceipt_Type.Kharid;
+            byte exist = (byte)Recycle.Exist; byte buy = (byte)Invoice_And_PayReceipt_Type.Kharid;
             byte sale = (byte)Invoice_And_PayReceipt_Type.Forosh;
             byte returnOfSale = (byte)Invoice_And_PayReceipt_Type.SanadePardakht;
              byte returnOfBuy = (byte)Invoice_And_PayReceipt_Type.SanadeDaryaft;
@@ -329,7 +329,7 @@ namespace BellaVan.Classes
         {
             var oTable = clsPublic.BellaVanRepositorydbmlDataContextInstance.TblAccounts.
                  Where(aid => aid.DocumentNumber == lngDocumentNumber &&
-                              aid.Recycle == (int)Recycle_State.Ok).FirstOrDefault();
+                              aid.Recycle == (int)Recycle.Exist).FirstOrDefault();
             // Returns null when no entry in the Ok state has that number.
             if (oTable != null)
                 return oTable;

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using ObvaVo.Windows;
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 using Telerik.WinControls.UI;
 using BellaVan.Core;
 

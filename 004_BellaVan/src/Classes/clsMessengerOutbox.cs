@@ -369,8 +369,8 @@ namespace BellaVan.Classes
                   p =>
                   {
                       p.Add("@id", SqlDbType.BigInt).Value = accountId;
-                      p.Add("@rt", SqlDbType.TinyInt).Value = (byte)TransactionAccountType.ReceiveType;
-                      p.Add("@pt", SqlDbType.TinyInt).Value = (byte)TransactionAccountType.PayType;
+                      p.Add("@rt", SqlDbType.TinyInt).Value = (byte)EnumarationAccount.AccountNoeSanad.Daryaft;
+                      p.Add("@pt", SqlDbType.TinyInt).Value = (byte)EnumarationAccount.AccountNoeSanad.Pardakht;
                       p.Add("@r", SqlDbType.Int).Value = (int)MessengerAutoDocs.Receipt;
                       p.Add("@pay", SqlDbType.Int).Value = (int)MessengerAutoDocs.Payment;
                   },

@@ -25,7 +25,7 @@ namespace BellaVan.Classes.Mobile
                 throw new UnauthorizedAccessException(
                     "اجازه‌ی ثبت دریافت یا پرداخت را ندارید.");
 
-            byte exist = (byte)clsRecycle.Ok;
+            byte exist = (byte)ObvaVo.Windows.Enumaration.Recycle.Exist;
             // Rows with BankId 0 and rows not in the Ok state are skipped. The rows are read once
             // and filtered in memory.
             var all = Db.Read(db => (

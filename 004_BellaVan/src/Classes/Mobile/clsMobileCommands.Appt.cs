@@ -61,7 +61,7 @@ namespace BellaVan.Classes.Mobile
                             var current = new JObject { { "id", b.BookingID }, { "status", (int)b.Status } };
                             if (!acc.Can("appt.cancel"))
                                 return Reject(id, kind, device, userId, "دسترسی لغو " + label + " داده نشده است.");
-                            if (ApptStatusInfo.IsCancelled(b.Status) && b.Status != ApptStatus.NoShow)
+                            if (ApptStatusInfo.IsCancelled(b.Status) && b.Status != ApptStatusInfo.NoShow)
                                 return Done(id, kind, device, userId, label + " شماره " + b.BookingNumber + " لغو شد", b.BookingID, b.BookingNumber);
                             var res = clsAppt.Cancel(b.BookingID, StringOf(data["by"]) == "provider",
                                 StringOf(data["reason"]), userId);

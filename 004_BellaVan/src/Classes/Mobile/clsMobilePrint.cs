@@ -39,7 +39,7 @@ namespace BellaVan.Classes.Mobile
                     select new { i.InvoiceType, i.CustomerID, i.Recycle }).FirstOrDefault());
                 // A missing row and a deleted row give the same message. Any other Recycle value
                 // still prints.
-                if (r == null || r.Recycle == (byte)clsRecycle.Deleleted)
+                if (r == null || r.Recycle == (byte)ObvaVo.Windows.Enumaration.Recycle.Delete)
                     throw new InvalidOperationException(
                         "فاکتور در دسکتاپ پیدا نشد؛ شاید حذف شده باشد.");
                 // A null kind means this invoice type has no phone print. It is checked before
@@ -65,12 +65,12 @@ namespace BellaVan.Classes.Mobile
                     where x.AccountID == accountId
                     select new { x.AccountType, x.CustomerID, x.Recycle,
                                  x.Automatic }).FirstOrDefault());
-                if (a == null || a.Recycle == (byte)clsRecycle.Deleleted)
+                if (a == null || a.Recycle == (byte)ObvaVo.Windows.Enumaration.Recycle.Delete)
                     throw new InvalidOperationException(
                         "سند در دسکتاپ پیدا نشد؛ شاید حذف شده باشد.");
                 // Only Pay and Receipt pass, and isPay picks which view permission is checked.
-                bool isPay = a.AccountType == (byte)clsAccountType.Pay;
-                if (!isPay && a.AccountType != (byte)clsAccountType.Receipt)
+                bool isPay = a.AccountType == (byte)EnumarationAccount.AccountNoeSanad.Pardakht;
+                if (!isPay && a.AccountType != (byte)EnumarationAccount.AccountNoeSanad.Daryaft)
                     throw new InvalidOperationException(
                         "فقط رسید دریافت و پرداخت از گوشی چاپ می‌شود.");
                 if (!access.Can((isPay ? "doc.pay" : "doc.receipt") + ".view"))
