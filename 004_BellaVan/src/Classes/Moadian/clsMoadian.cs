@@ -4,6 +4,7 @@ using System.Data.Linq;
 using System.Data.Linq.SqlClient;
 using System.Linq;
 using System.Text;
+using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using BellaVan.Core;
 using ObvaVo;
