@@ -753,7 +753,7 @@ namespace BellaVan.Classes
             return null;
         }
 
-        public static List<ApptWait> LoadWaits(int providerId, byte? state)
+        public static List<ApptWait> LoadWaits(int providerId = 0, byte? state = null)
         {
             string where = "WHERE 1 = 1 " + (providerId > 0 ? "AND w.ProviderID = @p0 " : "") + (state.HasValue ? "AND w.State = @p1 " : "");
             // @p1 is always passed, even when the state filter is left out, so its position stays

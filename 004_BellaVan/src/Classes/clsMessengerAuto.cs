@@ -96,7 +96,7 @@ namespace BellaVan.Classes
             Cursor prev = Cursor.Current;
             Cursor.Current = Cursors.WaitCursor;
             // Rendering runs on the calling thread. The cursor is restored even if Render throws.
-            try { files = doc.Render(doc.HasLayouts ? clsMessengerDocuments.DefaultLayout(settings) : (int?)null, settings.SendAsImage); }
+            try { files = doc.Render(doc.HasLayouts ? clsMessengerDocuments.DefaultLayout(settings) : null, settings.SendAsImage); }
             finally { Cursor.Current = prev; }
 
             List<long> ids = clsMessengerOutbox.Enqueue(new clsMessengerOutbox.Job

@@ -74,8 +74,8 @@ namespace BellaVan.Classes
             // Both sums and the customer balance are read in one Db.Read call.
             var amount = Db.Read(db => new
             {
-                Debit = (from d in db.TblAccountDetails where d.AccountID == accountId select d.Debit).Sum() ?? 0m,
-                Creditor = (from d in db.TblAccountDetails where d.AccountID == accountId select d.Creditor).Sum() ?? 0m,
+                Debit = (from d in db.TblAccountDetails where d.AccountID == accountId select (decimal?)d.Debit).Sum() ?? 0m,
+                Creditor = (from d in db.TblAccountDetails where d.AccountID == accountId select (decimal?)d.Creditor).Sum() ?? 0m,
                 Balance = db.CustomerTotalAmountOf(a.CustomerID),
             });
 
@@ -157,7 +157,7 @@ namespace BellaVan.Classes
                 .OrderBy(l => l.RowIndex).Select(l => l.FileNameIndex).ToList());
             // The saved layout is used only while it still exists in the table. Otherwise the
             // first layout by RowIndex is used, or "1" when the table is empty.
-            return layouts.Contains(s.InvoiceLayout)
+            return layouts.Any(l => l == s.InvoiceLayout)
                 ? s.InvoiceLayout.ToString() : (layouts.Count > 0 ? layouts[0] : 1).ToString();
         }
 

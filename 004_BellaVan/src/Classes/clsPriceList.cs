@@ -29,7 +29,7 @@ namespace BellaVan.Classes
         {
             return Core.Db.Read<List<PriceListGroup>>(delegate(BellaVanRepositorydbmlDataContext db)
             {
-                var groups = db.TblProducts.Where(p => p.IsGroup && p.Recycle == clsGeneral.ExistRow)
+                var groups = db.TblProducts.Where(p => p.IsGroup && p.Recycle == (byte)ObvaVo.Windows.Enumaration.Recycle.Exist)
                     .Select(r => new { r.ProductID, r.ParentID, r.ProductName, r.ProductCod }).ToList()
                     .ToDictionary(r => r.ProductID, r => new Node
                     {
@@ -122,7 +122,7 @@ namespace BellaVan.Classes
 
             return Core.Db.Read<List<PriceListItem>>(delegate(BellaVanRepositorydbmlDataContext db)
             {
-                byte exist = clsGeneral.ExistRow;
+                byte exist = (byte)ObvaVo.Windows.Enumaration.Recycle.Exist;
                 var products = db.TblProducts.Where(p => p.Recycle == exist)
                     .Select(p => new
                     {
@@ -351,7 +351,7 @@ namespace BellaVan.Classes
         /// <summary>آخرین قیمت واحد هر کالا به ترتیب نزولی تاریخ فاکتور (نوع: ۱ خرید، ۲ فروش)</summary>
         private static Dictionary<long, decimal> LastPrices(BellaVanRepositorydbmlDataContext db, byte invoiceType)
         {
-            byte exist = clsGeneral.ExistRow;
+            byte exist = (byte)ObvaVo.Windows.Enumaration.Recycle.Exist;
             return db.TblInvoiceDetails.Where(d => d.TblInvoice.Recycle == exist && d.TblInvoice.InvoiceType == invoiceType)
                 .Select(d => new { d.ProductID, d.UnitPrice, d.TblInvoice.InvoiceDate, d.InvoiceDetailsID }).ToList()
                 .GroupBy(l => l.ProductID)

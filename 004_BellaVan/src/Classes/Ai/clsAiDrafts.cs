@@ -428,7 +428,7 @@ namespace BellaVan.Classes.Ai
             row.Choices.Clear();
             // Each call reads the database. A missing product or a null type gives type 1.
             row.ProductType = Db.Read(db => db.TblProducts.Where(p => p.ProductID == id)
-                .Select(p => p.ProductTypeID).FirstOrDefault()) ?? (byte)1;
+                .Select(p => (byte?)p.ProductTypeID).FirstOrDefault()) ?? (byte)1;
         }
 
         /// <summary>Picks a person.</summary>
@@ -487,7 +487,7 @@ namespace BellaVan.Classes.Ai
                             && x.TblInvoice.Recycle == exist
                             && (customer == 0 || x.TblInvoice.CustomerID == customer)
                          orderby x.InvoiceDetailsID descending
-                         select x.UnitPrice).FirstOrDefault() ?? 0;
+                         select (decimal?)x.UnitPrice).FirstOrDefault() ?? 0;
                     // A buy (or return) line prices from the last purchase (no per-customer rule).
                     if (action == "purchase_invoice" || action == "purchase_return")
                     {

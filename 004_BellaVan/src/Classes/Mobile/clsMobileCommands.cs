@@ -35,7 +35,7 @@ internal static partial class clsMobileCommands
     public const string PersonPhotoTitle = "عکس شخص", PhotoMark = "اپ موبایل";
     internal const byte RemindViaPhone = 4;
 
-    private static JObject Reply(Guid id, string state, string message)
+    private static JObject Reply(Guid id, string state, string message = null)
     {
         var r = new JObject
         {
