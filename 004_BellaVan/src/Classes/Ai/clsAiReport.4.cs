@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using ObvaVo.Classes.Builder;
 using BellaVan.Core;
 using BellaVan.Forms_Report;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Globalization;
 using System.Linq;
-using Hrr;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using BellaVan.Classes.Ai;

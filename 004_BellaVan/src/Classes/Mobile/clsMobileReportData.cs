@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
-using BellaVan.Classes.Costs;
 using BellaVan.Core;
-using BellaVan.DataModel;
-using BellaVan.Forms_Invoice.Report.ProductBook;
 using BellaVan.Forms_Report;
 
 namespace BellaVan.Classes.Mobile
@@ -212,7 +209,7 @@ namespace BellaVan.Classes.Mobile
                 foreach (CostMethod method in clsCostOfGoods.ReportMethods)
                 {
                     var day = new Dictionary<long, Dictionary<long, decimal[]>>();
-                    CostCalculationResult calc = new CostOfGoodsEngine(method).Calculate(movements, min, max);
+                    CostOfGoodsResult calc = new CostOfGoodsEngine(method).Calculate(movements, min, max);
                     foreach (CostSaleLine line in calc.Lines)
                     {
                         long id = IdOf(line.Movement.Date.Date);
