@@ -151,7 +151,7 @@ namespace BellaVan.Classes
         /// <summary>
         /// پاسخ به فشردن دکمهٔ inline؛ متن اعلان حداکثر ۱۹۰ نویسه فرستاده می\u200Cشود.
         /// </summary>
-        public static ApiResult AnswerCallback(MessengerSettings s, MessengerChannel channel, string callbackId, string text)
+        public static ApiResult AnswerCallback(MessengerSettings s, MessengerChannel channel, string callbackId, string text = null)
         {
             Dictionary<string, string> fields = new Dictionary<string, string>();
             fields["callback_query_id"] = callbackId ?? "";
