@@ -120,6 +120,8 @@ namespace BellaVan.Classes.Ai
         {
             public string Type;
             public Regex Words;
+            public string Kind;
+            public Regex Pattern;
         }
 
         private sealed class ListSpan
