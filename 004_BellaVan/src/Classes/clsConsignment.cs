@@ -463,7 +463,7 @@ END";
         /// اعتبارسنجی یک سند تسویه: مرجع هنوز فعال است، این نوع سند می‌تواند آن را تسویه کند،
         /// و مقدار هر کالا از مانده فعلی آن بیشتر نیست. null یعنی بدون خطا.
         /// </summary>
-        public static string ValidateSettlement(BellaVanRepositorydbmlDataContext db, long sourceInvoiceId, byte type, IDictionary<long, decimal> quantities, long editingInvoiceId)
+        public static string ValidateSettlement(BellaVanRepositorydbmlDataContext db, long sourceInvoiceId, byte type, IDictionary<long, decimal> quantities, long editingInvoiceId = 0)
         {
             const byte exist = 1;
             var source = db.TblInvoices.Where(t => t.InvoiceID == sourceInvoiceId).FirstOrDefault();

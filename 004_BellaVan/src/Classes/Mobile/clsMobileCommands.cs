@@ -52,7 +52,7 @@ internal static partial class clsMobileCommands
     public static string UserProblem(short userId)
     {
         var u = Db.Read(db =>
-            db.TblUsers.Where(i => i.UserId == userId)
+            db.TblUsers.Where(i => i.UserID == userId)
                 .Select(i => new { i.Active, i.Recycle })
                 .FirstOrDefault());
         if (u == null)
@@ -690,7 +690,7 @@ internal static partial class clsMobileCommands
         string result = null, problem = null;
         Db.Read(db =>
         {
-            var row = db.TblBanks.Select(b => new {b.BankID, b.BankName, b.Recycle})
+            var row = db.TblBanks.Select(b => new {BankID = b.BankId, b.BankName, b.Recycle})
                 .FirstOrDefault(b => b.BankID == bankId);
             if (row == null || row.Recycle == 3)
                 problem = $"بانک شماره «{bankId}» پیدا نشد.";
