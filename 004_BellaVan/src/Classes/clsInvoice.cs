@@ -3,7 +3,7 @@ namespace BellaVan.Classes
     using System;
     using System.Linq;
 
-    public class clsInvoice
+    public partial class clsInvoice
     {
         /// <summary>
         /// Next merge ID is the highest MergeFactorID plus 1. Any failure, such as an empty table,

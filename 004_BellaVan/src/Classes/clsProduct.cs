@@ -5,7 +5,7 @@ namespace BellaVan.Classes
     using System.Linq;
     using System.Windows.Forms;
 
-    class clsProduct
+    partial class clsProduct
     {
         /// <summary>
         /// With ParentID above 0, the filter selects the row whose ProductID equals ParentID. With
