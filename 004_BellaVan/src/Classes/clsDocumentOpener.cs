@@ -298,7 +298,7 @@ namespace BellaVan.Classes
                 // payment nor receipt gets the expense title.
                 string strTitle = strTitr + (type == EnumarationAccount.AccountNoeSanad.Pardakht ? "سند پرداخت " : (type == EnumarationAccount.AccountNoeSanad.Daryaft ? "سند دریافت " : "سند هزینه ")) + lngDocumentNumber.ToString();
                 Norrora.Forms.frmPayReceipt frmPayReceipt = new Norrora.Forms.frmPayReceipt(type);
-                frmPayReceipt.DraftCostType = bolEdit ? EnumarationAccount.Document_Type.Edit : EnumarationAccount.Document_Type.View_Mode;
+                frmPayReceipt.DraftCostType = bolEdit ? EnumarationAccount.Document_Type.Edit_Mode : EnumarationAccount.Document_Type.View_Mode;
                 frmPayReceipt.Tag = Enumaration.Document_Type.Edit.ToString();
                 frmPayReceipt.lblTitrJaltelin.Text = strTitle;
 				frm = frmPayReceipt;

@@ -518,7 +518,7 @@ namespace BellaVan.Classes.Ai
                     DocumetMainIDAfterEdit = invoice.InvoiceID,
                     DocumetMainIDBeforeEdit = old.InvoiceID,
                     RecycleDateTime = DateTime.Now,
-                    RecycleType = (int)Update_Type.Edit,
+                    RecycleType = (int)Recycle.Edit,
                     RefrenceID = (int)type,
                     UserID = clsPublic.shortUserID
                 });
@@ -729,8 +729,8 @@ namespace BellaVan.Classes.Ai
                                               : FindBank(db, c.Bank)) : null;
             if (pay && own == null) throw new InvalidOperationException("حساب بانکی چک خودمان پیدا نشد.");
             byte refrence = (byte)(pay
-                ? EnumarationAccount.CheckReferance.TaeedeShod  // our own cheque
-                : EnumarationAccount.CheckReferance.Sabt);      // received cheque
+                ? EnumarationAccount.Check_Refrence.Pardakhte_Checke_Khodeman  // our own cheque
+                : EnumarationAccount.Check_Refrence.Daryafte_Check_Az_Moshtari);      // received cheque
             TblCheck chk = new TblCheck
             {
                 AccountDetailsID = debitRow.AccountDetailsID,
@@ -801,8 +801,8 @@ namespace BellaVan.Classes.Ai
             // amount are written.
             if (checks.Count > 0)
             {
-                long checkAccountId = pay ? (long)EnumarationAccount.AccountAgent.MyChecked
-                                          : (long)EnumarationAccount.AccountAgent.ChecksDue;
+                long checkAccountId = pay ? (long)EnumarationAccount.Main_cod.Pardakhte_ChekeKhodeman
+                                          : (long)EnumarationAccount.Main_cod.AsnadeDaryafti;
                 long checkCustomer = db.TblCustomers.Where(c => c.CustomerID == checkAccountId)
                                        .Select(c => c.CustomerID).FirstOrDefault();
                 if (checkCustomer == 0)
@@ -812,8 +812,8 @@ namespace BellaVan.Classes.Ai
                 // received, and its amount is the sum of the cheques.
                 lines.Add(Tuple.Create(checkCustomer, 0, checks.Sum(c => c.Amount), pay ? 2 : 6));
             }
-            EnumarationAccount.AccountNoeSanad docType = pay ? EnumarationAccount.AccountNoeSanad.Pay
-                                                             : EnumarationAccount.AccountNoeSanad.Receipt;
+            EnumarationAccount.AccountNoeSanad docType = pay ? EnumarationAccount.AccountNoeSanad.Pardakht
+                                                             : EnumarationAccount.AccountNoeSanad.Daryaft;
             /* Drawn from the shared counter (see clsMainDocument.NewDocumentID). */
             long mainDocumentId = clsMainDocument.NewDocumentID((Invoice_And_PayReceipt_Type)(byte)docType,
                 party.CustomerID, clsMainDocument.MaxDocumentSerialNumber(), 0);
