@@ -202,8 +202,8 @@ namespace BellaVan.Classes.Mobile {
             bool rowExtras = Db.Read (db => db.TblInvoiceDetails
                 .Any (x => x.InvoiceID == oldId &&
                     (x.DiscountAmount != 0 || x.DiscountPercent != 0 ||
-                     x.Tax != 0 || x.TaxPercent != 0 || x.TaxCityPercent != 0 ||
-                     x.SanadDetailedDescription != null && x.SanadDetailedDescription != "")));
+                     x.TaxAmount != 0 || x.TaxPercent != 0 || x.TaxCityPercent != 0 ||
+                     x.RowDescription != null && x.RowDescription != "")));
             // The default repository is the lowest RepositoryID, or 0 when there are no
             // repositories.
             int defaultRepository = Db.Read (db =>
@@ -252,7 +252,7 @@ namespace BellaVan.Classes.Mobile {
             // فیلدهای سفارشی ردیف‌ها هم باید صریح بیایند تا ویرایش آن‌ها
             // را پنهانی پاک نکند
             List<long> detailIds = Db.Read (db => db.TblInvoiceDetails
-                .Where (x => x.InvoiceID == oldId).Select (x => x.InvoiceDetailID).ToList ());
+                .Where (x => x.InvoiceID == oldId).Select (x => x.InvoiceDetailsID).ToList ());
             // Custom row values are checked only when the invoice has rows and row fields are
             // configured. Any non-empty stored value makes custom required.
             if (detailIds.Count > 0 && clsMobileInvoiceFields.RowFields ().Count > 0)
@@ -342,8 +342,8 @@ namespace BellaVan.Classes.Mobile {
             long invoiceId = inv.InvoiceID;
             byte invoiceType = inv.InvoiceType;
             // سندهای دریافت/پرداخت حذف‌نشده‌ی متصل به این فاکتور
-        List<TblAccount> receipts = Db.Read (db => db.TblAccounts.Where (a => a.InvoiceID == invoiceId &&
-            a.IsDelete != 1 && (a.Type == 8 || a.Type == 10)).ToList ());
+        List<TblAccount> receipts = Db.Read (db => db.TblAccounts.Where (a => a.DraftID == invoiceId &&
+            a.Recycle == 1 && (a.AccountType == 8 || a.AccountType == 10)).ToList ());
             // فاکتور امانی‌ای که سندهای دیگر به آن وصل است حذف نمی‌شود
             if (clsConsignment.IsSource (invoiceType))
             {
@@ -385,7 +385,7 @@ namespace BellaVan.Classes.Mobile {
                     return Reject (id, kind, device, userId, "دسترسی حذف پرونده اقساط داده نشده است.");
                 // Any row with a nonzero paid amount blocks the delete, whether or not the plan
                 // deletion was requested.
-                if (plan.Rows.Any (r => r.PaidAmount != 0))
+                if (plan.Rows.Any (r => r.Paid != 0))
                     return Reject (id, kind, device, userId,
                         "برای پرونده اقساط این فاکتور قسط دریافت شده است؛ اول سندهای دریافت اقساط را در دسکتاپ حذف کنید یا پرونده را تسویه کنید.");
             }
@@ -427,14 +427,14 @@ namespace BellaVan.Classes.Mobile {
                 Dictionary<string, int> own = clsMobileSerials.OwnOf (invoiceId);
                 if (own.Count > 0)
                 {
-                    Dictionary<string, clsMobileSerials.State> states =
+                    Dictionary<string, List<clsMobileSerials.Stock>> states =
                 clsMobileSerials.Load (own.Keys);
                     int gone = own.Keys.Count (s =>
                     {
-                        clsMobileSerials.State st;
+                        List<clsMobileSerials.Stock> st;
                         // A serial counts as gone if it has no state at all, has Left set, or has
                         // no stock left.
-                        return !states.TryGetValue (s, out st) || st.Left != null || st.Stock <= 0;
+                        return !states.TryGetValue (s, out st) || !st.Any (x => x.InStock);
                     });
                     if (gone > 0)
                         warnings.Add (
@@ -450,7 +450,7 @@ namespace BellaVan.Classes.Mobile {
                 () => {
                     // پرونده اقساط فاکتور (در صورت درخواست) با ردیف‌ها و
                     // سند سود مربوط
-                    if (planIdToDelete > 0) clsInstallment.DeletePlanOnly (planIdToDelete);
+                    if (planIdToDelete > 0) clsInstallment.DeletePlan (planIdToDelete);
                     // The plan is removed before the invoice inside the same action. Without
                     // deleteReceipts, only the invoice record is removed.
                     if (withReceipts)

@@ -191,12 +191,12 @@ namespace BellaVan.Classes.Mobile
         {
             switch (operation)
             {
-                case (byte)clsPublic.Serial_Type.Entrance: return "ورود به انبار";
-                case (byte)clsPublic.Serial_Type.Escape: return "خروج از انبار";
-                case (byte)clsPublic.Serial_Type.CEntrance: return "ورود انبارگردانی";
-                case (byte)clsPublic.Serial_Type.CGEntrance: return "ورود (انتقال بین انبارها)";
-                case (byte)clsPublic.Serial_Type.CGEscape: return "خروج (انتقال بین انبارها)";
-                case (byte)clsPublic.Serial_Type.CEscape: return "خروج انبارگردانی";
+                case (byte)clsPublic.Serial_Type.Vorod: return "ورود به انبار";
+                case (byte)clsPublic.Serial_Type.Khoroj: return "خروج از انبار";
+                case (byte)clsPublic.Serial_Type.VorodeAnbargardani: return "ورود انبارگردانی";
+                case (byte)clsPublic.Serial_Type.VorodeEnteghalAzAnbar: return "ورود (انتقال بین انبارها)";
+                case (byte)clsPublic.Serial_Type.KhorojeEnteghalBeAnbar: return "خروج (انتقال بین انبارها)";
+                case (byte)clsPublic.Serial_Type.KhorojeAnbarGardani: return "خروج انبارگردانی";
                 default: return "رویداد سریال";
             }
         }
@@ -220,14 +220,14 @@ namespace BellaVan.Classes.Mobile
 
         private static bool IsEntryOperation(byte type)
         {
-            return type == (byte)clsPublic.Serial_Type.Entrance || type == (byte)clsPublic.Serial_Type.CEntrance
-                || type == (byte)clsPublic.Serial_Type.CGEntrance;
+            return type == (byte)clsPublic.Serial_Type.Vorod || type == (byte)clsPublic.Serial_Type.VorodeAnbargardani
+                || type == (byte)clsPublic.Serial_Type.VorodeEnteghalAzAnbar;
         }
 
         private static bool IsExitOperation(byte type)
         {
-            return type == (byte)clsPublic.Serial_Type.Escape || type == (byte)clsPublic.Serial_Type.CEscape
-                || type == (byte)clsPublic.Serial_Type.CGEscape;
+            return type == (byte)clsPublic.Serial_Type.Khoroj || type == (byte)clsPublic.Serial_Type.KhorojeAnbarGardani
+                || type == (byte)clsPublic.Serial_Type.KhorojeEnteghalBeAnbar;
         }
 
         /// <summary>وضعیت هر سریال برای هر کالا از سندهای سریال معتبر؛ کلید: سریال با حروف بزرگ.</summary>
@@ -547,7 +547,7 @@ namespace BellaVan.Classes.Mobile
             if (!HasSerials(d)) return;
 
             // Entry actions write an Entrance document, and all others write an Escape document.
-            clsPublic.Serial_Type type = IsEntry(d.Action) ? clsPublic.Serial_Type.Entrance : clsPublic.Serial_Type.Escape;
+            clsPublic.Serial_Type type = IsEntry(d.Action) ? clsPublic.Serial_Type.Vorod : clsPublic.Serial_Type.Khoroj;
             var main = new TblSerialMain
             {
                 StoreID = clsPublic.StoreId,
