@@ -198,7 +198,7 @@ namespace BellaVan
                     // The flag is true when the send time is less than a minute ahead of now or
                     // already past. For example, a send time of 10:00:30 with now at 10:00:00
                     // gives 09:59:30 < 10:00:00, so it counts as due.
-                    clsSmsOutbox.Enqueue(Message_DetailInstance.MessageDetailsID.Value, MessageSendDateTime.AddMinutes(-1) < DateTime.Now);
+                    clsSmsOutbox.Enqueue(Message_DetailInstance.MessageDetailsID, MessageSendDateTime.AddMinutes(-1) < DateTime.Now);
                     return 1;
                 }
                 catch (Exception ex)
