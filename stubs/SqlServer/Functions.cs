@@ -245,6 +245,7 @@ namespace SqlServerStandIn
             F(c, "__has_perms_by_name", a => 1L);
             F(c, "__is_member", a => 1L);
             F(c, "__context_info", a => s.ContextInfo);
+            F(c, "__xact_state", a => s.TranCount > 0 ? 1L : 0L);
             F(c, "__applock_mode", a => Null(a, 1) ? null : s.AppLockMode(S(a[1])));
             F(c, "__object_name", a => Null(a, 0) ? null : Scalar(c, "SELECT name FROM sys_objects WHERE object_id = @a0", L(a[0])));
             F(c, "__db_id", a => Scalar(c, "SELECT database_id FROM sys_databases WHERE name = @a0 COLLATE NOCASE", Null(a, 0) ? s.Database : S(a[0])));

@@ -308,7 +308,7 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
                 case SqlStmt s:
                     try
                     {
-                        try { Simple(s); }
+                        try { Simple(s); errorNumber = 0; }
                         catch (SqliteException e) { throw MapError(e, s.Source); }
                         catch (InvalidCastException e) { throw new SqlError(245, e.Message); }
                         catch (FormatException e) { throw new SqlError(245, "Conversion failed: " + e.Message); }
@@ -319,6 +319,7 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
                     catch (SqlError e) when (!e.BatchAbort && tryDepth == 0)
                     {
                         lastError = e;
+                        errorNumber = e.Number;
                         SendError(e);
                     }
                     break;
@@ -326,6 +327,8 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
         }
 
         int tryDepth;
+        int errorNumber;
+        public int TranCount => tranCount;
 
         bool Truth(List<Token> cond)
         {
@@ -480,7 +483,7 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
             {
                 case "@__rowcount": return rowCount;
                 case "@__trancount": return (long)tranCount;
-                case "@__error": return (long)(lastError?.Number ?? 0);
+                case "@__error": return (long)errorNumber;
                 case "@__spid": return (long)spid;
                 case "@__version": return "Microsoft SQL Server 2008 R2 (SQL Server stand-in on SQLite) 10.50.1600.1";
                 case "@__servername": return "STANDIN";

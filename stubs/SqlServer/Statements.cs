@@ -102,7 +102,7 @@ namespace SqlServerStandIn
                     {
                         if (t.Count == 1) throw lastError ?? new SqlError(10704, "To rethrow an error, a THROW statement must be used inside a CATCH block.");
                         var args = SplitTop(t, 1, t.Count);
-                        throw new SqlError(Convert.ToInt32(Eval(args[0])), Convert.ToString(Eval(args[1]), CultureInfo.InvariantCulture), 16, false);
+                        throw new SqlError(Convert.ToInt32(Eval(args[0])), Convert.ToString(Eval(args[1]), CultureInfo.InvariantCulture), 16, true);
                     }
                 case "BEGIN": Tran("BEGIN", t); return;
                 case "COMMIT": Tran("COMMIT", t); return;
@@ -502,7 +502,7 @@ namespace SqlServerStandIn
             switch (kind)
             {
                 case "BEGIN":
-                    if (tranCount == 0) { Run("BEGIN"); tranId++; w.EnvChangeBytes(8, BitConverter.GetBytes(tranId), null); }
+                    if (tranCount == 0) { Run("BEGIN IMMEDIATE"); tranId++; w.EnvChangeBytes(8, BitConverter.GetBytes(tranId), null); }
                     tranCount++;
                     break;
                 case "COMMIT":
