@@ -64,6 +64,11 @@ namespace SqlServerStandIn
             switch (opt)
             {
                 case "SINGLE_USER": case "MULTI_USER": case "RESTRICTED_USER":
+                    if (opt != "MULTI_USER")
+                    {
+                        if (t.Any(x => x.Is("ROLLBACK"))) server.KillSessions(db, this);
+                        else if (server.InUse(db, this)) throw new SqlError(5061, "ALTER DATABASE failed because a lock could not be placed on database '" + db + "'. Try again later.");
+                    }
                     server.SetOption(db, "user_access_desc", opt); return;
                 case "READ_COMMITTED_SNAPSHOT": server.SetOption(db, "is_read_committed_snapshot_on", on ? 1 : 0); return;
                 case "AUTO_CLOSE": server.SetOption(db, "is_auto_close_on", on ? 1 : 0); return;

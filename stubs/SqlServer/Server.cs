@@ -102,9 +102,27 @@ namespace SqlServerStandIn
                     appLocks.Remove(k);
         }
 
+        /// <summary>ALTER DATABASE ... WITH ROLLBACK IMMEDIATE: ends the other sessions using the database.</summary>
+        public void KillSessions(string db, Session except)
+        {
+            List<Session> victims;
+            lock (Lock) victims = sessions.Where(x => x != except && (string.Equals(x.Database, db, StringComparison.OrdinalIgnoreCase) || x.HasAttached(db))).ToList();
+            foreach (var v in victims) { if (LogEnabled) Console.WriteLine("kill session " + v.Spid + " (" + db + ")"); v.Kill?.Invoke(); }
+            for (int i = 0; i < 100 && InUse(db, except); i++) System.Threading.Thread.Sleep(20);
+        }
+
+        public string UserAccess(string db)
+        {
+            using var c = Open(MasterPath);
+            using var cmd = c.CreateCommand();
+            cmd.CommandText = "SELECT user_access_desc FROM __standin_databases WHERE name = @n";
+            cmd.Parameters.AddWithValue("@n", db);
+            return cmd.ExecuteScalar() as string;
+        }
+
         public int Register(Session s) { lock (Lock) { sessions.Add(s); return nextSpid++; } }
         public void Unregister(Session s) { lock (Lock) sessions.Remove(s); }
-        public bool InUse(string db, Session except) { lock (Lock) return sessions.Any(x => x != except && string.Equals(x.Database, db, StringComparison.OrdinalIgnoreCase)); }
+        public bool InUse(string db, Session except) { lock (Lock) return sessions.Any(x => x != except && (string.Equals(x.Database, db, StringComparison.OrdinalIgnoreCase) || x.HasAttached(db))); }
 
         /// <summary>File of a database, or null when the catalog does not list it.</summary>
         public string FileOf(string db)
@@ -153,7 +171,8 @@ namespace SqlServerStandIn
                 string file = FileOf(name);
                 if (file == null) throw new SqlError(3701, "Cannot drop the database '" + name + "', because it does not exist or you do not have permission.");
                 if (name.Equals("master", StringComparison.OrdinalIgnoreCase)) throw new SqlError(3708, "Cannot drop the database 'master' because it is a system database.");
-                if (InUse(name, null)) throw new SqlError(3702, "Cannot drop database \"" + name + "\" because it is currently in use.");
+                by?.Detach(name);
+                if (InUse(name, by) || string.Equals(by?.Database, name, StringComparison.OrdinalIgnoreCase)) throw new SqlError(3702, "Cannot drop database \"" + name + "\" because it is currently in use.");
                 using (var c = Open(MasterPath))
                 using (var cmd = c.CreateCommand())
                 {

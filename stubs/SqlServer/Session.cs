@@ -59,8 +59,11 @@ namespace SqlServerStandIn
         {
             string file = server.FileOf(db);
             if (file == null) return "Database '" + db + "' does not exist. Make sure that the name is entered correctly.";
+            if (server.UserAccess(db) == "SINGLE_USER" && server.InUse(db, this))
+                return "Database '" + db + "' is already open and can only have one user at a time.";
             if (tranCount > 0) { try { Server.Exec(conn, "ROLLBACK"); } catch { } tranCount = 0; }
             conn?.Dispose();
+            attached.Clear();
             Database = server.CanonicalName(db);
             conn = Server.Open(file);
             EnsureMeta(conn);
@@ -137,6 +140,33 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
         public string HostName = "", AppName = "";
         public int Spid => spid;
         public byte[] ContextInfo;
+        readonly HashSet<string> attached = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+        public bool IsCurrentDatabase(string db) => string.Equals(db, Database, StringComparison.OrdinalIgnoreCase);
+
+        public bool HasAttached(string db) => attached.Contains(db);
+
+        public void Detach(string db)
+        {
+            if (!attached.Remove(db)) return;
+            Server.Exec(conn, "DETACH DATABASE \"" + db.Replace("\"", "\"\"") + "\"");
+        }
+
+        /// <summary>Attaches another database's file under its name, for three-part names.</summary>
+        public string Attach(string db)
+        {
+            if (attached.Contains(db)) return db;
+            string file = server.FileOf(db);
+            if (file == null) throw new SqlError(911, "Database '" + db + "' does not exist. Make sure that the name is entered correctly.");
+            if (db.Equals("master", StringComparison.OrdinalIgnoreCase)) return "mcat";
+            using var cmd = conn.CreateCommand();
+            cmd.CommandText = "ATTACH DATABASE @f AS " + "\"" + db.Replace("\"", "\"\"") + "\"";
+            cmd.Parameters.AddWithValue("@f", file);
+            cmd.ExecuteNonQuery();
+            attached.Add(db);
+            return db;
+        }
+        public Action Kill;
 
         /// <summary>sys.sysprocesses and sys.dm_exec_sessions as temp tables of the server's current sessions.</summary>
         void RefreshSessionTables()

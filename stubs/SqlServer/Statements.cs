@@ -108,6 +108,8 @@ namespace SqlServerStandIn
                 case "COMMIT": Tran("COMMIT", t); return;
                 case "ROLLBACK": Tran("ROLLBACK", t); return;
                 case "SAVE": Tran("SAVE", t); return;
+                case "BACKUP": Backup(s); return;
+                case "RESTORE": Restore(s); return;
                 case "BREAK": throw new LoopSignal { Break = true };
                 case "CONTINUE": throw new LoopSignal { Break = false };
             }

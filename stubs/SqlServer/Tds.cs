@@ -173,11 +173,11 @@ namespace SqlServerStandIn
             string user = LoginString(msg, 40), app = LoginString(msg, 48), database = LoginString(msg, 68), host = LoginString(msg, 36);
             if (string.IsNullOrEmpty(database)) database = "master";
             loginDatabase = database;
-            session = new Session(server, user) { HostName = host, AppName = app };
+            session = new Session(server, user) { HostName = host, AppName = app, Kill = () => { try { stream.Dispose(); } catch (IOException) { } } };
             string error = session.Use(database);
             if (error != null)
             {
-                w.Error(4060, 11, "Cannot open database \"" + database + "\" requested by the login. The login failed.");
+                w.Error(error.Contains("one user") ? 924 : 4060, 11, error.Contains("one user") ? error : "Cannot open database \"" + database + "\" requested by the login. The login failed.");
                 w.Error(18456, 14, "Login failed for user '" + user + "'.");
                 w.Done(2, 0, 0, false);
                 session.Dispose();

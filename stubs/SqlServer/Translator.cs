@@ -130,9 +130,23 @@ namespace SqlServerStandIn
                 // three- and two-part names: db.dbo.x, db..x, dbo.x
                 if (k.IsName && i + 2 < t.Count && t[i + 1].Kind == Tk.Dot)
                 {
-                    if (t[i + 2].Kind == Tk.Dot) { i += 2; continue; }
-                    if (i + 4 < t.Count && t[i + 3].Kind == Tk.Dot && t[i + 2].IsName && (t[i + 2].Name.Equals("dbo", StringComparison.OrdinalIgnoreCase) || t[i + 2].Name.Equals("sys", StringComparison.OrdinalIgnoreCase) || t[i + 2].Name.Equals("INFORMATION_SCHEMA", StringComparison.OrdinalIgnoreCase)))
-                    { i++; continue; }
+                    bool dbDots = t[i + 2].Kind == Tk.Dot;
+                    bool dbSchema = i + 4 < t.Count && t[i + 3].Kind == Tk.Dot && t[i + 2].IsName && (t[i + 2].Name.Equals("dbo", StringComparison.OrdinalIgnoreCase) || t[i + 2].Name.Equals("sys", StringComparison.OrdinalIgnoreCase) || t[i + 2].Name.Equals("INFORMATION_SCHEMA", StringComparison.OrdinalIgnoreCase));
+                    if ((dbDots || dbSchema) && !(o.Count > 0 && o[o.Count - 1].Kind == Tk.Dot))
+                    {
+                        // db.dbo.x / db..x: the current database, or another one attached under its name
+                        string db = k.Name;
+                        int nameAt = dbDots ? i + 3 : i + 4;
+                        bool sysView = !dbDots && !t[i + 2].Name.Equals("dbo", StringComparison.OrdinalIgnoreCase);
+                        if (s.IsCurrentDatabase(db) || (sysView && t[nameAt].Name.Equals("databases", StringComparison.OrdinalIgnoreCase)) || nameAt >= t.Count)
+                        { i += dbDots ? 2 : 1; continue; }
+                        if (sysView) throw new SqlError(50000, "SQL Server stand-in cannot read the catalog views of another database (" + db + "." + t[i + 2].Name + "." + t[nameAt].Name + ").");
+                        o.Add(new Token { Kind = Tk.Ident, Value = s.Attach(db), Space = k.Space });
+                        o.Add(Token.O(".", Tk.Dot));
+                        o.Add(new Token { Kind = Tk.Ident, Value = t[nameAt].Name });
+                        i = nameAt;
+                        continue;
+                    }
                     string sch = k.Name;
                     bool qualified = o.Count > 0 && o[o.Count - 1].Kind == Tk.Dot;
                     if (sch.Equals("dbo", StringComparison.OrdinalIgnoreCase) && t[i + 2].IsName && !qualified) { i++; continue; }
