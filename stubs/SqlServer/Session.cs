@@ -521,7 +521,7 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
                 case "@__language": return "us_english";
                 case "@__datefirst": return 7L;
                 case "@__max_precision": return 38L;
-                case "@__fetch_status": return -1L;
+                case "@__fetch_status": return FetchStatus;
                 case "@__options": return 0L;
                 case "@__nestlevel": return (long)procDepth;
             }

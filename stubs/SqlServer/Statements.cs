@@ -47,9 +47,19 @@ namespace SqlServerStandIn
                         return;
                     }
                 case "DECLARE":
-                    if (t.Count > 2 && t[2].Is("CURSOR")) throw CannotTranslate(s);
+                    if (t.Count > 2 && t[1].Kind != Tk.Var && t.Any(x => x.Is("CURSOR")))
+                    {
+                        int f = t.FindIndex(x => x.Is("FOR"));
+                        if (f < 0 || t[1].Kind == Tk.Var) throw CannotTranslate(s);
+                        cursors[t[1].Name] = new Cursor { Query = t.GetRange(f + 1, t.Count - f - 1) };
+                        return;
+                    }
                     DeclareParams(scope, t.GetRange(1, t.Count - 1));
                     return;
+                case "OPEN": CursorOf(t, 1).Rows = Query(CursorOf(t, 1).Query).Rows; CursorOf(t, 1).Pos = -1; return;
+                case "CLOSE": CursorOf(t, 1).Rows = null; return;
+                case "DEALLOCATE": CursorOf(t, 1); cursors.Remove(t[1].Name); return;
+                case "FETCH": Fetch(s, t); return;
                 case "SET": SetStatement(s); return;
                 case "SELECT":
                     if (t.Count > 2 && t[1].Kind == Tk.Var && t[2].Kind == Tk.Op && (t[2].Text == "=" || t[2].Text.Length == 2 && t[2].Text[1] == '='))
@@ -150,6 +160,40 @@ namespace SqlServerStandIn
                 Run(ins, row.Select((v, i) => ("@v" + i, Values.ToSqlite(v))).ToArray());
             rowCount = r.Rows.Count;
             StmtDone(0xC3, r.Rows.Count, true);
+        }
+
+        sealed class Cursor { public List<Token> Query; public List<object[]> Rows; public int Pos; }
+        readonly Dictionary<string, Cursor> cursors = new Dictionary<string, Cursor>(StringComparer.OrdinalIgnoreCase);
+        public long FetchStatus = -1;
+
+        Cursor CursorOf(List<Token> t, int i)
+        {
+            if (i < t.Count && t[i].Is("GLOBAL")) i++;
+            if (i >= t.Count || !cursors.TryGetValue(t[i].Name ?? "", out var c)) throw new SqlError(16916, "A cursor with the name '" + (i < t.Count ? t[i].Name : "") + "' does not exist.");
+            return c;
+        }
+
+        /// <summary>FETCH [NEXT|PRIOR|FIRST|LAST] [FROM] cursor INTO @a, @b</summary>
+        void Fetch(SqlStmt s, List<Token> t)
+        {
+            int i = 1;
+            string dir = "NEXT";
+            if (W(t, i, "NEXT") || W(t, i, "PRIOR") || W(t, i, "FIRST") || W(t, i, "LAST")) dir = t[i++].Text.ToUpperInvariant();
+            if (W(t, i, "FROM")) i++;
+            var c = CursorOf(t, i);
+            if (c.Rows == null) throw new SqlError(16917, "Cursor is not open.");
+            int into = t.FindIndex(x => x.Is("INTO"));
+            c.Pos = dir == "NEXT" ? c.Pos + 1 : dir == "PRIOR" ? c.Pos - 1 : dir == "FIRST" ? 0 : c.Rows.Count - 1;
+            if (c.Pos < 0 || c.Pos >= c.Rows.Count) { FetchStatus = -1; c.Pos = Math.Max(-1, Math.Min(c.Pos, c.Rows.Count)); return; }
+            FetchStatus = 0;
+            if (into < 0) throw CannotTranslate(s);
+            var targets = SplitTop(t, into + 1, t.Count);
+            for (int k = 0; k < targets.Count; k++)
+            {
+                string name = targets[k][0].Text;
+                if (!scope.Vars.TryGetValue(name, out var v)) throw new SqlError(137, "Must declare the scalar variable \"" + name + "\".");
+                v.Value = Coerce(k < c.Rows[c.Pos].Length ? c.Rows[c.Pos][k] : null, v.Type);
+            }
         }
 
         static bool IntoAtTop(List<Token> t)
