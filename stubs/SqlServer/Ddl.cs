@@ -314,8 +314,29 @@ namespace SqlServerStandIn
             foreach (var c in cons.Where(c => c.kind != null))
                 Run("INSERT INTO main.__standin_constraints VALUES(@t, @n, @k, @d, @r)", ("@t", tbl), ("@n", c.name), ("@k", c.kind), ("@d", c.def), ("@r", c.refTbl));
             Run("CREATE TABLE " + Q(tbl) + " (" + TableBody(tbl) + ")");
+            DateTriggers(tbl);
             if (ident != null && ident.Seed != 1)
                 Run("INSERT INTO main.sqlite_sequence(name, seq) VALUES(@n, @s)", ("@n", tbl), ("@s", ident.Seed - 1));
+        }
+
+        /// <summary>A date column keeps no time of day: triggers cut it off on INSERT and UPDATE.</summary>
+        void DateTriggers(string tbl)
+        {
+            var cols = new List<string>();
+            using (var cmd = conn.CreateCommand())
+            {
+                cmd.CommandText = "SELECT col FROM main.__standin_columns WHERE tbl = @t AND type = 'date'";
+                cmd.Parameters.AddWithValue("@t", tbl);
+                using var r = cmd.ExecuteReader();
+                while (r.Read()) cols.Add(r.GetString(0));
+            }
+            foreach (var c in cols)
+            {
+                string cut = "UPDATE " + Q(tbl) + " SET " + Q(c) + " = substr(NEW." + Q(c) + ", 1, 10) || ' 00:00:00.000' WHERE rowid = NEW.rowid; END";
+                string when = " WHEN typeof(NEW." + Q(c) + ") = 'text' AND length(NEW." + Q(c) + ") > 10 AND substr(NEW." + Q(c) + ", 11) <> ' 00:00:00.000' BEGIN ";
+                Run("CREATE TRIGGER IF NOT EXISTS " + Q("__standin_date_" + tbl + "_" + c + "_i") + " AFTER INSERT ON " + Q(tbl) + when + cut);
+                Run("CREATE TRIGGER IF NOT EXISTS " + Q("__standin_date_" + tbl + "_" + c + "_u") + " AFTER UPDATE OF " + Q(c) + " ON " + Q(tbl) + when + cut);
+            }
         }
 
         /// <summary>Column and constraint list of a table, from the kept definitions.</summary>
@@ -359,6 +380,7 @@ namespace SqlServerStandIn
                 Run("DROP TABLE " + Q(tbl));
                 Run("ALTER TABLE \"__standin_new\" RENAME TO " + Q(tbl));
                 foreach (var ix in indexes) Run(ix);
+                DateTriggers(tbl);
             }
             finally { Run("PRAGMA foreign_keys=ON"); }
         }
