@@ -144,10 +144,10 @@ namespace SqlServerStandIn
                 {
                     case "SELECT":
                         if (k == "INSERT" && !seenValues) { seenValues = true; continue; }
-                        if (k == "WITH" && !seenMain) { seenMain = true; continue; }
+                        if (k == "WITH" && !seenMain) { seenMain = true; k = w; continue; }
                         break;
                     case "INSERT": case "UPDATE": case "DELETE":
-                        if (k == "WITH" && !seenMain) { seenMain = true; continue; }
+                        if (k == "WITH" && !seenMain) { seenMain = true; k = w; continue; }
                         break;
                     case "EXEC": case "EXECUTE":
                         if (k == "INSERT" && !seenValues) { seenValues = true; continue; }
@@ -155,7 +155,6 @@ namespace SqlServerStandIn
                     case "SET":
                         if ((k == "UPDATE" || k == "ALTER") && !seenSet) { seenSet = true; continue; }
                         if ((prev == "DELETE" || prev == "UPDATE") && (k == "ALTER" || k == "CREATE")) continue;
-                        if (k == "WITH" && seenMain && !seenSet) { seenSet = true; continue; }
                         break;
                     case "DROP": case "ALTER":
                         if (k == "ALTER" && i + 1 < t.Count && (t[i + 1].Is("COLUMN") || t[i + 1].Is("CONSTRAINT") || t[i + 1].Is("INDEX"))) continue;
