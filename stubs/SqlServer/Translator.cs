@@ -157,6 +157,11 @@ namespace SqlServerStandIn
                         i += 2; continue;
                     }
                 }
+                if ((k.Is("OUTER") || k.Is("CROSS")) && i + 2 < t.Count && t[i + 1].Is("APPLY") && t[i + 2].Kind == Tk.LParen)
+                {
+                    int end = Apply(t, i, o);
+                    if (end > i) { i = end; continue; }
+                }
                 if (k.Is("TOP") && i > 0 && (t[i - 1].Is("SELECT") || t[i - 1].Is("DISTINCT") || t[i - 1].Is("ALL")))
                 {
                     i = Top(t, i, o);
@@ -289,6 +294,61 @@ namespace SqlServerStandIn
             }
             if (tok.IsName) return s.ColumnType(tok.Name)?.IsString == true;
             return false;
+        }
+
+        /// <summary>
+        /// OUTER/CROSS APPLY (SELECT [TOP n] a.c1, a.c2 FROM T a WHERE ... ORDER BY ...) d becomes
+        /// LEFT/INNER JOIN T AS d ON d.rowid IN (SELECT a.rowid FROM T a WHERE ... ORDER BY ... LIMIT n).
+        /// Only that shape (one table, its own columns unrenamed) is rewritten; returns the last token used, or -1.
+        /// </summary>
+        int Apply(List<Token> t, int i, List<Token> o)
+        {
+            int close = Match(t, i + 2);
+            var inner = t.GetRange(i + 3, close - i - 3);
+            int a = close + 1;
+            if (a < t.Count && t[a].Is("AS")) a++;
+            if (a >= t.Count || !t[a].IsName) return -1;
+            string outAlias = t[a].Name;
+            if (inner.Count < 4 || !inner[0].Is("SELECT")) return -1;
+            int j = 1;
+            var top = new List<Token>();
+            if (inner[j].Is("TOP"))
+            {
+                int st = j;
+                j = inner[j + 1].Kind == Tk.LParen ? Match(inner, j + 1) + 1 : j + 2;
+                top = inner.GetRange(st, j - st);
+            }
+            int from = -1, d = 0;
+            for (int k = j; k < inner.Count; k++)
+            {
+                if (inner[k].Kind == Tk.LParen) d++; else if (inner[k].Kind == Tk.RParen) d--;
+                else if (d == 0 && inner[k].Is("FROM")) { from = k; break; }
+            }
+            if (from < 0) return -1;
+            int e = from + 1;
+            while (e < inner.Count && (inner[e].IsName || inner[e].Kind == Tk.Dot) && (e == from + 1 || inner[e].Kind == Tk.Dot || inner[e - 1].Kind == Tk.Dot)) e++;
+            var tblToks = inner.GetRange(from + 1, e - from - 1);
+            if (tblToks.Count == 0 || !tblToks[tblToks.Count - 1].IsName) return -1;
+            string inAlias = tblToks[tblToks.Count - 1].Name;
+            if (e < inner.Count && inner[e].Is("AS")) e++;
+            if (e < inner.Count && inner[e].IsName && !inner[e].Is("WHERE") && !inner[e].Is("ORDER")) inAlias = inner[e++].Name;
+            if (e < inner.Count && !inner[e].Is("WHERE") && !inner[e].Is("ORDER")) return -1; // joins inside: not this shape
+            foreach (var item in Split(inner, j, from))
+            {
+                bool plain = (item.Count == 1 && item[0].IsName) || (item.Count == 3 && item[0].IsName && item[0].Name.Equals(inAlias, StringComparison.OrdinalIgnoreCase) && item[1].Kind == Tk.Dot && item[2].IsName);
+                if (!plain) return -1;
+            }
+            var n = new List<Token> { Token.W(t[i].Is("OUTER") ? "LEFT" : "INNER"), Token.W("JOIN") };
+            n.AddRange(tblToks);
+            n.Add(Token.W("AS")); n.Add(Token.Id(outAlias)); n.Add(Token.W("ON")); n.Add(Token.Id(outAlias)); n.Add(Token.O(".", Tk.Dot)); n.Add(new Token { Kind = Tk.Word, Text = "rowid" });
+            n.Add(Token.W("IN")); n.Add(LP()); n.Add(Token.W("SELECT")); n.AddRange(top);
+            n.Add(Token.Id(inAlias)); n.Add(Token.O(".", Tk.Dot)); n.Add(new Token { Kind = Tk.Word, Text = "rowid" });
+            n.Add(Token.W("FROM")); n.AddRange(tblToks); n.Add(Token.W("AS")); n.Add(Token.Id(inAlias));
+            n.AddRange(inner.GetRange(e, inner.Count - e));
+            n.Add(RP());
+            n[0].Space = t[i].Space;
+            o.AddRange(Pass(n));
+            return a;
         }
 
         /// <summary>SELECT TOP (n) ... becomes SELECT ... LIMIT n at the end of the same query level.</summary>
