@@ -13,6 +13,7 @@ namespace SqlServerStandIn
     sealed class Scope
     {
         public readonly Dictionary<string, Var> Vars = new Dictionary<string, Var>(StringComparer.OrdinalIgnoreCase);
+        public readonly Dictionary<string, string> TableVars = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         public string Proc;
     }
 
@@ -217,6 +218,7 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
             catch (Exception e) when (!(e is ReturnSignal || e is LoopSignal)) { SendError(new SqlError(50000, "SQL Server stand-in failed: " + e.Message)); }
             catch (ReturnSignal) { }
             catch (LoopSignal) { }
+            DropTableVars(scope);
             w.Done(0, 0, 0, false);
         }
 
@@ -254,7 +256,7 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
                         try { ExecList(Parser.Parse(stmt)); }
                         catch (ReturnSignal) { }
                     }
-                    finally { scope = saved; procDepth = 0; }
+                    finally { DropTableVars(sc); scope = saved; procDepth = 0; }
                     int ord = 0;
                     foreach (var p in ps)
                     {
@@ -427,6 +429,30 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
         // ---------------------------------------------------------------- variables
 
         public SqlType VarType(string name) => scope.Vars.TryGetValue(name, out var v) ? v.Type : null;
+
+        /// <summary>The temp table behind a table variable of the current scope, or null.</summary>
+        public string TableVar(string name) => scope.TableVars.TryGetValue(name, out var n) ? n : null;
+
+        int tableVarCount;
+
+        /// <summary>DECLARE @t TABLE (...): a temp table that lives as long as the batch or procedure.</summary>
+        void DeclareTable(List<Token> t)
+        {
+            string name = t[1].Text;
+            string temp = "__tv" + (++tableVarCount) + "_" + name.TrimStart('@');
+            var create = new List<Token> { Token.W("CREATE"), Token.W("TABLE"), new Token { Kind = Tk.Word, Text = "#" + temp, Space = true } };
+            create.AddRange(t.GetRange(3, t.Count - 3));
+            CreateTable(create, 2);
+            scope.TableVars[name] = "#" + temp;
+        }
+
+        void DropTableVars(Scope sc)
+        {
+            foreach (var n in sc.TableVars.Values)
+                try { Server.Exec(conn, "DROP TABLE IF EXISTS temp.\"" + n + "\""); } catch (SqliteException) { }
+            if (sc.TableVars.Count > 0) Invalidate();
+            sc.TableVars.Clear();
+        }
 
         public SqlType ColumnType(string column) =>
             currentColumns != null && currentColumns.TryGetValue(column, out var t) ? t : null;

@@ -54,6 +54,7 @@ namespace SqlServerStandIn
                         cursors[t[1].Name] = new Cursor { Query = t.GetRange(f + 1, t.Count - f - 1) };
                         return;
                     }
+                    if (t.Count > 3 && t[1].Kind == Tk.Var && t[2].Is("TABLE")) { DeclareTable(t); return; }
                     DeclareParams(scope, t.GetRange(1, t.Count - 1));
                     return;
                 case "OPEN": CursorOf(t, 1).Rows = Query(CursorOf(t, 1).Query).Rows; CursorOf(t, 1).Pos = -1; return;
@@ -592,8 +593,8 @@ namespace SqlServerStandIn
             if (t[0].Is("INSERT"))
             {
                 if (!W(t, 1, "INTO")) t.Insert(1, Token.W("INTO"));
-                table = NameAfter(t, 2, out int after);
-                if (table.StartsWith("@")) throw CannotTranslate(s);
+                int after = 3;
+                if (t[2].Kind != Tk.Var) table = NameAfter(t, 2, out after);
                 if (W(t, after, "EXEC") || W(t, after, "EXECUTE")) throw CannotTranslate(s);
             }
             else if (t[0].Is("DELETE"))
@@ -633,8 +634,28 @@ namespace SqlServerStandIn
                 }
             }
             if (t[0].Is("UPDATE") && TopLevel(t, "FROM", 1) >= 0) t = UpdateFrom(s, t);
-            MoveOutput(s, t);
+            var into = MoveOutput(s, t);
             var r = Query(t);
+            if (into != null)
+            {
+                // OUTPUT ... INTO target [(cols)]: the returned rows go into the target, not to the client
+                foreach (var row in r.Rows)
+                {
+                    var ins = new List<Token> { Token.W("INSERT"), Token.W("INTO") };
+                    ins.AddRange(into);
+                    ins.Add(Token.W("VALUES")); ins.Add(Token.O("(", Tk.LParen));
+                    for (int i = 0; i < row.Length; i++)
+                    {
+                        if (i > 0) ins.Add(Token.O(",", Tk.Comma));
+                        ins.Add(new Token { Kind = Tk.Var, Text = "@__out" + i, Space = true });
+                        scope.Vars["@__out" + i] = new Var { Type = r.Columns[i].Type, Value = row[i] };
+                    }
+                    ins.Add(Token.O(")", Tk.RParen));
+                    Query(ins);
+                }
+                for (int i = 0; r.Rows.Count > 0 && i < r.Rows[0].Length; i++) scope.Vars.Remove("@__out" + i);
+                r = new Result { Changes = r.Rows.Count };
+            }
             if (table != null && r.Changes > 0 && IdentityColumn(table) != null)
                 lastIdentity = (long)RunScalar("SELECT last_insert_rowid()");
             Send(r, curCmd);
@@ -742,8 +763,8 @@ namespace SqlServerStandIn
             return n;
         }
 
-        /// <summary>OUTPUT inserted.x / deleted.x becomes SQLite's RETURNING x.</summary>
-        void MoveOutput(SqlStmt s, List<Token> t)
+        /// <summary>OUTPUT inserted.x / deleted.x becomes SQLite's RETURNING x; returns the INTO target (and column list), or null.</summary>
+        List<Token> MoveOutput(SqlStmt s, List<Token> t)
         {
             int d = 0, at = -1;
             for (int i = 0; i < t.Count; i++)
@@ -751,16 +772,17 @@ namespace SqlServerStandIn
                 if (t[i].Kind == Tk.LParen) d++; else if (t[i].Kind == Tk.RParen) d--;
                 else if (d == 0 && t[i].Is("OUTPUT")) { at = i; break; }
             }
-            if (at < 0) return;
-            int end = at + 1;
+            if (at < 0) return null;
+            int end = at + 1, intoAt = -1;
             d = 0;
             for (; end < t.Count; end++)
             {
                 if (t[end].Kind == Tk.LParen) d++; else if (t[end].Kind == Tk.RParen) d--;
                 else if (d == 0 && (t[end].Is("VALUES") || t[end].Is("SELECT") || t[end].Is("DEFAULT") || t[end].Is("WHERE") || t[end].Is("FROM"))) break;
-                if (d == 0 && t[end].Is("INTO")) throw CannotTranslate(s);
+                if (d == 0 && t[end].Is("INTO") && intoAt < 0) intoAt = end;
             }
-            var cols = t.GetRange(at + 1, end - at - 1);
+            var cols = t.GetRange(at + 1, (intoAt < 0 ? end : intoAt) - at - 1);
+            var into = intoAt < 0 ? null : t.GetRange(intoAt + 1, end - intoAt - 1);
             t.RemoveRange(at, end - at);
             var ret = new List<Token> { Token.W("RETURNING") };
             for (int i = 0; i < cols.Count; i++)
@@ -769,6 +791,7 @@ namespace SqlServerStandIn
                 ret.Add(cols[i]);
             }
             t.AddRange(ret);
+            return into;
         }
 
         // ---------------------------------------------------------------- EXEC and procedures
@@ -783,7 +806,7 @@ namespace SqlServerStandIn
                 var saved = scope;
                 scope = new Scope { Proc = saved.Proc };
                 try { ExecList(Parser.Parse(sql)); }
-                finally { scope = saved; }
+                finally { DropTableVars(scope); scope = saved; }
                 return;
             }
             string retVar = null;
@@ -824,7 +847,7 @@ namespace SqlServerStandIn
                 var saved = scope;
                 scope = sc;
                 try { try { ExecList(Parser.Parse(Convert.ToString(args[0].Value))); } catch (ReturnSignal) { } }
-                finally { scope = saved; }
+                finally { DropTableVars(sc); scope = saved; }
                 for (int j = 2; j < args.Count; j++)
                     if (outVars[j] != null && scope.Vars.TryGetValue(outVars[j], out var ov)) ov.Value = Coerce(sc.Vars[args[j].Name].Value, ov.Type);
                 status = 0;
@@ -927,7 +950,7 @@ namespace SqlServerStandIn
                 }
                 return status ?? 0;
             }
-            finally { scope = saved; noCount = savedNoCount; }
+            finally { DropTableVars(sc); scope = saved; noCount = savedNoCount; }
         }
     }
 }

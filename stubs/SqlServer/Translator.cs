@@ -250,6 +250,7 @@ namespace SqlServerStandIn
                         continue;
                     }
                 }
+                if (k.Kind == Tk.Var && s.TableVar(k.Text) is string tv) { o.Add(new Token { Kind = Tk.Ident, Value = tv, Space = k.Space }); continue; }
                 if (k.Kind == Tk.Var && k.Text.StartsWith("@@"))
                 {
                     string u = k.Text.ToUpperInvariant();
