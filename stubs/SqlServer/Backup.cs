@@ -44,6 +44,7 @@ namespace SqlServerStandIn
                 using (var b = new SqliteConnection("Data Source=" + file + ";Pooling=False"))
                 {
                     b.Open();
+                    Server.AddCollation(b);
                     using var cmd = b.CreateCommand();
                     cmd.CommandText = "CREATE TABLE __standin_backup(BackupName NVARCHAR(128), DatabaseName NVARCHAR(128), ServerName NVARCHAR(128), BackupStartDate DATETIME, BackupFinishDate DATETIME, BackupSize BIGINT, PhysicalName NVARCHAR(260));"
                         + "INSERT INTO __standin_backup VALUES(@n, @d, @s, @t, @t, @z, @p)";
@@ -73,6 +74,7 @@ namespace SqlServerStandIn
                 if (!File.Exists(file)) throw new IOException("The system cannot find the file specified.");
                 using var b = new SqliteConnection("Data Source=" + file + ";Mode=ReadOnly;Pooling=False");
                 b.Open();
+                Server.AddCollation(b);
                 using var cmd = b.CreateCommand();
                 cmd.CommandText = "SELECT * FROM __standin_backup";
                 using var r = cmd.ExecuteReader();
@@ -121,6 +123,7 @@ namespace SqlServerStandIn
                 using (var b = new SqliteConnection("Data Source=" + file + ";Mode=ReadOnly;Pooling=False"))
                 {
                     b.Open();
+                    Server.AddCollation(b);
                     using var cmd = b.CreateCommand();
                     cmd.CommandText = "PRAGMA integrity_check";
                     if (!"ok".Equals(cmd.ExecuteScalar() as string)) throw new SqlError(3013, "VERIFY DATABASE is terminating abnormally.");

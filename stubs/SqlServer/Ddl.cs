@@ -193,7 +193,7 @@ namespace SqlServerStandIn
             if (c.Pk && !c.Identity) parts.Add("PRIMARY KEY");
             if (c.Unique) parts.Add("UNIQUE");
             parts.AddRange(c.Extra);
-            if (st.IsString) parts.Add("COLLATE NOCASE");
+            if (st.IsString) parts.Add("COLLATE TSQL");
             return string.Join(" ", parts);
         }
 
@@ -448,7 +448,7 @@ namespace SqlServerStandIn
                 if (old == null) throw new SqlError(4924, "ALTER TABLE ALTER COLUMN failed because column '" + c.Name + "' does not exist in table '" + tbl + "'.");
                 int? dflt = old.IndexOf(" DEFAULT (", StringComparison.Ordinal) is int di && di >= 0 ? di : null;
                 string def = RenderColumn(c);
-                if (dflt != null) { string keep = old.Substring(dflt.Value).Replace(" COLLATE NOCASE", ""); def = def.Replace(" COLLATE NOCASE", "") + keep + (SqlType.Parse(c.Type).IsString ? " COLLATE NOCASE" : ""); }
+                if (dflt != null) { string keep = old.Substring(dflt.Value).Replace(" COLLATE TSQL", ""); def = def.Replace(" COLLATE TSQL", "") + keep + (SqlType.Parse(c.Type).IsString ? " COLLATE TSQL" : ""); }
                 if ((long)RunScalar("SELECT is_identity FROM main.__standin_columns WHERE tbl = @t AND col = @c", ("@t", tbl), ("@c", c.Name)) == 1) throw CannotTranslate(s);
                 Run("UPDATE main.__standin_columns SET type = @ty, nullable = @n, def = @d WHERE tbl = @t AND col = @c",
                     ("@ty", c.Type), ("@n", c.NotNull ? 0 : 1), ("@d", def), ("@t", tbl), ("@c", c.Name));

@@ -44,9 +44,18 @@ namespace SqlServerStandIn
         {
             var c = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = path, Pooling = false, DefaultTimeout = 30 }.ToString());
             c.Open();
+            AddCollation(c);
             Exec(c, "PRAGMA busy_timeout=15000; PRAGMA journal_mode=WAL; PRAGMA foreign_keys=ON;");
             return c;
         }
+
+        public static void AddCollation(SqliteConnection c) => c.CreateCollation("TSQL", Compare);
+
+        static readonly System.Globalization.CompareInfo Persian = new System.Globalization.CultureInfo("fa-IR").CompareInfo;
+
+        /// <summary>Text columns compare as a case-insensitive, Persian-ordered collation that ignores trailing spaces.</summary>
+        static int Compare(string a, string b) =>
+            Persian.Compare(a.TrimEnd(' '), b.TrimEnd(' '), System.Globalization.CompareOptions.IgnoreCase | System.Globalization.CompareOptions.IgnoreKanaType | System.Globalization.CompareOptions.IgnoreWidth);
 
         public static void Exec(SqliteConnection c, string sql)
         {

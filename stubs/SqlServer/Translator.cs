@@ -175,7 +175,7 @@ namespace SqlServerStandIn
                 if (k.Kind == Tk.Word && !call)
                 {
                     if (k.Is("CURRENT_TIMESTAMP")) { o.AddRange(Lexer.Lex(Now(false))); continue; }
-                    if (k.Is("COLLATE") && i + 1 < t.Count) { o.Add(k); o.Add(Token.W("NOCASE")); i++; continue; }
+                    if (k.Is("COLLATE") && i + 1 < t.Count) { o.Add(k); o.Add(Token.W("TSQL")); i++; continue; }
                     if (k.Is("OFFSET") && i + 2 < t.Count && (t[i + 2].Is("ROWS") || t[i + 2].Is("ROW")))
                     {
                         // OFFSET n ROWS [FETCH NEXT m ROWS ONLY]
