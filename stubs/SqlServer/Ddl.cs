@@ -314,9 +314,29 @@ namespace SqlServerStandIn
             foreach (var c in cons.Where(c => c.kind != null))
                 Run("INSERT INTO main.__standin_constraints VALUES(@t, @n, @k, @d, @r)", ("@t", tbl), ("@n", c.name), ("@k", c.kind), ("@d", c.def), ("@r", c.refTbl));
             Run("CREATE TABLE " + Q(tbl) + " (" + TableBody(tbl) + ")");
+            CheckForeignKeys(tbl);
             DateTriggers(tbl);
             if (ident != null && ident.Seed != 1)
                 Run("INSERT INTO main.sqlite_sequence(name, seq) VALUES(@n, @s)", ("@n", tbl), ("@s", ident.Seed - 1));
+        }
+
+        /// <summary>A foreign key must name an existing table and its primary or unique key (1767, 1776).</summary>
+        void CheckForeignKeys(string tbl)
+        {
+            using (var cmd = conn.CreateCommand())
+            {
+                cmd.CommandText = "SELECT DISTINCT \"table\" FROM pragma_foreign_key_list(@t)";
+                cmd.Parameters.AddWithValue("@t", tbl);
+                using var r = cmd.ExecuteReader();
+                while (r.Read())
+                    if (!r.GetString(0).Equals(tbl, StringComparison.OrdinalIgnoreCase) && !TableExists(r.GetString(0)))
+                        throw new SqlError(1767, "Foreign key references invalid table '" + r.GetString(0) + "'.");
+            }
+            try { RunScalar("SELECT COUNT(*) FROM pragma_foreign_key_check(@t)", ("@t", tbl)); }
+            catch (SqliteException e) when (e.Message.Contains("mismatch"))
+            {
+                throw new SqlError(1776, "There are no primary or candidate keys in the referenced table that match the referencing column list in the foreign key of table '" + tbl + "'.");
+            }
         }
 
         /// <summary>A date column keeps no time of day: triggers cut it off on INSERT and UPDATE.</summary>
@@ -372,7 +392,7 @@ namespace SqlServerStandIn
                 while (r.Read()) indexes.Add(r.GetString(0));
             }
             string cols = string.Join(", ", keptColumns.Select(Q));
-            Run("PRAGMA foreign_keys=OFF");
+            Run("SAVEPOINT __standin_rebuild");
             try
             {
                 Run("CREATE TABLE \"__standin_new\" (" + TableBody(tbl) + ")");
@@ -381,8 +401,15 @@ namespace SqlServerStandIn
                 Run("ALTER TABLE \"__standin_new\" RENAME TO " + Q(tbl));
                 foreach (var ix in indexes) Run(ix);
                 DateTriggers(tbl);
+                CheckForeignKeys(tbl);
+                Run("RELEASE __standin_rebuild");
             }
-            finally { Run("PRAGMA foreign_keys=ON"); }
+            catch
+            {
+                Run("ROLLBACK TO __standin_rebuild");
+                Run("RELEASE __standin_rebuild");
+                throw;
+            }
         }
 
         List<string> ColumnNames(string tbl)
@@ -396,7 +423,27 @@ namespace SqlServerStandIn
             return list;
         }
 
+        /// <summary>ALTER TABLE in one savepoint; foreign keys are off meanwhile (possible only outside a transaction) so the copy keeps every row.</summary>
         void AlterTable(SqlStmt s, List<Token> t)
+        {
+            bool fkOff = tranCount == 0;
+            if (fkOff) Run("PRAGMA foreign_keys=OFF");
+            Run("SAVEPOINT __standin_alter");
+            try
+            {
+                AlterTableBody(s, t);
+                Run("RELEASE __standin_alter");
+            }
+            catch
+            {
+                Run("ROLLBACK TO __standin_alter");
+                Run("RELEASE __standin_alter");
+                throw;
+            }
+            finally { if (fkOff) Run("PRAGMA foreign_keys=ON"); }
+        }
+
+        void AlterTableBody(SqlStmt s, List<Token> t)
         {
             string tbl = NameAfter(t, 2, out int i);
             if (!TableExists(tbl)) throw new SqlError(4902, "Cannot find the object \"" + tbl + "\" because it does not exist or you do not have permissions.");
