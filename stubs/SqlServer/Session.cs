@@ -87,7 +87,8 @@ namespace SqlServerStandIn
 CREATE TABLE IF NOT EXISTS __standin_columns(tbl TEXT COLLATE NOCASE, ord INT, col TEXT COLLATE NOCASE, type TEXT, nullable INT, is_identity INT, def TEXT,
   default_name TEXT, default_def TEXT, PRIMARY KEY(tbl, col));
 CREATE TABLE IF NOT EXISTS __standin_constraints(tbl TEXT COLLATE NOCASE, name TEXT COLLATE NOCASE, kind TEXT, def TEXT, ref_tbl TEXT);
-CREATE TABLE IF NOT EXISTS __standin_procs(name TEXT COLLATE NOCASE PRIMARY KEY, source TEXT, create_date TEXT);");
+CREATE TABLE IF NOT EXISTS __standin_procs(name TEXT COLLATE NOCASE PRIMARY KEY, source TEXT, create_date TEXT);
+CREATE TABLE IF NOT EXISTS __standin_extprops(class TINYINT, major_id INT, minor_id INT, name NVARCHAR(128) COLLATE NOCASE, value SQL_VARIANT, PRIMARY KEY(class, major_id, minor_id, name));");
 
         const string SysViews = @"
 CREATE TEMP VIEW sys_objects AS
@@ -105,6 +106,7 @@ CREATE TEMP VIEW sys_foreign_keys AS SELECT o.*, (SELECT m.rowid FROM main.sqlit
   FROM sys_objects o JOIN main.__standin_constraints c ON o.object_id = 2000000 + c.rowid WHERE o.type = 'F';
 CREATE TEMP VIEW sys_default_constraints AS SELECT o.*, c.default_def AS definition, c.ord AS parent_column_id
   FROM sys_objects o JOIN main.__standin_columns c ON o.name = c.default_name WHERE o.type = 'D';
+CREATE TEMP VIEW sys_extended_properties AS SELECT class, major_id, minor_id, name, value FROM main.__standin_extprops;
 CREATE TEMP VIEW sys_schemas AS SELECT 1 AS schema_id, 'dbo' AS name;
 CREATE TEMP VIEW sys_columns AS
   SELECT o.object_id AS object_id, c.col AS name, c.ord AS column_id, __type_id(c.type) AS system_type_id, __type_id(c.type) AS user_type_id,

@@ -871,6 +871,32 @@ namespace SqlServerStandIn
         /// <summary>Runs a stored procedure kept by CREATE PROCEDURE; returns its status.</summary>
         int CallProc(string name, List<ProcArg> args)
         {
+            if (name.Equals("sp_addextendedproperty", StringComparison.OrdinalIgnoreCase) || name.Equals("sp_updateextendedproperty", StringComparison.OrdinalIgnoreCase)
+                || name.Equals("sp_dropextendedproperty", StringComparison.OrdinalIgnoreCase))
+            {
+                // database-level properties (class 0); properties of objects take level arguments the stand-in does not keep
+                var a = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+                string[] order = { "@name", "@value", "@level0type" };
+                if (name.Equals("sp_dropextendedproperty", StringComparison.OrdinalIgnoreCase)) order = new[] { "@name", "@level0type" };
+                for (int ai = 0; ai < args.Count; ai++) a[args[ai].Name ?? (ai < order.Length ? order[ai] : "@x" + ai)] = args[ai].Value;
+                if (a.Keys.Any(k => k.StartsWith("@level", StringComparison.OrdinalIgnoreCase) && a[k] != null))
+                    throw new SqlError(50000, "SQL Server stand-in keeps database-level extended properties only (" + name + ").");
+                string pn = a.TryGetValue("@name", out var n) ? Convert.ToString(n) : null;
+                if (pn == null) throw new SqlError(201, "Procedure or function '" + name + "' expects parameter '@name', which was not supplied.");
+                bool exists = RunScalar("SELECT 1 FROM main.__standin_extprops WHERE class = 0 AND name = @n", ("@n", pn)) != null;
+                if (name.Equals("sp_addextendedproperty", StringComparison.OrdinalIgnoreCase))
+                {
+                    if (exists) throw new SqlError(15233, "Property cannot be added. Property '" + pn + "' already exists for 'object specified'.");
+                    Run("INSERT INTO main.__standin_extprops VALUES(0, 0, 0, @n, @v)", ("@n", pn), ("@v", Values.ToSqlite(a.TryGetValue("@value", out var v) ? v : null)));
+                }
+                else
+                {
+                    if (!exists) throw new SqlError(15217, "Property cannot be updated or deleted. Property '" + pn + "' does not exist for 'object specified'.");
+                    if (name.Equals("sp_dropextendedproperty", StringComparison.OrdinalIgnoreCase)) Run("DELETE FROM main.__standin_extprops WHERE class = 0 AND name = @n", ("@n", pn));
+                    else Run("UPDATE main.__standin_extprops SET value = @v WHERE class = 0 AND name = @n", ("@n", pn), ("@v", Values.ToSqlite(a.TryGetValue("@value", out var v) ? v : null)));
+                }
+                return 0;
+            }
             if (name.Equals("sp_getapplock", StringComparison.OrdinalIgnoreCase) || name.Equals("sp_releaseapplock", StringComparison.OrdinalIgnoreCase))
             {
                 string[] order = { "@Resource", "@LockMode", "@LockOwner", "@LockTimeout", "@DbPrincipal" };
