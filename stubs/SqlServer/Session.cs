@@ -382,7 +382,6 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
         SqlError MapError(SqliteException e, string source)
         {
             string m = e.Message;
-            int at = m.IndexOf("SQLite Error", StringComparison.Ordinal);
             string msg = m.Contains("': ") ? m.Substring(m.IndexOf("': ", StringComparison.Ordinal) + 3) : m;
             string after(string p) => msg.Substring(msg.IndexOf(p, StringComparison.Ordinal) + p.Length).Trim().TrimEnd('.', '\'');
             if (msg.Contains("no such table:")) return new SqlError(208, "Invalid object name '" + Unview(after("no such table:")) + "'.");

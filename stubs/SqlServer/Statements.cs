@@ -576,7 +576,6 @@ namespace SqlServerStandIn
         void SendFmtOnly(List<Token> t)
         {
             // SET FMTONLY ON: the columns of the result, no rows.
-            var where = new List<Token>(t);
             var r = Query(Lexer.Lex("SELECT * FROM (" + Lexer.Render(t) + ") WHERE 0 = 1"));
             r.HasColumns = true;
             w.ColMetadata(r.Columns);

@@ -12,7 +12,8 @@ namespace SqlServerStandIn
     sealed class TdsConnection
     {
         const byte PktBatch = 1, PktRpc = 3, PktReply = 4, PktAttention = 6, PktTransMgr = 14, PktLogin7 = 16, PktPrelogin = 18;
-        static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
+        /// <summary>SQL_Latin1_General_CP1_CI_AS; text goes on the wire as UCS-2 anyway.</summary>
+        public static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
 
         readonly Stream stream;
         readonly Server server;
@@ -382,7 +383,8 @@ namespace SqlServerStandIn
                 if (chunk == 0) break;
                 ms.Write(b, Pos, chunk); Pos += chunk;
             }
-            return Var(t, 0) is string ? (object)Encoding.Unicode.GetString(ms.ToArray()) : ms.ToArray();
+            var data = ms.ToArray();
+            return t.Name == "nvarchar" ? Encoding.Unicode.GetString(data) : t.Name == "varchar" ? Encoding.Latin1.GetString(data) : (object)data;
         }
 
         object DateTime2(SqlType t, int len)
@@ -425,7 +427,7 @@ namespace SqlServerStandIn
     {
         readonly MemoryStream ms = new MemoryStream();
         readonly TdsConnection conn;
-        static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
+        static readonly byte[] Collation = TdsConnection.Collation;
         public TokenWriter(TdsConnection conn) { this.conn = conn; }
         public byte[] ToArray() => ms.ToArray();
 

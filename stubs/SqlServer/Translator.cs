@@ -31,9 +31,6 @@ namespace SqlServerStandIn
 
         static readonly HashSet<string> DatePartFns = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "DATEADD", "DATEDIFF", "DATEPART", "DATENAME" };
 
-        /// <summary>Types of result columns of the main SELECT, where the T-SQL text fixes them.</summary>
-        public List<SqlType> Hints;
-
         public string Translate(List<Token> input)
         {
             var toks = Pass(input);
