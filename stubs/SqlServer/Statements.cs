@@ -335,10 +335,42 @@ namespace SqlServerStandIn
         }
 
         List<bool> unnamed;
+        Dictionary<string, List<Token>> aliasExprs;
+        int aliasDepth;
+
+        /// <summary>Expressions named by "expr AS alias" anywhere in the statement, for columns of derived tables.</summary>
+        static Dictionary<string, List<Token>> CollectAliases(List<Token> t)
+        {
+            var d = new Dictionary<string, List<Token>>(StringComparer.OrdinalIgnoreCase);
+            for (int i = 0; i < t.Count; i++)
+            {
+                if (!t[i].Is("SELECT")) continue;
+                foreach (var item in SelectItems(t, i))
+                {
+                    if (item.Count >= 3 && item[item.Count - 2].Is("AS") && item[item.Count - 1].IsName)
+                        d[item[item.Count - 1].Name] = item.GetRange(0, item.Count - 2);
+                    else if (item.Count >= 3 && item[0].IsName && item[1].IsOp("="))
+                        d[item[0].Name] = item.GetRange(2, item.Count - 2);
+                }
+            }
+            return d;
+        }
+
+        /// <summary>Type of a column name: a table column, else the expression a derived table named so.</summary>
+        SqlType NameType(string name)
+        {
+            var ct = ColumnType(name);
+            if (ct != null || aliasExprs == null || aliasDepth > 8 || !aliasExprs.TryGetValue(name, out var e)) return ct;
+            if (e.Count == 1 && e[0].IsName && e[0].Name.Equals(name, StringComparison.OrdinalIgnoreCase)) return null;
+            aliasDepth++;
+            try { return ExprType(e); }
+            finally { aliasDepth--; }
+        }
 
         List<SqlType> Hints(List<Token> t)
         {
             unnamed = null;
+            if (aliasDepth == 0) aliasExprs = CollectAliases(t);
             int sel = 0;
             if (t.Count == 0) return null;
             if (t[0].Is("WITH"))
@@ -387,9 +419,9 @@ namespace SqlServerStandIn
                 if (f.Kind == Tk.Str) return SqlType.Parse("nvarchar(" + Math.Max(1, f.Value.Length) + ")");
                 if (f.Kind == Tk.Num) return f.Text.Contains('.') ? SqlType.Parse("decimal(38," + (f.Text.Length - f.Text.IndexOf('.') - 1) + ")") : SqlType.Parse(long.Parse(f.Text) > int.MaxValue ? "bigint" : "int");
                 if (f.Kind == Tk.Var) return f.Text.StartsWith("@@") ? (f.Text.Equals("@@IDENTITY", StringComparison.OrdinalIgnoreCase) ? SqlType.Parse("decimal(38,0)") : SqlType.Parse(f.Text.Equals("@@VERSION", StringComparison.OrdinalIgnoreCase) ? "nvarchar(300)" : "int")) : VarType(f.Text);
-                if (f.IsName) return ColumnType(f.Name);
+                if (f.IsName) return NameType(f.Name);
             }
-            if (e.Count == 3 && e[0].IsName && e[1].Kind == Tk.Dot && e[2].IsName) return ColumnType(e[2].Name);
+            if (e.Count == 3 && e[0].IsName && e[1].Kind == Tk.Dot && e[2].IsName) return NameType(e[2].Name);
             if (f.Is("CASE"))
             {
                 for (int i = 1; i < e.Count; i++)
@@ -410,9 +442,9 @@ namespace SqlServerStandIn
                     case "TRY_CAST":
                         {
                             var a = args[0]; int asAt = a.FindLastIndex(x => x.Is("AS"));
-                            return asAt > 0 ? Translator.ParseType(a.GetRange(asAt + 1, a.Count - asAt - 1)) : null;
+                            return asAt > 0 ? Translator.CastType(a.GetRange(asAt + 1, a.Count - asAt - 1)) : null;
                         }
-                    case "CONVERT": case "TRY_CONVERT": return Translator.ParseType(args[0]);
+                    case "CONVERT": case "TRY_CONVERT": return Translator.CastType(args[0]);
                     case "COUNT": return SqlType.Parse("int");
                     case "COUNT_BIG": return SqlType.Parse("bigint");
                     case "SCOPE_IDENTITY": case "IDENT_CURRENT": return SqlType.Parse("decimal(38,0)");

@@ -75,6 +75,14 @@ namespace SqlServerStandIn
             return st;
         }
 
+        /// <summary>A CAST/CONVERT target: character types without a length get 30, as in T-SQL.</summary>
+        public static SqlType CastType(List<Token> t)
+        {
+            var type = ParseType(t);
+            if ((type.IsString || type.IsBinary) && !t.Any(x => x.Kind == Tk.LParen)) type.Length = 30;
+            return type;
+        }
+
         /// <summary>CAST target in SQLite for a T-SQL type (datetime handled by the caller).</summary>
         static string SqliteCast(SqlType t)
         {
@@ -208,7 +216,7 @@ namespace SqlServerStandIn
                         }
                         if (asAt > 0)
                         {
-                            var type = ParseType(a.GetRange(asAt + 1, a.Count - asAt - 1));
+                            var type = CastType(a.GetRange(asAt + 1, a.Count - asAt - 1));
                             var c = Cast(Pass(a.GetRange(0, asAt)), type, null);
                             c[0].Space = k.Space;
                             o.AddRange(c); i = close; continue;
@@ -216,7 +224,7 @@ namespace SqlServerStandIn
                     }
                     if (u == "CONVERT" && args.Count >= 2)
                     {
-                        var type = ParseType(args[0]);
+                        var type = CastType(args[0]);
                         var c = Cast(Pass(args[1]), type, args.Count > 2 ? Pass(args[2]) : null);
                         c[0].Space = k.Space;
                         o.AddRange(c); i = close; continue;
@@ -256,7 +264,7 @@ namespace SqlServerStandIn
                     o.Add(r); continue;
                 }
                 if (k.Kind == Tk.Bin) { o.Add(new Token { Kind = Tk.Word, Text = "X'" + k.Text.Substring(2) + (k.Text.Length % 2 == 1 ? "0" : "") + "'", Space = k.Space }); continue; }
-                if (k.Kind == Tk.Op && k.Text == "+" && IsStringOperand(o.Count > 0 ? o[o.Count - 1] : null, t, i - 1) | IsStringOperand(i + 1 < t.Count ? t[i + 1] : null, t, i + 1))
+                if (k.Kind == Tk.Op && k.Text == "+" && (StringBefore(t, i - 1) || StringAt(t, i + 1, 0)))
                 { o.Add(new Token { Kind = Tk.Op, Text = "||", Space = true }); continue; }
                 if (k.Kind == Tk.Op && k.Text == "!<") { o.Add(new Token { Kind = Tk.Op, Text = ">=", Space = true }); continue; }
                 if (k.Kind == Tk.Op && k.Text == "!>") { o.Add(new Token { Kind = Tk.Op, Text = "<=", Space = true }); continue; }
@@ -265,32 +273,80 @@ namespace SqlServerStandIn
             return o;
         }
 
-        bool IsStringOperand(Token tok, List<Token> src, int at)
+        static readonly HashSet<string> StringFns = new HashSet<string>(StringComparer.OrdinalIgnoreCase) {
+            "LTRIM", "RTRIM", "TRIM", "UPPER", "LOWER", "SUBSTRING", "REPLACE", "LEFT", "RIGHT", "CONCAT", "STR", "FORMAT", "NCHAR", "CHAR",
+            "SPACE", "REPLICATE", "STUFF", "REVERSE", "DB_NAME", "OBJECT_NAME", "SCHEMA_NAME", "USER_NAME", "SUSER_SNAME", "HOST_NAME",
+            "APP_NAME", "DATENAME", "ERROR_MESSAGE", "NEWID", "QUOTENAME", "STRING_AGG" };
+
+        /// <summary>Whether the operand that ends at src[end] is text (for + as concatenation).</summary>
+        bool StringBefore(List<Token> src, int end)
         {
-            if (tok == null) return false;
-            if (tok.Kind == Tk.Str) return true;
-            if (tok.Kind == Tk.Var) return s.VarType(tok.Text)?.IsString == true;
-            if (tok.Kind == Tk.RParen)
+            if (end < 0) return false;
+            if (src[end].Kind == Tk.RParen)
             {
-                // CAST(... AS nvarchar) / CONVERT(nvarchar, ...) just before
                 int d = 0;
-                for (int j = at; j >= 0; j--)
+                for (int j = end; j >= 0; j--)
                 {
                     if (src[j].Kind == Tk.RParen) d++;
                     else if (src[j].Kind == Tk.LParen && --d == 0)
-                    {
-                        if (j > 0 && (src[j - 1].Is("CAST") || src[j - 1].Is("CONVERT")))
-                        {
-                            var inner = src.GetRange(j, at - j + 1);
-                            return inner.Any(x => x.Is("nvarchar") || x.Is("varchar") || x.Is("nchar") || x.Is("char"));
-                        }
-                        return j > 0 && (src[j - 1].Is("ISNULL") || src[j - 1].Is("COALESCE") || src[j - 1].Is("LTRIM") || src[j - 1].Is("RTRIM") || src[j - 1].Is("UPPER") || src[j - 1].Is("LOWER") || src[j - 1].Is("SUBSTRING") || src[j - 1].Is("REPLACE") || src[j - 1].Is("LEFT") || src[j - 1].Is("RIGHT"))
-                            && IsStringOperand(j + 1 < src.Count ? src[j + 1] : null, src, j + 1);
-                    }
+                        return StringAt(src, j > 0 && src[j - 1].Kind == Tk.Word ? j - 1 : j, 0);
                 }
                 return false;
             }
-            if (tok.IsName) return s.ColumnType(tok.Name)?.IsString == true;
+            if (src[end].Is("END"))
+            {
+                int d = 0;
+                for (int j = end; j >= 0; j--)
+                {
+                    if (src[j].Is("END")) d++;
+                    else if (src[j].Is("CASE") && --d == 0) return StringAt(src, j, 0);
+                }
+                return false;
+            }
+            return StringAt(src, end, 0);
+        }
+
+        /// <summary>Whether the operand that starts at src[k] is text.</summary>
+        bool StringAt(List<Token> src, int k, int depth)
+        {
+            if (k < 0 || k >= src.Count || depth > 20) return false;
+            var tok = src[k];
+            switch (tok.Kind)
+            {
+                case Tk.Str: return true;
+                case Tk.Var: return !tok.Text.StartsWith("@@") && s.VarType(tok.Text)?.IsString == true;
+                case Tk.LParen: return StringAt(src, k + 1, depth + 1);
+            }
+            if (!tok.IsName) return false;
+            bool call = k + 1 < src.Count && src[k + 1].Kind == Tk.LParen && tok.Kind == Tk.Word;
+            if (!call)
+            {
+                if (tok.Is("CASE"))
+                {
+                    for (int j = k + 1; j < src.Count; j++) if (src[j].Is("THEN")) return StringAt(src, j + 1, depth + 1);
+                    return false;
+                }
+                int last = k;
+                while (last + 2 < src.Count && src[last + 1].Kind == Tk.Dot && src[last + 2].IsName) last += 2;
+                return s.ColumnType(src[last].Name)?.IsString == true;
+            }
+            string fn = tok.Text.ToUpperInvariant();
+            if (StringFns.Contains(fn)) return true;
+            int close = Match(src, k + 1);
+            var args = Split(src, k + 2, close);
+            switch (fn)
+            {
+                case "CAST": case "TRY_CAST":
+                    {
+                        var a = args[0];
+                        int asAt = a.FindLastIndex(x => x.Is("AS"));
+                        return asAt > 0 && a.Skip(asAt + 1).FirstOrDefault() is Token ty && SqlType.Parse(ty.Name ?? "")?.IsString == true;
+                    }
+                case "CONVERT": case "TRY_CONVERT":
+                    return args[0].Count > 0 && SqlType.Parse(args[0][0].Name ?? "")?.IsString == true;
+                case "ISNULL": case "COALESCE": case "NULLIF": case "MAX": case "MIN":
+                    return StringAt(src, k + 2, depth + 1);
+            }
             return false;
         }
 
