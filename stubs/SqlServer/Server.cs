@@ -26,12 +26,14 @@ namespace SqlServerStandIn
                 service_broker_guid UNIQUEIDENTIFIER, is_read_committed_snapshot_on BIT, is_auto_close_on BIT, user_access_desc NVARCHAR(60), file_name NVARCHAR(260),
                 family_guid UNIQUEIDENTIFIER);
               INSERT OR IGNORE INTO __standin_databases VALUES('master', 1, " + Translator.Now(false) + @", " + NewGuidSql + @", 0, 0, 'MULTI_USER', 'master.sqlite', " + NewGuidSql + @");
-              CREATE VIEW IF NOT EXISTS sys_databases AS SELECT name, database_id, create_date, service_broker_guid, is_read_committed_snapshot_on, is_auto_close_on,
+              DROP VIEW IF EXISTS sys_databases; DROP VIEW IF EXISTS sysdatabases; DROP VIEW IF EXISTS sys_database_recovery_status; DROP VIEW IF EXISTS sys_master_files;
+              CREATE VIEW sys_databases AS SELECT name, database_id, create_date, service_broker_guid, is_read_committed_snapshot_on, is_auto_close_on,
                 user_access_desc, 0 AS state, 'ONLINE' AS state_desc, 100 AS compatibility_level, 'SQL_Latin1_General_CP1_CI_AS' AS collation_name,
                 'SIMPLE' AS recovery_model_desc, 0 AS is_read_only FROM __standin_databases;
-              CREATE VIEW IF NOT EXISTS sysdatabases AS SELECT name, database_id AS dbid, create_date AS crdate, file_name AS filename FROM __standin_databases;
-              CREATE VIEW IF NOT EXISTS sys_database_recovery_status AS SELECT database_id, family_guid FROM __standin_databases;
-              CREATE VIEW IF NOT EXISTS sys_master_files AS SELECT database_id, 1 AS file_id, 0 AS type, 'ROWS' AS type_desc, name, file_name AS physical_name, 0 AS state FROM __standin_databases;");
+              CREATE VIEW sysdatabases AS SELECT name, database_id AS dbid, create_date AS crdate, __data_file(file_name) AS filename FROM __standin_databases;
+              CREATE VIEW sys_database_recovery_status AS SELECT database_id, family_guid FROM __standin_databases;
+              CREATE VIEW sys_master_files AS SELECT database_id, 1 AS file_id, 0 AS type, 'ROWS' AS type_desc, name, __data_file(file_name) AS physical_name, 0 AS state,
+                __file_pages(file_name) AS size FROM __standin_databases;");
         }
 
         public string MasterPath => Path.Combine(DataDir, "master.sqlite");
@@ -45,6 +47,9 @@ namespace SqlServerStandIn
             var c = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = path, Pooling = false, DefaultTimeout = 30 }.ToString());
             c.Open();
             AddCollation(c);
+            string dir = Path.GetDirectoryName(Path.GetFullPath(path));
+            c.CreateFunction("__file_pages", (string f) => f == null ? 0L : new FileInfo(Path.Combine(dir, f)) is var fi && fi.Exists ? fi.Length / 8192 : 0L);
+            c.CreateFunction("__data_file", (string f) => f == null ? null : Path.Combine(dir, f));
             Exec(c, "PRAGMA busy_timeout=15000; PRAGMA journal_mode=WAL; PRAGMA foreign_keys=ON;");
             return c;
         }

@@ -141,6 +141,7 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
   'PROCEDURE' AS ROUTINE_TYPE FROM main.__standin_procs;";
 
         public string HostName = "", AppName = "";
+        public int ClientPid;
         public int Spid => spid;
         public byte[] ContextInfo;
         readonly HashSet<string> attached = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
@@ -174,14 +175,14 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
         /// <summary>sys.sysprocesses and sys.dm_exec_sessions as temp tables of the server's current sessions.</summary>
         void RefreshSessionTables()
         {
-            Server.Exec(conn, @"CREATE TEMP TABLE IF NOT EXISTS sys_sysprocesses(spid SMALLINT, dbid SMALLINT, loginame NCHAR(128), hostname NCHAR(128), program_name NCHAR(128), status NCHAR(30));
+            Server.Exec(conn, @"CREATE TEMP TABLE IF NOT EXISTS sys_sysprocesses(spid SMALLINT, dbid SMALLINT, loginame NCHAR(128), hostname NCHAR(128), program_name NCHAR(128), hostprocess NCHAR(10), status NCHAR(30));
                 CREATE TEMP TABLE IF NOT EXISTS sys_dm_exec_sessions(session_id SMALLINT, database_id SMALLINT, is_user_process BIT, login_name NVARCHAR(128), host_name NVARCHAR(128), program_name NVARCHAR(128), status NVARCHAR(30));
                 CREATE TEMP VIEW IF NOT EXISTS sysprocesses AS SELECT * FROM sys_sysprocesses;
                 DELETE FROM sys_sysprocesses; DELETE FROM sys_dm_exec_sessions;");
             foreach (var x in server.Sessions())
             {
                 var id = Convert.ToInt64(RunScalar("SELECT database_id FROM sys_databases WHERE name = @n", ("@n", x.Database ?? "master")) ?? 1L);
-                Run("INSERT INTO sys_sysprocesses VALUES(@s, @d, @l, @h, @p, 'runnable')", ("@s", x.Spid), ("@d", id), ("@l", x.User), ("@h", x.HostName), ("@p", x.AppName));
+                Run("INSERT INTO sys_sysprocesses VALUES(@s, @d, @l, @h, @p, @pid, 'runnable')", ("@s", x.Spid), ("@d", id), ("@l", x.User), ("@h", x.HostName), ("@p", x.AppName), ("@pid", x.ClientPid.ToString()));
                 Run("INSERT INTO sys_dm_exec_sessions VALUES(@s, @d, 1, @l, @h, @p, 'running')", ("@s", x.Spid), ("@d", id), ("@l", x.User), ("@h", x.HostName), ("@p", x.AppName));
             }
         }

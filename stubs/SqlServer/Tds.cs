@@ -174,7 +174,7 @@ namespace SqlServerStandIn
             string user = LoginString(msg, 40), app = LoginString(msg, 48), database = LoginString(msg, 68), host = LoginString(msg, 36);
             if (string.IsNullOrEmpty(database)) database = "master";
             loginDatabase = database;
-            session = new Session(server, user) { HostName = host, AppName = app, Kill = () => { try { stream.Dispose(); } catch (IOException) { } } };
+            session = new Session(server, user) { HostName = host, AppName = app, ClientPid = BitConverter.ToInt32(msg, 16), Kill = () => { try { stream.Dispose(); } catch (IOException) { } } };
             string error = session.Use(database);
             if (error != null)
             {
