@@ -411,7 +411,7 @@ namespace SqlServerStandIn
             if (f.Kind == Tk.LParen && whole(0))
             {
                 var inner = e.GetRange(1, e.Count - 2);
-                if (inner.Count > 0 && inner[0].Is("SELECT")) { var saved = currentColumns; var savedNames = unnamed; currentColumns = ColumnsOf(inner); var h = Hints(inner); currentColumns = saved; unnamed = savedNames; return h?.FirstOrDefault(); }
+                if (inner.Count > 0 && inner[0].Is("SELECT")) { var saved = currentColumns; var savedNames = unnamed; var savedAliases = aliasExprs; aliasDepth++; currentColumns = ColumnsOf(inner); var h = Hints(inner); aliasDepth--; currentColumns = saved; unnamed = savedNames; aliasExprs = savedAliases; return h?.FirstOrDefault(); }
                 return ExprType(inner);
             }
             if (e.Count == 1)

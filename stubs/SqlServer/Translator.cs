@@ -127,6 +127,7 @@ namespace SqlServerStandIn
         /// <summary>The main rewrite pass; recursive for function arguments.</summary>
         public List<Token> Pass(List<Token> t)
         {
+            t = InlineApply(t);
             var o = new List<Token>();
             for (int i = 0; i < t.Count; i++)
             {
@@ -348,6 +349,54 @@ namespace SqlServerStandIn
                     return StringAt(src, k + 2, depth + 1);
             }
             return false;
+        }
+
+        /// <summary>
+        /// OUTER/CROSS APPLY (SELECT e1 AS a1, e2 AS a2) d -- a SELECT without FROM gives one row, so the
+        /// clause goes and every d.a1 becomes (e1).
+        /// </summary>
+        static List<Token> InlineApply(List<Token> t)
+        {
+            for (int i = 0; i + 3 < t.Count; i++)
+            {
+                if (!((t[i].Is("OUTER") || t[i].Is("CROSS")) && t[i + 1].Is("APPLY") && t[i + 2].Kind == Tk.LParen && t[i + 3].Is("SELECT"))) continue;
+                int close = Match(t, i + 2);
+                var inner = t.GetRange(i + 3, close - i - 3);
+                int d = 0;
+                bool hasFrom = false;
+                foreach (var x in inner) { if (x.Kind == Tk.LParen) d++; else if (x.Kind == Tk.RParen) d--; else if (d == 0 && (x.Is("FROM") || x.Is("WHERE"))) hasFrom = true; }
+                if (hasFrom) continue;
+                int a = close + 1;
+                if (a < t.Count && t[a].Is("AS")) a++;
+                if (a >= t.Count || !t[a].IsName) continue;
+                string alias = t[a].Name;
+                var map = new Dictionary<string, List<Token>>(StringComparer.OrdinalIgnoreCase);
+                bool ok = true;
+                foreach (var item in Split(inner, 1, inner.Count))
+                {
+                    if (item.Count >= 3 && item[item.Count - 2].Is("AS") && item[item.Count - 1].IsName) map[item[item.Count - 1].Name] = item.GetRange(0, item.Count - 2);
+                    else if (item.Count >= 3 && item[0].IsName && item[1].IsOp("=")) map[item[0].Name] = item.GetRange(2, item.Count - 2);
+                    else ok = false;
+                }
+                if (!ok) continue;
+                var n = new List<Token>();
+                for (int k = 0; k < t.Count; k++)
+                {
+                    if (k == i) { k = a; continue; }
+                    if (t[k].IsName && t[k].Name.Equals(alias, StringComparison.OrdinalIgnoreCase) && k + 2 < t.Count && t[k + 1].Kind == Tk.Dot
+                        && t[k + 2].IsName && map.TryGetValue(t[k + 2].Name, out var e) && (k == 0 || t[k - 1].Kind != Tk.Dot))
+                    {
+                        n.Add(new Token { Kind = Tk.LParen, Text = "(", Space = t[k].Space });
+                        n.AddRange(e);
+                        n.Add(RP());
+                        k += 2;
+                        continue;
+                    }
+                    n.Add(t[k]);
+                }
+                return InlineApply(n);
+            }
+            return t;
         }
 
         /// <summary>
