@@ -34,6 +34,7 @@ namespace SqlServerStandIn
             if (W(t, i, "TABLE")) { CreateTable(t, i + 1); Invalidate(); return; }
             if (W(t, i, "PROC") || W(t, i, "PROCEDURE")) { SaveProc(s, t, i + 1, orAlter ? 2 : 0); return; }
             if (W(t, i, "VIEW")) { CreateView(t, i + 1, orAlter); return; }
+            if (W(t, i, "TRIGGER")) { CreateTrigger(s, t, i + 1, orAlter); return; }
             int j = i;
             bool unique = false;
             if (W(t, j, "UNIQUE")) { unique = true; j++; }
@@ -401,6 +402,7 @@ namespace SqlServerStandIn
                 Run("ALTER TABLE \"__standin_new\" RENAME TO " + Q(tbl));
                 foreach (var ix in indexes) Run(ix);
                 DateTriggers(tbl);
+                foreach (var sql in TriggerSql(tbl)) Run(sql);
                 CheckForeignKeys(tbl);
                 Run("RELEASE __standin_rebuild");
             }
@@ -449,6 +451,7 @@ namespace SqlServerStandIn
             if (!TableExists(tbl)) throw new SqlError(4902, "Cannot find the object \"" + tbl + "\" because it does not exist or you do not have permissions.");
             if (W(t, i, "WITH") && (W(t, i + 1, "CHECK") || W(t, i + 1, "NOCHECK"))) i += 2;
             if (W(t, i, "CHECK") || W(t, i, "NOCHECK")) { StmtDone(0, 0, false); return; } // CHECK CONSTRAINT x: constraints stay enforced
+            if (W(t, i, "ENABLE") && W(t, i + 1, "TRIGGER")) { StmtDone(0, 0, false); return; } // kept triggers are always enabled
             var before = ColumnNames(tbl);
             if (W(t, i, "ADD"))
             {
@@ -578,6 +581,71 @@ namespace SqlServerStandIn
             StmtDone(0, 0, false);
         }
 
+        List<string> TriggerSql(string tbl)
+        {
+            var list = new List<string>();
+            using var cmd = conn.CreateCommand();
+            cmd.CommandText = "SELECT sql FROM main.__standin_triggers WHERE tbl = @t";
+            cmd.Parameters.AddWithValue("@t", tbl);
+            using var r = cmd.ExecuteReader();
+            while (r.Read()) list.AddRange(r.GetString(0).Split('\u0001'));
+            return list;
+        }
+
+        /// <summary>
+        /// CREATE TRIGGER t ON tbl AFTER INSERT, UPDATE, DELETE AS BEGIN [SET NOCOUNT ON] IF cond BEGIN
+        /// [ROLLBACK] RAISERROR(N'msg', 16, 1) [ROLLBACK] [RETURN] END END: the guard shape, kept as SQLite
+        /// triggers that stop the statement with the message when cond holds. Other bodies are not translated.
+        /// </summary>
+        void CreateTrigger(SqlStmt s, List<Token> t, int i, bool replace)
+        {
+            string name = NameAfter(t, i, out int j);
+            if (!W(t, j, "ON")) throw CannotTranslate(s);
+            string tbl = NameAfter(t, j + 1, out j);
+            if (!TableExists(tbl)) throw new SqlError(8197, "The object '" + tbl + "' does not exist or is invalid for this operation.");
+            while (j < t.Count && !t[j].Is("AFTER") && !t[j].Is("FOR") && !t[j].Is("INSTEAD")) j++;
+            if (j >= t.Count || t[j].Is("INSTEAD")) throw CannotTranslate(s);
+            var events = new List<string>();
+            for (j++; j < t.Count && !t[j].Is("AS"); j++)
+                if (t[j].Is("INSERT") || t[j].Is("UPDATE") || t[j].Is("DELETE")) events.Add(t[j].Text.ToUpperInvariant());
+            if (j >= t.Count || events.Count == 0) throw CannotTranslate(s);
+            var body = Parser.Parse(s.Source.Substring(t[j].End - t[0].Start));
+            if (body.Count == 1 && body[0] is BlockStmt b) body = b.Body;
+            IfStmt guard = null;
+            foreach (var st in body)
+            {
+                if (st is SqlStmt q && q.Toks[0].Is("SET")) continue;
+                if (st is IfStmt f && guard == null && f.Else == null) { guard = f; continue; }
+                throw CannotTranslate(s);
+            }
+            if (guard == null) throw CannotTranslate(s);
+            var then = guard.Then is BlockStmt tb ? tb.Body : new List<Stmt> { guard.Then };
+            string message = null;
+            foreach (var st in then)
+            {
+                if (!(st is SqlStmt q)) throw CannotTranslate(s);
+                if (q.Toks[0].Is("ROLLBACK") || q.Toks[0].Is("RETURN") || q.Toks[0].Is("SET")) continue;
+                if (q.Toks[0].Is("RAISERROR") && q.Toks.Count > 2 && q.Toks[2].Kind == Tk.Str) { message = q.Toks[2].Value; continue; }
+                throw CannotTranslate(s);
+            }
+            if (message == null) throw CannotTranslate(s);
+            bool exists = RunScalar("SELECT 1 FROM main.__standin_triggers WHERE name = @n", ("@n", name)) != null;
+            if (exists && !replace) throw new SqlError(2714, "There is already an object named '" + name + "' in the database.");
+            DropTrigger(name);
+            string cond = Tr(guard.Cond);
+            var sqls = events.Select(ev => "CREATE TRIGGER " + Q("__standin_trg_" + name + "_" + ev) + " BEFORE " + ev + " ON " + Q(tbl)
+                + " WHEN " + cond + " BEGIN SELECT RAISE(ABORT, " + Lit(message) + "); END").ToList();
+            foreach (var sql in sqls) Run(sql);
+            Run("INSERT INTO main.__standin_triggers VALUES(@n, @t, @s, @q)", ("@n", name), ("@t", tbl), ("@s", s.Source), ("@q", string.Join("\u0001", sqls)));
+            StmtDone(0, 0, false);
+        }
+
+        bool DropTrigger(string name)
+        {
+            foreach (var ev in new[] { "INSERT", "UPDATE", "DELETE" }) Run("DROP TRIGGER IF EXISTS " + Q("__standin_trg_" + name + "_" + ev));
+            return Run("DELETE FROM main.__standin_triggers WHERE name = @n", ("@n", name)) > 0;
+        }
+
         /// <summary>mode 0 = CREATE, 1 = ALTER, 2 = CREATE OR ALTER.</summary>
         void SaveProc(SqlStmt s, List<Token> t, int i, int mode)
         {
@@ -611,11 +679,15 @@ namespace SqlServerStandIn
                         Run("DROP TABLE " + Q(name));
                         Run("DELETE FROM main.__standin_columns WHERE tbl = @n", ("@n", name));
                         Run("DELETE FROM main.__standin_constraints WHERE tbl = @n", ("@n", name));
+                        Run("DELETE FROM main.__standin_triggers WHERE tbl = @n", ("@n", name));
                         Invalidate();
                         break;
                     case "VIEW":
                         if (!TableExists(name, "view")) { if (ifExists) break; throw new SqlError(3701, "Cannot drop the view '" + name + "', because it does not exist or you do not have permission."); }
                         Run("DROP VIEW " + Q(name));
+                        break;
+                    case "TRIGGER":
+                        if (!DropTrigger(name) && !ifExists) throw new SqlError(3701, "Cannot drop the trigger '" + name + "', because it does not exist or you do not have permission.");
                         break;
                     case "PROC": case "PROCEDURE":
                         if (Run("DELETE FROM main.__standin_procs WHERE name = @n", ("@n", name)) == 0 && !ifExists)

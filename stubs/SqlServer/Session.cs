@@ -88,6 +88,7 @@ CREATE TABLE IF NOT EXISTS __standin_columns(tbl TEXT COLLATE NOCASE, ord INT, c
   default_name TEXT, default_def TEXT, PRIMARY KEY(tbl, col));
 CREATE TABLE IF NOT EXISTS __standin_constraints(tbl TEXT COLLATE NOCASE, name TEXT COLLATE NOCASE, kind TEXT, def TEXT, ref_tbl TEXT);
 CREATE TABLE IF NOT EXISTS __standin_procs(name TEXT COLLATE NOCASE PRIMARY KEY, source TEXT, create_date TEXT);
+CREATE TABLE IF NOT EXISTS __standin_triggers(name TEXT COLLATE NOCASE PRIMARY KEY, tbl TEXT COLLATE NOCASE, source TEXT, sql TEXT);
 CREATE TABLE IF NOT EXISTS __standin_extprops(class TINYINT, major_id INT, minor_id INT, name NVARCHAR(128) COLLATE NOCASE, value SQL_VARIANT, PRIMARY KEY(class, major_id, minor_id, name));");
 
         const string SysViews = @"
@@ -98,7 +99,11 @@ CREATE TEMP VIEW sys_objects AS
   UNION ALL SELECT 1000000 + p.rowid, p.name, 1, 0, 'P', 'SQL_STORED_PROCEDURE', 0 FROM main.__standin_procs p
   UNION ALL SELECT 2000000 + c.rowid, c.name, 1, (SELECT m.rowid FROM main.sqlite_master m WHERE m.name = c.tbl AND m.type = 'table'), c.kind,
     CASE c.kind WHEN 'F' THEN 'FOREIGN_KEY_CONSTRAINT' WHEN 'D' THEN 'DEFAULT_CONSTRAINT' WHEN 'PK' THEN 'PRIMARY_KEY_CONSTRAINT' ELSE 'UNIQUE_CONSTRAINT' END, 0
-  FROM main.__standin_constraints c;
+  FROM main.__standin_constraints c
+  UNION ALL SELECT 3000000 + g.rowid, g.name, 1, (SELECT m.rowid FROM main.sqlite_master m WHERE m.name = g.tbl AND m.type = 'table'), 'TR', 'SQL_TRIGGER', 0
+  FROM main.__standin_triggers g;
+CREATE TEMP VIEW sys_triggers AS SELECT o.name AS name, o.object_id AS object_id, o.parent_object_id AS parent_id, 1 AS parent_class, 0 AS is_disabled,
+  0 AS is_instead_of_trigger, 'TR' AS type FROM sys_objects o WHERE o.type = 'TR';
 CREATE TEMP VIEW sys_tables AS SELECT * FROM sys_objects WHERE type = 'U';
 CREATE TEMP VIEW sys_views AS SELECT * FROM sys_objects WHERE type = 'V';
 CREATE TEMP VIEW sys_procedures AS SELECT * FROM sys_objects WHERE type = 'P';
@@ -382,6 +387,11 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
 
         SqlError MapError(SqliteException e, string source)
         {
+            if (e.SqliteExtendedErrorCode == 1811) // RAISE(ABORT, ...) of a trigger kept from CREATE TRIGGER
+            {
+                int q1 = e.Message.IndexOf('\''), q2 = e.Message.LastIndexOf('\'');
+                return new SqlError(50000, q2 > q1 ? e.Message.Substring(q1 + 1, q2 - q1 - 1) : e.Message, 16, false);
+            }
             string m = e.Message;
             string msg = m.Contains("': ") ? m.Substring(m.IndexOf("': ", StringComparison.Ordinal) + 3) : m;
             string after(string p) => msg.Substring(msg.IndexOf(p, StringComparison.Ordinal) + p.Length).Trim().TrimEnd('.', '\'');

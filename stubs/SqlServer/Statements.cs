@@ -541,7 +541,7 @@ namespace SqlServerStandIn
                 case "ANSI_NULLS": case "QUOTED_IDENTIFIER": case "ANSI_PADDING": case "ANSI_WARNINGS": case "ARITHABORT": case "CONCAT_NULL_YIELDS_NULL":
                 case "NUMERIC_ROUNDABORT": case "XACT_ABORT": case "TRANSACTION": case "DATEFORMAT": case "DATEFIRST": case "LANGUAGE": case "TEXTSIZE":
                 case "LOCK_TIMEOUT": case "DEADLOCK_PRIORITY": case "IMPLICIT_TRANSACTIONS": case "NO_BROWSETABLE": case "ANSI_NULL_DFLT_ON": case "CURSOR_CLOSE_ON_COMMIT":
-                case "ANSI_DEFAULTS": case "ROWCOUNT": case "STATISTICS": case "SHOWPLAN_ALL": case "SHOWPLAN_XML": case "NOEXEC" when !on:
+                case "ANSI_DEFAULTS": case "NOEXEC" when !on:
                     return;
             }
             throw CannotTranslate(s);
