@@ -157,6 +157,14 @@ namespace SqlServerStandIn
             }, true);
             F(c, "__replicate", a => Null(a, 0) || Null(a, 1) ? null : string.Concat(Enumerable.Repeat(S(a[0]), (int)Math.Max(0, L(a[1])))), true);
             F(c, "__space", a => Null(a, 0) ? null : new string(' ', (int)Math.Max(0, L(a[0]))), true);
+            F(c, "__quotename", a =>
+            {
+                if (Null(a, 0)) return null;
+                string q = a.Length > 1 && !Null(a, 1) ? S(a[1]) : "[";
+                string close = q == "[" || q == "]" ? "]" : q == "(" || q == ")" ? ")" : q == "<" || q == ">" ? ">" : q == "{" || q == "}" ? "}" : q;
+                string open = close == "]" ? "[" : close == ")" ? "(" : close == ">" ? "<" : close == "}" ? "{" : q;
+                return open + S(a[0]).Replace(close, close + close) + close;
+            }, true);
             F(c, "__concat", a => string.Concat(a.Select(x => S(x) ?? "")), true);
             F(c, "__newid", a => Guid.NewGuid().ToString().ToUpperInvariant());
             F(c, "__ceiling", a => Null(a, 0) ? null : (object)Math.Ceiling(D(a[0])), true);
