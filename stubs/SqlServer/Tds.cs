@@ -215,7 +215,7 @@ namespace SqlServerStandIn
             };
             if (sql == null)
             {
-                w.Error(50000, 16, "SQL Server stand-in: transaction manager request " + request + " is not handled.");
+                w.Error(50000, 16, "SQL Server stand-in: transaction manager request " + request + " (distributed or promoted transactions) is not supported; one connection per TransactionScope works.");
                 w.Done(2, 0, 0, false);
                 return;
             }
