@@ -73,12 +73,10 @@ namespace SqlServerStandIn
                     server.SetOption(db, "user_access_desc", opt); return;
                 case "READ_COMMITTED_SNAPSHOT": server.SetOption(db, "is_read_committed_snapshot_on", on ? 1 : 0); return;
                 case "AUTO_CLOSE": server.SetOption(db, "is_auto_close_on", on ? 1 : 0); return;
-                case "RECOVERY": case "ALLOW_SNAPSHOT_ISOLATION": case "AUTO_SHRINK": case "AUTO_UPDATE_STATISTICS": case "AUTO_CREATE_STATISTICS":
-                case "COMPATIBILITY_LEVEL": case "PAGE_VERIFY": case "ANSI_NULLS": case "QUOTED_IDENTIFIER": case "ARITHABORT": case "TRUSTWORTHY":
-                case "AUTO_UPDATE_STATISTICS_ASYNC": case "ONLINE": case "ENABLE_BROKER": case "NEW_BROKER":
-                    server.SetOption(db, "name", db); return;
             }
-            throw CannotTranslate(s);
+            // the other SET options tune a real server's storage and behaviour, which SQLite does not have;
+            // the database must exist all the same
+            server.SetOption(db, "name", db);
         }
 
         /// <summary>Reads a type after a column name: word(s) and an optional (n[,m]).</summary>

@@ -280,6 +280,7 @@ namespace SqlServerStandIn
                 }
             });
             F(c, "__schema_name", a => "dbo");
+            F(c, "__fulltextserviceproperty", a => 0L); // no full-text search in the stand-in
             F(c, "__user_name", a => s.User);
             F(c, "__host_name", a => Environment.MachineName);
             F(c, "__app_name", a => "");

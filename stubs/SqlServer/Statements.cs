@@ -905,26 +905,36 @@ namespace SqlServerStandIn
             if (name.Equals("sp_addextendedproperty", StringComparison.OrdinalIgnoreCase) || name.Equals("sp_updateextendedproperty", StringComparison.OrdinalIgnoreCase)
                 || name.Equals("sp_dropextendedproperty", StringComparison.OrdinalIgnoreCase))
             {
-                // database-level properties (class 0); properties of objects take level arguments the stand-in does not keep
+                // class 0: the database; class 1: an object (level1), or one of its columns (level2)
                 var a = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-                string[] order = { "@name", "@value", "@level0type" };
-                if (name.Equals("sp_dropextendedproperty", StringComparison.OrdinalIgnoreCase)) order = new[] { "@name", "@level0type" };
+                string[] order = { "@name", "@value", "@level0type", "@level0name", "@level1type", "@level1name", "@level2type", "@level2name" };
+                if (name.Equals("sp_dropextendedproperty", StringComparison.OrdinalIgnoreCase)) order = order.Where(x => x != "@value").ToArray();
                 for (int ai = 0; ai < args.Count; ai++) a[args[ai].Name ?? (ai < order.Length ? order[ai] : "@x" + ai)] = args[ai].Value;
-                if (a.Keys.Any(k => k.StartsWith("@level", StringComparison.OrdinalIgnoreCase) && a[k] != null))
-                    throw new SqlError(50000, "SQL Server stand-in keeps database-level extended properties only (" + name + ").");
-                string pn = a.TryGetValue("@name", out var n) ? Convert.ToString(n) : null;
+                string lv(string k) => a.TryGetValue(k, out var x) && x != null ? Convert.ToString(x) : null;
+                long cls = 0, major = 0, minor = 0;
+                if (lv("@level1name") != null)
+                {
+                    cls = 1;
+                    major = Convert.ToInt64(RunScalar("SELECT object_id FROM sys_objects WHERE name = @n", ("@n", lv("@level1name")))
+                        ?? throw new SqlError(15135, "Object is invalid. Extended properties are not permitted on '" + lv("@level1name") + "', or the object does not exist."));
+                    if (lv("@level2name") != null)
+                        minor = Convert.ToInt64(RunScalar("SELECT ord FROM main.__standin_columns WHERE tbl = @t AND col = @c", ("@t", lv("@level1name")), ("@c", lv("@level2name")))
+                            ?? throw new SqlError(15135, "Object is invalid. Extended properties are not permitted on '" + lv("@level1name") + "." + lv("@level2name") + "', or the object does not exist."));
+                }
+                string pn = lv("@name");
                 if (pn == null) throw new SqlError(201, "Procedure or function '" + name + "' expects parameter '@name', which was not supplied.");
-                bool exists = RunScalar("SELECT 1 FROM main.__standin_extprops WHERE class = 0 AND name = @n", ("@n", pn)) != null;
+                bool exists = RunScalar("SELECT 1 FROM main.__standin_extprops WHERE class = @k AND major_id = @j AND minor_id = @m AND name = @n", ("@k", cls), ("@j", major), ("@m", minor), ("@n", pn)) != null;
                 if (name.Equals("sp_addextendedproperty", StringComparison.OrdinalIgnoreCase))
                 {
                     if (exists) throw new SqlError(15233, "Property cannot be added. Property '" + pn + "' already exists for 'object specified'.");
-                    Run("INSERT INTO main.__standin_extprops VALUES(0, 0, 0, @n, @v)", ("@n", pn), ("@v", Values.ToSqlite(a.TryGetValue("@value", out var v) ? v : null)));
+                    Run("INSERT INTO main.__standin_extprops VALUES(@k, @j, @m, @n, @v)", ("@k", cls), ("@j", major), ("@m", minor), ("@n", pn), ("@v", Values.ToSqlite(a.TryGetValue("@value", out var v) ? v : null)));
                 }
                 else
                 {
                     if (!exists) throw new SqlError(15217, "Property cannot be updated or deleted. Property '" + pn + "' does not exist for 'object specified'.");
-                    if (name.Equals("sp_dropextendedproperty", StringComparison.OrdinalIgnoreCase)) Run("DELETE FROM main.__standin_extprops WHERE class = 0 AND name = @n", ("@n", pn));
-                    else Run("UPDATE main.__standin_extprops SET value = @v WHERE class = 0 AND name = @n", ("@n", pn), ("@v", Values.ToSqlite(a.TryGetValue("@value", out var v) ? v : null)));
+                    string where = " WHERE class = @k AND major_id = @j AND minor_id = @m AND name = @n";
+                    if (name.Equals("sp_dropextendedproperty", StringComparison.OrdinalIgnoreCase)) Run("DELETE FROM main.__standin_extprops" + where, ("@k", cls), ("@j", major), ("@m", minor), ("@n", pn));
+                    else Run("UPDATE main.__standin_extprops SET value = @v" + where, ("@k", cls), ("@j", major), ("@m", minor), ("@n", pn), ("@v", Values.ToSqlite(a.TryGetValue("@value", out var v) ? v : null)));
                 }
                 return 0;
             }

@@ -24,7 +24,7 @@ namespace SqlServerStandIn
             ["ERROR_SEVERITY"] = "__error_severity", ["ERROR_STATE"] = "__error_state", ["ERROR_LINE"] = "__error_line",
             ["ERROR_PROCEDURE"] = "__error_procedure", ["REVERSE"] = "__reverse", ["STUFF"] = "__stuff", ["EOMONTH"] = "__eomonth",
             ["ISNUMERIC"] = "__isnumeric", ["ISDATE"] = "__isdate", ["OBJECT_NAME"] = "__object_name", ["OBJECT_DEFINITION"] = "__object_definition", ["COLUMNPROPERTY"] = "__columnproperty",
-            ["HAS_PERMS_BY_NAME"] = "__has_perms_by_name", ["CONTEXT_INFO"] = "__context_info", ["APPLOCK_MODE"] = "__applock_mode", ["XACT_STATE"] = "__xact_state", ["HAS_DBACCESS"] = "__has_perms_by_name", ["QUOTENAME"] = "__quotename", ["IS_MEMBER"] = "__is_member", ["IS_SRVROLEMEMBER"] = "__is_member", ["TYPE_NAME"] = "__type_name",
+            ["HAS_PERMS_BY_NAME"] = "__has_perms_by_name", ["CONTEXT_INFO"] = "__context_info", ["APPLOCK_MODE"] = "__applock_mode", ["XACT_STATE"] = "__xact_state", ["HAS_DBACCESS"] = "__has_perms_by_name", ["QUOTENAME"] = "__quotename", ["FULLTEXTSERVICEPROPERTY"] = "__fulltextserviceproperty", ["IS_MEMBER"] = "__is_member", ["IS_SRVROLEMEMBER"] = "__is_member", ["TYPE_NAME"] = "__type_name",
             ["STR"] = "__str", ["FORMAT"] = "__format", ["TRY_CAST"] = "CAST", ["TRY_CONVERT"] = "CONVERT", ["NCHAR"] = "char", ["UNICODE"] = "unicode",
             ["ASCII"] = "unicode", ["CHAR"] = "char", ["LOG"] = "__log", ["EXP"] = "__exp", ["STRING_AGG"] = "group_concat",
         };
