@@ -209,7 +209,8 @@ namespace SqlServerStandIn
                 if (!(a[0] is string str) || !Values.TryDate(str, out var d)) return S(a[0]);
                 string f = L(a[1]) switch
                 {
-                    1 => "MM/dd/yy", 101 => "MM/dd/yyyy", 3 => "dd/MM/yy", 103 => "dd/MM/yyyy", 11 => "yy/MM/dd", 111 => "yyyy/MM/dd",
+                    1 => "MM/dd/yy", 101 => "MM/dd/yyyy", 2 => "yy.MM.dd", 102 => "yyyy.MM.dd", 3 => "dd/MM/yy", 103 => "dd/MM/yyyy",
+                    4 => "dd.MM.yy", 104 => "dd.MM.yyyy", 5 => "dd-MM-yy", 105 => "dd-MM-yyyy", 10 => "MM-dd-yy", 110 => "MM-dd-yyyy", 11 => "yy/MM/dd", 111 => "yyyy/MM/dd",
                     12 => "yyMMdd", 112 => "yyyyMMdd", 8 or 108 => "HH:mm:ss", 20 or 120 => "yyyy-MM-dd HH:mm:ss", 21 or 121 => "yyyy-MM-dd HH:mm:ss.fff",
                     23 => "yyyy-MM-dd", 126 => "yyyy-MM-ddTHH:mm:ss.fff", _ => Values.DateFormat,
                 };

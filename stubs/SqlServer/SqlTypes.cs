@@ -130,7 +130,7 @@ namespace SqlServerStandIn
         public const string DateFormat = "yyyy-MM-dd HH:mm:ss.fff";
         static readonly string[] DateFormats = {
             "yyyy-MM-dd HH:mm:ss.FFFFFFF", "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd HH:mm", "yyyy-MM-dd", "yyyy-MM-ddTHH:mm:ss.FFFFFFF", "yyyy-MM-ddTHH:mm:ss",
-            "yyyyMMdd", "yyyyMMdd HH:mm:ss", "yyyy/MM/dd", "yyyy/MM/dd HH:mm:ss", "MM/dd/yyyy", "MM/dd/yyyy HH:mm:ss" };
+            "yyyyMMdd", "yyyyMMdd HH:mm:ss", "yyyy/MM/dd", "yyyy/MM/dd HH:mm:ss", "yyyy.MM.dd", "yyyy.MM.dd HH:mm:ss", "MM/dd/yyyy", "MM/dd/yyyy HH:mm:ss" };
 
         /// <summary>A .NET value as SQLite stores it.</summary>
         public static object ToSqlite(object v)
