@@ -12,7 +12,8 @@ namespace SqlServerStandIn
     sealed class TdsConnection
     {
         const byte PktBatch = 1, PktRpc = 3, PktReply = 4, PktAttention = 6, PktTransMgr = 14, PktLogin7 = 16, PktPrelogin = 18;
-        static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
+        /// <summary>SQL_Latin1_General_CP1_CI_AS; text goes on the wire as UCS-2 anyway.</summary>
+        public static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
 
         readonly Stream stream;
         readonly Server server;
@@ -173,11 +174,11 @@ namespace SqlServerStandIn
             string user = LoginString(msg, 40), app = LoginString(msg, 48), database = LoginString(msg, 68), host = LoginString(msg, 36);
             if (string.IsNullOrEmpty(database)) database = "master";
             loginDatabase = database;
-            session = new Session(server, user) { HostName = host, AppName = app };
+            session = new Session(server, user) { HostName = host, AppName = app, ClientPid = BitConverter.ToInt32(msg, 16), Kill = () => { try { stream.Dispose(); } catch (IOException) { } } };
             string error = session.Use(database);
             if (error != null)
             {
-                w.Error(4060, 11, "Cannot open database \"" + database + "\" requested by the login. The login failed.");
+                w.Error(error.Contains("one user") ? 924 : 4060, 11, error.Contains("one user") ? error : "Cannot open database \"" + database + "\" requested by the login. The login failed.");
                 w.Error(18456, 14, "Login failed for user '" + user + "'.");
                 w.Done(2, 0, 0, false);
                 session.Dispose();
@@ -214,7 +215,7 @@ namespace SqlServerStandIn
             };
             if (sql == null)
             {
-                w.Error(50000, 16, "SQL Server stand-in: transaction manager request " + request + " is not handled.");
+                w.Error(50000, 16, "SQL Server stand-in: transaction manager request " + request + " (distributed or promoted transactions) is not supported; one connection per TransactionScope works.");
                 w.Done(2, 0, 0, false);
                 return;
             }
@@ -382,7 +383,8 @@ namespace SqlServerStandIn
                 if (chunk == 0) break;
                 ms.Write(b, Pos, chunk); Pos += chunk;
             }
-            return Var(t, 0) is string ? (object)Encoding.Unicode.GetString(ms.ToArray()) : ms.ToArray();
+            var data = ms.ToArray();
+            return t.Name == "nvarchar" ? Encoding.Unicode.GetString(data) : t.Name == "varchar" ? Encoding.Latin1.GetString(data) : (object)data;
         }
 
         object DateTime2(SqlType t, int len)
@@ -425,7 +427,7 @@ namespace SqlServerStandIn
     {
         readonly MemoryStream ms = new MemoryStream();
         readonly TdsConnection conn;
-        static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
+        static readonly byte[] Collation = TdsConnection.Collation;
         public TokenWriter(TdsConnection conn) { this.conn = conn; }
         public byte[] ToArray() => ms.ToArray();
 
