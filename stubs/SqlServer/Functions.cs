@@ -157,6 +157,14 @@ namespace SqlServerStandIn
             }, true);
             F(c, "__replicate", a => Null(a, 0) || Null(a, 1) ? null : string.Concat(Enumerable.Repeat(S(a[0]), (int)Math.Max(0, L(a[1])))), true);
             F(c, "__space", a => Null(a, 0) ? null : new string(' ', (int)Math.Max(0, L(a[0]))), true);
+            F(c, "__quotename", a =>
+            {
+                if (Null(a, 0)) return null;
+                string q = a.Length > 1 && !Null(a, 1) ? S(a[1]) : "[";
+                string close = q == "[" || q == "]" ? "]" : q == "(" || q == ")" ? ")" : q == "<" || q == ">" ? ">" : q == "{" || q == "}" ? "}" : q;
+                string open = close == "]" ? "[" : close == ")" ? "(" : close == ">" ? "<" : close == "}" ? "{" : q;
+                return open + S(a[0]).Replace(close, close + close) + close;
+            }, true);
             F(c, "__concat", a => string.Concat(a.Select(x => S(x) ?? "")), true);
             F(c, "__newid", a => Guid.NewGuid().ToString().ToUpperInvariant());
             F(c, "__ceiling", a => Null(a, 0) ? null : (object)Math.Ceiling(D(a[0])), true);
@@ -201,7 +209,8 @@ namespace SqlServerStandIn
                 if (!(a[0] is string str) || !Values.TryDate(str, out var d)) return S(a[0]);
                 string f = L(a[1]) switch
                 {
-                    1 => "MM/dd/yy", 101 => "MM/dd/yyyy", 3 => "dd/MM/yy", 103 => "dd/MM/yyyy", 11 => "yy/MM/dd", 111 => "yyyy/MM/dd",
+                    1 => "MM/dd/yy", 101 => "MM/dd/yyyy", 2 => "yy.MM.dd", 102 => "yyyy.MM.dd", 3 => "dd/MM/yy", 103 => "dd/MM/yyyy",
+                    4 => "dd.MM.yy", 104 => "dd.MM.yyyy", 5 => "dd-MM-yy", 105 => "dd-MM-yyyy", 10 => "MM-dd-yy", 110 => "MM-dd-yyyy", 11 => "yy/MM/dd", 111 => "yyyy/MM/dd",
                     12 => "yyMMdd", 112 => "yyyyMMdd", 8 or 108 => "HH:mm:ss", 20 or 120 => "yyyy-MM-dd HH:mm:ss", 21 or 121 => "yyyy-MM-dd HH:mm:ss.fff",
                     23 => "yyyy-MM-dd", 126 => "yyyy-MM-ddTHH:mm:ss.fff", _ => Values.DateFormat,
                 };
@@ -245,6 +254,7 @@ namespace SqlServerStandIn
             F(c, "__has_perms_by_name", a => 1L);
             F(c, "__is_member", a => 1L);
             F(c, "__context_info", a => s.ContextInfo);
+            F(c, "__xact_state", a => s.TranCount > 0 ? 1L : 0L);
             F(c, "__applock_mode", a => Null(a, 1) ? null : s.AppLockMode(S(a[1])));
             F(c, "__object_name", a => Null(a, 0) ? null : Scalar(c, "SELECT name FROM sys_objects WHERE object_id = @a0", L(a[0])));
             F(c, "__db_id", a => Scalar(c, "SELECT database_id FROM sys_databases WHERE name = @a0 COLLATE NOCASE", Null(a, 0) ? s.Database : S(a[0])));
@@ -271,6 +281,7 @@ namespace SqlServerStandIn
                 }
             });
             F(c, "__schema_name", a => "dbo");
+            F(c, "__fulltextserviceproperty", a => 0L); // no full-text search in the stand-in
             F(c, "__user_name", a => s.User);
             F(c, "__host_name", a => Environment.MachineName);
             F(c, "__app_name", a => "");
