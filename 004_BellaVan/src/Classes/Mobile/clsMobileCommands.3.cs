@@ -293,7 +293,7 @@ namespace BellaVan.Classes.Mobile
                     };
                     // Recorded inside the same save, so the stored reply and the change commit or
                     // fail together; a retry then finds it through Stored.
-                    RecordInTransaction(id, device, kind, userId, (byte)RemoteCommandResult.Done, entity);
+                    RecordInTransaction(id, device, kind, userId, StoredDone, entity);
                     return true;
                 }, out saveError);
             }
