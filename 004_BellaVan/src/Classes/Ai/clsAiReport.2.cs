@@ -176,22 +176,21 @@ namespace BellaVan.Classes.Ai
             // Only customers with at least one sale invoice can appear here; a customer who never
             // bought is not listed at all.
             var people = BellaVan.Core.Db.Read(db =>
-                (from inv in db.tbl_factors_s
-                 where inv.exists == exist && inv.InvoiceKind == sale
-                    && inv.CustomerID.HasValue
-                 join c in db.tbl_customers on inv.CustomerID.Value equals c.ID
-                 where c.exists == exist && c.type == person
-                 group inv by new { c.ID, c.Family, c.Name } into g
+                (from inv in db.TblInvoices
+                 where inv.Recycle == exist && inv.InvoiceType == sale
+                    && inv.CustomerID > 0
+                 join c in db.TblCustomers on inv.CustomerID equals c.CustomerID
+                 where c.Recycle == false && c.CustomerTypeCode == person
+                 group inv by new { c.CustomerID, c.CustomerName } into g
                  select new
                  {
-                     Id = g.Key.ID,
-                     Name = ((g.Key.Family == null ? "" : g.Key.Family) + " " + (g.Key.Name == null ? "" : g.Key.Name)).Trim(),
-                     Last = g.Max(i => i.InvoiceDate.Value),
+                     Id = g.Key.CustomerID,
+                     Name = (g.Key.CustomerName == null ? "" : g.Key.CustomerName).Trim(),
+                     Last = g.Max(i => i.InvoiceDate),
                      Count = g.Count(),
                      Total = (from i in g
-                              join rec in db.tbl_factor_products on i.ID equals rec.InvoiceID
-                              where rec.exists == exist
-                              select (decimal?)rec.final).Sum() ?? 0m,
+                              join rec in db.TblInvoiceDetails on i.InvoiceID equals rec.InvoiceID
+                              select (decimal?)rec.TotalAmountTaxDiscount).Sum() ?? 0m,
                  })
                 .ToList())
                 .Where(x => x.Last.Date < cutoff && access.CanUseAccount(x.Id))
@@ -248,14 +247,13 @@ namespace BellaVan.Classes.Ai
             // fetched; otherwise only Limit rows are fetched, and never fewer than 5.
             int fetch = q.Filter.HasRange || q.Filter.Order < 0 ? 5000 : Math.Max(5, q.Filter.Limit);
             var all = BellaVan.Core.Db.Read(db =>
-                (from inv in db.tbl_factors_s
-                 where inv.exists == existBool
-                    && inv.InvoiceKind == saleInv
+                (from inv in db.TblInvoices
+                 where inv.Recycle == existBool
+                    && inv.InvoiceType == saleInv
                     && inv.InvoiceDate >= start && inv.InvoiceDate < end
-                 join rec in db.tbl_factor_products on inv.ID equals rec.InvoiceID
-                 where rec.exists == existBool
-                 join p in db.tbl_products on rec.ProductID equals p.ID
-                 group new { rec.quantity, rec.final } by new { Name = p.name, Model = p.model } into g
+                 join rec in db.TblInvoiceDetails on inv.InvoiceID equals rec.InvoiceID
+                 join p in db.TblProducts on rec.ProductID equals p.ProductID
+                 group new { quantity = rec.Quantity, final = rec.TotalAmountTaxDiscount } by new { Name = p.ProductName, Model = p.ProductSerial } into g
                  select new
                  {
                      Name = g.Key.Name == null ? "" : g.Key.Name.Trim(),

@@ -370,7 +370,7 @@ namespace BellaVan.Classes.Ai
             var f = q.Filter;
             var min = f.Min; var max = f.Max;
             // The range test here is inclusive at both ends.
-            var rows = Db.Read(d => d.FactorAndRtunrs.Where(x => kinds.Contains(x.Kind) && x.InvoiceDate >= start && x.InvoiceDate < end && x.Exist == exist && (x.SpecificSellerPersonID == null || access.CanSeeOwn((int)x.SpecificSellerPersonID)) && (!min.HasValue || x.TotalAmount >= min) && (!max.HasValue || x.TotalAmount <= max)).OrderByDescending(x => x.InvoiceDate).ThenByDescending(x => x.DocumentNumber).ToList());
+            var rows = Db.Read(d => d.TblInvoices.Where(x => kinds.Contains(x.InvoiceType) && x.InvoiceDate >= start && x.InvoiceDate < end && x.Recycle == exist && (!min.HasValue || x.TotalAmount >= min) && (!max.HasValue || x.TotalAmount <= max)).OrderByDescending(x => x.InvoiceDate).ThenByDescending(x => x.DocumentNumber).ToList());
             // Rows are re-sorted by total when an order is asked, or when a limit comes without a
             // range. Otherwise they stay newest first.
             if (f.Order != 0 || f.Limit > 0 && !f.HasRange) rows = (f.Order < 0 ? rows.OrderBy(x => x.TotalAmount) : rows.OrderByDescending(x => x.TotalAmount)).ToList();
@@ -395,7 +395,7 @@ namespace BellaVan.Classes.Ai
             }
             var answer = say.Answer();
             answer.OpenTitle = clsDailyBooks.Find(book).Title;
-            answer.Open = owner => new NewFactorTotalResultDateWise(kinds, start.Date, end, access).ShowDialog(owner);
+            answer.Open = owner => OpenDailyBook(owner, book, r);
             return answer;
         }
 

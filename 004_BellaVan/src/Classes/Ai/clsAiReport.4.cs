@@ -159,22 +159,22 @@ namespace BellaVan.Classes.Ai {
             var f = q.Filter;
             // برای فیلتر عدد/کمترین، نمونه بزرگ‌تر گرفته می‌شود تا سقف خطا نخورد
             var fetch = f.HasRange || f.Order < 0 ? 2000 : MaxLimit;
-            var all = Db.Read(db => (from x in db.tblInvoiceHeaders
-                where x.TransactionStatus == exist
-                    && x.InvoiceKind == sale
+            var all = Db.Read(db => (from x in db.TblInvoices
+                where x.Recycle == exist
+                    && x.InvoiceType == sale
                     && x.InvoiceDate >= start && x.InvoiceDate < end
-                    && db.tblAccounts.Any(a => a.AccountCod == x.AccountCod
-                        && a.AccountNature == person)
-                group x by x.AccountCod into g
+                    && db.TblCustomers.Any(a => a.CustomerID == x.CustomerID
+                        && a.CustomerTypeCode == person)
+                group x by x.CustomerID into g
                 select new
                 {
                     Cod = g.Key,
-                    Total = g.Sum(x => Convert.ToDecimal(x.TotalInvoicValue)),
+                    Total = g.Sum(x => x.TotalAmount),
                     Count = g.Count()
                 }).OrderByDescending(x => x.Total).Take(fetch)
                 .ToList()
                 .Select(x => new { x.Cod, x.Total, x.Count,
-                    Name = db.tblAccounts.Where(a => a.AccountCod == x.Cod).Select(a => a.AccountTitle).FirstOrDefault() ?? "" })
+                    Name = db.TblCustomers.Where(a => a.CustomerID == x.Cod).Select(a => a.CustomerName).FirstOrDefault() ?? "" })
                 .ToList())
                 .Where(x => access.CanUseAccount(x.Cod)).ToList();
             var sel = Filter(all, f, x => x.Total);
@@ -254,15 +254,13 @@ namespace BellaVan.Classes.Ai {
                     break;
             }
             var id = m.ID;
-            var sel = Db.Read(db => (from x in db.tblInvoiceHeaders
-                where x.TransactionStatus == exist
-                    && x.AccountCod == id
-                    && kinds.Contains((byte)x.InvoiceKind)
+            var sel = Db.Read(db => (from x in db.TblInvoices
+                where x.Recycle == exist
+                    && x.CustomerID == id
+                    && kinds.Contains(x.InvoiceType)
                     && x.InvoiceDate >= start && x.InvoiceDate < end
-                select new { x.InvoiceDate, x.DocumentNumber, x.TotalInvoicValue })
-                .ToList()
-                .Select(x => new { x.InvoiceDate, x.DocumentNumber,
-                    TotalAmount = Convert.ToDecimal(x.TotalInvoicValue) }).ToList());
+                select new { x.InvoiceDate, x.DocumentNumber, x.TotalAmount })
+                .ToList());
             var title = m.Title.Trim();
             var f = q.Filter;
             var fit = f.HasRange ? " (فاکتورهای" + Condition(f, "amount", false, "تعداد") + ")" : "";
@@ -286,7 +284,7 @@ namespace BellaVan.Classes.Ai {
             var answer = say.Answer();
             answer.OpenTitle = "کاردکس " + title;
             // The lambda captures m and title and runs only when the user opens the form.
-            answer.Open = o => ReportLists.Party(m.ID, title, true).Show(o);
+            answer.Open = o => ReportLists.ShowCustomerKardex(o as Form, m.ID);
             return answer;
         }
 

@@ -22,7 +22,7 @@ namespace BellaVan.Classes.Ai
         {
             if (!access.Can("rep.product.open")) return Denied(Stock);
             AiMatch product; AiReportAnswer ask = Pick(match.Products(ProductItem(q.Product), 8),
-                q.Product, "کالایی", out product, t => match.Products(t, 8));
+                q.Product, "کالایی", out product, t => match.Products(ProductItem(t), 8));
             if (ask != null) return ask;
             long productId = product.ID; string name = product.Title.Trim();
             Range range = Resolve(q, today, "this_month");
@@ -31,9 +31,13 @@ namespace BellaVan.Classes.Ai
             DateTime start = range.From; DateTime end = range.To.AddDays(1);
             const int exist = 1, sale = 2, buy = 1; const decimal count = 0;
             var data = Db.Read(db =>
-                db.sp_Report_Product_Type(new int?(exist), null, new int?(sale),
-                    new long?(productId), null, new DateTime?(start), new DateTime?(end), null,
-                    null, null, new int?(buy)).ToList());
+                (from rec in db.TblInvoiceDetails
+                 where rec.ProductID == productId && rec.TblInvoice.Recycle == exist
+                    && (rec.TblInvoice.InvoiceType == sale || rec.TblInvoice.InvoiceType == buy)
+                    && rec.TblInvoice.InvoiceDate >= start && rec.TblInvoice.InvoiceDate < end
+                 group rec by rec.TblInvoice.InvoiceType into g
+                 select new { ProductType = (int)g.Key, Quantity = g.Sum(x => x.Quantity), Amount = g.Sum(x => x.TotalAmountTaxDiscount) })
+                    .ToList());
             // ProductType 2 rows are sales and 1 rows are purchases, matching the sale and buy
             // arguments. Only the first row of each is used.
             var sold = data.FirstOrDefault(r => r.ProductType == 2);
@@ -50,7 +54,7 @@ namespace BellaVan.Classes.Ai
                         .Money(bought.Amount);
             AiReportAnswer answer = say.Answer();
             answer.OpenTitle = "آمار کالا";
-            answer.Open = owner => new frmProductType().Show(owner);
+            answer.Open = owner => new frmTotalProduct().Show(owner);
             return answer;
         }
 
@@ -98,11 +102,9 @@ namespace BellaVan.Classes.Ai
             DateTime start = range.From; DateTime end = range.To.AddDays(1);
             const int exist = 1, pre = 6;
             var rows = Db.Read(db =>
-                    db.sp_Report_Invoice(true, new byte?(), null, null,
-                        new DateTime?(start), new DateTime?(end), new int?(exist),
-                        new int?(pre), null, null, null, null, null, null, null, null, null)
+                    db.TblInvoices.Where(x => x.Recycle == exist && x.InvoiceType == pre
+                        && x.InvoiceDate >= start && x.InvoiceDate < end)
                         .ToList())
-                .Where(x => x.Type == pre)
                 .OrderByDescending(x => x.InvoiceDate).ThenByDescending(x => x.DocumentNumber)
                 .ToList();
             AiReportFilter filter = q.Filter;
