@@ -176,23 +176,6 @@ END";
             return sourceType == KharideAmani && (type == Kharid || type == BargashtKharideAmani);
         }
 
-        /// <summary>
-        /// سندهای زنده‌ای که یک امانی مرجع را تسویه کرده‌اند (عنوان و شماره)، یا null اگر نباشد.
-        /// </summary>
-        public static string BlockerBySource(BellaVanRepositorydbmlDataContext db, long sourceInvoiceId)
-        {
-            const byte exist = 1;
-            byte sourceType = db.TblInvoices.Where(t => t.InvoiceID == sourceInvoiceId).Select(t => t.InvoiceType).FirstOrDefault();
-            var settlements = db.TblInvoices
-                .Where(t => t.Recycle == exist && t.ChangeFromInvoiceID == sourceInvoiceId && t.InvoiceID != sourceInvoiceId)
-                .OrderBy(t => t.DocumentNumber)
-                .Select(t => new { t.InvoiceType, t.DocumentNumber }).ToList()
-                .Where(t => Settles(sourceType, t.InvoiceType)).ToList();
-            if (settlements.Count == 0)
-                return null;
-            return string.Join("، ", settlements.Select(t => Title(t.InvoiceType) + " شماره " + t.DocumentNumber));
-        }
-
         public static string Title(byte type)
         {
             switch (type)

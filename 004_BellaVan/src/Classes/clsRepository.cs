@@ -40,6 +40,16 @@ namespace BellaVan.Classes
         }
 
         /// <summary>
+        /// True when the repository is kept out of consignment (TblRepository.LockedForConsign), so a
+        /// consignment row is never filled with it.
+        /// </summary>
+        internal static bool IsLockedForConsign(int repositoryId)
+        {
+            return BellaVan.Core.Db.Read(db => db.ExecuteQuery<bool>(
+                "SELECT LockedForConsign FROM dbo.TblRepository WHERE RepositoryID = {0}", repositoryId).FirstOrDefault());
+        }
+
+        /// <summary>
         /// Same rule as MaxRepositoryCod, applied to RepositoryID.
         /// </summary>
         internal static long MaxRepositoryID()

@@ -15,7 +15,7 @@ namespace BellaVan.Classes.Ai
     /// <summary>
     /// Reviews confirmed assistant drafts and posts them as invoices or as receipt/payment documents.
     /// </summary>
-    internal static partial class clsAiPosting
+    internal static class clsAiPosting
     {
         private const byte Exist = 1;
 

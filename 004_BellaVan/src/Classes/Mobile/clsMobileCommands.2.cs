@@ -278,12 +278,12 @@ namespace BellaVan.Classes.Mobile {
             // whenever PostMobile calls it, not here. The before map is keyed by (repository,
             // product) with summed quantities. For example, two rows of product 5 in repository 1
             // with 3 and 2 give (1,5) → 5.
+            InvoiceEditScope edit = new InvoiceEditScope { id = id, kind = kind, device = device, userId = userId, invoiceId = invoiceId, baseVersion = baseVersion };
             string created = clsAiPosting.PostMobile (
                 draft, userId, force,
-                (note, newId, replacedId, newNumber) =>
-                    OnInvoiceReplaced (id, kind, device, userId, baseVersion, note, newId, replacedId, newNumber),
+                edit.RecordDone,
                 out string err, out string number, invoiceId,
-                () => InvoiceUnchanged (invoiceId, baseVersion),
+                edit.IsUnchanged,
                 before);
             return Finish (id, kind, device, userId, "Invoice", invoiceId, baseVersion, inv.InvoiceType, created, err, number);
         }
@@ -347,7 +347,7 @@ namespace BellaVan.Classes.Mobile {
             // فاکتور امانی‌ای که سندهای دیگر به آن وصل است حذف نمی‌شود
             if (clsConsignment.IsSource (invoiceType))
             {
-                string link = Db.Read (db => clsConsignment.BlockerBySource (db, invoiceId));
+                string link = Db.Read (db => clsConsignment.SettlementsOf (db, invoiceId));
                 if (link != null)
                     return Reject (id, kind, device, userId,
                         "برای این فاکتور امانی این سندها ثبت شده است: " + link + ". برای حذف فاکتور امانی ابتدا آن‌ها را حذف کنید.");
@@ -427,15 +427,10 @@ namespace BellaVan.Classes.Mobile {
                 Dictionary<string, int> own = clsMobileSerials.OwnOf (invoiceId);
                 if (own.Count > 0)
                 {
-                    Dictionary<string, List<clsMobileSerials.Stock>> states =
-                clsMobileSerials.Load (own.Keys);
-                    int gone = own.Keys.Count (s =>
-                    {
-                        List<clsMobileSerials.Stock> st;
-                        // A serial counts as gone if it has no state at all, has Left set, or has
-                        // no stock left.
-                        return !states.TryGetValue (s, out st) || !st.Any (x => x.InStock);
-                    });
+                    StockScope stock = new StockScope { states =
+                clsMobileSerials.Load (own.Keys.Select (k => k.Substring (k.IndexOf ('|') + 1))) };
+                    // A serial counts as gone when its product has no stock of it left.
+                    int gone = own.Keys.Count (stock.IsSold);
                     if (gone > 0)
                         warnings.Add (
                             gone + " سریال این فاکتور خرید دیگر در انبار نیست (فروخته شده)؛ با حذف فاکتور، فروش آن‌ها بی‌پشتوانه می‌ماند.");
@@ -447,17 +442,11 @@ namespace BellaVan.Classes.Mobile {
             bool withReceipts = subReqCheck == true && receipts.Count > 0;
             return RunModify (id, kind, device, userId,
                 "Invoice", invoiceId, baseVersion, invoiceType,
-                () => {
-                    // پرونده اقساط فاکتور (در صورت درخواست) با ردیف‌ها و
-                    // سند سود مربوط
-                    if (planIdToDelete > 0) clsInstallment.DeletePlan (planIdToDelete);
-                    // The plan is removed before the invoice inside the same action. Without
-                    // deleteReceipts, only the invoice record is removed.
-                    if (withReceipts)
-                        return clsAiPosting.DeleteInvoiceWithReceipts (invoiceId);
-                    // A null result is returned when the record was not deleted.
-                    return clsAiPosting.DeleteRecord (1, invoiceId) ? "فاکتور حذف شد." : null;
-                }, inv.DocumentNumber);
+                // پرونده اقساط فاکتور (در صورت درخواست) با ردیف‌ها و
+                // سند سود مربوط؛ بدون deleteReceipts فقط خود فاکتور حذف می‌شود
+                new InvoiceDeleteScope { invoiceId = invoiceId, invoiceType = invoiceType,
+                    planIdToDelete = planIdToDelete, withReceipts = withReceipts }.DeleteInTransaction,
+                inv.DocumentNumber);
         }
 
         // اسم فرمان سند عملیاتی، برای بررسی سریال در حذف فاکتور

@@ -11,10 +11,10 @@ namespace BellaVan.Classes.Mobile
     internal static partial class clsMobileCommands
     {
         /// <summary>
-        /// Edits a receipt or payment by rebuilding it. A new document number is allocated, the new
-        /// rows and header are inserted, and the old document is deleted, all inside one save. The
-        /// reply therefore carries the new id and baseVersion + 1. Account type 9 is handled as a
-        /// payment; any other type is built back as type 8.
+        /// Edits a receipt or payment by rebuilding it. The old document is retired and the new
+        /// one, under the same number, is inserted with its rows, all inside one save. The reply
+        /// carries the new id and its version. Account type 9 is handled as a payment; any other
+        /// type is built back as type 8.
         /// </summary>
         private static JObject EditMoney(Guid id, string kind, string device, short userId,
                                          JObject data, TblAccount acc, AccessCheck access, long baseVersion)
@@ -37,8 +37,8 @@ namespace BellaVan.Classes.Mobile
                 return Reject(id, kind, device,
                     userId, "این سند از یک فرم سفارشی ثبت شده و فقط از همان فرم قابل تغییر است.", null);
 
-            int number = acc.DocumentNumber;
-            if (Db.Read(dx => dx.TblInstallmentDetails.Where(d => d.DocumentUniqe == number).Count()) > 0)
+            AccountEditScope installment = new AccountEditScope { number = acc.DocumentNumber };
+            if (Db.Read(installment.InstallmentPayCount) > 0)
                 return Reject(id, kind, device, userId,
                     "این سند قسط یک پرونده اقساط را پوشانده؛ در دسکتاپ از مدیریت اقساط انجام شود.", null);
 
@@ -219,7 +219,7 @@ namespace BellaVan.Classes.Mobile
                 if (checkPair != null)
                     item.KeepChecks = checkPair.Checks.Where(c => !removeChecks.Contains(c.CheckID)).ToList();
                 item.NewChecks = newChecks;
-                item.Amount = item.KeepChecks.Sum(c => c.CheckAmount) + newChecks.Sum(c => c.Amount);
+                item.Amount = item.KeepChecks.Sum(c => c.Amount) + newChecks.Sum(c => c.Amount);
                 if (item.Amount > 0)
                 {
                     int accountCode = pay ? 59 : 48;     // TblCoding: 59 پرداخت چک خودمان، 48 اسناد دریافتنی
@@ -227,8 +227,7 @@ namespace BellaVan.Classes.Mobile
                     // cheques looks the account up in the coding table.
                     long accountId = checkPair != null
                         ? (pay ? checkPair.Credit.CreditorID : checkPair.Credit.DebitID)
-                        : Db.Read(dx => dx.TblCodings.Where(c => c.CodingCode == accountCode)
-                                    .Select(c => c.CodingAccountID).FirstOrDefault());
+                        : Db.Read(new CheckAccountScope { checkAccountId = accountCode }.FindCustomerId);
                     if (accountId == 0)
                         return Reject(id, kind, device, userId,
                             pay ? "حساب «پرداخت چک خودمان» در کدینگ پیدا نشد."
@@ -245,12 +244,12 @@ namespace BellaVan.Classes.Mobile
             if (items.Count == 0)
                 return Reject(id, kind, device, userId, "سند باید دست‌کم یک ردیف داشته باشد (برای برداشتن کل سند آن را حذف کنید).", null);
 
-            int oldMainId = acc.MainDocumentID;
-            int accountType = acc.AccountType;
+            long oldMainId = acc.MainDocumentID;
+            byte accountType = (byte)(pay ? 9 : 8);
             decimal total = items.Sum(i => i.Amount);
 
             // Currency lines and tracking codes are read before the save because the old document
-            // is deleted inside it. A failure while loading tracking leaves the list empty, so no
+            // is retired inside it. A failure while loading tracking leaves the list empty, so no
             // codes are carried over.
             var oldCurrency = clsCurrency.Enabled ? clsCurrency.LoadDoc(2, oldId) : null;
             var oldTracking = new List<clsPayTracking.RowCode>();
@@ -261,9 +260,17 @@ namespace BellaVan.Classes.Mobile
             if (Db.HasPendingChanges())
                 return Reply(id, "busy", "الان کاربری در برنامه مشغول ثبت است؛ چند لحظه بعد دوباره تلاش می‌شود.");
 
-            long newId = 0;
-            string text = null;
-            bool changed = false;
+            // The save re-checks the version inside it (a change sets changed, and the caller
+            // reports a conflict instead of an error), retires the old document and writes the new
+            // one with its rows, cheques, tracking codes and currency, and records the reply.
+            AccountEditScope edit = new AccountEditScope
+            {
+                number = acc.DocumentNumber, party = party, amounts = amounts, removeChecks = removeChecks,
+                oldId = oldId, baseVersion = baseVersion, oldMainId = oldMainId, accountType = accountType,
+                pay = pay, date = date, description = description, items = items, tracking = oldTracking,
+                oldCurrency = oldCurrency, total = total, person = person,
+                id = id, device = device, kind = kind, userId = userId
+            };
             // The phone user is made current so the save is recorded under that user. The finally
             // block restores the previous user even when the save throws.
             short previousUser = clsPublic.shortUserID;
@@ -272,101 +279,14 @@ namespace BellaVan.Classes.Mobile
             string message;
             try
             {
-                ok = Db.SaveQuiet(() =>
-                {
-                    // This re-reads the document inside the save, because it may have changed
-                    // since CheckCurrent ran. If the Version or Log_Row no longer matches, the
-                    // save returns false and sets changed, so the caller reports a conflict
-                    // instead of an error.
-                    int accRow = clsPublic.BellaVanRepositorydbmlDataContextInstance.TblAccounts
-                                      .Where(a => a.AccountID == oldId).Select(a => a.Account_Row).FirstOrDefault();
-                    var versionNow = Db.Read(dx => dx.TblAccounts.Where(a => a.AccountID == oldId)
-                                       .Select(a => new { a.AccountRecycle, a.Version, a.Log_Row }).FirstOrDefault());
-                    if (versionNow == null || versionNow.Version != baseVersion || versionNow.Log_Row != accRow)
-                    {
-                        changed = true;
-                        return false;
-                    }
-
-                    if (oldCurrency != null)
-                        clsCurrency.CancelDoc(2, oldId, oldCurrency.Lines.Count > 0);
-
-                    newId = clsPublic.BellaVanRepositorydbmlDataContextInstance.TblAccountGetNeedNumber(
-                        clsPublic.accyear, clsPublic.accmonth, clsPublic.decimals, pay ? (byte)9 : (byte)8);
-
-                    var built = MoneyRows.Build(pay, newId, party, total, items);
-                    BuildDetails(pay, date, pay ? 9 : 8, newId, party, accountType, description, built);
-
-                    new clsInvoice().Insert(built.Details);
-
-                    // The rebuilt header keeps the old main document id, registration date and
-                    // Acc_NoSave.
-                    var head = new TblAccount
-                    {
-                        AccountID = newId, AccountType = (Byte)(pay ? 9 : 8),
-                        CustomerID = party, MainDocumentID = oldMainId,
-                        AccountDate = date, RegDate = acc.RegDate,
-                        Description = description, Acc_NoSave = acc.Acc_NoSave
-                    };
-                    InvoiceGen.UpdateAccountFields(header: head);
-
-                    // Tracking codes move from the old id to the new id, keeping the same invoice
-                    // row and times values.
-                    if (oldTracking.Count > 0)
-                    {
-                        clsPayTracking.Clear(oldId);
-                        foreach (clsPayTracking.RowCode code in oldTracking)
-                            clsPayTracking.SaveCode(newId, code.InvoiceRow, code.Code, (int)code.Times);
-                    }
-
-                    // چک‌ها
-                    foreach (MoneyItem i in built.Items)
-                    {
-                        if (i.KeepChecks != null)
-                            foreach (TblCheck check in i.KeepChecks)
-                            {
-                                // Kept cheques are pointed at the row target in the new document.
-                                check.TransferToID = i.Target;
-                                check.TransferToDocumentType = (byte)(pay ? 9 : 8);
-                            }
-                        if (i.NewChecks != null)
-                        {
-                            // New cheques are validated again inside the save, against data as it
-                            // stands now. Throwing aborts the whole save, including the new number
-                            // and the inserted rows.
-                            string problem = CheckProblem(i.NewChecks, pay, date, null);
-                            if (problem != null)
-                                throw new EditConflictException(problem);
-                            SaveChecks(pay, i.NewChecks, newId, i.Target, party, date);
-                        }
-                    }
-
-                    // حذف سند قبلی
-                    new BellaVanRepositorydbmlDataContext(clsPublic.Connection)
-                        .UspAccountDeleteRow(accRow, oldId, true);
-
-                    // The detail rows are queued only after the old document's delete. Log_Row
-                    // values are requested as 1..n in row order.
-                    for (int i = 0; i < built.Details.Count; i++)
-                    {
-                        built.Details[i].Log_Row = clsPublic.BellaVanRepositorydbmlDataContextInstance.GetLog_Row(i + 1, 6);
-                        clsPublic.BellaVanRepositorydbmlDataContextInstance.TblAccountDetails.InsertOnSubmit(built.Details[i]);
-                    }
-
-                    text = (pay ? "سند پرداخت " : "سند دریافت ") + clsNumber.ForShow(total, 2);
-                    // The reply is recorded inside the same save, so a retried command with the
-                    // same id finds it through Stored.
-                    RecordInTransaction(id, device, kind, userId, 1,
-                        Reply(id, "done", text, "Account", newId, baseVersion + 1));
-                    return true;
-                }, out message);
+                ok = Db.SaveQuiet(edit.ReplaceInTransaction, out message);
             }
             finally { clsPublic.shortUserID = previousUser; }
 
             if (!ok)
             {
                 // ممیزی دوباره‌ی داخل تراکنش شکست خورد — باید قبل از تصمیم روی خطا بررسی شود
-                if (changed)
+                if (edit.changed)
                     return Conflict(id, "Account", oldId, 0);
 
                 JObject saved = Stored(id);
@@ -377,7 +297,7 @@ namespace BellaVan.Classes.Mobile
                     ? "ذخیره با خطا متوقف شد؛ چیزی تغییر نکرد (جزئیات در لاگ برنامه)."
                     : message.Trim());
             }
-            return Finish(id, kind, device, userId, "Account", oldId, baseVersion, 0, text);
+            return Finish(id, kind, device, userId, "Account", oldId, baseVersion, 0, edit.text, null, null);
         }
 
 
