@@ -11,7 +11,6 @@ namespace BellaVan.Classes.Moadian
 	using System.Text;
 	using Newtonsoft.Json;
 	using Newtonsoft.Json.Linq;
-	using iHesab.Class;
 
 
 	public sealed class MoadianResponse

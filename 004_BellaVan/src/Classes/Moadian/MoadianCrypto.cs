@@ -403,7 +403,7 @@ namespace BellaVan.Classes.Moadian
                 if (value.Length < 0x80) ms.WriteByte((byte)value.Length);
                 else
                 {
-                    var len = BitConverter.GetBytes(value.Length).Reverse().SkipWhile(b => b == 0).ToArray();
+                    var len = Enumerable.Reverse(BitConverter.GetBytes(value.Length)).SkipWhile(b => b == 0).ToArray();
                     ms.WriteByte((byte)(0x80 | len.Length));
                     ms.Write(len, 0, len.Length);
                 }
