@@ -7,7 +7,6 @@ using ObvaVo.Windows.Forms;
 using Norrora.Forms;
 using BellaVan.Classes;
 using BellaVan.Core;
-using BellaVan.DAL;
 
 namespace BellaVan
 {

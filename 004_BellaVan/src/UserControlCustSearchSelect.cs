@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using ObvaVo.TextBoxs;
 using Telerik.WinControls.UI;
 
 namespace BellaVan

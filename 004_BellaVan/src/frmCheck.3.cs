@@ -5,14 +5,11 @@ using System.Linq;
 using System.Windows.Forms;
 using ObvaVo.Windows.Forms;
 using BellaVan.Classes;
-using BellaVan.Classes.Common;
 using BellaVan.Forms;
 using Telerik.WinControls.UI;
 using Telerik.WinControls;
 using EnumDocType = ObvaVo.Windows.Enumaration.Document_Type;
-using BellaVan.Controls;
 using Telerik.WinControls.Data;
-using XmlConnection = Norrora.Xml.XmlConnection;
 
 
 namespace BellaVan

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace BellaVan
 {
-    public partial class frmFactoryDataTransferFromNet : ObvaVo.Windows.Forms.frmJaltelin
+    public partial class frmFactoryDataTransferFromNet : frmJaltelin
     {
         public frmFactoryDataTransferFromNet()
         {

@@ -1,4 +1,3 @@
-using ObvaVo.Windows.DataGridViewPersianTool;
 using System.Drawing;
 using System.Windows.Forms;
 namespace BellaVan

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Forms;
 using ObvaVo.Windows;
 using ObvaVo.Windows.Enumaration;
-using ObvaVo.Windows.MyControls;
 using System.Drawing;
 
 namespace BellaVan

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Telerik.WinControls;
 using Telerik.WinControls.UI;
-using ObvaVo.General;
 using ObvaVo.Windows.Enumaration;
 
 

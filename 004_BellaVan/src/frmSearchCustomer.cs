@@ -4,7 +4,6 @@ using System.Data;
 using ObvaVo.Windows.Forms;
 using System.Linq;
 using BellaVan.Forms_Report;
-using BellaVan.Forms_Pardakht_Daryaft;
 
 namespace BellaVan
 {

@@ -1,5 +1,3 @@
-using ObvaVo.Core.Classes;
-using ObvaVo.Windows.Core;
 using ObvaVo.Windows.Enumaration;
 using ObvaVo.Windows.Forms;
 using System;

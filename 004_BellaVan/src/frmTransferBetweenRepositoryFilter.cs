@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Telerik.WinControls.UI;
-using BellaVan.Public_Classes;
 namespace BellaVan
 {
     public class frmTransferBetweenRepositoryFilter : frmJaltelin

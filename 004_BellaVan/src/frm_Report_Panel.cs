@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Drawing;
 using ObvaVo.Windows.Forms;
 
-using BellaVan.DataSet;
 
 
 

@@ -11,11 +11,9 @@ using Telerik;
 using Telerik.WinControls;
 using Telerik.WinControls.UI;
 using ObvaVo;
-using ObvaVo.Classes;
 using ObvaVo.Windows.Forms;
 using BellaVan.Definition;
 using System.Xml.Serialization;
-using BellaVan.Core.Helpers;
 using BellaVan.Core;
 
 namespace BellaVan

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using ObvaVo.Report.ExportToReport;
 using ObvaVo.Windows.Enumaration;
 using ObvaVo.Windows.Forms;
 using Telerik.WinControls.UI;

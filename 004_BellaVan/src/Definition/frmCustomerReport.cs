@@ -15,7 +15,6 @@ using Telerik.WinControls.Data;
 using Telerik.WinControls.UI;
 using ObvaVo.Windows.Forms;
 using BellaVan.Forms_Report;
-using BellaVan.Forms_Receipt;
 using System.Collections;
 using Button = System.Windows.Forms.Button;
 using Label = System.Windows.Forms.Label;

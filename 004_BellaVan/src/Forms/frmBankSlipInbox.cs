@@ -11,7 +11,7 @@ namespace BellaVan.Forms
     ///     فهرست فیش‌هایی که به‌صورت عکس از پیام‌رسان‌ها یا API برای حسابداری رسیده‌اند.
     ///     کاربر هر فیش را با یکی از کلیدهای «ثبت سند»، «انتخاب شخص» یا «نادیده» می‌بندد.
     /// </summary>
-    internal sealed class frmBankSlipInbox : BellaVan.Forms.frmJaltelin
+    internal sealed class frmBankSlipInbox : BellaVan.frmJaltelin
     {
         private DataGridView grid;
         private PictureBox picture;

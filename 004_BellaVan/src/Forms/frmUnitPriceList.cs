@@ -14,7 +14,7 @@ namespace BellaVan.Forms
         /// Label of the first row in the below-cost list, which carries the caller's current price.
         /// </summary>
         public const string ConfirmCurrentPriceText = "همین قیمت تایید شود";
-        private BellaVan.Classes.TblProduct tp = new Classes.TblProduct();
+        private BellaVan.TblProduct tp = new BellaVan.TblProduct();
         /// <summary>
         /// Zero means no below-cost highlighting.
         /// </summary>

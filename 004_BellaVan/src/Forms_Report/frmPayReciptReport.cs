@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Transactions;
 using System.Windows.Forms;
 using ObvaVo.Windows.Forms;
-using BellaVan.User_Control;
 using Telerik.WinControls.UI;
 using System.Linq;
 using System.Windows.Forms.VisualStyles;

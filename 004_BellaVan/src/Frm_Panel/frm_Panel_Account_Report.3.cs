@@ -1,4 +1,3 @@
-using ObvaVo.BaseForms;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -7,7 +6,6 @@ using System.Management;
 using Telerik.WinControls.UI;
 using BellaVan.Classes;
 using BellaVan.Definition;
-using BellaVan.Types;
 using static BellaVan.Classes.EnumarationAccount;
 
 namespace BellaVan.Frm_Panel

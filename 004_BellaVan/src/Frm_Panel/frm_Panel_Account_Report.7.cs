@@ -9,7 +9,6 @@ using Stimulsoft.Report.Components;
 using Stimulsoft.Report.Dictionary;
 using BellaVan.Classes;
 using BellaVan.Forms_Report;
-using BellaVan.Report;
 
 
 namespace BellaVan.Frm_Panel
