@@ -1,5 +1,8 @@
 namespace BellaVan {
     using ObvaVo.Windows.Forms;
+using Button = System.Windows.Forms.Button;
+using Label = System.Windows.Forms.Label;
+using TextBox = System.Windows.Forms.TextBox;
     using System;
     using System.Drawing;
     using System.Text.RegularExpressions;

@@ -5,6 +5,7 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
 using ObvaVo.Windows.Forms;
+using Label = System.Windows.Forms.Label;
 using BellaVan.Classes;
 
 namespace BellaVan

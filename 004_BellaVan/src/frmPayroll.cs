@@ -9,6 +9,10 @@ using System.Text;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using ObvaVo.Windows.Forms;
+using Button = System.Windows.Forms.Button;
+using ComboBox = System.Windows.Forms.ComboBox;
+using Label = System.Windows.Forms.Label;
+using TextBox = System.Windows.Forms.TextBox;
 using BellaVan.Classes;
 using BellaVan.Core;
 

@@ -7,6 +7,8 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using ObvaVo.Windows.Forms;
+using Button = System.Windows.Forms.Button;
+using Label = System.Windows.Forms.Label;
 using BellaVan.Classes;
 using BellaVan.Forms_Report;
 using MaskedTextBox = ObvaVo.Windows.Forms.MaskedTextBox;

@@ -1,4 +1,8 @@
 using ObvaVo.Windows.Forms;
+using Button = System.Windows.Forms.Button;
+using ComboBox = System.Windows.Forms.ComboBox;
+using Label = System.Windows.Forms.Label;
+using TextBox = System.Windows.Forms.TextBox;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -4,6 +4,8 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using ObvaVo.Windows.Forms;
+using Label = System.Windows.Forms.Label;
+using TextBox = System.Windows.Forms.TextBox;
 using BellaVan.Forms_Report;
 using BellaVan.Letters;
 using BellaVan.Training;

@@ -50,6 +50,7 @@ namespace BellaVan
                     return;
                 }
             }
+            DialogResult = DialogResult.OK;
         }
 
 

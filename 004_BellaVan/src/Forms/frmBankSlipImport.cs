@@ -10,6 +10,10 @@ using BellaVan.Classes;
 using BellaVan.Classes.BankSlip;
 using Norrora.Forms;
 using ObvaVo.Windows.Forms;
+using Button = System.Windows.Forms.Button;
+using ComboBox = System.Windows.Forms.ComboBox;
+using Label = System.Windows.Forms.Label;
+using TextBox = System.Windows.Forms.TextBox;
 
 namespace BellaVan.Forms
 {
