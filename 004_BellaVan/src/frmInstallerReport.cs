@@ -7,7 +7,7 @@ using Telerik.WinControls.UI;
 
 namespace BellaVan
 {
-    [Markable.MarkableReport]
+    [MarkableReport]
     public partial class frmInstallerReport : frmJaltelin
     {
         public frmInstallerReport()

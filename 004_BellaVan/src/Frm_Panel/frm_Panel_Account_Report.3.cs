@@ -12,10 +12,6 @@ namespace BellaVan.Frm_Panel
 {
     public partial class frm_Panel_Account_Report : frmJaltelin
     {
-        private System.Windows.Forms.Button btnCustomerTotal;
-        private System.Windows.Forms.ContextMenuStrip mnuTotalCustomer;
-        private readonly List<ReportRow> rows;
-        private frmCustomerReport fcr;
 
         /// <summary>
         /// Maps "I"+InvoiceID and "A"+AccountID to the stored description. The letter keeps invoice

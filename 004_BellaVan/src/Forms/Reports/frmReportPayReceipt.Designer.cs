@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using ObvaVo.Windows.Forms;
 using ObvaVo.Windows.Enumaration;
-using Markable.MarkableReport.Utility;
 using Telerik.WinControls.UI;
 using Label = ObvaVo.Windows.Forms.Label;
 namespace BellaVan.Forms.Reports

@@ -6,7 +6,7 @@ using Telerik.WinControls.UI;
 
 namespace BellaVan.Forms.Reports
 {
-    [Markable.MarkableReport.Utility.MarkableReport()]
+    [MarkableReport]
     public partial class frmReportPayReceipt : frmJaltelin
     {
         public ReportType _Report_Type;
