@@ -34,7 +34,8 @@ namespace BellaVan
         private void ucCashAmount_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.F3)
-                frmSearchCashInstance.ShowDialog(this);
+                if (frmSearchCashInstance.ShowDialog(this) == DialogResult.OK && frmSearchCashInstance.TblCashInstance != null)
+                    cmbCashName.SelectedValue = frmSearchCashInstance.TblCashInstance.CashID;
         }
 
         /// <summary>
