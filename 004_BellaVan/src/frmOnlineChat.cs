@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Telerik.WinControls;
 using Telerik.WinControls.UI;
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 
 
 namespace BellaVan

@@ -1,4 +1,4 @@
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 using ObvaVo.Windows.Forms;
 using System;
 using System.Collections.Generic;
