@@ -7,6 +7,7 @@ using ObvaVo.Windows.Forms;
 using ComboBox = System.Windows.Forms.ComboBox;
 using Label = System.Windows.Forms.Label;
 using TextBox = System.Windows.Forms.TextBox;
+using MaskedTextBox = ObvaVo.Windows.Forms.MaskedTextBox;
 using Norrora.Forms;
 using BellaVan.Classes;
 using BellaVan.Core;

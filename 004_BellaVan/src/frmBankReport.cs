@@ -7,7 +7,7 @@ using System.Linq;
 using System.Windows.Forms;
 using BellaVan;
 using BellaVan.Classes;
-using BellaVan.Classes.EnumarationAccount;
+using static BellaVan.Classes.EnumarationAccount;
 using BellaVan.Forms_Report;
 
 namespace BellaVan

@@ -7,7 +7,6 @@ using System.Data.SqlClient;
 using ObvaVo.Windows.Forms;
 using Telerik.WinControls.UI;
 using System.Data.Linq;
-using MessageBox = ObvaVo.Windows.Forms.MessageBox;
 
 namespace BellaVan
 {

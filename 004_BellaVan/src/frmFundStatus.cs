@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using ObvaVo.Windows.Forms;
 using Label = System.Windows.Forms.Label;
+using MaskedTextBox = ObvaVo.Windows.Forms.MaskedTextBox;
 using BellaVan.Classes;
 
 namespace BellaVan

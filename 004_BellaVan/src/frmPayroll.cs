@@ -13,6 +13,7 @@ using Button = System.Windows.Forms.Button;
 using ComboBox = System.Windows.Forms.ComboBox;
 using Label = System.Windows.Forms.Label;
 using TextBox = System.Windows.Forms.TextBox;
+using MaskedTextBox = ObvaVo.Windows.Forms.MaskedTextBox;
 using BellaVan.Classes;
 using BellaVan.Core;
 

@@ -40,7 +40,7 @@ namespace BellaVan
             List<clsSayad.Holder> named = holders.Where(h => !string.IsNullOrWhiteSpace(h.Name) || !string.IsNullOrWhiteSpace(h.NationalCode)).ToList();
             if (named.Count == 0) return;
             data.Payee = string.Join("، ", named.Select(h => (h.Name ?? "").Trim()).Where(n => n.Length > 0));
-            data.PayeeId = string.Join("، ", named.Select(h => (h.NationalCode ?? "").Trim()).Where(n => n.Length > 0));
+            data.PayeeCode = string.Join("، ", named.Select(h => (h.NationalCode ?? "").Trim()).Where(n => n.Length > 0));
         }
 
         public frmSayadPrint(clsSayadPrint.CheckData data)
@@ -86,7 +86,7 @@ namespace BellaVan
             txtAmount.Text = data.Amount > 0 ? data.Amount.ToString("#,0", CultureInfo.InvariantCulture) : "";
             txtDate.Text = data.Date.HasValue ? clsDateInput.ToText(data.Date.Value) : "";
             txtPayee.Text = data.Payee;
-            txtPayeeId.Text = data.PayeeId;
+            txtPayeeId.Text = data.PayeeCode;
             txtDescription.Text = data.Description;
             foreach (TextBox t in new[] { txtAmount, txtDate, txtPayee, txtPayeeId, txtDescription })
                 t.TextChanged += delegate { ReadFields(); view.Invalidate(); };
@@ -106,7 +106,7 @@ namespace BellaVan
             DateTime date;
             data.Date = clsDateInput.TryParse(txtDate.Text, out date) ? (DateTime?)date : null;
             data.Payee = txtPayee.Text.Trim();
-            data.PayeeId = txtPayeeId.Text.Trim();
+            data.PayeeCode = txtPayeeId.Text.Trim();
             data.Description = txtDescription.Text.Trim();
         }
 

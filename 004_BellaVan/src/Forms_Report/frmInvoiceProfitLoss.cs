@@ -11,6 +11,7 @@ using ObvaVo.Windows.Forms;
 using Button = System.Windows.Forms.Button;
 using ComboBox = System.Windows.Forms.ComboBox;
 using Label = System.Windows.Forms.Label;
+using MaskedTextBox = ObvaVo.Windows.Forms.MaskedTextBox;
 using BellaVan.Classes;
 
 namespace BellaVan.Forms_Report
