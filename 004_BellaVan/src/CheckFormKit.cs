@@ -37,7 +37,7 @@ namespace BellaVan
             return new Font("Tahoma", size, FontStyle.Regular, GraphicsUnit.Point, 178);
         }
 
-        public static Font Bold(float size)
+        public static Font Bold(float size = 8.25F)
         {
             return new Font("Tahoma", size, FontStyle.Bold, GraphicsUnit.Point, 178);
         }
@@ -397,7 +397,7 @@ namespace BellaVan
             return column;
         }
 
-        public static Button NewButton(string text, bool primary)
+        public static Button NewButton(string text, bool primary = false)
         {
             // The default width of 75 is kept; Footer sums the widths as given.
             // UseVisualStyleBackColor is off so that BackColor is actually painted. The Gap right

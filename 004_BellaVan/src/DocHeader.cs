@@ -223,7 +223,7 @@ namespace BellaVan
             DoLayout();
         }
         /// <summary>A field on the second row, laid out right to left.</summary>
-        public void AddField(string caption, Control input, int width)
+        public void AddField(string caption, Control input, int width = 0)
         {
             Seg s = new Seg { Input = input, Width = width };
             if (!string.IsNullOrEmpty(caption))

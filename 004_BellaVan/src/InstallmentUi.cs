@@ -337,7 +337,7 @@ namespace BellaVan
         }
 
         /// <summary>Places a captioned field and frames its input.</summary>
-        public static FieldHost Field(TableLayoutPanel grid, string caption, Control input, int column, int row, int span)
+        public static FieldHost Field(TableLayoutPanel grid, string caption, Control input, int column, int row, int span = 1)
         {
             FieldHost host = new FieldHost(caption, input);
             grid.Controls.Add(host, column, row);

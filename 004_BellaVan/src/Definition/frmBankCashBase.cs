@@ -218,7 +218,7 @@ namespace BellaVan.Definition
             lblBalance.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
         }
 
-        protected static TextBox NewText(int maxLength, bool ltr)
+        protected static TextBox NewText(int maxLength, bool ltr = false)
         {
             return new TextBox { MaxLength = maxLength, RightToLeft = ltr ? RightToLeft.No : RightToLeft.Yes, TextAlign = ltr ? HorizontalAlignment.Center : HorizontalAlignment.Left };
         }
