@@ -349,7 +349,7 @@ namespace BellaVan.Training
         /// و برگرداندن شناسهٔ تازه که فهرست را مجدد می‌سازد.
         /// </summary>
         public static FlowLayoutPanel Buttons(IWin32Window owner, ComboBox combo,
-                                              Func<string> presetName, Func<TrainingCourse> course, Action<int> chosen)
+                                              Func<string> presetName, Func<TrainingCourse> course = null, Action<int> chosen = null)
         {
             // After designing, the list is rebuilt around the returned id, which is the old id
             // when nothing was saved, and chosen receives that same id.
@@ -360,7 +360,7 @@ namespace BellaVan.Training
                 if (chosen != null) chosen(saved);
             };
 
-            var text = LetterKit.ToolButton("قالب تازه (متن)", 59157, TrainingKit.Accent, () => run(0, TemplateMode.TextTemplate));
+            var text = LetterKit.ToolButton("قالب تازه (متن)", 59157, TrainingKit.Accent, () => run(0, TemplateMode.Text));
             var visual = LetterKit.ToolButton("قالب تازه (فرم روی تصویر)", 59557, TrainingKit.Accent, () => run(0, TemplateMode.Form));
             var designer = LetterKit.ToolButton("طراحی قالب انتخاب‌شده", 59280, TrainingKit.Accent, () =>
             {
