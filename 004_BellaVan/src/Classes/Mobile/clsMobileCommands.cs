@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Globalization;
 using System.Linq;
-using Hrr;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using BellaVan.Classes.Ai;
@@ -35,7 +34,7 @@ internal static partial class clsMobileCommands
     public const string PersonPhotoTitle = "عکس شخص", PhotoMark = "اپ موبایل";
     internal const byte RemindViaPhone = 4;
 
-    private static JObject Reply(Guid id, string state, string message)
+    private static JObject Reply(Guid id, string state, string message = null)
     {
         var r = new JObject
         {
@@ -53,7 +52,7 @@ internal static partial class clsMobileCommands
     public static string UserProblem(short userId)
     {
         var u = Db.Read(db =>
-            db.TblUsers.Where(i => i.UserId == userId)
+            db.TblUsers.Where(i => i.UserID == userId)
                 .Select(i => new { i.Active, i.Recycle })
                 .FirstOrDefault());
         if (u == null)
@@ -691,7 +690,7 @@ internal static partial class clsMobileCommands
         string result = null, problem = null;
         Db.Read(db =>
         {
-            var row = db.TblBanks.Select(b => new {b.BankID, b.BankName, b.Recycle})
+            var row = db.TblBanks.Select(b => new {BankID = b.BankId, b.BankName, b.Recycle})
                 .FirstOrDefault(b => b.BankID == bankId);
             if (row == null || row.Recycle == 3)
                 problem = $"بانک شماره «{bankId}» پیدا نشد.";
