@@ -5,7 +5,7 @@ using System.Globalization;
 namespace BellaVan
 {
     /// <summary>یک مناسبت تقویم در یک روز</summary>
-    public class DayEvent
+    public partial class DayEvent
     {
         public DateTime Date { get; set; }
         public string Title { get; set; }
