@@ -818,6 +818,15 @@ namespace BellaVan
             printBackBrushes = null;
         }
 
+        /// <summary>The back colour of a mark for printing. The brushes are kept until the colours
+        /// change (ResetPrintBrushes), so callers must not dispose them.</summary>
+        public static Brush PrintBackBrush(int mark)
+        {
+            EnsureColors();
+            if (printBackBrushes == null) printBackBrushes = new Brush[] { new SolidBrush(colors[0]), new SolidBrush(colors[1]) };
+            return mark == Second ? printBackBrushes[1] : printBackBrushes[0];
+        }
+
         public static Brush PrintTextBrush(int mark)
         {
             // ToArgb compares color values only. The stock brushes returned are shared and must

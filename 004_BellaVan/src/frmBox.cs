@@ -164,6 +164,30 @@ namespace BellaVan
 
         }
 
+        /// <summary>
+        /// Clears the entry for the next box and lists the boxes: in entry mode those still waiting,
+        /// in exit mode every live box with the office it went to.
+        /// </summary>
+        private void btnCancelJaltelin_Click(object sender, EventArgs e)
+        {
+            tblBoxInstance = new TblBox { BoxID = -1 };
+            ucBoxCod1.eID_Prop = "";
+            txtNationalCount.Text = "";
+            txtNationalCount.Enabled = true;
+            if (grpDeliveryTo.Visible && cmbStore.Items.Count > 0) cmbStore.SelectedIndex = 0;
+            btnSaveJaltelin.Enabled = false;
+            bool entry = Tag != null && Tag.ToString().ToLower() == "entry";
+            var db = clsPublic.BellaVanRepositorydbmlDataContextInstance;
+            grdBox.DataSource = (from b in db.TblBoxes
+                                 where b.Recycle == 1 && (!entry || b.DeliveryToStoreID == 0)
+                                 join st in db.TblStores on b.DeliveryToStoreID equals st.StoreID into stores
+                                 from st in stores.DefaultIfEmpty()
+                                 orderby b.BoxID descending
+                                 select new { b.BoxID, Storename = st == null ? "" : st.StoreName, b.BoxCod, b.Count, b.DateOfCreate, b.DateOfDelivery }).ToList();
+            this.ActiveControl = ucBoxCod1;
+            ucBoxCod1.txtDate.Focus();
+        }
+
         private void btnExitJaltelin_Click(object sender, EventArgs e)
         {
             this.Close();
