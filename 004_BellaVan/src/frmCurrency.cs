@@ -7,6 +7,7 @@ using ObvaVo.Windows.Forms;
 using ComboBox = System.Windows.Forms.ComboBox;
 using Label = System.Windows.Forms.Label;
 using TextBox = System.Windows.Forms.TextBox;
+using Button = System.Windows.Forms.Button;
 
 namespace BellaVan
 {

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using ObvaVo.Windows.Forms;
 using Label = System.Windows.Forms.Label;
 using MaskedTextBox = ObvaVo.Windows.Forms.MaskedTextBox;
+using Button = System.Windows.Forms.Button;
 using BellaVan.Classes;
 
 namespace BellaVan

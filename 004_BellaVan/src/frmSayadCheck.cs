@@ -5,6 +5,9 @@ using System.Linq;
 using System.Windows.Forms;
 using ObvaVo.Windows.Forms;
 using MaskedTextBox = ObvaVo.Windows.Forms.MaskedTextBox;
+using ComboBox = System.Windows.Forms.ComboBox;
+using Label = System.Windows.Forms.Label;
+using TextBox = System.Windows.Forms.TextBox;
 using BellaVan.Classes;
 using BellaVan.Core;
 

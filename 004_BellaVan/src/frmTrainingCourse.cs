@@ -9,6 +9,7 @@ using ObvaVo.Windows.Forms;
 using ComboBox = System.Windows.Forms.ComboBox;
 using Label = System.Windows.Forms.Label;
 using TextBox = System.Windows.Forms.TextBox;
+using Button = System.Windows.Forms.Button;
 using BellaVan.Forms_Report;
 using BellaVan.Letters;
 using MaskedTextBox = ObvaVo.Windows.Forms.MaskedTextBox;
