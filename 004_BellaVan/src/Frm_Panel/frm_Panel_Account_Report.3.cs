@@ -88,7 +88,7 @@ namespace BellaVan.Frm_Panel
                 else if (type == AccountNoeSanad.Daryaft || type == AccountNoeSanad.Pardakht || type == AccountNoeSanad.HazineKala)
                 {
                     var pr = new Norrora.Forms.frmPayReceipt(type);
-                    pr.DraftCostType = bolEdit ? EnumarationAccount.Document_Type.Edit : EnumarationAccount.Document_Type.View;
+                    pr.DraftCostType = bolEdit ? EnumarationAccount.Document_Type.Edit_Mode : EnumarationAccount.Document_Type.View_Mode;
                     pr.Tag = ObvaVo.Windows.Enumaration.Document_Type.Edit.ToString();
                     pr.lblTitrJaltelin.Text = prefix + title;
                     frm = pr;

@@ -253,8 +253,8 @@ namespace BellaVan.Frm_Panel
             // if the sender is not a ToolStripMenuItem.
             var source = (System.Windows.Forms.ToolStripMenuItem)sender;
             var customerRows = ReportLists.PersonTotals();
-            var filter = source.Name == "mnuCustomerDebit" ? ReportLists.CustomerFilter.Debt
-                       : source.Name == "mnuCustomerCreditor" ? ReportLists.CustomerFilter.Creditor
+            var filter = source.Name == "mnuCustomerDebit" ? ReportLists.CustomerFilter.Debtors
+                       : source.Name == "mnuCustomerCreditor" ? ReportLists.CustomerFilter.Creditors
                        : ReportLists.CustomerFilter.All;
             var report = ReportLists.CustomerTotals(customerRows, filter);
             report.Show(this);
