@@ -26,11 +26,7 @@ namespace BellaVan
 
         private void SalesManList()
         {
-            radGridView1.DataSource = clsPublic.BellaVanRepositorydbmlDataContextInstance.TblSalesMans.OrderBy(SalesMan => SalesMan.SalesManName).Select(SalesMan => new ir<int, int, string, string>(
-                                                                                                                                                    SalesMan.SalesManID,
-                                                                                                                                                    SalesMan.SalesManCod,
-                                                                                                                                                    SalesMan.SalesManName,
-                                                                                                                                                    SalesMan.SalesManMob));
+            radGridView1.DataSource = clsPublic.BellaVanRepositorydbmlDataContextInstance.TblSalesMans.OrderBy(SalesMan => SalesMan.SalesManName).Select(SalesMan => new { SalesMan.SalesManID, SalesMan.SalesManCod, SalesMan.SalesManName, SalesMan.SalesManMob });
             lblTitr.Text = "جستجوی کارشناس";
         }
 
@@ -39,11 +35,7 @@ namespace BellaVan
             InitializeComponent();
 
             // Only candidates with a code above 100 are listed, sorted by name.
-            radGridView1.DataSource = TblSalesManList.Where( SalesMan => SalesMan.SalesManCod > 100).OrderBy(SalesMan => SalesMan.SalesManName).Select(SalesMan => new ir<int, int, string, string>(
-                                                                                                                                                    SalesMan.SalesManID,
-                                                                                                                                                    SalesMan.SalesManCod,
-                                                                                                                                                    SalesMan.SalesManName,
-                                                                                                                                                    SalesMan.SalesManMob));
+            radGridView1.DataSource = TblSalesManList.Where( SalesMan => SalesMan.SalesManCod > 100).OrderBy(SalesMan => SalesMan.SalesManName).Select(SalesMan => new { SalesMan.SalesManID, SalesMan.SalesManCod, SalesMan.SalesManName, SalesMan.SalesManMob });
             bolSendSalesManFromOtherPaernt = true;
             lblTitr.Text = "کدام یک از اشخاص ذیل کارشناس مورد نظر شما است.";
         }

@@ -5,6 +5,7 @@ namespace BellaVan.Definition
     using System.Drawing;
     using System.Linq;
     using System.Windows.Forms;
+    using BellaVan.Core;
 
     /// <summary>
     /// مدیریت بانک‌ها: بانک‌های خودمان و بانک‌های مشتریان.

@@ -20,11 +20,11 @@ namespace BellaVan.Definition
         {
             this.components = new System.ComponentModel.Container();
             this.pnlBody = new System.Windows.Forms.Panel();
-            this.cardEntry = new BellaVan.Definition.SettingsCard();
+            this.cardEntry = new BellaVan.SettingsCard();
             this.lblUnitName = new ObvaVo.Windows.Forms.Label();
             this.txtUnitName = new ObvaVo.Windows.Forms.TextBox();
             this.lblFilterHint = new System.Windows.Forms.Label();
-            this.cardList = new BellaVan.Definition.SettingsCard();
+            this.cardList = new BellaVan.SettingsCard();
             this.lblUnitCount = new System.Windows.Forms.Label();
             this.grdSearch = new Telerik.WinControls.UI.RadGridView();
             this.pnlFooter = new System.Windows.Forms.Panel();

@@ -53,7 +53,7 @@ namespace BellaVan.Forms
             this.MinimizeBox = false;
             this.RightToLeft = RightToLeft.Yes;
             this.BuildLayout();
-            BellaVan.Forms.FormStyler.StyleShell(this);
+            BellaVan.FormStyler.StyleShell(this);
         }
 
         private void BuildLayout()

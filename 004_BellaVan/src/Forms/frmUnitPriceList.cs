@@ -203,7 +203,7 @@ namespace BellaVan.Forms
                 label.TextAlign = ContentAlignment.MiddleRight;
                 label.ForeColor = Color.FromArgb(146, 64, 14);
                 label.Font = new Font("Tahoma", 9.75F, cost.IsBasis ? FontStyle.Bold : FontStyle.Regular, GraphicsUnit.Point, ((byte)(178)));
-                label.Text = ObvaVo.clsDigits.Convert(cost.Title + " : " + (cost.Amount == null ? "ندارد" : ObvaVo.clsNumberDisplay.Format(cost.Amount.Value)) + (cost.IsBasis ? "  (مبنا)" : ""));
+                label.Text = BellaVan.clsDigits.Convert(cost.Title + " : " + (cost.Amount == null ? "ندارد" : BellaVan.clsNumberDisplay.Format(cost.Amount.Value)) + (cost.IsBasis ? "  (مبنا)" : ""));
                 table.Controls.Add(label);
             }
 

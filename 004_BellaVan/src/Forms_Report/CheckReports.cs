@@ -561,7 +561,7 @@ namespace BellaVan.Forms_Report
                 document.DefaultPageSettings.Landscape = true;
                 document.DefaultPageSettings.Margins = new Margins(40, 40, 40, 40);
                 document.DocumentName = title;
-                BellaVan.Classes.clsPrintCredit.Attach(document);
+                BellaVan.clsPrintCredit.Attach(document);
                 document.PrintPage += (s, e) =>
                 {
                     var area = e.MarginBounds;
@@ -582,7 +582,7 @@ namespace BellaVan.Forms_Report
                     using (var headerFont = new Font("Tahoma", 9, FontStyle.Bold))
                     using (var bodyFont = new Font("Tahoma", 9))
                     {
-                        e.Graphics.DrawString(clsDigits.Convert(title + "      " + BellaVan.Classes.clsPublic.ConvertEnglishDateToPersianDate(DateTime.Now)),
+                        e.Graphics.DrawString(clsDigits.Convert(title + "      " + BellaVan.clsPublic.ConvertEnglishDateToPersianDate(DateTime.Now)),
                             titleFont, Brushes.Black, new RectangleF(area.Left, y, area.Width, 30), header);
                         y += 36;
                         var rowHeight = 24f;
@@ -620,7 +620,7 @@ namespace BellaVan.Forms_Report
 
         private static string CheckDate(DateTime date)
         {
-            return BellaVan.Classes.clsPublic.ConvertEnglishDateToPersianDate(date);
+            return BellaVan.clsPublic.ConvertEnglishDateToPersianDate(date);
         }
 
         private static void DrawRow(Graphics g, string[] cells, float[] widths, float right, float y,
