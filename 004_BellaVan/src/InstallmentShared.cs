@@ -119,7 +119,7 @@ namespace BellaVan
                         InvoiceId = invoice.InvoiceID, PlanDate = planDate, Terms = terms, Schedule = final,
                         PrePayment = prePay > 0 ? actualPre : 0,
                         PrePayDocNumber = prePayDoc, PenaltyMode = input.PenaltyMode,
-                        PenaltyValue = input.PenaltyMode == InstallmentPenaltyKind.None ? 0 : input.PenaltyValue,
+                        PenaltyValue = input.PenaltyMode == InstallmentPenalty.None ? 0 : input.PenaltyValue,
                         GraceDays = input.GraceDays,
                         DeferInterest = defer, Guarantee = input.Guarantee ?? "",
                         Description = "",

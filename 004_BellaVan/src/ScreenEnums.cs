@@ -87,4 +87,11 @@ namespace BellaVan
         ReportStart = 1,
         ReportEnd = 2
     }
+
+    /// <summary>What a row of TblInstallmentPay records (its Kind): a received instalment or a late penalty.</summary>
+    public enum InstallmentPayKind : byte
+    {
+        Installment = 1,
+        Penalty = 2
+    }
 }

@@ -23,9 +23,9 @@ namespace BellaVan
         public sealed class Settings
         {
             /// <summary>The logo's centre across the sheet, from 0 (left) to 1 (right).</summary>
-            public float CenterX = 0.5f;
+            public double CenterX = 0.5;
             /// <summary>The logo's top down the sheet, from 0 to 1.</summary>
-            public float TopY = 0.02f;
+            public double TopY = 0.02;
             public int HeightMm = 20;
             public bool OnInvoice = true;
             public bool OnReceipt;
@@ -43,8 +43,8 @@ namespace BellaVan
             CultureInfo inv = CultureInfo.InvariantCulture;
             try
             {
-                s.CenterX = float.Parse(p[0], inv);
-                s.TopY = float.Parse(p[1], inv);
+                s.CenterX = double.Parse(p[0], inv);
+                s.TopY = double.Parse(p[1], inv);
                 s.HeightMm = int.Parse(p[2], inv);
                 s.OnInvoice = p[3] == "1";
                 s.OnReceipt = p[4] == "1";

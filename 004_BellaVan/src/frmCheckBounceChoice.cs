@@ -75,7 +75,7 @@ namespace BellaVan
             pnlOptions.Controls.Add(btnOwner);
             pnlOptions.Controls.Add(btnKeep);
 
-            var btnCancel = CheckFormKit.NewButton("انصراف (Esc)", isPrimary: false);
+            var btnCancel = CheckFormKit.NewButton("انصراف (Esc)", primary: false);
             btnCancel.Width = 130;
             btnCancel.Click += (s, e) => { DialogResult = DialogResult.Cancel; Close(); };
             var footer = CheckFormKit.Footer(null, btnCancel);
@@ -102,7 +102,7 @@ namespace BellaVan
 
         private Button Choice(string title, string hint, BounceAction action, bool first = false)
         {
-            var btn = CheckFormKit.NewButton(title + Environment.NewLine + hint, isPrimary: false);
+            var btn = CheckFormKit.NewButton(title + Environment.NewLine + hint, primary: false);
             btn.Dock = DockStyle.Top;
             btn.Height = 62;
             btn.TextAlign = ContentAlignment.MiddleLeft;

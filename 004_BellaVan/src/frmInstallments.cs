@@ -575,7 +575,7 @@ namespace BellaVan
                 // Plans for customers the user may not access are removed here. Every total,
                 // chart, report and bulk send on this form works from this filtered list.
                 plans = clsInstallment.LoadAll().Where(p => clsAccess.CanUseAccount(p.CustomerID)).ToList();
-                pays = clsInstallment.Payments();
+                pays = clsInstallment.Payments(null);
             }
             catch (Exception ex)
             {

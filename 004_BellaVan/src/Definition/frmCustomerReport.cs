@@ -645,7 +645,7 @@ namespace BellaVan.Definition
         private void ShowStatement()
         {
             var visible = allStatementRows.Where(r => !hiddenTypes.Contains(TypeOf(r)));
-            if (marks != null && marks.Filter != clsGridMarks.MarkFilter.None)
+            if (marks != null && marks.Filter != clsGridMarks.MarkFilter.All)
             {
                 // With a mark filter on, only lines that pass are kept. Header and note rows stay
                 // only while their document still has a passing line, so no empty document

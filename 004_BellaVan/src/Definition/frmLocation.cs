@@ -189,6 +189,33 @@ namespace BellaVan.Definition
             SetHeaderEditMode(false, null);
             txtLocationName.Focus();
         }
+        /// <summary>
+        /// Deletes the place opened by double-click, once no person is filed under it; the general
+        /// place is never deleted.
+        /// </summary>
+        private void btnDeleteJaltelin_Click(object sender, EventArgs e)
+        {
+            if (tblLocationBeforeEditInstance == null || tblLocationBeforeEditInstance.LocationID == GeneralLocationID) return;
+            int id = tblLocationBeforeEditInstance.LocationID;
+            int members = BellaVanEntitiesInstance.TblLocationDetails.Count(d => d.LocationID == id);
+            if (members > 0)
+            {
+                AppMessageBox.Show(string.Format("{0} برای {1} شخص استفاده شده و امکان حذف آن وجود ندارد.", tblLocationBeforeEditInstance.LocationName,
+                    clsDigits.Convert(members.ToString())), "", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+            }
+            else if (AppMessageBox.Show(string.Format("آیا {0} را حذف میکنید؟", tblLocationBeforeEditInstance.LocationName), "",
+                MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
+            {
+                TblLocation location = BellaVanEntitiesInstance.TblLocations.FirstOrDefault(l => l.LocationID == id);
+                if (location != null)
+                {
+                    BellaVanEntitiesInstance.TblLocations.DeleteOnSubmit(location);
+                    if (!SubmitFormContext()) return;
+                }
+            }
+            btnCancelJaltelin_Click(sender, null);
+        }
+
         private void btnExitJaltelin_Click(object sender, EventArgs e)
         {
             tblLocationBeforeEditInstance = null;

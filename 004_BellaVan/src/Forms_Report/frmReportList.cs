@@ -841,7 +841,7 @@ namespace BellaVan.Forms_Report
                 view = view.Where(i => filterPredicate(i, FilterIndex));
             if (typeOf != null && hiddenTypes.Count > 0)
                 view = view.Where(i => !hiddenTypes.Contains(typeOf(i)));
-            if (Marks != null && Marks.Filter != GridMark.None)
+            if (Marks != null && Marks.Filter != clsGridMarks.MarkFilter.All)
                 view = view.Where(i => Marks.Passes(i));
 
             // Every search word must appear somewhere in the folded text of the AddColumn
