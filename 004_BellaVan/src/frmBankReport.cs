@@ -709,7 +709,7 @@ namespace BellaVan
             else
             {
                 var form = new Norrora.Forms.frmPayReceipt((AccountNoeSanad)type);
-                form.DraftCostType = edit ? Document_Type.Edit : Document_Type.Preview;
+                form.DraftCostType = edit ? Document_Type.Edit_Mode : Document_Type.View_Mode;
                 form.Tag = ObvaVo.Windows.Enumaration.Document_Type.Edit.ToString();
                 form.lblTitrJaltelin.Text = title;
                 frm = form;

@@ -361,7 +361,7 @@ namespace BellaVan
             txtName.Text = current.Name;
             txtSymbol.Text = current.Symbol;
             // Clamped so that a stored decimal count above 4 still maps to the last item.
-            cmbDecimals.SelectedIndex = Math.Min(4, current.Decimals);
+            cmbDecimals.SelectedIndex = Math.Min(4, (int)current.Decimals);
             cmbStatus.SelectedIndex = current.Active ? 0 : 1;
             // The default currency's status cannot be changed here.
             cmbStatus.Enabled = !current.IsDefault;

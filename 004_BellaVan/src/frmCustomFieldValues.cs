@@ -94,15 +94,15 @@ namespace BellaVan
             {
                 Button ok = UiKit.Button("تأیید", true, false);
                 Button cancel = UiKit.Button("انصراف", false, false);
-                Button fill = UiKit.Button(_fill.Length > 0 ? "خالی\u200cها = مقدار کالا" : "خالی\u200cها = ردیف اول", false, false);
+                Button btnFill = UiKit.Button(_fill.Length > 0 ? "خالی\u200cها = مقدار کالا" : "خالی\u200cها = ردیف اول", false, false);
                 Button clear = UiKit.Button("پاک کردن همه", false, true);
-                foreach (Button b in new[] { ok, cancel, fill, clear })
+                foreach (Button b in new[] { ok, cancel, btnFill, clear })
                 {
                     b.Margin = new Padding(4, 0, 4, 0);
                 }
                 cancel.DialogResult = DialogResult.Cancel;
                 ok.Click += (s, e) => Accept();
-                fill.Click += (s, e) => FillEmpty();
+                btnFill.Click += (s, e) => FillEmpty();
                 clear.Click += (s, e) =>
                 {
                     grid.EndEdit();
@@ -111,7 +111,7 @@ namespace BellaVan
                         row.Cells[1].Value = "";
                     }
                 };
-                footer.Controls.AddRange(new Control[] { ok, cancel, new Panel { Width = 16, Height = 1, Margin = new Padding(0) }, fill, clear });
+                footer.Controls.AddRange(new Control[] { ok, cancel, new Panel { Width = 16, Height = 1, Margin = new Padding(0) }, btnFill, clear });
                 CancelButton = cancel;
             }
 

@@ -76,10 +76,10 @@ namespace BellaVan
                 WrapContents = false,
                 Padding = new Padding(0, 4, 0, 0),
             };
-            foreach (MessengerChannel channel in clsMessenger.Channels)
+            foreach (MessengerChannel eachChannel in clsMessenger.Channels)
             {
                 // Each handler captures its own channel value.
-                var channelLocal = channel;
+                var channelLocal = eachChannel;
                 var button = new RadioButton
                 {
                     Text = clsMessenger.Title(channelLocal),
