@@ -303,7 +303,7 @@ namespace BellaVan
             return card;
         }
 
-        public static Panel CardBody(Panel card)
+        public static Panel CardBody(this Panel card)
         {
             // Only direct children are searched. This returns null when the panel was not built by
             // Card().

@@ -508,7 +508,7 @@ namespace BellaVan
                     StiVariable vNBoxCode = new StiVariable("Header", "BoxCod", typeof(string), grdSerialList.CurrentRow.Cells["clmBoxCode"].Value.ToString(),false);
                     // The box date is looked up in TblBoxes by the row's box code. The matching
                     // box must have DateOfCreate set.
-                    StiVariable vBoxDate = new StiVariable("Header", "BoxDate", typeof(string), clsPublic.BellaVanRepositorydbmlDataContextInstance.TblBoxes.Where(bx => bx.BoxCod == int.Parse(grdSerialList.CurrentRow.Cells["clmBoxCode"].Value.ToString())).FirstOrDefault().DateOfCreate.Value.ToShortDateString(),false);
+                    StiVariable vBoxDate = new StiVariable("Header", "BoxDate", typeof(string), clsPublic.BellaVanRepositorydbmlDataContextInstance.TblBoxes.Where(bx => bx.BoxCod == grdSerialList.CurrentRow.Cells["clmBoxCode"].Value.ToString()).FirstOrDefault().DateOfCreate.Value.ToShortDateString(),false);
                     st.Dictionary.Variables.Add(vBoxDate);
                     st.Dictionary.Variables.Add(vRow_Index);
                     st.Dictionary.Variables.Add(vStoreName);

@@ -1656,7 +1656,7 @@ namespace BellaVan
                 DocumentNumber = c.TblAccountDetail.TblAccount.DocumentNumber ,
                 DocumentDate = c.TblAccountDetail.TblAccount.AccountDate ,
                 Status = c.TblCheckStatus == null ? intIssued : c.TblCheckStatus.CheckStatus ,
-                DepositBankId = db.TblChecks.Where( x => x.ParentID == c.CheckID && x.RefrenceID == intDeposited && x.TblAccountDetail.TblAccount.Recycle == bytExist ).OrderByDescending( x => x.CheckID ).Select( x => x.TblAccountDetail.BankId ).FirstOrDefault( ) ?? 0 ,
+                DepositBankId = db.TblChecks.Where( x => x.ParentID == c.CheckID && x.RefrenceID == intDeposited && x.TblAccountDetail.TblAccount.Recycle == bytExist ).OrderByDescending( x => x.CheckID ).Select( x => x.TblAccountDetail.BankId ).FirstOrDefault( ) ,
                 HolderName = db.TblChecks.Where( x => x.ParentID == c.CheckID && x.RefrenceID == intTransferred && x.TblAccountDetail.TblAccount.Recycle == bytExist ).OrderByDescending( x => x.CheckID ).Select( x => x.TblAccountDetail.TblCustomer1.CustomerName ).FirstOrDefault( )
             } ).ToList( ) );
             foreach (DepositCheck c in allChecks)

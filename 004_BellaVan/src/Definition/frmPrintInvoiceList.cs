@@ -45,7 +45,7 @@ namespace BellaVan.Definition
             var list = clsPublic.BellaVanRepositorydbmlDataContextInstance.TblInvoiceForPrints.OrderBy(od => od.RowIndex).ToList();
             // Each listed layout's FileNameIndex goes to EnsureDesignFiles before the grid is
             // bound.
-            clsInvoiceLayout.EnsureDesignFiles(list.Select(l => l.FileNameIndex));
+            clsInvoiceLayout.EnsureDesignFiles(list.Select(l => (int)l.FileNameIndex));
             this.grdPreInvoiceList.DataSource = list;
         }
         private void grdPreInvoiceList_CellDoubleClick(object sender, GridViewCellEventArgs e)
