@@ -423,7 +423,7 @@ namespace BellaVan.Forms_Report
             {
                 rows.Add(new frmTwoColumnTrial.TrialRow
                 {
-                    Kind = line.Extra ? frmTwoColumnTrial.Kind.Plain : frmTwoColumnTrial.Kind.Actual,
+                    Kind = line.Extra ? frmTwoColumnTrial.Kind.Other : frmTwoColumnTrial.Kind.Item,
                     Items = line.Items,
                     DebitValue = line.Debit,
                     CreditValue = line.Creditor,
