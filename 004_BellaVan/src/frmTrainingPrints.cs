@@ -150,14 +150,14 @@ namespace BellaVan
             // Letter prints skip the layout designer; their text lives in the letter template.
             if (custom.IsLetter)
             {
-                LetterKit.Say(lblMessage, "چاپ «" + custom.Name + "» ساخته شد؛ متن آن همان قالب نامه است و با «طراحی» در قالب‌های نامه‌نگاری ویرایش می‌شود.");
+                LetterKit.Say(lblMessage, "چاپ «" + custom.Name + "» ساخته شد؛ متن آن همان قالب نامه است و با «طراحی» در قالب‌های نامه‌نگاری ویرایش می‌شود.", true);
                 return;
             }
-            LetterKit.Say(lblMessage, "چاپ «" + custom.Name + "» ساخته شد؛ طرحش را در طراح بچینید.");
+            LetterKit.Say(lblMessage, "چاپ «" + custom.Name + "» ساخته شد؛ طرحش را در طراح بچینید.", true);
             // The designer opens right away, and a second refill updates the state column once the
             // layout is saved.
             if (Training.TrainingPrint.Design(this, custom, DataFor(custom)))
-                LetterKit.Say(lblMessage, "طرح «" + custom.Name + "» ذخیره شد؛ در منوی چاپ هر دوره هست.");
+                LetterKit.Say(lblMessage, "طرح «" + custom.Name + "» ذخیره شد؛ در منوی چاپ هر دوره هست.", true);
             Fill(custom.Id);
         }
 
@@ -183,7 +183,7 @@ namespace BellaVan
             }
             using (var form = new Training.frmTrainingMethod(kind.Value, data == null ? null : data.Course))
                 if (form.ShowDialog(this) == DialogResult.OK)
-                    LetterKit.Say(lblMessage, "روش طراحی «" + Training.TrainingPrint.Title(kind.Value) + "» ذخیره شد.");
+                    LetterKit.Say(lblMessage, "روش طراحی «" + Training.TrainingPrint.Title(kind.Value) + "» ذخیره شد.", true);
             // Refills whatever the dialog result, so the state column matches what was stored.
             Fill();
         }
@@ -193,7 +193,7 @@ namespace BellaVan
             var custom = CurrentCustom;
             if (custom == null) { LetterKit.Say(lblMessage, "نام چاپ‌های ثابت عوض نمی‌شود؛ یک چاپ دلخواه انتخاب کنید یا «چاپ تازه» بسازید.", false); return; }
             using (var form = new Training.frmTrainingPrintEdit(custom, false))
-                if (form.ShowDialog(this) == DialogResult.OK) LetterKit.Say(lblMessage, "مشخصات «" + custom.Name + "» ذخیره شد.");
+                if (form.ShowDialog(this) == DialogResult.OK) LetterKit.Say(lblMessage, "مشخصات «" + custom.Name + "» ذخیره شد.", true);
             // Reselects the same print by Id rather than by position.
             Fill(custom.Id);
         }
@@ -204,7 +204,7 @@ namespace BellaVan
             if (custom == null) { LetterKit.Say(lblMessage, "چاپ‌های ثابت حذف نمی‌شوند؛ فقط چاپ‌های دلخواه.", false); return; }
             if (AppMessageBox.Show(this, "چاپ «" + custom.Name + "» و طرحش حذف شود؟", Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) != DialogResult.Yes) return;
             // If removal fails, no message is shown, but the list is still refilled.
-            if (Training.TrainingCustomPrint.Remove(custom)) LetterKit.Say(lblMessage, "«" + custom.Name + "» حذف شد.");
+            if (Training.TrainingCustomPrint.Remove(custom)) LetterKit.Say(lblMessage, "«" + custom.Name + "» حذف شد.", true);
             Fill();
         }
 
@@ -226,7 +226,7 @@ namespace BellaVan
             if (custom != null)
             {
                 if (custom.IsLetter) { Training.TrainingTemplates.Design(this, custom.LetterTemplateId, custom.Name, null, data == null ? null : data.Course); Fill(custom.Id); return; }
-                if (Training.TrainingPrint.Design(this, custom, DataFor(custom))) LetterKit.Say(lblMessage, "طرح «" + custom.Name + "» ذخیره شد.");
+                if (Training.TrainingPrint.Design(this, custom, DataFor(custom))) LetterKit.Say(lblMessage, "طرح «" + custom.Name + "» ذخیره شد.", true);
                 Fill(custom.Id); return;
             }
             var kind = Current;
@@ -240,7 +240,7 @@ namespace BellaVan
                 Fill();
                 return;
             }
-            if (Training.TrainingPrint.Design(this, kind.Value, DataFor(kind.Value))) LetterKit.Say(lblMessage, "طرح «" + Training.TrainingPrint.Title(kind.Value) + "» ذخیره شد.");
+            if (Training.TrainingPrint.Design(this, kind.Value, DataFor(kind.Value))) LetterKit.Say(lblMessage, "طرح «" + Training.TrainingPrint.Title(kind.Value) + "» ذخیره شد.", true);
             Fill();
         }
 
@@ -250,7 +250,7 @@ namespace BellaVan
             if (custom != null)
             {
                 // A custom letter print can only be previewed against an open course.
-                if (custom.IsLetter) { if (data == null || data.Course == null) LetterKit.Say(lblMessage, "نامه از طریق منوی چاپ یک دوره صادر می‌شود؛ این چاپ پیش\u200cنمایش جدا ندارد.", false); else Training.TrainingOutputs.PrintCustom(this, custom, data.Course); return; }
+                if (custom.IsLetter) { if (data == null || data.Course == null) LetterKit.Say(lblMessage, "نامه از طریق منوی چاپ یک دوره صادر می‌شود؛ این چاپ پیش\u200cنمایش جدا ندارد.", false); else Training.TrainingOutputs.PrintCustom(this, custom, data.Course, null); return; }
                 Training.TrainingPrint.Show(this, custom, DataFor(custom)); return;
             }
             var kind = Current;
@@ -278,7 +278,7 @@ namespace BellaVan
                 // nothing to reset.
                 if (custom.IsLetter || !savedKeys.Contains(custom.Key)) return;
                 if (AppMessageBox.Show(this, "طرح «" + custom.Name + "» پاک و طرح آغازین (" + Training.TrainingCustomPrint.StarterName(custom.Starter) + ") به کار برده شود؟", Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) != DialogResult.Yes) return;
-                if (Training.TrainingPrint.Reset(custom)) LetterKit.Say(lblMessage, "طرح آغازین برگشت.");
+                if (Training.TrainingPrint.Reset(custom)) LetterKit.Say(lblMessage, "طرح آغازین برگشت.", true);
                 Fill(custom.Id);
                 return;
             }
@@ -288,14 +288,14 @@ namespace BellaVan
                 // For a fixed print that uses a letter template, reset only points it back to the
                 // layout designer (template 0), with no confirmation, and leaves any saved layout
                 // alone; a second reset then offers to clear that layout.
-                if (Training.TrainingTemplates.SetTemplateFor(kind.Value, 0)) LetterKit.Say(lblMessage, "چاپ «" + Training.TrainingPrint.Title(kind.Value) + "» به طراح چاپی برگشت.");
+                if (Training.TrainingTemplates.SetTemplateFor(kind.Value, 0)) LetterKit.Say(lblMessage, "چاپ «" + Training.TrainingPrint.Title(kind.Value) + "» به طراح چاپی برگشت.", true);
                 Fill();
                 return;
             }
             // Without a saved layout there is nothing to reset, so no question is asked.
             if (kind == null || !savedKeys.Contains(Training.TrainingPrint.Key(kind.Value))) return;
             if (AppMessageBox.Show(this, "طرح «" + Training.TrainingPrint.Title(kind.Value) + "» پاک و طرح پیش\u200cفرض به کار برده شود؟", Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) != DialogResult.Yes) return;
-            if (Training.TrainingPrint.Reset(kind.Value)) LetterKit.Say(lblMessage, "طرح پیش\u200cفرض برگشت.");
+            if (Training.TrainingPrint.Reset(kind.Value)) LetterKit.Say(lblMessage, "طرح پیش\u200cفرض برگشت.", true);
             Fill();
         }
 
