@@ -21,7 +21,7 @@ namespace BellaVan
                 // The day comes from the default input date, while the next check uses the clock.
                 DateTime today = clsPublic.DefaultInputDate;
                 var bookings = clsAppt.Search(today, today, 0,
-                    new byte[] { 1, 2 });
+                    new byte[] { 1, 2 }, null, 0, 0);
                 if (bookings.Count == 0) return;                        // امروز کاری نیست
                 // Comparing End rather than start lets an appointment already under way count as
                 // next; when all have ended, that part is left out of the message.

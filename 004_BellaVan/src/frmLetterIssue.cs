@@ -1097,7 +1097,7 @@ namespace BellaVan
           try
           {
             this.picPreview.Image = LetterPrint.Render(
-              LetterBuilder.Sample(this.template, LetterDb.Paper(this.template.PaperId)),
+              LetterBuilder.Sample(this.template, LetterDb.Paper(this.template.PaperId), null),
               Math.Min(1300, this.picPreview.Width * 2));
           }
           catch (Exception ex)
@@ -1164,7 +1164,7 @@ namespace BellaVan
       var page = this.CurrentPage();
       if (page != null)
       {
-        LetterPrint.Preview(this, new List<LetterPage> { page }, this.Text);
+        LetterPrint.Preview(this, new List<LetterPage> { page }, this.Text, null);
       }
     }
 
@@ -1197,7 +1197,7 @@ namespace BellaVan
       {
         return;
       }
-      LetterPrint.Preview(this, pages, "پیش‌نمایش پیش از صدور");
+      LetterPrint.Preview(this, pages, "پیش‌نمایش پیش از صدور", null);
     }
 
     #endregion
