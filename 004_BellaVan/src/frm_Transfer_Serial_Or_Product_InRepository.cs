@@ -989,7 +989,7 @@ namespace BellaVan
             {
                 // The destination selector shows the repository of the entry header's first serial
                 // detail.
-                ucRepositorySelect1.TblRepositoryInstance = tbsAfterTransmitBeforeEdit.TblSerialDetails.Where(sn => sn.TblSerialMain.OperationTypeID == (int)FactorTransactionType.VorodeEnteghalAzAnbar).ToList().FirstOrDefault().TblRepository;
+                ucRepositorySelect1.TblRepositoryInstance = tbsAfterTransmitBeforeEdit.TblSerialDetails.Where(sn => sn.TblSerialMain.OperationTypeID == (int)clsPublic.Serial_Type.VorodeEnteghalAzAnbar).ToList().FirstOrDefault().TblRepository;
                 ucRepositorySelect1.txtRepositoryCod.Text = ucRepositorySelect1.TblRepositoryInstance.RepositoryCod.ToString();
                 ucRepositorySelect1.txtRepositoryName.Text = ucRepositorySelect1.TblRepositoryInstance.RepositoryName;
                 this.ActiveControl = ucRepositorySelect1;
