@@ -1,0 +1,44 @@
+#!/usr/bin/env bash
+# Starts the program under Mono: builds it, starts the SQL Server stand-in and the licence-server stand-in
+# on this machine, points the program's settings at them, then runs BellaVan.exe (on $DISPLAY, else under xvfb-run).
+set -euo pipefail
+cd "$(dirname "$0")"
+export MONO_IOMAP=all
+sqlport=${BELLAVAN_SQL_PORT:-14330}
+licport=${BELLAVAN_LICENSE_PORT:-5180}
+data=${BELLAVAN_DATA:-$PWD/.data}
+mkdir -p "$data/sql"
+
+dotnet build 004_BellaVan/src/BellaVan.csproj -c Release -v q -nologo
+dotnet build stubs/SqlServer/SqlServer.csproj -c Release -v q -nologo
+dotnet build stubs/LicenseServer/LicenseServer.csproj -c Release -v q -nologo
+
+dotnet stubs/SqlServer/bin/Release/net10.0/SqlServerStandIn.dll "$sqlport" "$data/sql" > "$data/sql-server.log" 2>&1 &
+sql=$!
+dotnet stubs/LicenseServer/bin/Release/net10.0/LicenseServerStandIn.dll "$licport" > "$data/license-server.log" 2>&1 &
+lic=$!
+trap 'kill $sql $lic 2>/dev/null' EXIT
+for i in $(seq 50); do (echo > "/dev/tcp/127.0.0.1/$sqlport") 2>/dev/null && break; sleep 0.2; done
+
+# The program's server setting (what frmServerSetting saves) and the licence server's address, in Mono's
+# registry; other values under those keys stay as they are.
+setreg() {
+  python3 - "$HOME/.mono/registry/CurrentUser/software/norrorasetting/$1/values.xml" "$2" "$3" <<'PY'
+import os, sys, xml.etree.ElementTree as ET
+path, name, value = sys.argv[1:]
+os.makedirs(os.path.dirname(path), exist_ok=True)
+root = ET.parse(path).getroot() if os.path.exists(path) else ET.Element("values")
+for v in root.findall("value"):
+    if v.get("name") == name:
+        root.remove(v)
+v = ET.SubElement(root, "value", name=name, type="string")
+v.text = value
+ET.ElementTree(root).write(path, encoding="utf-8")
+PY
+}
+setreg database ServerName "127.0.0.1,$sqlport"
+setreg database ServerUserID sa
+setreg softlock ServerUrl "http://127.0.0.1:$licport"
+
+exe=004_BellaVan/src/bin/Release/net48/BellaVan.exe
+if [ -n "${DISPLAY:-}" ]; then mono "$exe" "$@"; else xvfb-run -a -s "-screen 0 1366x768x24" mono "$exe" "$@"; fi
