@@ -463,6 +463,93 @@ namespace BellaVan
         #endregion
 
 
+        #region Send Serial To ExcelFile - کپی سریال ها به فایل اکسل
+        public static bool SendSerialToExcelFile(List<sp_ExistSerialListResult> sp_ExistSerialListResult, string strFileAddress, ref string strFileName, bool bolCreateFileFromCod, string strNameForoshgah, string strCodeForoshgah)
+        {
+            return WriteSerialExcel(sp_ExistSerialListResult.Select(s => new[] { Convert.ToString(s.RowNumber), s.ProductSerial, s.ProductName, (s.SerialNumber ?? "").ToUpper(), DateText(s.MaxEntryDate), DateText(s.MaxExitDate) }),
+                strFileAddress, ref strFileName, bolCreateFileFromCod, strNameForoshgah, strCodeForoshgah);
+        }
+
+        public static bool Send_ImportAndExportT_Serial_ToExcelFile(List<sp_ImportAndExportSerialReportResult> sp_ExistSerialListResult, string strFileAddress, ref string strFileName, bool bolCreateFileFromCod, string strNameForoshgah, string strCodeForoshgah)
+        {
+            return WriteSerialExcel(sp_ExistSerialListResult.Select(s => new[] { Convert.ToString(s.DocumentNumber), s.ProductSerial, s.ProductName, (s.SerialNumber ?? "").ToUpper(), DateText(s.OperationDate), DateText(s.OperationSystemDateTime) }),
+                strFileAddress, ref strFileName, bolCreateFileFromCod, strNameForoshgah, strCodeForoshgah);
+        }
+
+        private static string DateText(DateTime? date)
+        {
+            return date.HasValue ? date.Value.ToString("yyyy/MM/dd HH:mm", CultureInfo.InvariantCulture) : "";
+        }
+
+        /// <summary>
+        /// The Excel form of the text files above: one sheet named after the store, the fields
+        /// "ID","Code","Name","SerialNumber","FirstDateTime","SecondDateTime", and the same file name
+        /// and replace rules, with ".xlsx".
+        /// </summary>
+        private static bool WriteSerialExcel(IEnumerable<string[]> rows, string strFileAddress, ref string strFileName, bool bolCreateFileFromCod, string strNameForoshgah, string strCodeForoshgah)
+        {
+            strFileName = strFileName.Replace("/", "-").Replace(@"\", "-").Replace(":", "-") + ".xlsx";
+            string strNewFileAddress = strFileAddress + @"\" + strFileName;
+            if (File.Exists(strNewFileAddress))
+            {
+                if (bolCreateFileFromCod == true)
+                    File.Delete(strNewFileAddress);
+                else if (AppMessageBox.Show("فایل اکسل " + "'" + strFileName + "'" + "وجود دارد آیا می خواهید فایل جدید جایگزین فایل قدیمی شود؟", "", MessageBoxButtons.YesNo,
+                    MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.No)
+                {
+                    AppMessageBox.Show("فایل اکسل " + "'" + strFileName + "'" + "ساخته نشد.", "خروجی با نام مشابه");
+                    return false;
+                }
+            }
+            clsExcelReader.WriteXlsx(strNewFileAddress, strNameForoshgah + " " + strCodeForoshgah,
+                new[] { "ID", "Code", "Name", "SerialNumber", "FirstDateTime", "SecondDateTime" }, rows.Distinct(new SerialRowComparer()).ToList());
+            return File.Exists(strNewFileAddress);
+        }
+
+        /// <summary>A serial is written once per product code, whatever its case.</summary>
+        private sealed class SerialRowComparer : IEqualityComparer<string[]>
+        {
+            public bool Equals(string[] a, string[] b) { return a[1] == b[1] && a[3] == b[3]; }
+            public int GetHashCode(string[] row) { return ((row[1] ?? "") + "|" + row[3]).GetHashCode(); }
+        }
+        #endregion
+
+        /// <summary>
+        /// کالایی که شروع بارکد (مدل سریال) آن، در خود کالا یا در سریال‌های بیشتر، ابتدای این سریال است؛
+        /// بدون کالا -1.
+        /// </summary>
+        public static long Get_ProductID_With_SerialModel(string serial)
+        {
+            string text = (serial ?? "").Trim().ToUpper();
+            if (text.Length == 0) return -1;
+            var db = BellaVanRepositorydbmlDataContextInstance;
+            var product = db.TblProducts.Where(p => p.ProductID > 0 && p.BarcodModel != null && p.BarcodModel != "")
+                .Select(p => new { p.ProductID, p.BarcodModel }).ToList()
+                .Concat(db.TblMoreSerials.Where(m => m.BarcodModel != null && m.BarcodModel != "")
+                    .Select(m => new { m.ProductID, m.BarcodModel }).ToList())
+                .Where(p => text.StartsWith(p.BarcodModel.Trim().ToUpper()))
+                // The longest model is the most specific match.
+                .OrderByDescending(p => p.BarcodModel.Trim().Length)
+                .FirstOrDefault();
+            return product == null ? -1 : product.ProductID;
+        }
+
+        /// <summary>
+        /// پیامک فاکتور: متن SMSMessage به شمارهٔ Mob آن. روی نخ جداگانه اجرا می‌شود، پس خطا فقط ثبت می‌شود.
+        /// </summary>
+        internal static void SendSms(TblSmsSetting setting, TblInvoice invoice)
+        {
+            try
+            {
+                ApiResult result = clsSms.Send(setting, invoice.Mob, invoice.SMSMessage);
+                if (!result.Ok) clsErrorLog.Write("پیامک فاکتور ارسال نشد: " + result.Message, false);
+            }
+            catch (Exception ex)
+            {
+                clsErrorLog.Write(ex, "پیامک فاکتور");
+            }
+        }
+
         #region Send Serial To TextFile - با مغایرت گیری کپی سریال ها به تکست فایل 
 
         /// <summary>
