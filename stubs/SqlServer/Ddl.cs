@@ -34,6 +34,7 @@ namespace SqlServerStandIn
             if (W(t, i, "TABLE")) { CreateTable(t, i + 1); Invalidate(); return; }
             if (W(t, i, "PROC") || W(t, i, "PROCEDURE")) { SaveProc(s, t, i + 1, orAlter ? 2 : 0); return; }
             if (W(t, i, "VIEW")) { CreateView(t, i + 1, orAlter); return; }
+            if (W(t, i, "TRIGGER")) { CreateTrigger(s, t, i + 1, orAlter); return; }
             int j = i;
             bool unique = false;
             if (W(t, j, "UNIQUE")) { unique = true; j++; }
@@ -64,15 +65,18 @@ namespace SqlServerStandIn
             switch (opt)
             {
                 case "SINGLE_USER": case "MULTI_USER": case "RESTRICTED_USER":
+                    if (opt != "MULTI_USER")
+                    {
+                        if (t.Any(x => x.Is("ROLLBACK"))) server.KillSessions(db, this);
+                        else if (server.InUse(db, this)) throw new SqlError(5061, "ALTER DATABASE failed because a lock could not be placed on database '" + db + "'. Try again later.");
+                    }
                     server.SetOption(db, "user_access_desc", opt); return;
                 case "READ_COMMITTED_SNAPSHOT": server.SetOption(db, "is_read_committed_snapshot_on", on ? 1 : 0); return;
                 case "AUTO_CLOSE": server.SetOption(db, "is_auto_close_on", on ? 1 : 0); return;
-                case "RECOVERY": case "ALLOW_SNAPSHOT_ISOLATION": case "AUTO_SHRINK": case "AUTO_UPDATE_STATISTICS": case "AUTO_CREATE_STATISTICS":
-                case "COMPATIBILITY_LEVEL": case "PAGE_VERIFY": case "ANSI_NULLS": case "QUOTED_IDENTIFIER": case "ARITHABORT": case "TRUSTWORTHY":
-                case "AUTO_UPDATE_STATISTICS_ASYNC": case "ONLINE": case "ENABLE_BROKER": case "NEW_BROKER":
-                    server.SetOption(db, "name", db); return;
             }
-            throw CannotTranslate(s);
+            // the other SET options tune a real server's storage and behaviour, which SQLite does not have;
+            // the database must exist all the same
+            server.SetOption(db, "name", db);
         }
 
         /// <summary>Reads a type after a column name: word(s) and an optional (n[,m]).</summary>
@@ -188,7 +192,7 @@ namespace SqlServerStandIn
             if (c.Pk && !c.Identity) parts.Add("PRIMARY KEY");
             if (c.Unique) parts.Add("UNIQUE");
             parts.AddRange(c.Extra);
-            if (st.IsString) parts.Add("COLLATE NOCASE");
+            if (st.IsString) parts.Add("COLLATE TSQL");
             return string.Join(" ", parts);
         }
 
@@ -309,8 +313,49 @@ namespace SqlServerStandIn
             foreach (var c in cons.Where(c => c.kind != null))
                 Run("INSERT INTO main.__standin_constraints VALUES(@t, @n, @k, @d, @r)", ("@t", tbl), ("@n", c.name), ("@k", c.kind), ("@d", c.def), ("@r", c.refTbl));
             Run("CREATE TABLE " + Q(tbl) + " (" + TableBody(tbl) + ")");
+            CheckForeignKeys(tbl);
+            DateTriggers(tbl);
             if (ident != null && ident.Seed != 1)
                 Run("INSERT INTO main.sqlite_sequence(name, seq) VALUES(@n, @s)", ("@n", tbl), ("@s", ident.Seed - 1));
+        }
+
+        /// <summary>A foreign key must name an existing table and its primary or unique key (1767, 1776).</summary>
+        void CheckForeignKeys(string tbl)
+        {
+            using (var cmd = conn.CreateCommand())
+            {
+                cmd.CommandText = "SELECT DISTINCT \"table\" FROM pragma_foreign_key_list(@t)";
+                cmd.Parameters.AddWithValue("@t", tbl);
+                using var r = cmd.ExecuteReader();
+                while (r.Read())
+                    if (!r.GetString(0).Equals(tbl, StringComparison.OrdinalIgnoreCase) && !TableExists(r.GetString(0)))
+                        throw new SqlError(1767, "Foreign key references invalid table '" + r.GetString(0) + "'.");
+            }
+            try { RunScalar("SELECT COUNT(*) FROM pragma_foreign_key_check(@t)", ("@t", tbl)); }
+            catch (SqliteException e) when (e.Message.Contains("mismatch"))
+            {
+                throw new SqlError(1776, "There are no primary or candidate keys in the referenced table that match the referencing column list in the foreign key of table '" + tbl + "'.");
+            }
+        }
+
+        /// <summary>A date column keeps no time of day: triggers cut it off on INSERT and UPDATE.</summary>
+        void DateTriggers(string tbl)
+        {
+            var cols = new List<string>();
+            using (var cmd = conn.CreateCommand())
+            {
+                cmd.CommandText = "SELECT col FROM main.__standin_columns WHERE tbl = @t AND type = 'date'";
+                cmd.Parameters.AddWithValue("@t", tbl);
+                using var r = cmd.ExecuteReader();
+                while (r.Read()) cols.Add(r.GetString(0));
+            }
+            foreach (var c in cols)
+            {
+                string cut = "UPDATE " + Q(tbl) + " SET " + Q(c) + " = substr(NEW." + Q(c) + ", 1, 10) || ' 00:00:00.000' WHERE rowid = NEW.rowid; END";
+                string when = " WHEN typeof(NEW." + Q(c) + ") = 'text' AND length(NEW." + Q(c) + ") > 10 AND substr(NEW." + Q(c) + ", 11) <> ' 00:00:00.000' BEGIN ";
+                Run("CREATE TRIGGER IF NOT EXISTS " + Q("__standin_date_" + tbl + "_" + c + "_i") + " AFTER INSERT ON " + Q(tbl) + when + cut);
+                Run("CREATE TRIGGER IF NOT EXISTS " + Q("__standin_date_" + tbl + "_" + c + "_u") + " AFTER UPDATE OF " + Q(c) + " ON " + Q(tbl) + when + cut);
+            }
         }
 
         /// <summary>Column and constraint list of a table, from the kept definitions.</summary>
@@ -346,7 +391,7 @@ namespace SqlServerStandIn
                 while (r.Read()) indexes.Add(r.GetString(0));
             }
             string cols = string.Join(", ", keptColumns.Select(Q));
-            Run("PRAGMA foreign_keys=OFF");
+            Run("SAVEPOINT __standin_rebuild");
             try
             {
                 Run("CREATE TABLE \"__standin_new\" (" + TableBody(tbl) + ")");
@@ -354,8 +399,17 @@ namespace SqlServerStandIn
                 Run("DROP TABLE " + Q(tbl));
                 Run("ALTER TABLE \"__standin_new\" RENAME TO " + Q(tbl));
                 foreach (var ix in indexes) Run(ix);
+                DateTriggers(tbl);
+                foreach (var sql in TriggerSql(tbl)) Run(sql);
+                CheckForeignKeys(tbl);
+                Run("RELEASE __standin_rebuild");
             }
-            finally { Run("PRAGMA foreign_keys=ON"); }
+            catch
+            {
+                Run("ROLLBACK TO __standin_rebuild");
+                Run("RELEASE __standin_rebuild");
+                throw;
+            }
         }
 
         List<string> ColumnNames(string tbl)
@@ -369,12 +423,33 @@ namespace SqlServerStandIn
             return list;
         }
 
+        /// <summary>ALTER TABLE in one savepoint; foreign keys are off meanwhile (possible only outside a transaction) so the copy keeps every row.</summary>
         void AlterTable(SqlStmt s, List<Token> t)
+        {
+            bool fkOff = tranCount == 0;
+            if (fkOff) Run("PRAGMA foreign_keys=OFF");
+            Run("SAVEPOINT __standin_alter");
+            try
+            {
+                AlterTableBody(s, t);
+                Run("RELEASE __standin_alter");
+            }
+            catch
+            {
+                Run("ROLLBACK TO __standin_alter");
+                Run("RELEASE __standin_alter");
+                throw;
+            }
+            finally { if (fkOff) Run("PRAGMA foreign_keys=ON"); }
+        }
+
+        void AlterTableBody(SqlStmt s, List<Token> t)
         {
             string tbl = NameAfter(t, 2, out int i);
             if (!TableExists(tbl)) throw new SqlError(4902, "Cannot find the object \"" + tbl + "\" because it does not exist or you do not have permissions.");
             if (W(t, i, "WITH") && (W(t, i + 1, "CHECK") || W(t, i + 1, "NOCHECK"))) i += 2;
             if (W(t, i, "CHECK") || W(t, i, "NOCHECK")) { StmtDone(0, 0, false); return; } // CHECK CONSTRAINT x: constraints stay enforced
+            if (W(t, i, "ENABLE") && W(t, i + 1, "TRIGGER")) { StmtDone(0, 0, false); return; } // kept triggers are always enabled
             var before = ColumnNames(tbl);
             if (W(t, i, "ADD"))
             {
@@ -421,7 +496,7 @@ namespace SqlServerStandIn
                 if (old == null) throw new SqlError(4924, "ALTER TABLE ALTER COLUMN failed because column '" + c.Name + "' does not exist in table '" + tbl + "'.");
                 int? dflt = old.IndexOf(" DEFAULT (", StringComparison.Ordinal) is int di && di >= 0 ? di : null;
                 string def = RenderColumn(c);
-                if (dflt != null) { string keep = old.Substring(dflt.Value).Replace(" COLLATE NOCASE", ""); def = def.Replace(" COLLATE NOCASE", "") + keep + (SqlType.Parse(c.Type).IsString ? " COLLATE NOCASE" : ""); }
+                if (dflt != null) { string keep = old.Substring(dflt.Value).Replace(" COLLATE TSQL", ""); def = def.Replace(" COLLATE TSQL", "") + keep + (SqlType.Parse(c.Type).IsString ? " COLLATE TSQL" : ""); }
                 if ((long)RunScalar("SELECT is_identity FROM main.__standin_columns WHERE tbl = @t AND col = @c", ("@t", tbl), ("@c", c.Name)) == 1) throw CannotTranslate(s);
                 Run("UPDATE main.__standin_columns SET type = @ty, nullable = @n, def = @d WHERE tbl = @t AND col = @c",
                     ("@ty", c.Type), ("@n", c.NotNull ? 0 : 1), ("@d", def), ("@t", tbl), ("@c", c.Name));
@@ -504,6 +579,71 @@ namespace SqlServerStandIn
             StmtDone(0, 0, false);
         }
 
+        List<string> TriggerSql(string tbl)
+        {
+            var list = new List<string>();
+            using var cmd = conn.CreateCommand();
+            cmd.CommandText = "SELECT sql FROM main.__standin_triggers WHERE tbl = @t";
+            cmd.Parameters.AddWithValue("@t", tbl);
+            using var r = cmd.ExecuteReader();
+            while (r.Read()) list.AddRange(r.GetString(0).Split('\u0001'));
+            return list;
+        }
+
+        /// <summary>
+        /// CREATE TRIGGER t ON tbl AFTER INSERT, UPDATE, DELETE AS BEGIN [SET NOCOUNT ON] IF cond BEGIN
+        /// [ROLLBACK] RAISERROR(N'msg', 16, 1) [ROLLBACK] [RETURN] END END: the guard shape, kept as SQLite
+        /// triggers that stop the statement with the message when cond holds. Other bodies are not translated.
+        /// </summary>
+        void CreateTrigger(SqlStmt s, List<Token> t, int i, bool replace)
+        {
+            string name = NameAfter(t, i, out int j);
+            if (!W(t, j, "ON")) throw CannotTranslate(s);
+            string tbl = NameAfter(t, j + 1, out j);
+            if (!TableExists(tbl)) throw new SqlError(8197, "The object '" + tbl + "' does not exist or is invalid for this operation.");
+            while (j < t.Count && !t[j].Is("AFTER") && !t[j].Is("FOR") && !t[j].Is("INSTEAD")) j++;
+            if (j >= t.Count || t[j].Is("INSTEAD")) throw CannotTranslate(s);
+            var events = new List<string>();
+            for (j++; j < t.Count && !t[j].Is("AS"); j++)
+                if (t[j].Is("INSERT") || t[j].Is("UPDATE") || t[j].Is("DELETE")) events.Add(t[j].Text.ToUpperInvariant());
+            if (j >= t.Count || events.Count == 0) throw CannotTranslate(s);
+            var body = Parser.Parse(s.Source.Substring(t[j].End - t[0].Start));
+            if (body.Count == 1 && body[0] is BlockStmt b) body = b.Body;
+            IfStmt guard = null;
+            foreach (var st in body)
+            {
+                if (st is SqlStmt q && q.Toks[0].Is("SET")) continue;
+                if (st is IfStmt f && guard == null && f.Else == null) { guard = f; continue; }
+                throw CannotTranslate(s);
+            }
+            if (guard == null) throw CannotTranslate(s);
+            var then = guard.Then is BlockStmt tb ? tb.Body : new List<Stmt> { guard.Then };
+            string message = null;
+            foreach (var st in then)
+            {
+                if (!(st is SqlStmt q)) throw CannotTranslate(s);
+                if (q.Toks[0].Is("ROLLBACK") || q.Toks[0].Is("RETURN") || q.Toks[0].Is("SET")) continue;
+                if (q.Toks[0].Is("RAISERROR") && q.Toks.Count > 2 && q.Toks[2].Kind == Tk.Str) { message = q.Toks[2].Value; continue; }
+                throw CannotTranslate(s);
+            }
+            if (message == null) throw CannotTranslate(s);
+            bool exists = RunScalar("SELECT 1 FROM main.__standin_triggers WHERE name = @n", ("@n", name)) != null;
+            if (exists && !replace) throw new SqlError(2714, "There is already an object named '" + name + "' in the database.");
+            DropTrigger(name);
+            string cond = Tr(guard.Cond);
+            var sqls = events.Select(ev => "CREATE TRIGGER " + Q("__standin_trg_" + name + "_" + ev) + " BEFORE " + ev + " ON " + Q(tbl)
+                + " WHEN " + cond + " BEGIN SELECT RAISE(ABORT, " + Lit(message) + "); END").ToList();
+            foreach (var sql in sqls) Run(sql);
+            Run("INSERT INTO main.__standin_triggers VALUES(@n, @t, @s, @q)", ("@n", name), ("@t", tbl), ("@s", s.Source), ("@q", string.Join("\u0001", sqls)));
+            StmtDone(0, 0, false);
+        }
+
+        bool DropTrigger(string name)
+        {
+            foreach (var ev in new[] { "INSERT", "UPDATE", "DELETE" }) Run("DROP TRIGGER IF EXISTS " + Q("__standin_trg_" + name + "_" + ev));
+            return Run("DELETE FROM main.__standin_triggers WHERE name = @n", ("@n", name)) > 0;
+        }
+
         /// <summary>mode 0 = CREATE, 1 = ALTER, 2 = CREATE OR ALTER.</summary>
         void SaveProc(SqlStmt s, List<Token> t, int i, int mode)
         {
@@ -537,11 +677,15 @@ namespace SqlServerStandIn
                         Run("DROP TABLE " + Q(name));
                         Run("DELETE FROM main.__standin_columns WHERE tbl = @n", ("@n", name));
                         Run("DELETE FROM main.__standin_constraints WHERE tbl = @n", ("@n", name));
+                        Run("DELETE FROM main.__standin_triggers WHERE tbl = @n", ("@n", name));
                         Invalidate();
                         break;
                     case "VIEW":
                         if (!TableExists(name, "view")) { if (ifExists) break; throw new SqlError(3701, "Cannot drop the view '" + name + "', because it does not exist or you do not have permission."); }
                         Run("DROP VIEW " + Q(name));
+                        break;
+                    case "TRIGGER":
+                        if (!DropTrigger(name) && !ifExists) throw new SqlError(3701, "Cannot drop the trigger '" + name + "', because it does not exist or you do not have permission.");
                         break;
                     case "PROC": case "PROCEDURE":
                         if (Run("DELETE FROM main.__standin_procs WHERE name = @n", ("@n", name)) == 0 && !ifExists)

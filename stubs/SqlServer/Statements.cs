@@ -47,9 +47,20 @@ namespace SqlServerStandIn
                         return;
                     }
                 case "DECLARE":
-                    if (t.Count > 2 && t[2].Is("CURSOR")) throw CannotTranslate(s);
+                    if (t.Count > 2 && t[1].Kind != Tk.Var && t.Any(x => x.Is("CURSOR")))
+                    {
+                        int f = t.FindIndex(x => x.Is("FOR"));
+                        if (f < 0 || t[1].Kind == Tk.Var) throw CannotTranslate(s);
+                        cursors[t[1].Name] = new Cursor { Query = t.GetRange(f + 1, t.Count - f - 1) };
+                        return;
+                    }
+                    if (t.Count > 3 && t[1].Kind == Tk.Var && t[2].Is("TABLE")) { DeclareTable(t); return; }
                     DeclareParams(scope, t.GetRange(1, t.Count - 1));
                     return;
+                case "OPEN": CursorOf(t, 1).Rows = Query(CursorOf(t, 1).Query).Rows; CursorOf(t, 1).Pos = -1; return;
+                case "CLOSE": CursorOf(t, 1).Rows = null; return;
+                case "DEALLOCATE": CursorOf(t, 1); cursors.Remove(t[1].Name); return;
+                case "FETCH": Fetch(s, t); return;
                 case "SET": SetStatement(s); return;
                 case "SELECT":
                     if (t.Count > 2 && t[1].Kind == Tk.Var && t[2].Kind == Tk.Op && (t[2].Text == "=" || t[2].Text.Length == 2 && t[2].Text[1] == '='))
@@ -102,12 +113,14 @@ namespace SqlServerStandIn
                     {
                         if (t.Count == 1) throw lastError ?? new SqlError(10704, "To rethrow an error, a THROW statement must be used inside a CATCH block.");
                         var args = SplitTop(t, 1, t.Count);
-                        throw new SqlError(Convert.ToInt32(Eval(args[0])), Convert.ToString(Eval(args[1]), CultureInfo.InvariantCulture), 16, false);
+                        throw new SqlError(Convert.ToInt32(Eval(args[0])), Convert.ToString(Eval(args[1]), CultureInfo.InvariantCulture), 16, true);
                     }
                 case "BEGIN": Tran("BEGIN", t); return;
                 case "COMMIT": Tran("COMMIT", t); return;
                 case "ROLLBACK": Tran("ROLLBACK", t); return;
                 case "SAVE": Tran("SAVE", t); return;
+                case "BACKUP": Backup(s); return;
+                case "RESTORE": Restore(s); return;
                 case "BREAK": throw new LoopSignal { Break = true };
                 case "CONTINUE": throw new LoopSignal { Break = false };
             }
@@ -148,6 +161,40 @@ namespace SqlServerStandIn
                 Run(ins, row.Select((v, i) => ("@v" + i, Values.ToSqlite(v))).ToArray());
             rowCount = r.Rows.Count;
             StmtDone(0xC3, r.Rows.Count, true);
+        }
+
+        sealed class Cursor { public List<Token> Query; public List<object[]> Rows; public int Pos; }
+        readonly Dictionary<string, Cursor> cursors = new Dictionary<string, Cursor>(StringComparer.OrdinalIgnoreCase);
+        public long FetchStatus = -1;
+
+        Cursor CursorOf(List<Token> t, int i)
+        {
+            if (i < t.Count && t[i].Is("GLOBAL")) i++;
+            if (i >= t.Count || !cursors.TryGetValue(t[i].Name ?? "", out var c)) throw new SqlError(16916, "A cursor with the name '" + (i < t.Count ? t[i].Name : "") + "' does not exist.");
+            return c;
+        }
+
+        /// <summary>FETCH [NEXT|PRIOR|FIRST|LAST] [FROM] cursor INTO @a, @b</summary>
+        void Fetch(SqlStmt s, List<Token> t)
+        {
+            int i = 1;
+            string dir = "NEXT";
+            if (W(t, i, "NEXT") || W(t, i, "PRIOR") || W(t, i, "FIRST") || W(t, i, "LAST")) dir = t[i++].Text.ToUpperInvariant();
+            if (W(t, i, "FROM")) i++;
+            var c = CursorOf(t, i);
+            if (c.Rows == null) throw new SqlError(16917, "Cursor is not open.");
+            int into = t.FindIndex(x => x.Is("INTO"));
+            c.Pos = dir == "NEXT" ? c.Pos + 1 : dir == "PRIOR" ? c.Pos - 1 : dir == "FIRST" ? 0 : c.Rows.Count - 1;
+            if (c.Pos < 0 || c.Pos >= c.Rows.Count) { FetchStatus = -1; c.Pos = Math.Max(-1, Math.Min(c.Pos, c.Rows.Count)); return; }
+            FetchStatus = 0;
+            if (into < 0) throw CannotTranslate(s);
+            var targets = SplitTop(t, into + 1, t.Count);
+            for (int k = 0; k < targets.Count; k++)
+            {
+                string name = targets[k][0].Text;
+                if (!scope.Vars.TryGetValue(name, out var v)) throw new SqlError(137, "Must declare the scalar variable \"" + name + "\".");
+                v.Value = Coerce(k < c.Rows[c.Pos].Length ? c.Rows[c.Pos][k] : null, v.Type);
+            }
         }
 
         static bool IntoAtTop(List<Token> t)
@@ -288,10 +335,42 @@ namespace SqlServerStandIn
         }
 
         List<bool> unnamed;
+        Dictionary<string, List<Token>> aliasExprs;
+        int aliasDepth;
+
+        /// <summary>Expressions named by "expr AS alias" anywhere in the statement, for columns of derived tables.</summary>
+        static Dictionary<string, List<Token>> CollectAliases(List<Token> t)
+        {
+            var d = new Dictionary<string, List<Token>>(StringComparer.OrdinalIgnoreCase);
+            for (int i = 0; i < t.Count; i++)
+            {
+                if (!t[i].Is("SELECT")) continue;
+                foreach (var item in SelectItems(t, i))
+                {
+                    if (item.Count >= 3 && item[item.Count - 2].Is("AS") && item[item.Count - 1].IsName)
+                        d[item[item.Count - 1].Name] = item.GetRange(0, item.Count - 2);
+                    else if (item.Count >= 3 && item[0].IsName && item[1].IsOp("="))
+                        d[item[0].Name] = item.GetRange(2, item.Count - 2);
+                }
+            }
+            return d;
+        }
+
+        /// <summary>Type of a column name: a table column, else the expression a derived table named so.</summary>
+        SqlType NameType(string name)
+        {
+            var ct = ColumnType(name);
+            if (ct != null || aliasExprs == null || aliasDepth > 8 || !aliasExprs.TryGetValue(name, out var e)) return ct;
+            if (e.Count == 1 && e[0].IsName && e[0].Name.Equals(name, StringComparison.OrdinalIgnoreCase)) return null;
+            aliasDepth++;
+            try { return ExprType(e); }
+            finally { aliasDepth--; }
+        }
 
         List<SqlType> Hints(List<Token> t)
         {
             unnamed = null;
+            if (aliasDepth == 0) aliasExprs = CollectAliases(t);
             int sel = 0;
             if (t.Count == 0) return null;
             if (t[0].Is("WITH"))
@@ -332,7 +411,7 @@ namespace SqlServerStandIn
             if (f.Kind == Tk.LParen && whole(0))
             {
                 var inner = e.GetRange(1, e.Count - 2);
-                if (inner.Count > 0 && inner[0].Is("SELECT")) { var saved = currentColumns; var savedNames = unnamed; currentColumns = ColumnsOf(inner); var h = Hints(inner); currentColumns = saved; unnamed = savedNames; return h?.FirstOrDefault(); }
+                if (inner.Count > 0 && inner[0].Is("SELECT")) { var saved = currentColumns; var savedNames = unnamed; var savedAliases = aliasExprs; aliasDepth++; currentColumns = ColumnsOf(inner); var h = Hints(inner); aliasDepth--; currentColumns = saved; unnamed = savedNames; aliasExprs = savedAliases; return h?.FirstOrDefault(); }
                 return ExprType(inner);
             }
             if (e.Count == 1)
@@ -340,9 +419,9 @@ namespace SqlServerStandIn
                 if (f.Kind == Tk.Str) return SqlType.Parse("nvarchar(" + Math.Max(1, f.Value.Length) + ")");
                 if (f.Kind == Tk.Num) return f.Text.Contains('.') ? SqlType.Parse("decimal(38," + (f.Text.Length - f.Text.IndexOf('.') - 1) + ")") : SqlType.Parse(long.Parse(f.Text) > int.MaxValue ? "bigint" : "int");
                 if (f.Kind == Tk.Var) return f.Text.StartsWith("@@") ? (f.Text.Equals("@@IDENTITY", StringComparison.OrdinalIgnoreCase) ? SqlType.Parse("decimal(38,0)") : SqlType.Parse(f.Text.Equals("@@VERSION", StringComparison.OrdinalIgnoreCase) ? "nvarchar(300)" : "int")) : VarType(f.Text);
-                if (f.IsName) return ColumnType(f.Name);
+                if (f.IsName) return NameType(f.Name);
             }
-            if (e.Count == 3 && e[0].IsName && e[1].Kind == Tk.Dot && e[2].IsName) return ColumnType(e[2].Name);
+            if (e.Count == 3 && e[0].IsName && e[1].Kind == Tk.Dot && e[2].IsName) return NameType(e[2].Name);
             if (f.Is("CASE"))
             {
                 for (int i = 1; i < e.Count; i++)
@@ -363,9 +442,9 @@ namespace SqlServerStandIn
                     case "TRY_CAST":
                         {
                             var a = args[0]; int asAt = a.FindLastIndex(x => x.Is("AS"));
-                            return asAt > 0 ? Translator.ParseType(a.GetRange(asAt + 1, a.Count - asAt - 1)) : null;
+                            return asAt > 0 ? Translator.CastType(a.GetRange(asAt + 1, a.Count - asAt - 1)) : null;
                         }
-                    case "CONVERT": case "TRY_CONVERT": return Translator.ParseType(args[0]);
+                    case "CONVERT": case "TRY_CONVERT": return Translator.CastType(args[0]);
                     case "COUNT": return SqlType.Parse("int");
                     case "COUNT_BIG": return SqlType.Parse("bigint");
                     case "SCOPE_IDENTITY": case "IDENT_CURRENT": return SqlType.Parse("decimal(38,0)");
@@ -462,7 +541,7 @@ namespace SqlServerStandIn
                 case "ANSI_NULLS": case "QUOTED_IDENTIFIER": case "ANSI_PADDING": case "ANSI_WARNINGS": case "ARITHABORT": case "CONCAT_NULL_YIELDS_NULL":
                 case "NUMERIC_ROUNDABORT": case "XACT_ABORT": case "TRANSACTION": case "DATEFORMAT": case "DATEFIRST": case "LANGUAGE": case "TEXTSIZE":
                 case "LOCK_TIMEOUT": case "DEADLOCK_PRIORITY": case "IMPLICIT_TRANSACTIONS": case "NO_BROWSETABLE": case "ANSI_NULL_DFLT_ON": case "CURSOR_CLOSE_ON_COMMIT":
-                case "ANSI_DEFAULTS": case "ROWCOUNT": case "STATISTICS": case "SHOWPLAN_ALL": case "SHOWPLAN_XML": case "NOEXEC" when !on:
+                case "ANSI_DEFAULTS": case "NOEXEC" when !on:
                     return;
             }
             throw CannotTranslate(s);
@@ -502,7 +581,7 @@ namespace SqlServerStandIn
             switch (kind)
             {
                 case "BEGIN":
-                    if (tranCount == 0) { Run("BEGIN"); tranId++; w.EnvChangeBytes(8, BitConverter.GetBytes(tranId), null); }
+                    if (tranCount == 0) { Run("BEGIN IMMEDIATE"); tranId++; w.EnvChangeBytes(8, BitConverter.GetBytes(tranId), null); }
                     tranCount++;
                     break;
                 case "COMMIT":
@@ -529,7 +608,6 @@ namespace SqlServerStandIn
         void SendFmtOnly(List<Token> t)
         {
             // SET FMTONLY ON: the columns of the result, no rows.
-            var where = new List<Token>(t);
             var r = Query(Lexer.Lex("SELECT * FROM (" + Lexer.Render(t) + ") WHERE 0 = 1"));
             r.HasColumns = true;
             w.ColMetadata(r.Columns);
@@ -546,8 +624,8 @@ namespace SqlServerStandIn
             if (t[0].Is("INSERT"))
             {
                 if (!W(t, 1, "INTO")) t.Insert(1, Token.W("INTO"));
-                table = NameAfter(t, 2, out int after);
-                if (table.StartsWith("@")) throw CannotTranslate(s);
+                int after = 3;
+                if (t[2].Kind != Tk.Var) table = NameAfter(t, 2, out after);
                 if (W(t, after, "EXEC") || W(t, after, "EXECUTE")) throw CannotTranslate(s);
             }
             else if (t[0].Is("DELETE"))
@@ -587,8 +665,28 @@ namespace SqlServerStandIn
                 }
             }
             if (t[0].Is("UPDATE") && TopLevel(t, "FROM", 1) >= 0) t = UpdateFrom(s, t);
-            MoveOutput(s, t);
+            var into = MoveOutput(s, t);
             var r = Query(t);
+            if (into != null)
+            {
+                // OUTPUT ... INTO target [(cols)]: the returned rows go into the target, not to the client
+                foreach (var row in r.Rows)
+                {
+                    var ins = new List<Token> { Token.W("INSERT"), Token.W("INTO") };
+                    ins.AddRange(into);
+                    ins.Add(Token.W("VALUES")); ins.Add(Token.O("(", Tk.LParen));
+                    for (int i = 0; i < row.Length; i++)
+                    {
+                        if (i > 0) ins.Add(Token.O(",", Tk.Comma));
+                        ins.Add(new Token { Kind = Tk.Var, Text = "@__out" + i, Space = true });
+                        scope.Vars["@__out" + i] = new Var { Type = r.Columns[i].Type, Value = row[i] };
+                    }
+                    ins.Add(Token.O(")", Tk.RParen));
+                    Query(ins);
+                }
+                for (int i = 0; r.Rows.Count > 0 && i < r.Rows[0].Length; i++) scope.Vars.Remove("@__out" + i);
+                r = new Result { Changes = r.Rows.Count };
+            }
             if (table != null && r.Changes > 0 && IdentityColumn(table) != null)
                 lastIdentity = (long)RunScalar("SELECT last_insert_rowid()");
             Send(r, curCmd);
@@ -696,8 +794,8 @@ namespace SqlServerStandIn
             return n;
         }
 
-        /// <summary>OUTPUT inserted.x / deleted.x becomes SQLite's RETURNING x.</summary>
-        void MoveOutput(SqlStmt s, List<Token> t)
+        /// <summary>OUTPUT inserted.x / deleted.x becomes SQLite's RETURNING x; returns the INTO target (and column list), or null.</summary>
+        List<Token> MoveOutput(SqlStmt s, List<Token> t)
         {
             int d = 0, at = -1;
             for (int i = 0; i < t.Count; i++)
@@ -705,16 +803,17 @@ namespace SqlServerStandIn
                 if (t[i].Kind == Tk.LParen) d++; else if (t[i].Kind == Tk.RParen) d--;
                 else if (d == 0 && t[i].Is("OUTPUT")) { at = i; break; }
             }
-            if (at < 0) return;
-            int end = at + 1;
+            if (at < 0) return null;
+            int end = at + 1, intoAt = -1;
             d = 0;
             for (; end < t.Count; end++)
             {
                 if (t[end].Kind == Tk.LParen) d++; else if (t[end].Kind == Tk.RParen) d--;
                 else if (d == 0 && (t[end].Is("VALUES") || t[end].Is("SELECT") || t[end].Is("DEFAULT") || t[end].Is("WHERE") || t[end].Is("FROM"))) break;
-                if (d == 0 && t[end].Is("INTO")) throw CannotTranslate(s);
+                if (d == 0 && t[end].Is("INTO") && intoAt < 0) intoAt = end;
             }
-            var cols = t.GetRange(at + 1, end - at - 1);
+            var cols = t.GetRange(at + 1, (intoAt < 0 ? end : intoAt) - at - 1);
+            var into = intoAt < 0 ? null : t.GetRange(intoAt + 1, end - intoAt - 1);
             t.RemoveRange(at, end - at);
             var ret = new List<Token> { Token.W("RETURNING") };
             for (int i = 0; i < cols.Count; i++)
@@ -723,6 +822,7 @@ namespace SqlServerStandIn
                 ret.Add(cols[i]);
             }
             t.AddRange(ret);
+            return into;
         }
 
         // ---------------------------------------------------------------- EXEC and procedures
@@ -737,7 +837,7 @@ namespace SqlServerStandIn
                 var saved = scope;
                 scope = new Scope { Proc = saved.Proc };
                 try { ExecList(Parser.Parse(sql)); }
-                finally { scope = saved; }
+                finally { DropTableVars(scope); scope = saved; }
                 return;
             }
             string retVar = null;
@@ -778,7 +878,7 @@ namespace SqlServerStandIn
                 var saved = scope;
                 scope = sc;
                 try { try { ExecList(Parser.Parse(Convert.ToString(args[0].Value))); } catch (ReturnSignal) { } }
-                finally { scope = saved; }
+                finally { DropTableVars(sc); scope = saved; }
                 for (int j = 2; j < args.Count; j++)
                     if (outVars[j] != null && scope.Vars.TryGetValue(outVars[j], out var ov)) ov.Value = Coerce(sc.Vars[args[j].Name].Value, ov.Type);
                 status = 0;
@@ -802,6 +902,42 @@ namespace SqlServerStandIn
         /// <summary>Runs a stored procedure kept by CREATE PROCEDURE; returns its status.</summary>
         int CallProc(string name, List<ProcArg> args)
         {
+            if (name.Equals("sp_addextendedproperty", StringComparison.OrdinalIgnoreCase) || name.Equals("sp_updateextendedproperty", StringComparison.OrdinalIgnoreCase)
+                || name.Equals("sp_dropextendedproperty", StringComparison.OrdinalIgnoreCase))
+            {
+                // class 0: the database; class 1: an object (level1), or one of its columns (level2)
+                var a = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+                string[] order = { "@name", "@value", "@level0type", "@level0name", "@level1type", "@level1name", "@level2type", "@level2name" };
+                if (name.Equals("sp_dropextendedproperty", StringComparison.OrdinalIgnoreCase)) order = order.Where(x => x != "@value").ToArray();
+                for (int ai = 0; ai < args.Count; ai++) a[args[ai].Name ?? (ai < order.Length ? order[ai] : "@x" + ai)] = args[ai].Value;
+                string lv(string k) => a.TryGetValue(k, out var x) && x != null ? Convert.ToString(x) : null;
+                long cls = 0, major = 0, minor = 0;
+                if (lv("@level1name") != null)
+                {
+                    cls = 1;
+                    major = Convert.ToInt64(RunScalar("SELECT object_id FROM sys_objects WHERE name = @n", ("@n", lv("@level1name")))
+                        ?? throw new SqlError(15135, "Object is invalid. Extended properties are not permitted on '" + lv("@level1name") + "', or the object does not exist."));
+                    if (lv("@level2name") != null)
+                        minor = Convert.ToInt64(RunScalar("SELECT ord FROM main.__standin_columns WHERE tbl = @t AND col = @c", ("@t", lv("@level1name")), ("@c", lv("@level2name")))
+                            ?? throw new SqlError(15135, "Object is invalid. Extended properties are not permitted on '" + lv("@level1name") + "." + lv("@level2name") + "', or the object does not exist."));
+                }
+                string pn = lv("@name");
+                if (pn == null) throw new SqlError(201, "Procedure or function '" + name + "' expects parameter '@name', which was not supplied.");
+                bool exists = RunScalar("SELECT 1 FROM main.__standin_extprops WHERE class = @k AND major_id = @j AND minor_id = @m AND name = @n", ("@k", cls), ("@j", major), ("@m", minor), ("@n", pn)) != null;
+                if (name.Equals("sp_addextendedproperty", StringComparison.OrdinalIgnoreCase))
+                {
+                    if (exists) throw new SqlError(15233, "Property cannot be added. Property '" + pn + "' already exists for 'object specified'.");
+                    Run("INSERT INTO main.__standin_extprops VALUES(@k, @j, @m, @n, @v)", ("@k", cls), ("@j", major), ("@m", minor), ("@n", pn), ("@v", Values.ToSqlite(a.TryGetValue("@value", out var v) ? v : null)));
+                }
+                else
+                {
+                    if (!exists) throw new SqlError(15217, "Property cannot be updated or deleted. Property '" + pn + "' does not exist for 'object specified'.");
+                    string where = " WHERE class = @k AND major_id = @j AND minor_id = @m AND name = @n";
+                    if (name.Equals("sp_dropextendedproperty", StringComparison.OrdinalIgnoreCase)) Run("DELETE FROM main.__standin_extprops" + where, ("@k", cls), ("@j", major), ("@m", minor), ("@n", pn));
+                    else Run("UPDATE main.__standin_extprops SET value = @v" + where, ("@k", cls), ("@j", major), ("@m", minor), ("@n", pn), ("@v", Values.ToSqlite(a.TryGetValue("@value", out var v) ? v : null)));
+                }
+                return 0;
+            }
             if (name.Equals("sp_getapplock", StringComparison.OrdinalIgnoreCase) || name.Equals("sp_releaseapplock", StringComparison.OrdinalIgnoreCase))
             {
                 string[] order = { "@Resource", "@LockMode", "@LockOwner", "@LockTimeout", "@DbPrincipal" };
@@ -881,7 +1017,7 @@ namespace SqlServerStandIn
                 }
                 return status ?? 0;
             }
-            finally { scope = saved; noCount = savedNoCount; }
+            finally { DropTableVars(sc); scope = saved; noCount = savedNoCount; }
         }
     }
 }

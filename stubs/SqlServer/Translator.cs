@@ -24,15 +24,12 @@ namespace SqlServerStandIn
             ["ERROR_SEVERITY"] = "__error_severity", ["ERROR_STATE"] = "__error_state", ["ERROR_LINE"] = "__error_line",
             ["ERROR_PROCEDURE"] = "__error_procedure", ["REVERSE"] = "__reverse", ["STUFF"] = "__stuff", ["EOMONTH"] = "__eomonth",
             ["ISNUMERIC"] = "__isnumeric", ["ISDATE"] = "__isdate", ["OBJECT_NAME"] = "__object_name", ["OBJECT_DEFINITION"] = "__object_definition", ["COLUMNPROPERTY"] = "__columnproperty",
-            ["HAS_PERMS_BY_NAME"] = "__has_perms_by_name", ["CONTEXT_INFO"] = "__context_info", ["APPLOCK_MODE"] = "__applock_mode", ["IS_MEMBER"] = "__is_member", ["IS_SRVROLEMEMBER"] = "__is_member", ["TYPE_NAME"] = "__type_name",
+            ["HAS_PERMS_BY_NAME"] = "__has_perms_by_name", ["CONTEXT_INFO"] = "__context_info", ["APPLOCK_MODE"] = "__applock_mode", ["XACT_STATE"] = "__xact_state", ["HAS_DBACCESS"] = "__has_perms_by_name", ["QUOTENAME"] = "__quotename", ["FULLTEXTSERVICEPROPERTY"] = "__fulltextserviceproperty", ["IS_MEMBER"] = "__is_member", ["IS_SRVROLEMEMBER"] = "__is_member", ["TYPE_NAME"] = "__type_name",
             ["STR"] = "__str", ["FORMAT"] = "__format", ["TRY_CAST"] = "CAST", ["TRY_CONVERT"] = "CONVERT", ["NCHAR"] = "char", ["UNICODE"] = "unicode",
             ["ASCII"] = "unicode", ["CHAR"] = "char", ["LOG"] = "__log", ["EXP"] = "__exp", ["STRING_AGG"] = "group_concat",
         };
 
         static readonly HashSet<string> DatePartFns = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "DATEADD", "DATEDIFF", "DATEPART", "DATENAME" };
-
-        /// <summary>Types of result columns of the main SELECT, where the T-SQL text fixes them.</summary>
-        public List<SqlType> Hints;
 
         public string Translate(List<Token> input)
         {
@@ -76,6 +73,14 @@ namespace SqlServerStandIn
             var st = SqlType.Parse(text);
             if (st == null) throw new SqlError(243, "Type " + text + " is not a defined system type.");
             return st;
+        }
+
+        /// <summary>A CAST/CONVERT target: character types without a length get 30, as in T-SQL.</summary>
+        public static SqlType CastType(List<Token> t)
+        {
+            var type = ParseType(t);
+            if ((type.IsString || type.IsBinary) && !t.Any(x => x.Kind == Tk.LParen)) type.Length = 30;
+            return type;
         }
 
         /// <summary>CAST target in SQLite for a T-SQL type (datetime handled by the caller).</summary>
@@ -122,6 +127,7 @@ namespace SqlServerStandIn
         /// <summary>The main rewrite pass; recursive for function arguments.</summary>
         public List<Token> Pass(List<Token> t)
         {
+            t = InlineApply(t);
             var o = new List<Token>();
             for (int i = 0; i < t.Count; i++)
             {
@@ -130,9 +136,23 @@ namespace SqlServerStandIn
                 // three- and two-part names: db.dbo.x, db..x, dbo.x
                 if (k.IsName && i + 2 < t.Count && t[i + 1].Kind == Tk.Dot)
                 {
-                    if (t[i + 2].Kind == Tk.Dot) { i += 2; continue; }
-                    if (i + 4 < t.Count && t[i + 3].Kind == Tk.Dot && t[i + 2].IsName && (t[i + 2].Name.Equals("dbo", StringComparison.OrdinalIgnoreCase) || t[i + 2].Name.Equals("sys", StringComparison.OrdinalIgnoreCase) || t[i + 2].Name.Equals("INFORMATION_SCHEMA", StringComparison.OrdinalIgnoreCase)))
-                    { i++; continue; }
+                    bool dbDots = t[i + 2].Kind == Tk.Dot;
+                    bool dbSchema = i + 4 < t.Count && t[i + 3].Kind == Tk.Dot && t[i + 2].IsName && (t[i + 2].Name.Equals("dbo", StringComparison.OrdinalIgnoreCase) || t[i + 2].Name.Equals("sys", StringComparison.OrdinalIgnoreCase) || t[i + 2].Name.Equals("INFORMATION_SCHEMA", StringComparison.OrdinalIgnoreCase));
+                    if ((dbDots || dbSchema) && !(o.Count > 0 && o[o.Count - 1].Kind == Tk.Dot))
+                    {
+                        // db.dbo.x / db..x: the current database, or another one attached under its name
+                        string db = k.Name;
+                        int nameAt = dbDots ? i + 3 : i + 4;
+                        bool sysView = !dbDots && !t[i + 2].Name.Equals("dbo", StringComparison.OrdinalIgnoreCase);
+                        if (s.IsCurrentDatabase(db) || (sysView && db.Equals("master", StringComparison.OrdinalIgnoreCase)) || nameAt >= t.Count)
+                        { i += dbDots ? 2 : 1; continue; }
+                        if (sysView) throw new SqlError(50000, "SQL Server stand-in cannot read the catalog views of another database (" + db + "." + t[i + 2].Name + "." + t[nameAt].Name + ").");
+                        o.Add(new Token { Kind = Tk.Ident, Value = s.Attach(db), Space = k.Space });
+                        o.Add(Token.O(".", Tk.Dot));
+                        o.Add(new Token { Kind = Tk.Ident, Value = t[nameAt].Name });
+                        i = nameAt;
+                        continue;
+                    }
                     string sch = k.Name;
                     bool qualified = o.Count > 0 && o[o.Count - 1].Kind == Tk.Dot;
                     if (sch.Equals("dbo", StringComparison.OrdinalIgnoreCase) && t[i + 2].IsName && !qualified) { i++; continue; }
@@ -142,6 +162,11 @@ namespace SqlServerStandIn
                         o.Add(new Token { Kind = Tk.Ident, Value = view, Space = k.Space });
                         i += 2; continue;
                     }
+                }
+                if ((k.Is("OUTER") || k.Is("CROSS")) && i + 2 < t.Count && t[i + 1].Is("APPLY") && t[i + 2].Kind == Tk.LParen)
+                {
+                    int end = Apply(t, i, o);
+                    if (end > i) { i = end; continue; }
                 }
                 if (k.Is("TOP") && i > 0 && (t[i - 1].Is("SELECT") || t[i - 1].Is("DISTINCT") || t[i - 1].Is("ALL")))
                 {
@@ -156,7 +181,7 @@ namespace SqlServerStandIn
                 if (k.Kind == Tk.Word && !call)
                 {
                     if (k.Is("CURRENT_TIMESTAMP")) { o.AddRange(Lexer.Lex(Now(false))); continue; }
-                    if (k.Is("COLLATE") && i + 1 < t.Count) { o.Add(k); o.Add(Token.W("NOCASE")); i++; continue; }
+                    if (k.Is("COLLATE") && i + 1 < t.Count) { o.Add(k); o.Add(Token.W("TSQL")); i++; continue; }
                     if (k.Is("OFFSET") && i + 2 < t.Count && (t[i + 2].Is("ROWS") || t[i + 2].Is("ROW")))
                     {
                         // OFFSET n ROWS [FETCH NEXT m ROWS ONLY]
@@ -192,7 +217,7 @@ namespace SqlServerStandIn
                         }
                         if (asAt > 0)
                         {
-                            var type = ParseType(a.GetRange(asAt + 1, a.Count - asAt - 1));
+                            var type = CastType(a.GetRange(asAt + 1, a.Count - asAt - 1));
                             var c = Cast(Pass(a.GetRange(0, asAt)), type, null);
                             c[0].Space = k.Space;
                             o.AddRange(c); i = close; continue;
@@ -200,7 +225,7 @@ namespace SqlServerStandIn
                     }
                     if (u == "CONVERT" && args.Count >= 2)
                     {
-                        var type = ParseType(args[0]);
+                        var type = CastType(args[0]);
                         var c = Cast(Pass(args[1]), type, args.Count > 2 ? Pass(args[2]) : null);
                         c[0].Space = k.Space;
                         o.AddRange(c); i = close; continue;
@@ -231,6 +256,7 @@ namespace SqlServerStandIn
                         continue;
                     }
                 }
+                if (k.Kind == Tk.Var && s.TableVar(k.Text) is string tv) { o.Add(new Token { Kind = Tk.Ident, Value = tv, Space = k.Space }); continue; }
                 if (k.Kind == Tk.Var && k.Text.StartsWith("@@"))
                 {
                     string u = k.Text.ToUpperInvariant();
@@ -239,7 +265,7 @@ namespace SqlServerStandIn
                     o.Add(r); continue;
                 }
                 if (k.Kind == Tk.Bin) { o.Add(new Token { Kind = Tk.Word, Text = "X'" + k.Text.Substring(2) + (k.Text.Length % 2 == 1 ? "0" : "") + "'", Space = k.Space }); continue; }
-                if (k.Kind == Tk.Op && k.Text == "+" && IsStringOperand(o.Count > 0 ? o[o.Count - 1] : null, t, i - 1) | IsStringOperand(i + 1 < t.Count ? t[i + 1] : null, t, i + 1))
+                if (k.Kind == Tk.Op && k.Text == "+" && (StringBefore(t, i - 1) || StringAt(t, i + 1, 0)))
                 { o.Add(new Token { Kind = Tk.Op, Text = "||", Space = true }); continue; }
                 if (k.Kind == Tk.Op && k.Text == "!<") { o.Add(new Token { Kind = Tk.Op, Text = ">=", Space = true }); continue; }
                 if (k.Kind == Tk.Op && k.Text == "!>") { o.Add(new Token { Kind = Tk.Op, Text = "<=", Space = true }); continue; }
@@ -248,33 +274,184 @@ namespace SqlServerStandIn
             return o;
         }
 
-        bool IsStringOperand(Token tok, List<Token> src, int at)
+        static readonly HashSet<string> StringFns = new HashSet<string>(StringComparer.OrdinalIgnoreCase) {
+            "LTRIM", "RTRIM", "TRIM", "UPPER", "LOWER", "SUBSTRING", "REPLACE", "LEFT", "RIGHT", "CONCAT", "STR", "FORMAT", "NCHAR", "CHAR",
+            "SPACE", "REPLICATE", "STUFF", "REVERSE", "DB_NAME", "OBJECT_NAME", "SCHEMA_NAME", "USER_NAME", "SUSER_SNAME", "HOST_NAME",
+            "APP_NAME", "DATENAME", "ERROR_MESSAGE", "NEWID", "QUOTENAME", "STRING_AGG" };
+
+        /// <summary>Whether the operand that ends at src[end] is text (for + as concatenation).</summary>
+        bool StringBefore(List<Token> src, int end)
         {
-            if (tok == null) return false;
-            if (tok.Kind == Tk.Str) return true;
-            if (tok.Kind == Tk.Var) return s.VarType(tok.Text)?.IsString == true;
-            if (tok.Kind == Tk.RParen)
+            if (end < 0) return false;
+            if (src[end].Kind == Tk.RParen)
             {
-                // CAST(... AS nvarchar) / CONVERT(nvarchar, ...) just before
                 int d = 0;
-                for (int j = at; j >= 0; j--)
+                for (int j = end; j >= 0; j--)
                 {
                     if (src[j].Kind == Tk.RParen) d++;
                     else if (src[j].Kind == Tk.LParen && --d == 0)
-                    {
-                        if (j > 0 && (src[j - 1].Is("CAST") || src[j - 1].Is("CONVERT")))
-                        {
-                            var inner = src.GetRange(j, at - j + 1);
-                            return inner.Any(x => x.Is("nvarchar") || x.Is("varchar") || x.Is("nchar") || x.Is("char"));
-                        }
-                        return j > 0 && (src[j - 1].Is("ISNULL") || src[j - 1].Is("COALESCE") || src[j - 1].Is("LTRIM") || src[j - 1].Is("RTRIM") || src[j - 1].Is("UPPER") || src[j - 1].Is("LOWER") || src[j - 1].Is("SUBSTRING") || src[j - 1].Is("REPLACE") || src[j - 1].Is("LEFT") || src[j - 1].Is("RIGHT"))
-                            && IsStringOperand(j + 1 < src.Count ? src[j + 1] : null, src, j + 1);
-                    }
+                        return StringAt(src, j > 0 && src[j - 1].Kind == Tk.Word ? j - 1 : j, 0);
                 }
                 return false;
             }
-            if (tok.IsName) return s.ColumnType(tok.Name)?.IsString == true;
+            if (src[end].Is("END"))
+            {
+                int d = 0;
+                for (int j = end; j >= 0; j--)
+                {
+                    if (src[j].Is("END")) d++;
+                    else if (src[j].Is("CASE") && --d == 0) return StringAt(src, j, 0);
+                }
+                return false;
+            }
+            return StringAt(src, end, 0);
+        }
+
+        /// <summary>Whether the operand that starts at src[k] is text.</summary>
+        bool StringAt(List<Token> src, int k, int depth)
+        {
+            if (k < 0 || k >= src.Count || depth > 20) return false;
+            var tok = src[k];
+            switch (tok.Kind)
+            {
+                case Tk.Str: return true;
+                case Tk.Var: return !tok.Text.StartsWith("@@") && s.VarType(tok.Text)?.IsString == true;
+                case Tk.LParen: return StringAt(src, k + 1, depth + 1);
+            }
+            if (!tok.IsName) return false;
+            bool call = k + 1 < src.Count && src[k + 1].Kind == Tk.LParen && tok.Kind == Tk.Word;
+            if (!call)
+            {
+                if (tok.Is("CASE"))
+                {
+                    for (int j = k + 1; j < src.Count; j++) if (src[j].Is("THEN")) return StringAt(src, j + 1, depth + 1);
+                    return false;
+                }
+                int last = k;
+                while (last + 2 < src.Count && src[last + 1].Kind == Tk.Dot && src[last + 2].IsName) last += 2;
+                return s.ColumnType(src[last].Name)?.IsString == true;
+            }
+            string fn = tok.Text.ToUpperInvariant();
+            if (StringFns.Contains(fn)) return true;
+            int close = Match(src, k + 1);
+            var args = Split(src, k + 2, close);
+            switch (fn)
+            {
+                case "CAST": case "TRY_CAST":
+                    {
+                        var a = args[0];
+                        int asAt = a.FindLastIndex(x => x.Is("AS"));
+                        return asAt > 0 && a.Skip(asAt + 1).FirstOrDefault() is Token ty && SqlType.Parse(ty.Name ?? "")?.IsString == true;
+                    }
+                case "CONVERT": case "TRY_CONVERT":
+                    return args[0].Count > 0 && SqlType.Parse(args[0][0].Name ?? "")?.IsString == true;
+                case "ISNULL": case "COALESCE": case "NULLIF": case "MAX": case "MIN":
+                    return StringAt(src, k + 2, depth + 1);
+            }
             return false;
+        }
+
+        /// <summary>
+        /// OUTER/CROSS APPLY (SELECT e1 AS a1, e2 AS a2) d -- a SELECT without FROM gives one row, so the
+        /// clause goes and every d.a1 becomes (e1).
+        /// </summary>
+        static List<Token> InlineApply(List<Token> t)
+        {
+            for (int i = 0; i + 3 < t.Count; i++)
+            {
+                if (!((t[i].Is("OUTER") || t[i].Is("CROSS")) && t[i + 1].Is("APPLY") && t[i + 2].Kind == Tk.LParen && t[i + 3].Is("SELECT"))) continue;
+                int close = Match(t, i + 2);
+                var inner = t.GetRange(i + 3, close - i - 3);
+                int d = 0;
+                bool hasFrom = false;
+                foreach (var x in inner) { if (x.Kind == Tk.LParen) d++; else if (x.Kind == Tk.RParen) d--; else if (d == 0 && (x.Is("FROM") || x.Is("WHERE"))) hasFrom = true; }
+                if (hasFrom) continue;
+                int a = close + 1;
+                if (a < t.Count && t[a].Is("AS")) a++;
+                if (a >= t.Count || !t[a].IsName) continue;
+                string alias = t[a].Name;
+                var map = new Dictionary<string, List<Token>>(StringComparer.OrdinalIgnoreCase);
+                bool ok = true;
+                foreach (var item in Split(inner, 1, inner.Count))
+                {
+                    if (item.Count >= 3 && item[item.Count - 2].Is("AS") && item[item.Count - 1].IsName) map[item[item.Count - 1].Name] = item.GetRange(0, item.Count - 2);
+                    else if (item.Count >= 3 && item[0].IsName && item[1].IsOp("=")) map[item[0].Name] = item.GetRange(2, item.Count - 2);
+                    else ok = false;
+                }
+                if (!ok) continue;
+                var n = new List<Token>();
+                for (int k = 0; k < t.Count; k++)
+                {
+                    if (k == i) { k = a; continue; }
+                    if (t[k].IsName && t[k].Name.Equals(alias, StringComparison.OrdinalIgnoreCase) && k + 2 < t.Count && t[k + 1].Kind == Tk.Dot
+                        && t[k + 2].IsName && map.TryGetValue(t[k + 2].Name, out var e) && (k == 0 || t[k - 1].Kind != Tk.Dot))
+                    {
+                        n.Add(new Token { Kind = Tk.LParen, Text = "(", Space = t[k].Space });
+                        n.AddRange(e);
+                        n.Add(RP());
+                        k += 2;
+                        continue;
+                    }
+                    n.Add(t[k]);
+                }
+                return InlineApply(n);
+            }
+            return t;
+        }
+
+        /// <summary>
+        /// OUTER/CROSS APPLY (SELECT [TOP n] a.c1, a.c2 FROM T a WHERE ... ORDER BY ...) d becomes
+        /// LEFT/INNER JOIN T AS d ON d.rowid IN (SELECT a.rowid FROM T a WHERE ... ORDER BY ... LIMIT n).
+        /// Only that shape (one table, its own columns unrenamed) is rewritten; returns the last token used, or -1.
+        /// </summary>
+        int Apply(List<Token> t, int i, List<Token> o)
+        {
+            int close = Match(t, i + 2);
+            var inner = t.GetRange(i + 3, close - i - 3);
+            int a = close + 1;
+            if (a < t.Count && t[a].Is("AS")) a++;
+            if (a >= t.Count || !t[a].IsName) return -1;
+            string outAlias = t[a].Name;
+            if (inner.Count < 4 || !inner[0].Is("SELECT")) return -1;
+            int j = 1;
+            var top = new List<Token>();
+            if (inner[j].Is("TOP"))
+            {
+                int st = j;
+                j = inner[j + 1].Kind == Tk.LParen ? Match(inner, j + 1) + 1 : j + 2;
+                top = inner.GetRange(st, j - st);
+            }
+            int from = -1, d = 0;
+            for (int k = j; k < inner.Count; k++)
+            {
+                if (inner[k].Kind == Tk.LParen) d++; else if (inner[k].Kind == Tk.RParen) d--;
+                else if (d == 0 && inner[k].Is("FROM")) { from = k; break; }
+            }
+            if (from < 0) return -1;
+            int e = from + 1;
+            while (e < inner.Count && (inner[e].IsName || inner[e].Kind == Tk.Dot) && (e == from + 1 || inner[e].Kind == Tk.Dot || inner[e - 1].Kind == Tk.Dot)) e++;
+            var tblToks = inner.GetRange(from + 1, e - from - 1);
+            if (tblToks.Count == 0 || !tblToks[tblToks.Count - 1].IsName) return -1;
+            string inAlias = tblToks[tblToks.Count - 1].Name;
+            if (e < inner.Count && inner[e].Is("AS")) e++;
+            if (e < inner.Count && inner[e].IsName && !inner[e].Is("WHERE") && !inner[e].Is("ORDER")) inAlias = inner[e++].Name;
+            if (e < inner.Count && !inner[e].Is("WHERE") && !inner[e].Is("ORDER")) return -1; // joins inside: not this shape
+            foreach (var item in Split(inner, j, from))
+            {
+                bool plain = (item.Count == 1 && item[0].IsName) || (item.Count == 3 && item[0].IsName && item[0].Name.Equals(inAlias, StringComparison.OrdinalIgnoreCase) && item[1].Kind == Tk.Dot && item[2].IsName);
+                if (!plain) return -1;
+            }
+            var n = new List<Token> { Token.W(t[i].Is("OUTER") ? "LEFT" : "INNER"), Token.W("JOIN") };
+            n.AddRange(tblToks);
+            n.Add(Token.W("AS")); n.Add(Token.Id(outAlias)); n.Add(Token.W("ON")); n.Add(Token.Id(outAlias)); n.Add(Token.O(".", Tk.Dot)); n.Add(new Token { Kind = Tk.Word, Text = "rowid" });
+            n.Add(Token.W("IN")); n.Add(LP()); n.Add(Token.W("SELECT")); n.AddRange(top);
+            n.Add(Token.Id(inAlias)); n.Add(Token.O(".", Tk.Dot)); n.Add(new Token { Kind = Tk.Word, Text = "rowid" });
+            n.Add(Token.W("FROM")); n.AddRange(tblToks); n.Add(Token.W("AS")); n.Add(Token.Id(inAlias));
+            n.AddRange(inner.GetRange(e, inner.Count - e));
+            n.Add(RP());
+            n[0].Space = t[i].Space;
+            o.AddRange(Pass(n));
+            return a;
         }
 
         /// <summary>SELECT TOP (n) ... becomes SELECT ... LIMIT n at the end of the same query level.</summary>
