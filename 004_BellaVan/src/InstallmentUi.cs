@@ -4,10 +4,13 @@ using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using ObvaVo.Windows.Forms;
+using ComboBox = System.Windows.Forms.ComboBox;
+using Label = System.Windows.Forms.Label;
+using TextBox = System.Windows.Forms.TextBox;
+using MaskedTextBox = ObvaVo.Windows.Forms.MaskedTextBox;
 using Norrora.Forms;
 using BellaVan.Classes;
 using BellaVan.Core;
-using BellaVan.DAL;
 
 namespace BellaVan
 {
@@ -334,7 +337,7 @@ namespace BellaVan
         }
 
         /// <summary>Places a captioned field and frames its input.</summary>
-        public static FieldHost Field(TableLayoutPanel grid, string caption, Control input, int column, int row, int span)
+        public static FieldHost Field(TableLayoutPanel grid, string caption, Control input, int column, int row, int span = 1)
         {
             FieldHost host = new FieldHost(caption, input);
             grid.Controls.Add(host, column, row);
