@@ -65,7 +65,7 @@ namespace BellaVan.Classes
             db.SubmitChanges();
 
             int rowIndex = 1;
-            int payReceipt = (int)clsPublic.PayReceiptType.GeneralJournal;
+            int payReceipt = (int)EnumarationAccount.PayReciptType.SanadeHesabdari;
             // Each line becomes two detail rows, a credit row and then a debit row, and RowIndex
             // runs across both. Two lines therefore give rows 1 to 4.
             foreach (Line l in rows)
