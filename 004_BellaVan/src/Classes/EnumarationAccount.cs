@@ -67,6 +67,17 @@ namespace BellaVan.Classes
             Pas_Gereftane_Checke_Amanie_Khodeman = 14,
             Bargashte_Checke_Moshtari_Az_Hesab = 15,
             Odate_Checke_Bargashtie_Moshtari_Be_Moshtari = 16,
+            // Other names the cheque screens use for the same statuses.
+            بانک = Be_Hesab_Gozashtane_ChekeMoshtari, صندوق = Vagozarie_Cheke_Moshtari_Be_Digaran,
+            پرداخت_چک_خودمان_ازطریق_بانک = Pardakhte_Checke_Khodeman, پاس_شد_چک_خودمان_در_بانک = Pas_Shodane_Checke_Khodeman,
+        }
+        /// <summary>
+        /// TblCheckStatus.CheckStatus takes the Check_Refrence numbers; a cheque put to the bank
+        /// account is 3.
+        /// </summary>
+        public enum TblCheckStatus_CheckStatus
+        {
+            Bankie_Taeed_Shode = Check_Refrence.Be_Hesab_Gozashtane_ChekeMoshtari,
         }
         /// <summary>
         /// Values are implicit: Checke_Moshtari is 0, Checke_Khodeman 1 and

@@ -5,7 +5,7 @@ namespace BellaVan.Classes
     /// <summary>
     /// کدهای اشخاص در درخت اشخاص؛ همان قاعدهٔ کدگذاری کالا (clsProduct.MaxProductCod).
     /// </summary>
-    internal static partial class clsCustomer
+    internal partial class clsCustomer
     {
         /// <summary>
         /// The next CustomerCod under a parent (CustomerParentID; 0 is the main level). A main code
