@@ -81,31 +81,8 @@ namespace BellaVan
         public static DialogResult ShowChoice(IWin32Window owner, string text, string caption, MessageBoxButtons buttons,
             MessageBoxIcon icon, MessageBoxDefaultButton defaultButton, params string[] labels)
         {
-            DialogResult[] results = Results(buttons);
-            using (Form f = new Form())
-            {
-                UiKit.Form(f, caption, new Size(460, 170));
-                f.FormBorderStyle = FormBorderStyle.FixedDialog;
-                f.MaximizeBox = false;
-                Label message = UiKit.Label(text);
-                message.AutoSize = false;
-                message.Dock = DockStyle.Fill;
-                message.Padding = new Padding(14);
-                FlowLayoutPanel bar = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 48, FlowDirection = FlowDirection.RightToLeft, Padding = new Padding(8) };
-                // MessageBoxDefaultButton values are 0, 0x100 and 0x200 for the first, second and third button.
-                int defaultIndex = (int)defaultButton / 0x100;
-                for (int i = 0; i < results.Length; i++)
-                {
-                    Button b = UiKit.Button(i < labels.Length ? labels[i] : results[i].ToString(), primary: i == defaultIndex);
-                    b.DialogResult = results[i];
-                    bar.Controls.Add(b);
-                    if (i == defaultIndex) f.AcceptButton = b;
-                    if (results[i] == DialogResult.Cancel) f.CancelButton = b;
-                }
-                f.Controls.Add(message);
-                f.Controls.Add(bar);
+            using (AppMessageBoxForm f = new AppMessageBoxForm(text, caption, Results(buttons), defaultButton, labels))
                 return owner == null ? f.ShowDialog() : f.ShowDialog(owner);
-            }
         }
 
         private static DialogResult[] Results(MessageBoxButtons buttons)
@@ -119,6 +96,43 @@ namespace BellaVan
                 case MessageBoxButtons.RetryCancel: return new[] { DialogResult.Retry, DialogResult.Cancel };
                 default: return new[] { DialogResult.OK };
             }
+        }
+    }
+
+    /// <summary>
+    /// پنجرهٔ پیام با برچسب‌های دلخواه روی دکمه‌ها (AppMessageBox.ShowChoice).
+    /// </summary>
+    public class AppMessageBoxForm : Form
+    {
+        /// <summary>قلم فارسی پنجره‌های پیام و فرم‌هایی که هم‌شکل آن‌ها ساخته می‌شوند.</summary>
+        public static string PickFont()
+        {
+            return clsUiFont.Family;
+        }
+
+        public AppMessageBoxForm(string text, string caption, DialogResult[] results, MessageBoxDefaultButton defaultButton, string[] labels)
+        {
+            UiKit.Form(this, caption, new Size(460, 170));
+            Font = new Font(PickFont(), 9.5F);
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            MaximizeBox = false;
+            Label message = UiKit.Label(text);
+            message.AutoSize = false;
+            message.Dock = DockStyle.Fill;
+            message.Padding = new Padding(14);
+            FlowLayoutPanel bar = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 48, FlowDirection = FlowDirection.RightToLeft, Padding = new Padding(8) };
+            // MessageBoxDefaultButton values are 0, 0x100 and 0x200 for the first, second and third button.
+            int defaultIndex = (int)defaultButton / 0x100;
+            for (int i = 0; i < results.Length; i++)
+            {
+                Button b = UiKit.Button(i < labels.Length ? labels[i] : results[i].ToString(), primary: i == defaultIndex);
+                b.DialogResult = results[i];
+                bar.Controls.Add(b);
+                if (i == defaultIndex) AcceptButton = b;
+                if (results[i] == DialogResult.Cancel) CancelButton = b;
+            }
+            Controls.Add(message);
+            Controls.Add(bar);
         }
     }
 }
