@@ -76,7 +76,7 @@ namespace BellaVan
         /// </summary>
         public bool IsPerUnitField
         {
-            get { return IsInvoiceRowField && InvoiceEditable && InvoiceRepeat != InvoiceFieldRepeat.Once; }
+            get { return IsInvoiceRowField && InvoiceEditable && InvoiceRepeat != InvoiceFieldRepeat.OncePerRow; }
         }
 
         public string ItemKey

@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using Telerik.WinControls;
 using Telerik.WinControls.UI;
-using BellaVan.database;
 
 namespace BellaVan
 {

@@ -6,12 +6,11 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
 using ObvaVo.Windows.Forms;
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 using Telerik.WinControls.UI;
 using BellaVan.Core;
 using BellaVan.Properties;
 using BellaVan.Classes;
-using BellaVan.Extensions;
 namespace BellaVan
 {
     public partial class frmCustomer : frmJaltelin

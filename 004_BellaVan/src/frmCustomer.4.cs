@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Windows.Forms;
-using ObvaVo.Services;
 using System.Drawing;
 using Telerik.WinControls.UI;
 using System.Linq;

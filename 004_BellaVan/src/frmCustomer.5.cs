@@ -10,7 +10,6 @@ using BellaVan.Classes;
 using static BellaVan.Classes.EnumarationAccount;
 using Telerik.WinControls.UI;
 using System.Transactions;
-using ObvaVo.Utility;
 
 #endregion
 

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Linq.Expressions;
 using System.Windows.Forms;
 using SSP1126.PcPos;
-using BellaVan.Data;
 using Newtonsoft.Json;
 namespace BellaVan
 {

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Telerik.WinControls;
 using Telerik.WinControls.UI;
-using BellaVan.DataLayer;
 
 namespace BellaVan
 {

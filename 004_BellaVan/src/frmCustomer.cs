@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using ObvaVo.Interfaces;
 using ObvaVo.Windows.Forms;
 using Label = ObvaVo.Windows.Forms.Label;
 using TextBox = ObvaVo.Windows.Forms.TextBox;
@@ -18,7 +17,6 @@ using Telerik.WinControls.Data;
 using ComboBox = ObvaVo.Windows.Forms.ComboBox;
 using Telerik.WinControls;
 using Telerik.WinControls.UI.Export;
-using ObvaVo.Styles;
 using BellaVan.Crm;
 
 namespace BellaVan

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using ObvaVo.Windows;
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 using System.Linq;
 using Norrora.Forms;
 using Telerik.WinControls;
@@ -11,8 +11,6 @@ using Telerik.WinControls.Data;
 using BellaVan.Classes;
 using BellaVan.Core;
 using BellaVan.Forms;
-using BellaVan.Services;
-using BellaVan.UI;
 using AccountNoeSanad = BellaVan.Classes.EnumarationAccount.AccountNoeSanad;
 
 namespace BellaVan

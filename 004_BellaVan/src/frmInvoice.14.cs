@@ -1,4 +1,4 @@
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Text;
 using System.Transactions;
 using System.Windows.Forms;
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 using ObvaVo.Windows.Forms;
 using Microsoft.SqlServer.Management.Smo;
 using Microsoft.Web.WebView2.Core;

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using ObvaVo.Windows.Forms;
 using Telerik.WinControls.UI;
 using BellaVan.Core;
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 using System.Transactions;
 using System.Data.Linq;
 using Telerik.WinControls.Data;
@@ -20,11 +20,8 @@ using Stimulsoft.Report.Design;
 using Stimulsoft.Report.Dictionary;
 using Stimulsoft.Report.Chart;
 using Stimulsoft.Report;
-using ObvaVo.Windows.Classes;
 using System.Data.Entity;
-using Norrora.DataLayer;
 using ObvaVo.Windows;
-using Norrora.Ministry_Of_Finance;
 
 namespace BellaVan
 {

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using ObvaVo.Windows;
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 using ObvaVo.Windows.Forms;
 using System.Data.Linq;
 using BellaVan.CustomForms;

@@ -4,13 +4,11 @@ using System.Data.Entity;
 using System.Data.Linq.SqlClient;
 using System.Linq;
 using System.Windows.Forms;
-using ObvaVo.Windows.Enumaration;
-using ObvaVo.Windows.Functions;
+using static ObvaVo.Windows.Enumaration;
 using Stimulsoft.Report;
 using Telerik.WinControls;
 using Telerik.WinControls.UI;
 using BellaVan.Classes;
-using BellaVan.StaticClass;
 using BellaVan.Core;
 
 namespace BellaVan

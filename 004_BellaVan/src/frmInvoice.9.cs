@@ -9,7 +9,7 @@ using Telerik.WinControls.UI.Localization;
 using Stimulsoft.Report;
 using Stimulsoft.Base;
 using System.Linq;
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 using Telerik.WinControls;
 
 namespace BellaVan

@@ -1,7 +1,6 @@
 using ObvaVo;
 using ObvaVo.Windows;
-using ObvaVo.Windows.App;
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 using SSP1126.PcPos;
 using Stimulsoft.Report;
 using System;
@@ -13,32 +12,17 @@ using System.Drawing.Text;
 using System.Net.Http;
 using System.Runtime.InteropServices;
 using BellaVan.Classes;
-using BellaVan.Classes.EnumarationAccount;
+using static BellaVan.Classes.EnumarationAccount;
 using BellaVan.Properties;
-using BellaVan.Helper;
 using BellaVan.Forms;
-using BellaVan.Forms.CommunicationAI;
 using Telerik.WinControls.Export.GridViewExcelML.Serializer;
 using Telerik.WinControls.UI;
-using BellaVan.ThirdPartyServiceModelAdapter;
-using static ObvaVo.Enumarion.enuTedadRooriVared;
-using static ObvaVo.GlobalSettingsApp;
 using Byte = System.Byte;
-using static ObvaVo.Extensions.StringExtensions;
 using static Stimulsoft.Report.StiOptions.Engine;
-using BellaVan.Forms.SettingFormSaveInvoice;
-using BellaVan.Forms.Salary;
 using System.Windows.Forms;
-using static BellaVan.Classes.clsSetting;
 using Stimulsoft.Base.Drawing;
 using Stimulsoft.Report.Engine;
 using Stimulsoft.Report.Print;
-using BellaVan.Classes.Permission;
-using static BellaVan.Classes.Invoice.PostpondInvoicePayCheck;
-using static BellaVan.Classes.Invoice.WorkFunctions;
-using static BellaVan.Classes.Methon;
-using static ObvaVo.Extensions.NumberExtensions;
-using BellaVan.Classes.Product;
 
 namespace BellaVan
 {

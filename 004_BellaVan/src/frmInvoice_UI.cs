@@ -1,4 +1,4 @@
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -126,7 +126,6 @@ namespace BellaVan
             e.CellElement.MinSize = new Size(0, 42);  // ارتفاع هدر متناسب با ردیف
         }
 
-        private double gridNaturalWidth;
 
         private void FitGridColumns()
         {

@@ -18,7 +18,7 @@ using BellaVan.Properties;
 
 namespace BellaVan
 {
-    public partial class frmMain2 : snpmx.frmJaltelin
+    public partial class frmMain2 : frmJaltelin
     {
 
         /// <summary>

@@ -13,15 +13,8 @@ using System.Transactions;
 using System.Windows.Forms;
 using ObvaVo;
 using Telerik.WinControls;
-using BellaVan.Ali_ClassesForm;
-using BellaVan.Ali_FormIdentity;
 using BellaVan.Classes;
-using BellaVan.HaalAsnad.Forms;
-using BellaVan.Hesab;
-using BellaVan.Javedan;
-using BellaVan.PishKhan;
 using BellaVan.NorroraServerSide;
-using BellaVan.UpDater.forms;
 
 namespace BellaVan
 {

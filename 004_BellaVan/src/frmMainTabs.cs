@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using BellaVan;
 using BellaVan.Classes;
-using BellaVan.Forms_Master;
 using BellaVan.Forms_Report;
 
 namespace BellaVan

@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using Telerik.WinControls.UI;
 using BellaVan.Classes;
 using BellaVan.Core;
-using BellaVan.Models;
-using BellaVan.UI;
 
 namespace BellaVan
 {

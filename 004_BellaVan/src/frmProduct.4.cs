@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using ObvaVo.Windows.Enumaration;
+using static ObvaVo.Windows.Enumaration;
 using BellaVan.Classes;
-using BellaVan.Connection;
-using BellaVan.Linq;
-using BellaVan.Logic.Common;
 
 namespace BellaVan
 {

@@ -1,6 +1,6 @@
 namespace BellaVan
 {
-    public partial class frmProduct : GeneggForm.frmJaltelin
+    public partial class frmProduct : frmJaltelin
     {
         private void InitializeComponent()
         {
@@ -157,7 +157,7 @@ namespace BellaVan
             this.cmbProductDocumentType = new ObvaVo.Windows.Forms.ComboBox();
             this.radGridView1 = new Telerik.WinControls.UI.RadGridView();
             this.button1 = new System.Windows.Forms.Button();
-            this.ucProductGroupSelect1 = new GeneggForm.ucProductGroupSelect();
+            this.ucProductGroupSelect1 = new ucProductGroupSelect();
             this.panel3 = new System.Windows.Forms.Panel();
             this.cardPlacement = new BellaVan.SettingsCard();
             this.lblLastProduct = new ObvaVo.Windows.Forms.Label();

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Telerik.WinControls;
 using Telerik.WinControls.UI;
-using BellaVan.Models;
 using BellaVan.Classes;
 using BellaVan.Classes.PcPos;
 

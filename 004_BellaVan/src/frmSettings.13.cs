@@ -5,15 +5,11 @@ using System.Windows.Forms;
 using BellaVan.Classes;
 using System.ServiceProcess;
 using System.Management;
-using BellaVan.Objects;
 using Telerik.WinControls.UI;
-using static BellaVan.Definition.frmCloseFiscalYears;
 using System.Transactions;
 using Stimulsoft.Report.Dictionary;
-using BellaVan.printing;
 using Telerik.WinControls.UI.Data;
 using System.Globalization;
-using BellaVan.Passenger.com;
 
 namespace BellaVan
 {

@@ -5,7 +5,6 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using System.Linq;
 using System.Threading.Tasks;
-using HrrCtrl = ObvaVo.clsMsgShow;
 using System.Globalization;
 using BellaVan.Classes;
 using BellaVan.Classes.Ai;

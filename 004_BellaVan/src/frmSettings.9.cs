@@ -6,8 +6,6 @@ using System.Linq;
 using System.Windows.Forms;
 using ObvaVo.Windows.Forms;
 using BellaVan.Classes;
-using BellaVan.Classes.Moavenat;
-using BellaVan.Forms_Queries;
 using BellaVan.Forms_Report;
 
 namespace BellaVan

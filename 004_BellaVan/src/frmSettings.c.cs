@@ -6,9 +6,9 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using ObvaVo.Windows.Forms;
+using Label = System.Windows.Forms.Label;
 using Newtonsoft.Json.Linq;
 using Telerik.WinControls.Themes;
-using static BellaVan.CodeGuardReader;
 
 namespace BellaVan
 {
