@@ -16,7 +16,30 @@ namespace Telerik.WinControls.UI
     [ToolboxItem(false)]
     public class GridDataView : DataGridView
     {
+        internal RadGridView Owner;
         public GridDataView() { DoubleBuffered = true; }
+        /// <summary>Enter moves to the next cell when the grid's enter key mode asks for it.</summary>
+        internal bool EnterRaised;
+        protected override bool ProcessDialogKey(Keys keyData)
+        {
+            // The table takes Enter before its KeyDown; the grid's KeyDown handlers see it first here.
+            if ((keyData & Keys.KeyCode) == Keys.Enter && Owner != null)
+            {
+                var k = new KeyEventArgs(keyData);
+                Owner.RaiseKeyDown(k);
+                EnterRaised = true;
+                if (k.Handled) return true;
+            }
+            if (keyData == Keys.Enter && Owner != null && CurrentCell != null && Owner.EnterMovesToNextCell(CurrentCell.RowIndex))
+            {
+                if (IsCurrentCellInEditMode && !EndEdit()) return true;
+                int col = CurrentCell.ColumnIndex, row = CurrentCell.RowIndex;
+                for (int c = col + 1; c < ColumnCount; c++) if (Columns[c].Visible) { CurrentCell = this[c, row]; return true; }
+                if (row + 1 < RowCount) for (int c = 0; c < ColumnCount; c++) if (Columns[c].Visible) { CurrentCell = this[c, row + 1]; return true; }
+                return true;
+            }
+            return base.ProcessDialogKey(keyData);
+        }
     }
 
     /// <summary>
@@ -25,6 +48,7 @@ namespace Telerik.WinControls.UI
     /// </summary>
     public class RadGridView : RadControl
     {
+        protected override Size DefaultSize { get { return new Size(240, 150); } }
         internal readonly GridDataView View;
         readonly MasterGridViewTemplate master;
         List<GridViewRowInfo> shownData = new List<GridViewRowInfo>();
@@ -36,6 +60,7 @@ namespace Telerik.WinControls.UI
         GridViewRowInfo currentRow;
         GridViewDataColumn currentColumn;
         bool syncing, dirty, queued, columnsDirty = true, showNewRow;
+        internal bool rowsStale, adding;
         int inViewEvent, summaryCount;
         IInputEditor activeEditor;
         RadGridViewBeginEditMode beginEditMode = RadGridViewBeginEditMode.BeginEditOnKeystrokeOrF2;
@@ -50,10 +75,10 @@ namespace Telerik.WinControls.UI
                 EditMode = DataGridViewEditMode.EditOnKeystrokeOrF2, BackgroundColor = SystemColors.Window, BorderStyle = BorderStyle.None,
                 AllowUserToResizeRows = false, RowHeadersWidth = 24,
             };
+            View.Owner = this;
             tableElement = new GridTableElement(this);
             Controls.Add(View);
             Hook();
-            Size = new Size(240, 150);
         }
 
         // ---------------- template passthrough ----------------
@@ -180,7 +205,7 @@ namespace Telerik.WinControls.UI
         [Browsable(false)]
         public IList<GridViewRowInfo> SelectedRows
         {
-            get { var l = master.Rows.Where(r => r.IsSelected).ToList(); if (l.Count == 0 && currentRow != null && currentRow.template != null) l.Add(currentRow); return l; }
+            get { return master.Rows.Where(r => r.IsSelected).ToList(); }
         }
         [Browsable(false)]
         public IList<GridViewCellInfo> SelectedCells { get { var l = new List<GridViewCellInfo>(); if (currentRow != null && currentColumn != null) l.Add(currentRow.Cells[currentColumn]); return l; } }
@@ -215,9 +240,13 @@ namespace Telerik.WinControls.UI
         public void SelectAll() { foreach (var r in master.ChildRows) r.IsSelected = true; View.SelectAll(); }
 
         // ---------------- editing ----------------
+        /// <summary>Opens the editor on the current cell; inside the table's own events it opens once they are done.</summary>
         public bool BeginEdit()
         {
-            if (View.CurrentCell == null) SyncViewCurrentNow();
+            if (inViewEvent > 0) { if (IsHandleCreated) BeginInvoke((MethodInvoker)(() => BeginEdit())); return true; }
+            RefreshNow();
+            bool was = syncing; syncing = true;
+            try { SyncViewCurrentNow(); } finally { syncing = was; }
             return View.CurrentCell != null && View.BeginEdit(true);
         }
         public bool EndEdit()
@@ -318,28 +347,42 @@ namespace Telerik.WinControls.UI
                 ChangeCurrentRow(at >= 0 ? view[at] : null);
             }
             else if (action == NotifyCollectionChangedAction.Reset && currentRow != null && currentRow != newRow) { var old = currentRow; currentRow = null; OnCurrentRowChanged(this, new CurrentRowChangedEventArgs(old, null)); }
+            else if (action == NotifyCollectionChangedAction.Add && currentRow == null && row != null && row.IsVisible && !adding) ChangeCurrentRow(row);
             var list = row == null ? null : new[] { row };
             OnRowsChanged(this, new GridViewCollectionChangedEventArgs(master, action, action == NotifyCollectionChangedAction.Remove ? null : list,
                 action == NotifyCollectionChangedAction.Remove ? list : null, newIndex, oldIndex));
             OnTemplateChanged(true);
         }
+        internal void OnRowsRemovedOutside()
+        {
+            if (currentRow != null && currentRow != newRow && currentRow.template == null)
+            {
+                var view = master.ChildRows;
+                currentRow = null;
+                ChangeCurrentRow(view.Count > 0 ? view[0] : null);
+            }
+            OnTemplateChanged(false);
+        }
         internal void OnRowsReloaded(GridViewRowInfo previous)
         {
             currentRow = null;
             OnTemplateChanged(true);
+            // A reload of the same list keeps the current item current.
+            var same = previous == null || previous.DataBoundItem == null ? null : master.Rows.FirstOrDefault(r => Equals(r.DataBoundItem, previous.DataBoundItem));
+            if (same != null) { currentRow = same; same.IsSelected = true; SyncViewCurrent(); return; }
             var view = master.ChildRows;
             if (view.Count > 0) ChangeCurrentRow(view[0]);
             else if (previous != null) OnCurrentRowChanged(this, new CurrentRowChangedEventArgs(previous, null));
         }
         internal void OnCellValueChangedInternal(GridViewRowInfo row, GridViewColumn column, object oldValue)
         {
-            if (row.template != null && row.index >= 0)
+            if (row.template != null && row.index >= 0 && row.index < master.Rows.Count && master.Rows[row.index] == row)
             {
                 var e = new GridViewCellEventArgs(row, column, activeEditor);
                 OnValueChanged(this, e);
                 OnCellValueChanged(this, e);
             }
-            if (master.SortDescriptors.Count > 0 || master.FilterDescriptors.Count > 0 || summaryCount > 0) OnTemplateChanged(false);
+            if (master.SortDescriptors.Count > 0 || master.FilterDescriptors.Count > 0 || master.GroupDescriptors.Count > 0 || master.EnableCustomFiltering || summaryCount > 0) OnTemplateChanged(false);
             else InvalidateRow(row);
         }
 
@@ -392,10 +435,13 @@ namespace Telerik.WinControls.UI
                 View.AlternatingRowsDefaultCellStyle.BackColor = master.EnableAlternatingRowColor ? Color.FromArgb(240, 244, 250) : Color.Empty;
                 View.AllowUserToResizeColumns = master.AllowColumnResize;
                 View.AllowUserToOrderColumns = false;
+                View.AutoSizeRowsMode = AutoSizeRows ? DataGridViewAutoSizeRowsMode.AllCells : DataGridViewAutoSizeRowsMode.None;
                 int count = shown.Count + (showNewRow ? 1 : 0) + summaryCount;
                 if (View.Columns.Count > 0)
                 {
-                    if (View.RowCount != count) { View.RowCount = 0; View.RowCount = count; }
+                    int first = View.FirstDisplayedScrollingRowIndex;
+                    if (View.RowCount != count || rowsStale) { View.RowCount = 0; View.RowCount = count; }
+                    rowsStale = false;
                     for (int i = 0; i < summaryCount; i++)
                     {
                         var r = View.Rows[shown.Count + (showNewRow ? 1 : 0) + i];
@@ -403,6 +449,7 @@ namespace Telerik.WinControls.UI
                         r.DefaultCellStyle.Font = new Font(Font, FontStyle.Bold);
                         r.DefaultCellStyle.BackColor = Color.FromArgb(230, 230, 230);
                     }
+                    if (first > 0 && first < count) { try { View.FirstDisplayedScrollingRowIndex = first; } catch (InvalidOperationException) { } }
                 }
                 SyncViewCurrentNow();
                 View.Invalidate();
@@ -412,6 +459,8 @@ namespace Telerik.WinControls.UI
 
         void BuildColumns()
         {
+            var want = master.Columns.Where(c => c.IsVisible).ToList();
+            if (want.Count == View.Columns.Count && want.Select((c, i) => View.Columns[i].Tag == c && KindMatches(View.Columns[i], c)).All(b => b)) return;
             var vh = ViewColumnsChanged;
             if (vh != null) BeginInvoke((MethodInvoker)(() => vh(this, new GridViewCollectionChangedEventArgs(master, NotifyCollectionChangedAction.Reset, null, null, -1, -1))));
             View.Columns.Clear();
@@ -429,6 +478,14 @@ namespace Telerik.WinControls.UI
             }
         }
 
+        static bool KindMatches(DataGridViewColumn v, GridViewDataColumn c)
+        {
+            if (c is GridViewCheckBoxColumn) return v is DataGridViewCheckBoxColumn;
+            if (c is GridViewImageColumn) return v is DataGridViewImageColumn;
+            if (c is GridViewCommandColumn) return v is DataGridViewButtonColumn;
+            return v is DataGridViewTextBoxColumn;
+        }
+
         void UpdateColumnLook()
         {
             bool fill = master.AutoSizeColumnsMode == GridViewAutoSizeColumnsMode.Fill;
@@ -439,7 +496,7 @@ namespace Telerik.WinControls.UI
                 v.Name = c.Name;
                 v.ReadOnly = c.ReadOnly;
                 v.AutoSizeMode = fill ? DataGridViewAutoSizeColumnMode.Fill : DataGridViewAutoSizeColumnMode.NotSet;
-                if (fill) v.FillWeight = Math.Max(1, c.Width);
+                if (fill) v.FillWeight = Math.Max(1, c.FillWeight);
                 else v.Width = Math.Max(c.MinWidth, Math.Max(5, c.Width));
                 v.MinimumWidth = Math.Max(5, c.MinWidth);
                 v.DefaultCellStyle.Alignment = Align(c.TextAlignment);
@@ -508,45 +565,63 @@ namespace Telerik.WinControls.UI
             var row = RowAt(e.RowIndex);
             if (row == null) return;
             var g = row as GridViewGroupRowInfo;
-            int head = View.RowHeadersVisible ? View.RowHeadersWidth : 0;
             bool rtl = View.RightToLeft == RightToLeft.Yes;
-            var band = new Rectangle(rtl ? e.RowBounds.X : e.RowBounds.X + head, e.RowBounds.Y, Math.Max(0, e.RowBounds.Width - head), e.RowBounds.Height - 1);
+            var flags = TextFormatFlags.VerticalCenter | (rtl ? TextFormatFlags.Right | TextFormatFlags.RightToLeft : TextFormatFlags.Left);
             if (g != null)
             {
+                var band = Span(View.Columns.Cast<DataGridViewColumn>(), e.RowBounds);
                 using (var b = new SolidBrush(Color.FromArgb(232, 236, 242))) e.Graphics.FillRectangle(b, band);
                 string text = (g.IsExpanded ? "\u25BE " : "\u25B8 ") + g.HeaderText;
-                TextRenderer.DrawText(e.Graphics, text, new Font(View.Font, FontStyle.Bold), band, View.ForeColor,
-                    TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine | (rtl ? TextFormatFlags.Right | TextFormatFlags.RightToLeft : TextFormatFlags.Left));
+                TextRenderer.DrawText(e.Graphics, text, new Font(View.Font, FontStyle.Bold), band, View.ForeColor, flags | TextFormatFlags.SingleLine);
                 return;
             }
             var layout = tableElement.ViewElement.RowLayout;
             if (viewDefinition == null || layout.GetType() == typeof(TableViewRowLayout)) return;
             layout.Attach(this);
-            // Lays the cells out; a merged row gives one cell a wider place and the others none.
-            var client = new RectangleF(0, 0, band.Width, band.Height);
-            GridViewDataColumn anchor = null; RectangleF anchorRect = RectangleF.Empty; bool merged = false;
+            // The row layout places each cell; in a merged row one cell takes the place of several and the others get none.
+            var client = new RectangleF(0, 0, e.RowBounds.Width, e.RowBounds.Height);
+            var placed = new List<KeyValuePair<GridViewDataColumn, RectangleF>>();
+            bool merged = false;
             foreach (var c in layout.ScrollableColumns.OfType<GridViewDataColumn>())
             {
                 object v = row.GetValue(c);
-                var cell = new GridDataCellElement(this, row, c, v, c.FormatValue(v), new GridRowElement(this, row));
                 var info = layout.Layout.GetArrangeInfo(c);
-                var r = layout.ArrangeCell(client, cell);
                 if (info == null) continue;
+                var r = layout.ArrangeCell(client, new GridDataCellElement(this, row, c, v, c.FormatValue(v), new GridRowElement(this, row)));
                 if (Math.Abs(r.X - info.OffsetX) > 0.5f || Math.Abs(r.Width - c.Width) > 0.5f) merged = true;
-                if (r.Width > anchorRect.Width) { anchor = c; anchorRect = r; }
+                placed.Add(new KeyValuePair<GridViewDataColumn, RectangleF>(c, r));
             }
-            if (!merged || anchor == null) return;
-            var rect = new Rectangle((int)anchorRect.X - View.HorizontalScrollingOffset, band.Y, (int)anchorRect.Width, band.Height);
-            rect.X = rtl ? band.Right - rect.X - rect.Width : band.X + rect.X;
-            object value = row.GetValue(anchor);
-            var el = new GridDataCellElement(this, row, anchor, value, anchor.FormatValue(value), new GridRowElement(this, row));
+            if (!merged || placed.Count == 0) return;
+            var anchor = placed.OrderByDescending(p => p.Value.Width).First();
+            // The anchor covers the columns whose own places start inside its place.
+            var covered = placed.Where(p => { var i = layout.Layout.GetArrangeInfo(p.Key); return i != null && i.OffsetX >= anchor.Value.X - 0.5f && i.OffsetX < anchor.Value.Right - 0.5f; })
+                .Select(p => ViewColumnOf(p.Key)).Where(v => v != null);
+            var rect = Span(covered, e.RowBounds);
+            if (rect.Width <= 0) return;
+            var col = anchor.Key;
+            object value = row.GetValue(col);
+            var el = new GridDataCellElement(this, row, col, value, col.FormatValue(value), new GridRowElement(this, row));
             OnCellFormatting(this, new CellFormattingEventArgs(el));
             OnViewCellFormatting(this, new CellFormattingEventArgs(el));
             Color back = row.IsSelected ? View.DefaultCellStyle.SelectionBackColor : (!el.BackColor.IsEmpty ? el.BackColor : View.DefaultCellStyle.BackColor);
             Color fore = row.IsSelected ? View.DefaultCellStyle.SelectionForeColor : (!el.ForeColor.IsEmpty ? el.ForeColor : View.DefaultCellStyle.ForeColor);
             using (var b = new SolidBrush(back)) e.Graphics.FillRectangle(b, rect);
             TextRenderer.DrawText(e.Graphics, el.Text, el.Font ?? View.Font, rect, fore,
-                TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | (el.TextWrap ? TextFormatFlags.WordBreak : TextFormatFlags.SingleLine) | (rtl ? TextFormatFlags.Right | TextFormatFlags.RightToLeft : TextFormatFlags.Left));
+                flags | TextFormatFlags.EndEllipsis | (el.TextWrap ? TextFormatFlags.WordBreak : TextFormatFlags.SingleLine));
+        }
+
+        /// <summary>The part of a row that the given columns take on screen now.</summary>
+        Rectangle Span(IEnumerable<DataGridViewColumn> cols, Rectangle rowBounds)
+        {
+            Rectangle r = Rectangle.Empty;
+            foreach (var c in cols)
+            {
+                if (!c.Visible) continue;
+                var d = View.GetColumnDisplayRectangle(c.Index, false);
+                if (d.Width <= 0) continue;
+                r = r.IsEmpty ? d : Rectangle.Union(r, d);
+            }
+            return r.IsEmpty ? Rectangle.Empty : new Rectangle(r.X, rowBounds.Y, r.Width - 1, rowBounds.Height - 1);
         }
 
         /// <summary>Column offsets from the row start, in column order, with the widths shown.</summary>
@@ -590,6 +665,13 @@ namespace Telerik.WinControls.UI
             View.CellValidated += (s, e) => { if (!syncing) Guard(() => { var r = RowAt(e.RowIndex); var c = ColumnAt(e.ColumnIndex); if (r != null && c != null) OnCellValidated(this, new CellValidatedEventArgs(r, c, r.GetValue(c))); }); };
             View.RowValidating += (s, e) => { if (!syncing) Guard(() => { var r = RowAt(e.RowIndex); if (r != null && r != newRow) { var a = new RowValidatingEventArgs(r); OnRowValidating(this, a); e.Cancel = a.Cancel; } }); };
             View.RowPostPaint += (s, e) => Guard(() => PaintRow(e));
+            View.CellPainting += (s, e) =>
+            {
+                // Summary rows show no check boxes, images or buttons.
+                if (e.RowIndex < 0 || SummaryIndex(e.RowIndex) < 0 || e.ColumnIndex < 0 || View.Columns[e.ColumnIndex] is DataGridViewTextBoxColumn) return;
+                e.PaintBackground(e.CellBounds, false);
+                e.Handled = true;
+            };
             View.CellClick += (s, e) => Guard(() => { var g = RowAt(e.RowIndex) as GridViewGroupRowInfo; if (g != null) g.IsExpanded = !g.IsExpanded; });
             View.CellClick += (s, e) => Guard(() => { var r = RowAt(e.RowIndex); var c = ColumnAt(e.ColumnIndex); if (r != null && c != null) OnCellClick(this, new GridViewCellEventArgs(r, c, null)); });
             View.CellDoubleClick += (s, e) => Guard(() => { var r = RowAt(e.RowIndex); var c = ColumnAt(e.ColumnIndex); if (r != null && c != null && r != newRow) OnCellDoubleClick(this, new GridViewCellEventArgs(r, c, null)); });
@@ -604,7 +686,13 @@ namespace Telerik.WinControls.UI
                 foreach (DataGridViewRow vr in View.Rows) { var r = RowAt(vr.Index); if (r != null && r != newRow && vr.Index < shown.Count && r.IsSelected != vr.Selected) r.IsSelected = vr.Selected; }
                 var h = SelectionChanged; if (h != null) h(this, EventArgs.Empty);
             };
-            View.KeyDown += (s, e) => { OnKeyDown(e); if (!e.Handled) Guard(() => ViewKeyDown(e)); };
+            View.KeyDown += (s, e) =>
+            {
+                bool seen = e.KeyCode == Keys.Enter && View.EnterRaised;
+                View.EnterRaised = false;
+                if (!seen) OnKeyDown(e);
+                if (!e.Handled) Guard(() => ViewKeyDown(e));
+            };
             View.KeyUp += (s, e) => OnKeyUp(e);
             View.KeyPress += (s, e) => OnKeyPress(e);
             View.PreviewKeyDown += (s, e) => OnPreviewKeyDown(e);
@@ -615,7 +703,6 @@ namespace Telerik.WinControls.UI
             View.MouseMove += (s, e) => OnMouseMove(e);
             View.Click += (s, e) => OnClick(e);
             View.DoubleClick += (s, e) => OnDoubleClick(e);
-            View.GotFocus += (s, e) => OnGotFocus(e);
             View.LostFocus += (s, e) => OnLostFocus(e);
             View.Scroll += (s, e) => OnScroll(e);
             View.ColumnWidthChanged += (s, e) =>
@@ -628,6 +715,13 @@ namespace Telerik.WinControls.UI
         }
 
         protected virtual void OnScroll(ScrollEventArgs e) { }
+        internal void RaiseKeyDown(KeyEventArgs e) { OnKeyDown(e); }
+        /// <summary>Focus given to the grid goes on to its table.</summary>
+        protected override void OnGotFocus(EventArgs e) { base.OnGotFocus(e); if (!View.Focused && View.CanFocus) View.Focus(); }
+        internal bool EnterMovesToNextCell(int viewRow)
+        {
+            return RowAt(viewRow) == newRow && newRow != null ? NewRowEnterKeyMode == RadGridViewNewRowEnterKeyMode.EnterMovesToNextCell : EnterKeyMode == RadGridViewEnterKeyMode.EnterMovesToNextCell;
+        }
         public event GridViewCellEventHandler CommandCellClick;
         void RaiseCommandCellClick(GridViewRowInfo r, GridViewCommandColumn c) { var h = CommandCellClick; if (h != null) h(this, new GridViewCellEventArgs(r, c, null)); }
 
@@ -774,6 +868,16 @@ namespace Telerik.WinControls.UI
                 activeEditor = ed;
             }
             else if (col is GridViewMaskBoxColumn) activeEditor = new RadMaskedEditBoxEditor(c);
+            else if (col is GridViewComboBoxColumn && c is TextBox)
+            {
+                // The list's display texts are offered while typing.
+                var tb = (TextBox)c;
+                var source = new AutoCompleteStringCollection();
+                source.AddRange(((GridViewComboBoxColumn)col).DisplayTexts().ToArray());
+                try { tb.AutoCompleteCustomSource = source; tb.AutoCompleteSource = AutoCompleteSource.CustomSource; tb.AutoCompleteMode = AutoCompleteMode.SuggestAppend; }
+                catch (NotImplementedException) { }
+                activeEditor = new RadTextBoxEditor(c);
+            }
             else if (col is GridViewDateTimeColumn) activeEditor = new RadDateTimeEditor(c);
             else activeEditor = new RadTextBoxEditor(c);
         }
