@@ -23,6 +23,8 @@ namespace BellaVan
             public bool Hidden;
             public bool Disabled;
             public bool CodeHidden;
+            /// <summary>جای ردیف را چیدمان شبکه‌ای کارت اصلی تعیین می‌کند، نه کشیدن.</summary>
+            public bool GridManaged;
             public readonly Dictionary<Control, Rectangle> DefaultBounds = new Dictionary<Control, Rectangle>();
 
             public Control Parent

@@ -86,7 +86,7 @@ namespace BellaVan
             cardTouchTable.Size = new Size(cardTouchInvoice.Width, 124);
             cardTouchTable.Anchor = cardTouchInvoice.Anchor;
 
-            chkAskTable = new ObvaVo.Classes.ToggleSwitch();
+            chkAskTable = new ToggleSwitch();
             chkAskTable.Name = "chkAskTable";
             chkAskTable.Text = "درخواست انتخاب میز یا بیرون\u200cبر برای هر فاکتور لمسی";
             chkAskTable.SetBounds(16, 52, cardTouchTable.Width - 32, 28);
