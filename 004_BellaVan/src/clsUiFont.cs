@@ -33,6 +33,11 @@ namespace BellaVan
             }
         }
 
+        public static Font Make(float size)
+        {
+            return Make(size, FontStyle.Regular);
+        }
+
         public static Font Make(float size, FontStyle style)
         {
             return new Font(Family, size, style, GraphicsUnit.Point, 178);

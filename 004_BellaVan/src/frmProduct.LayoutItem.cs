@@ -25,6 +25,8 @@ namespace BellaVan
             public bool CodeHidden;
             /// <summary>جای ردیف را چیدمان شبکه‌ای کارت اصلی تعیین می‌کند، نه کشیدن.</summary>
             public bool GridManaged;
+            /// <summary>فقط اندازه عوض می‌شود، جابجا نمی‌شود.</summary>
+            public bool ResizeOnly;
             public readonly Dictionary<Control, Rectangle> DefaultBounds = new Dictionary<Control, Rectangle>();
 
             public Control Parent
@@ -41,8 +43,8 @@ namespace BellaVan
             {
                 get
                 {
-                    Rectangle union = RectOf(Members[0]);
-                    for (int i = 1; i < Members.Length; i++) union = Rectangle.Union(union, RectOf(Members[i]));
+                    Rectangle union = frmCustomer.RectOf(Members[0]);
+                    for (int i = 1; i < Members.Length; i++) union = Rectangle.Union(union, frmCustomer.RectOf(Members[i]));
                     return union;
                 }
             }
