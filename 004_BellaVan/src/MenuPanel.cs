@@ -60,7 +60,7 @@ namespace BellaVan
         /// دوباره باز نمی‌شود.
         /// </summary>
         public static void Attach(ContextMenuStrip menu, string title, string subtitle,
-            Color accent, bool beside, Image icon, int glyph)
+            Color accent, bool beside, Image icon, int glyph = 0)
         {
             Header header = new Header
             {

@@ -95,7 +95,7 @@ namespace BellaVan
             // windows can be open at once.
             mnuInstallments.Click += (s, e) => new frmInstallments().Show(this);
             var mnuInstallmentNew = new ToolStripMenuItem("تبدیل فاکتور فروش به اقساط") { Name = "mnuInstallmentNew" };
-            mnuInstallmentNew.Click += (s, e) => InstallmentLauncher.OpenNew(this);
+            mnuInstallmentNew.Click += (s, e) => InstallmentLauncher.OpenNew(this, 0);
             var mnuInstallmentDue = new ToolStripMenuItem("اقساط سررسید و معوق") { Name = "mnuInstallmentDue" };
             // StartWithOverdue is set in the initializer, before Show, so the form already has it
             // when it loads.
@@ -153,7 +153,7 @@ namespace BellaVan
             var mnuAppt = new ToolStripMenuItem("مدیریت نوبت‌دهی") { Name = "mnuAppt" };
             mnuAppt.Click += (s, e) => new frmAppointments().Show(this);
             var mnuApptNew = new ToolStripMenuItem("ثبت نوبت تازه") { Name = "mnuApptNew" };
-            mnuApptNew.Click += (s, e) => ApptActions.NewBooking(this, 0, clsPublic.DefaultInputDate);
+            mnuApptNew.Click += (s, e) => ApptActions.NewBooking(this, 0, clsPublic.DefaultInputDate, -1, null);
             var mnuApptSettings = new ToolStripMenuItem("تنظیمات نوبت‌دهی") { Name = "mnuApptSettings" };
             mnuApptSettings.Click += (s, e) => { using (var frm = new frmApptSettings()) frm.ShowDialog(this); };
 

@@ -69,7 +69,7 @@ namespace BellaVan
                 clsDraftRecovery.DiscardUnsaved();
             // The audit entry is written only once a user has logged in.
             if (clsPublic.shortUserID > 0)
-                clsAuditLog.Write("خروج از برنامه");
+                clsAuditLog.Write("خروج از برنامه", null, null, null);
             // Reservations are released on every close that reaches here, including a restart from
             // code.
             clsNetworkDb.ReleaseReservations();
@@ -307,7 +307,7 @@ namespace BellaVan
                     Activate();
                 }));
                 clsAccess.Reload();
-                clsAuditLog.Write("ورود به برنامه", note: "دفتر مالی: " + clsPublic.CurrentDBName);
+                clsAuditLog.Write("ورود به برنامه", null, null, "دفتر مالی: " + clsPublic.CurrentDBName);
                 // سقف تعداد کاربر هم‌زمان: اگر جایی آزاد نباشد پیام داده و برنامه بسته می‌شود
                 string seatUserName = "";
                 // If the user name cannot be read, the seat is still requested with an empty name.

@@ -13,6 +13,7 @@ using BellaVan.NorroraServerSide;
 using Telerik.WinControls.UI;
 using BellaVan.Classes;
 using static BellaVan.clsPublic;
+using NoeGozareshe_Serial = BellaVan.clsPublic.NoeGozareshe_Serial;
 using Stimulsoft.Report;
 using System.IO;
 
