@@ -337,7 +337,7 @@ namespace BellaVan
                     DocumetMainIDAfterEdit = lngInvoiceIDForPrint,
                     DocumetMainIDBeforeEdit = TblInvoiceForEditOrView.InvoiceID,
                     RecycleDateTime = DateTime.Now,
-                    RecycleType = (int)RecycleType.Edit,
+                    RecycleType = (int)Recycle.Edit,
                     RefrenceID = (int)_InvoiceType,
                     UserID = clsPublic.shortUserID
                 };

@@ -63,6 +63,14 @@ namespace BellaVan
             }
         }
 
+        /// <summary>یک کنترل با محدوده و ترتیبش.</summary>
+        private sealed class TabEntry
+        {
+            public Control Control;
+            public Rectangle Rect;
+            public int Order;
+        }
+
         /// <summary>ستونی از ردیف‌ها با یک بازهٔ افقی.</summary>
         private sealed class RowColumn
         {
