@@ -47,13 +47,13 @@ internal static class UiKit
             FlatAppearance = { BorderColor = primary ? Accent : Border }
         };
 
-    public static Label Label(string text, bool bold = false, bool muted = false) =>
+    public static Label Label(string text, bool bold = false, bool muted = false, bool small = false) =>
         new()
         {
             Text = text,
             AutoSize = true,
             ForeColor = muted ? Muted : Ink,
-            Font = clsUiFont.Make(bold ? 9.5F : 9F, bold ? FontStyle.Bold : FontStyle.Regular),
+            Font = clsUiFont.Make(small ? 8.25F : bold ? 9.5F : 9F, bold ? FontStyle.Bold : FontStyle.Regular),
             BackColor = Color.Transparent
         };
 

@@ -428,8 +428,8 @@ namespace BellaVan
                     var id = TblProductBeforeEdit.ProductID;
                     // All product totals are read and then filtered in memory by ID. Zero counts
                     // are dropped, and a null count counts as 0.
-                    foreach (var r in BellaVan.Core.Db.Read(x => x.sp_TotalProduct(false).ToList())
-                                        .Where(r => r.ProductID == id).ToList().Where(r => r.ProductTotalCount != 0)
+                    foreach (var r in BellaVan.Core.Db.Read(x => x.sp_TotalProduct(0, 0, false).ToList())
+                                        .Where(r => r.ProductId == id).ToList().Where(r => r.ProductTotalCount != 0)
                                         .OrderBy(r => r.RepositoryID))
                     {
                         var q = r.ProductTotalCount ?? 0;

@@ -114,9 +114,9 @@ namespace BellaVan
             this.fld_txtModelStart = new ObvaVo.Windows.Controls.LoginField();
             this.txtModelStart = new ObvaVo.Windows.Forms.TextBox();
             this.grpCustomerIdEntry = new BellaVan.SettingsCard();
-            this.ucCustomerSelect1 = new frmSaleReport.ucCustomerSelect();
+            this.ucCustomerSelect1 = new ucCustomerSelect();
             this.grpCustomerIdExit = new BellaVan.SettingsCard();
-            this.ucCustomerSelect2 = new frmSaleReport.ucCustomerSelect();
+            this.ucCustomerSelect2 = new ucCustomerSelect();
             this.groupBox4 = new BellaVan.SettingsCard();
             this.label6 = new ObvaVo.Windows.Forms.Label();
             this.fld_txtMoreSerial = new ObvaVo.Windows.Controls.LoginField();
