@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using BellaVan.Classes;
@@ -217,5 +218,19 @@ namespace BellaVan
         private System.Windows.Forms.Label lblTelegramStatus;
         private bool aiBuildingAdvanced;
         private bool aiUsageLoaded;
+        // State of the access page.
+        private AccessOwnerItem accessSelected;
+        private AccessRules accessUserRules, accessRoleRules;
+        private readonly HashSet<long> accessAccountSelection = new HashSet<long>();
+        private readonly Dictionary<string, bool> accessValues = new Dictionary<string, bool>();
+        private List<AccessRole> accessRoles = new List<AccessRole>();
+        private List<AccessUser> accessUsers = new List<AccessUser>();
+        private List<AccessAccountItem> accessAccounts;
+        private Func<IEnumerable<long>, HashSet<long>> accessExpand;
+        private int accessLastIndex = -1;
+        private bool accessShowAccounts;
+        private readonly List<ToggleSwitch> accessRestrictionToggles = new List<ToggleSwitch>();
+        private readonly List<System.Windows.Forms.Label> accessRestrictionDefaults = new List<System.Windows.Forms.Label>();
+        private readonly Dictionary<string, int> accessImageIndex = new Dictionary<string, int>();
     }
 }
