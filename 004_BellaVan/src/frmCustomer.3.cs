@@ -7,6 +7,7 @@ using System.Linq;
 using System.Windows.Forms;
 using ObvaVo.Windows.Forms;
 using static ObvaVo.Windows.Enumaration;
+using ObvaVo.Windows;
 using Telerik.WinControls.UI;
 using BellaVan.Core;
 using BellaVan.Properties;

@@ -36,7 +36,7 @@ namespace BellaVan
         /// <summary>
         /// The search dialog is created once with the form, in single-select mode, and reused.
         /// </summary>
-        private frmSearchCustomer frmSearchCustomerInstance = new frmSearchCustomer(isMultiSelect: false);
+        private frmSearchCustomer frmSearchCustomerInstance = new frmSearchCustomer(false);
         private bool bolFirstSubGroupClick = true;
         private bool messengerPlaced;
         private Classes.MessengerSettings messengerSettings;
