@@ -10,6 +10,8 @@ using Control = System.Windows.Forms.Control;
 using TextBox = System.Windows.Forms.TextBox;
 using ComboBox = System.Windows.Forms.ComboBox;
 using Label = System.Windows.Forms.Label;
+using GroupBox = System.Windows.Forms.GroupBox;
+using Button = System.Windows.Forms.Button;
 using System.Reflection;
 using ObvaVo.Windows.Forms;
 using System.Data;

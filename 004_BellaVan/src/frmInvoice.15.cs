@@ -9,6 +9,7 @@ using System.Transactions;
 using System.Windows.Forms;
 using static ObvaVo.Windows.Enumaration;
 using ObvaVo.Windows.Forms;
+using Label = System.Windows.Forms.Label;
 using Microsoft.SqlServer.Management.Smo;
 using Microsoft.Web.WebView2.Core;
 using Newtonsoft.Json.Linq;

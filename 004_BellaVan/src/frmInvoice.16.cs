@@ -862,7 +862,7 @@ namespace BellaVan
             catch (Exception ex)
             {
                 // On failure the form works on without the messenger button.
-                BellaVan.Classes.clsErrorLog.Write(ex, "دکمه ارسال در پیام\u200Cرسان فاکتور");
+                clsErrorLog.Write(ex, "دکمه ارسال در پیام\u200Cرسان فاکتور");
             }
         }
 

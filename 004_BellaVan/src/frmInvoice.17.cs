@@ -360,7 +360,7 @@ namespace BellaVan
                     }
                     decimal detailsTotal = db.TblInvoiceDetails
                         .Where(d => d.InvoiceID == invoiceID)
-                        .Sum(d => d.TotalAmountTaxDiscount)
+                        .Sum(d => (decimal?)d.TotalAmountTaxDiscount)
                         .GetValueOrDefault();
                     lngSavedInvoiceCustomerID = invoice.CustomerID;
                     // Saved amount = sum of detail totals − invoice discount + transfer. Example:
