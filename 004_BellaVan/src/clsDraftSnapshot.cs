@@ -6,15 +6,7 @@ namespace BellaVan
     /// </summary>
     internal static class clsDraftSnapshot
     {
-        public static bool RestoringGrid { get; private set; }
+        public static bool RestoringGrid { get; internal set; }
 
-        /// <summary>پر کردن جدول را با RestoringGrid روشن اجرا می‌کند.</summary>
-        public static void RestoreGrid(System.Action fill)
-        {
-            bool was = RestoringGrid;
-            RestoringGrid = true;
-            try { fill(); }
-            finally { RestoringGrid = was; }
-        }
     }
 }

@@ -233,7 +233,7 @@ namespace BellaVan
 
         private static void Announce()
         {
-            AppEvents.RaiseDataChanged(typeof(ProductCustomField));
+            AppEvents.RaiseDataChanged(new[] { typeof(ProductCustomField) });
         }
 
         public static void SaveField(ProductCustomField field)

@@ -530,11 +530,11 @@ namespace BellaVan
                 // documents that have not been saved yet, and loaded ones are never inserted
                 // again.
                 List<PersonDoc> docs = Db.Read(dc => dc.TblArchiveDetails
-                                                      .Where(d => d.ArchiveMain.CustomerID == customerId)
+                                                      .Where(d => d.TblArchiveMain.CustomerID == customerId)
                                                       .OrderBy(d => d.ArchiveDetailsID)
                                                       .Select(d => new PersonDoc
                                                       {
-                                                          TitleId = d.ArchiveMain.ArchiveTitleID,
+                                                          TitleId = d.TblArchiveMain.ArchiveTitleID,
                                                           FileName = d.FileName,
                                                           Data = d.ArchiveFile.ToArray(),
                                                           DetailId = d.ArchiveDetailsID
@@ -600,7 +600,7 @@ namespace BellaVan
                     // example, if 12 is taken and the largest number is 40, the new number is 41.
                     long number = clsArchive.NextDocumentNumber();
                     if (dc.TblArchiveMains.Any(m => m.DocumentNumber == number))
-                        number = (dc.TblArchiveMains.Max(m => m.DocumentNumber) ?? 0) + 1;
+                        number = (dc.TblArchiveMains.Max(m => (long?)m.DocumentNumber) ?? 0) + 1;
                     string archiveName = doc.TitleName + (personName.Length == 0 ? "" : " - " + personName);
                     TblArchiveMain main = new TblArchiveMain
                     {

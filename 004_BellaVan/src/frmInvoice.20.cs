@@ -572,7 +572,7 @@ namespace BellaVan
                     .ToList();
 
                 List<TblAccount> differentDateAccounts = oldAccounts
-                    .Where(acc => acc.DocumentDate != mskDateSales.English_Date)
+                    .Where(acc => acc.AccountDate != mskDateSales.English_Date)
                     .ToList();
 
                 if (differentDateAccounts.Count > 0)
@@ -586,7 +586,7 @@ namespace BellaVan
                             MessageBoxIcon.Asterisk,
                             MessageBoxDefaultButton.Button2) == DialogResult.Yes)
                     {
-                        differentDateAccounts.ForEach(acc => acc.DocumentDate = mskDateSales.English_Date);
+                        differentDateAccounts.ForEach(acc => acc.AccountDate = mskDateSales.English_Date);
                     }
                 }
 

@@ -181,7 +181,7 @@ namespace BellaVan
         static SqlConnection Open()
         {
             // The caller owns the returned open connection and must dispose it.
-            var cn = new SqlConnection(Classes.clsPublic.strConnectionString);
+            var cn = new SqlConnection(clsPublic.strConnectionString);
             cn.Open();
             // Under the lock, the create check runs once per connection string even when several
             // threads open at once.
