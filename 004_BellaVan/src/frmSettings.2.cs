@@ -105,7 +105,7 @@ namespace BellaVan
                     {
                         SmsCenterType = SelectedSmsCenterCode(),
                         SMSNumber = txtsmsLineNumber.Text,
-                        SmsPassword = txtSmsPass.Text.SavePrinterName(),
+                        SmsPassword = Classes.clsPrinter.SavePrinterName(txtSmsPass.Text),
                         SmsUserName = txtSmsUserName.Text
                     };
                     clsPublic.BellaVanRepositorydbmlDataContextInstance.TblSmsSettings.InsertOnSubmit(tblSms);
@@ -117,7 +117,7 @@ namespace BellaVan
                     // one row and are sent as an update on submit.
                     clsPublic.BellaVanRepositorydbmlDataContextInstance.TblSmsSettings.FirstOrDefault().SmsCenterType = SelectedSmsCenterCode();
                     clsPublic.BellaVanRepositorydbmlDataContextInstance.TblSmsSettings.FirstOrDefault().SMSNumber = txtsmsLineNumber.Text;
-                    clsPublic.BellaVanRepositorydbmlDataContextInstance.TblSmsSettings.FirstOrDefault().SmsPassword = txtSmsPass.Text.SavePrinterName();
+                    clsPublic.BellaVanRepositorydbmlDataContextInstance.TblSmsSettings.FirstOrDefault().SmsPassword = Classes.clsPrinter.SavePrinterName(txtSmsPass.Text);
                     clsPublic.BellaVanRepositorydbmlDataContextInstance.TblSmsSettings.FirstOrDefault().SmsUserName = txtSmsUserName.Text;
                 }
 

@@ -32,7 +32,7 @@ namespace BellaVan
                 RightToLeft = RightToLeft.Yes,
             };
             // If the main-user check fails, the tab opens read-only.
-            try { messengerEditable = BellaVan.Classes.clsAccess.IsMain; }
+            try { messengerEditable = clsAccess.IsMain; }
             catch (Exception) { messengerEditable = false; }
 
             cardMessengerBots = new SettingsCard

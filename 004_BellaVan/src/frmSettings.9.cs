@@ -5,6 +5,8 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using ObvaVo.Windows.Forms;
+using Label = System.Windows.Forms.Label;
+using ComboBox = System.Windows.Forms.ComboBox;
 using BellaVan.Classes;
 using BellaVan.Forms_Report;
 

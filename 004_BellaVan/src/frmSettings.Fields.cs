@@ -232,5 +232,25 @@ namespace BellaVan
         private readonly List<ToggleSwitch> accessRestrictionToggles = new List<ToggleSwitch>();
         private readonly List<System.Windows.Forms.Label> accessRestrictionDefaults = new List<System.Windows.Forms.Label>();
         private readonly Dictionary<string, int> accessImageIndex = new Dictionary<string, int>();
+        // Settings state and constants the pages share.
+        private TblEmailSetting TblEmailSettingBeforeEdit;
+        private System.Drawing.Bitmap printLogoPending;
+        private List<BellaVan.Classes.PcPos.PcPosLink> pcPosLinks = new List<BellaVan.Classes.PcPos.PcPosLink>();
+        private int pcPosBankShown = -1;
+        private readonly List<Control> whatsAppFieldControls = new List<Control>();
+        private readonly Dictionary<string, TextBox> whatsAppFieldBoxes = new Dictionary<string, TextBox>();
+        private List<BellaVan.Classes.Scale.ScaleLink> scaleLinks = new List<BellaVan.Classes.Scale.ScaleLink>();
+        private System.Windows.Forms.Label lblAccountingPreviewHint, lblInvoiceLayoutHint, lblTouchTableHint, lblDigitsHint;
+        private Telerik.WinControls.UI.GridViewDataColumn clmEmailType { get { return grdEmail.Columns["clmEmailType"]; } }
+        private Telerik.WinControls.UI.GridViewDataColumn clmEmailID { get { return grdEmail.Columns["clmEmailID"]; } }
+        private Telerik.WinControls.UI.GridViewDataColumn clmnoeemail { get { return grdEmail.Columns["clmnoeemail"]; } }
+        /// <summary>Height of the settings header; (124, 58, 237) is the AI voice card's violet.</summary>
+        private const int SettingsHeaderHeight = 58;
+        private const string SmsQueueNote = "پیامک‌ها در صف ارسال گذاشته و یکی‌یکی فرستاده می‌شوند.";
+        private const string SmsCreditNote = "سامانهٔ پیامک اعتباری است؛ پیش از ارسال، اعتبار حساب را بررسی کنید.";
+        private const string CurrencyLogFileName = "CurrencyConversion.log";
+        private const string DeleteLogFileName = "DeleteData.log";
+        /// <summary>sp_DeleteTableData refuses a null code; any code sent with the request runs it.</summary>
+        private const long DeleteSecurityCode = 1;
     }
 }
