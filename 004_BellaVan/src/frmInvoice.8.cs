@@ -243,20 +243,19 @@ namespace BellaVan
 
             try
             {
-                // Only sale invoices count; lines and invoices that are logically deleted are
+                // Only sale invoices count; invoices that are not in the live state (Recycle 1) are
                 // skipped. Invoices on the same date are ordered by the higher InvoiceID, so the
                 // newest one wins.
                 return Core.Db.Read(dtx =>
                     (from d in dtx.TblInvoiceDetails
                      join i in dtx.TblInvoices on d.InvoiceID equals i.InvoiceID
                      where i.CustomerID == lngCustomerID
-                     && i.InvoiceTypeID == Sale
-                     && !d.LogicalDelete
-                     && i.LogicalDelete != (int)enmLogicalDelete.True
+                     && i.InvoiceType == Sale
+                     && i.Recycle == 1
                      && d.ProductID == lngProductID
                      && i.InvoiceID != lngExcludeInvoiceID
                      orderby i.InvoiceDate descending, i.InvoiceID descending
-                     select d).Take(1).FirstOrDefault()?.UnitSalePrice) ?? 0.00m;
+                     select d).Take(1).FirstOrDefault()?.UnitPrice) ?? 0.00m;
             }
             catch (Exception) { return 0.00m; }
         }
