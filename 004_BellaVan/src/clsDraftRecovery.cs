@@ -1,186 +1,166 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
+using System.Data.SqlClient;
 using System.Linq;
-using System.Text;
 using System.Windows.Forms;
 
 namespace BellaVan
 {
     /// <summary>
-    /// نسخهٔ پیش‌نویس فرم‌های سند باز: مقدارهایی که کاربر وارد کرده (و وضعیت IDraftForm) در پوشهٔ
-    /// Drafts کنار برنامه نوشته می‌شود تا پس از بسته شدن ناگهانی برنامه قابل بازیابی باشد.
-    /// ذخیرهٔ موفق یا بستن تأییدشدهٔ فرم، پیش‌نویس همان فرم را پاک می‌کند.
+    /// Keeps drafts of the open forms that save their own state (IDraftForm) in clsDraftStore, so
+    /// unsaved work survives a crash or a closed window. Every few seconds each such form is asked
+    /// for its state and, when it changed, the draft file is rewritten in the background. A form
+    /// that saved its data, or whose close was confirmed, loses its draft. Around a database save
+    /// the drafts of the open forms carry the "saving" marker, so recovery can tell an interrupted
+    /// save.
     /// </summary>
     internal static class clsDraftRecovery
     {
-        private static readonly string Session = Guid.NewGuid().ToString("N");
-        private static readonly Dictionary<Form, string> ids = new Dictionary<Form, string>();
-
-        private static string Folder
+        private sealed class Entry
         {
-            get { return Path.Combine(Application.StartupPath, "Drafts"); }
+            public DraftData Data;
+            public string LastState;
+            public bool Written;
         }
 
-        private static string FileOf(string id)
-        {
-            return Path.Combine(Folder, id + ".xml");
-        }
+        private static readonly Dictionary<Form, Entry> tracked = new Dictionary<Form, Entry>();
+        private static Timer timer;
 
-        private static string IdOf(Form form)
+        private static string Directory()
         {
-            string id;
-            if (!ids.TryGetValue(form, out id))
-            {
-                id = Guid.NewGuid().ToString("N");
-                ids[form] = id;
-                form.FormClosed += (s, e) => ids.Remove(form);
-            }
-            return id;
-        }
-
-        /// <summary>فرم‌های باز که پیش‌نویس می‌گیرند: IDraftForm ها و فرم‌هایی که در این نشست ثبت شده‌اند.</summary>
-        private static List<Form> OpenDocumentForms()
-        {
-            return Application.OpenForms.Cast<Form>()
-                .Where(f => !f.IsDisposed && (f is IDraftForm || ids.ContainsKey(f)))
-                .ToList();
-        }
-
-        private static IEnumerable<Control> Descendants(Control parent)
-        {
-            foreach (Control c in parent.Controls)
-            {
-                yield return c;
-                foreach (Control d in Descendants(c)) yield return d;
-            }
-        }
-
-        /// <summary>وضعیت فرم؛ null وقتی چیزی وارد نشده است.</summary>
-        private static DraftData Capture(Form form)
-        {
-            DraftData d = new DraftData
-            {
-                Id = IdOf(form),
-                Session = Session,
-                FormType = form.GetType().FullName,
-                Title = form.Text,
-                CreatedUtc = DateTime.UtcNow,
-                UpdatedUtc = DateTime.UtcNow,
-                Modal = form.Modal,
-                UserId = clsPublic.shortUserID,
-                Machine = Environment.MachineName,
-                Tag = form.Tag == null ? null : form.Tag.ToString()
-            };
-            foreach (Control c in Descendants(form))
-            {
-                TextBoxBase t = c as TextBoxBase;
-                if (t == null || t.ReadOnly || !t.Enabled || string.IsNullOrEmpty(c.Name) || t.Text.Trim().Length == 0 || !t.Modified) continue;
-                d.Controls.Add(new DraftItem { Key = c.Name, Kind = "text", Text = t.Text, User = true });
-            }
-            IDraftForm own = form as IDraftForm;
-            if (own != null)
-            {
-                try { d.Extra = own.SaveDraft(); }
-                catch (Exception ex) { clsErrorLog.Write(ex, "پیش‌نویس فرم"); }
-            }
-            if (d.Controls.Count == 0 && string.IsNullOrEmpty(d.Extra)) return null;
-            d.Summary = string.Join("، ", d.Controls.Take(3).Select(i => i.Text.Length > 30 ? i.Text.Substring(0, 30) : i.Text));
-            return d;
-        }
-
-        private static void Write(Form form)
-        {
+            string server = "", database = "";
             try
             {
-                DraftData d = Capture(form);
-                string file = FileOf(IdOf(form));
-                if (d == null)
+                SqlConnectionStringBuilder b = new SqlConnectionStringBuilder(clsPublic.strConnectionString);
+                server = b.DataSource;
+                database = b.InitialCatalog;
+            }
+            catch (Exception) { }
+            return clsDraftStore.ScopeDir(server, database, clsPublic.shortUserID);
+        }
+
+        private static void EnsureTimer()
+        {
+            if (timer != null) return;
+            timer = new Timer { Interval = 5000 };
+            timer.Tick += delegate { CaptureAll(); };
+            timer.Start();
+        }
+
+        /// <summary>Starts following every open form that keeps its own draft.</summary>
+        private static void CaptureAll()
+        {
+            foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+                if (f is IDraftForm && !f.IsDisposed) Capture(f);
+        }
+
+        private static Entry Track(Form form)
+        {
+            Entry e;
+            if (tracked.TryGetValue(form, out e)) return e;
+            DateTime now = DateTime.UtcNow;
+            string id = clsDraftStore.NewId();
+            e = new Entry
+            {
+                Data = new DraftData
                 {
-                    if (File.Exists(file)) File.Delete(file);
-                    return;
+                    Id = id, Session = clsDraftStore.Session, FormType = form.GetType().FullName, Title = form.Text,
+                    CreatedUtc = now, UpdatedUtc = now, Modal = form.Modal, UserId = clsPublic.shortUserID,
+                    Machine = Environment.MachineName, Path = clsDraftStore.PathOf(Directory(), id)
                 }
-                Directory.CreateDirectory(Folder);
-                File.WriteAllText(file, d.ToXml(), Encoding.UTF8);
-            }
-            catch (Exception ex) { clsErrorLog.Write(ex, "نوشتن پیش‌نویس"); }
+            };
+            tracked[form] = e;
+            form.FormClosed += delegate { Release(form); };
+            EnsureTimer();
+            return e;
         }
 
-        private static void Delete(Form form)
+        private static void Capture(Form form)
         {
-            string id;
-            if (!ids.TryGetValue(form, out id)) return;
-            try
+            IDraftForm source = form as IDraftForm;
+            if (source == null) return;
+            Entry e = Track(form);
+            string state;
+            try { state = source.SaveDraft(); }
+            catch (Exception ex) { clsErrorLog.Write(ex, "پیش‌نویس فرم " + form.Text); return; }
+            if (state == e.LastState) return;
+            e.LastState = state;
+            if (state == null)
             {
-                string file = FileOf(id);
-                if (File.Exists(file)) File.Delete(file);
+                // Nothing worth keeping any more: the old copy goes.
+                if (e.Written) clsDraftStore.Delete(e.Data.Path);
+                e.Written = false;
+                return;
             }
-            catch (Exception ex) { clsErrorLog.Write(ex, "حذف پیش‌نویس"); }
+            e.Data.Extra = state;
+            e.Data.Title = form.Text;
+            e.Data.UpdatedUtc = DateTime.UtcNow;
+            clsDraftStore.WriteAsync(e.Data);
+            e.Written = true;
         }
 
-        /// <summary>فرم سندش را ذخیره کرد؛ پیش‌نویس آن دیگر لازم نیست.</summary>
-        public static void Saved(Form form)
-        {
-            Delete(form);
-            IdOf(form);
-        }
-
-        /// <summary>کاربر بستن فرم بدون ذخیره را تأیید کرد.</summary>
-        public static void CloseConfirmed(Form form)
-        {
-            Delete(form);
-            ids.Remove(form);
-        }
-
-        /// <summary>فرم پیش‌نویس خود را رها می‌کند.</summary>
-        public static void Release(Form form)
-        {
-            CloseConfirmed(form);
-        }
-
-        /// <summary>پیش‌نویس فرم را همین حالا به‌روز می‌کند.</summary>
+        /// <summary>Takes the form's state now (after a change the timer should not wait for).</summary>
         public static void Refresh(Form form)
         {
-            if (form != null && !form.IsDisposed) Write(form);
+            Capture(form);
         }
 
-        /// <summary>
-        /// پرسش خروج وقتی فرمی مقدار ذخیره‌نشده دارد (پیش‌نویس همه نوشته می‌شود)؛ null یعنی چیزی نمانده.
-        /// </summary>
+        /// <summary>The form saved its data: its draft is no longer needed.</summary>
+        public static void Saved(Form form)
+        {
+            Entry e;
+            if (!tracked.TryGetValue(form, out e)) return;
+            if (e.Written) clsDraftStore.Delete(e.Data.Path);
+            e.Written = false;
+            // The saved state is the new starting point; only later changes make a draft.
+            try { e.LastState = ((IDraftForm)form).SaveDraft(); } catch (Exception) { e.LastState = null; }
+        }
+
+        /// <summary>The user agreed to close the form without saving: its draft goes with it.</summary>
+        public static void CloseConfirmed(Form form)
+        {
+            Entry e;
+            if (tracked.TryGetValue(form, out e) && e.Written) clsDraftStore.Delete(e.Data.Path);
+            tracked.Remove(form);
+        }
+
+        /// <summary>Stops following the form; a draft already written stays for recovery.</summary>
+        public static void Release(Form form)
+        {
+            tracked.Remove(form);
+        }
+
+        /// <summary>Marks the open drafts as being saved before a database write; the result goes to SaveEnded.</summary>
+        public static object BeforeSave(HashSet<Type> changedTables)
+        {
+            List<string> paths = tracked.Values.Where(e => e.Written).Select(e => e.Data.Path).ToList();
+            foreach (string p in paths) clsDraftStore.MarkSaving(p, true);
+            return paths;
+        }
+
+        /// <summary>The save is over (saved or not): the markers of BeforeSave are taken off.</summary>
+        public static void SaveEnded(object draft, bool saved)
+        {
+            List<string> paths = draft as List<string>;
+            if (paths == null) return;
+            foreach (string p in paths) clsDraftStore.MarkSaving(p, false);
+        }
+
+        /// <summary>The question asked before the program closes; it names the forms with unsaved work.</summary>
         public static string ExitQuestion()
         {
-            var titles = new List<string>();
-            foreach (Form f in OpenDocumentForms())
-            {
-                Write(f);
-                if (File.Exists(FileOf(IdOf(f)))) titles.Add(f.Text);
-            }
-            if (titles.Count == 0) return null;
-            return "در این فرم‌ها اطلاعات ذخیره‌نشده هست:\n" + string.Join("\n", titles.Select(t => "• " + t)) +
-                   "\n\nبا خروج، این اطلاعات از دست می‌رود. خارج می‌شوید؟";
+            CaptureAll();
+            List<string> open = tracked.Where(kv => kv.Value.Written && !kv.Key.IsDisposed).Select(kv => kv.Key.Text).ToList();
+            if (open.Count == 0) return "آیا از برنامه خارج می‌شوید؟";
+            return clsDigits.Convert(open.Count + " فرم اطلاعات ذخیره نشده دارد (" + string.Join("، ", open) + ").") + Environment.NewLine
+                + "با خروج، پیش‌نویس آن‌ها پاک می‌شود. آیا از برنامه خارج می‌شوید؟";
         }
 
-        /// <summary>کاربر خروج با اطلاعات ذخیره‌نشده را پذیرفت؛ پیش‌نویس‌های این نشست پاک می‌شوند.</summary>
+        /// <summary>The user chose to leave: the drafts of the open forms are dropped.</summary>
         public static void DiscardUnsaved()
         {
-            foreach (Form f in ids.Keys.ToList()) Delete(f);
-            ids.Clear();
-        }
-
-        /// <summary>پیش از ذخیرهٔ DataContext: فرم‌های سندی که اکنون باز اند و پیش‌نویسشان نوشته می‌شود.</summary>
-        public static object BeforeSave(ICollection<Type> changedTables)
-        {
-            List<Form> forms = OpenDocumentForms();
-            foreach (Form f in forms) Write(f);
-            return forms;
-        }
-
-        /// <summary>پایان ذخیره؛ ناموفق پیش‌نویس را نگه می‌دارد. موفق: فرم خودش Saved را صدا می‌زند.</summary>
-        public static void SaveEnded(object token, bool committed)
-        {
-            if (committed || !(token is List<Form> forms)) return;
-            foreach (Form f in forms)
-                if (!f.IsDisposed) Write(f);
+            foreach (Entry e in tracked.Values) if (e.Written) clsDraftStore.Delete(e.Data.Path);
+            tracked.Clear();
         }
     }
 }

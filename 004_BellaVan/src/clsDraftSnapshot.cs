@@ -1,12 +1,12 @@
 namespace BellaVan
 {
     /// <summary>
-    /// وضعیت بازگردانی پیش‌نویس روی فرم‌ها: تا وقتی ردیف‌های یک جدول از پیش‌نویس پر می‌شوند
-    /// RestoringGrid روشن است تا رویدادهای جابجایی ردیف آن را ویرایش کاربر نپندارند.
+    /// State of a draft being put back into a form. RestoringGrid is true while a draft refills a
+    /// grid, so the grid's change handlers leave the restored values alone. The drafts kept by
+    /// clsDraftRecovery carry a form's own state (IDraftForm) and do not refill grids themselves.
     /// </summary>
     internal static class clsDraftSnapshot
     {
-        public static bool RestoringGrid { get; internal set; }
-
+        public static bool RestoringGrid;
     }
 }

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Windows.Forms;
 using BellaVan;
 using BellaVan.Classes;
-using BellaVan.Classes.EnumarationAccount;
+using static BellaVan.Classes.EnumarationAccount;
 using BellaVan.Forms_Report;
 
 namespace BellaVan
@@ -709,7 +709,7 @@ namespace BellaVan
             else
             {
                 var form = new Norrora.Forms.frmPayReceipt((AccountNoeSanad)type);
-                form.DraftCostType = edit ? Document_Type.Edit : Document_Type.Preview;
+                form.DraftCostType = edit ? Document_Type.Edit_Mode : Document_Type.View_Mode;
                 form.Tag = ObvaVo.Windows.Enumaration.Document_Type.Edit.ToString();
                 form.lblTitrJaltelin.Text = title;
                 frm = form;

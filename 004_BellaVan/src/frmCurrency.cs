@@ -4,6 +4,10 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using ObvaVo.Windows.Forms;
+using ComboBox = System.Windows.Forms.ComboBox;
+using Label = System.Windows.Forms.Label;
+using TextBox = System.Windows.Forms.TextBox;
+using Button = System.Windows.Forms.Button;
 
 namespace BellaVan
 {
@@ -357,7 +361,7 @@ namespace BellaVan
             txtName.Text = current.Name;
             txtSymbol.Text = current.Symbol;
             // Clamped so that a stored decimal count above 4 still maps to the last item.
-            cmbDecimals.SelectedIndex = Math.Min(4, current.Decimals);
+            cmbDecimals.SelectedIndex = Math.Min(4, (int)current.Decimals);
             cmbStatus.SelectedIndex = current.Active ? 0 : 1;
             // The default currency's status cannot be changed here.
             cmbStatus.Enabled = !current.IsDefault;

@@ -13,6 +13,7 @@ namespace SqlServerStandIn
     sealed class Scope
     {
         public readonly Dictionary<string, Var> Vars = new Dictionary<string, Var>(StringComparer.OrdinalIgnoreCase);
+        public readonly Dictionary<string, string> TableVars = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         public string Proc;
     }
 
@@ -59,8 +60,11 @@ namespace SqlServerStandIn
         {
             string file = server.FileOf(db);
             if (file == null) return "Database '" + db + "' does not exist. Make sure that the name is entered correctly.";
+            if (server.UserAccess(db) == "SINGLE_USER" && server.InUse(db, this))
+                return "Database '" + db + "' is already open and can only have one user at a time.";
             if (tranCount > 0) { try { Server.Exec(conn, "ROLLBACK"); } catch { } tranCount = 0; }
             conn?.Dispose();
+            attached.Clear();
             Database = server.CanonicalName(db);
             conn = Server.Open(file);
             EnsureMeta(conn);
@@ -83,7 +87,9 @@ namespace SqlServerStandIn
 CREATE TABLE IF NOT EXISTS __standin_columns(tbl TEXT COLLATE NOCASE, ord INT, col TEXT COLLATE NOCASE, type TEXT, nullable INT, is_identity INT, def TEXT,
   default_name TEXT, default_def TEXT, PRIMARY KEY(tbl, col));
 CREATE TABLE IF NOT EXISTS __standin_constraints(tbl TEXT COLLATE NOCASE, name TEXT COLLATE NOCASE, kind TEXT, def TEXT, ref_tbl TEXT);
-CREATE TABLE IF NOT EXISTS __standin_procs(name TEXT COLLATE NOCASE PRIMARY KEY, source TEXT, create_date TEXT);");
+CREATE TABLE IF NOT EXISTS __standin_procs(name TEXT COLLATE NOCASE PRIMARY KEY, source TEXT, create_date TEXT);
+CREATE TABLE IF NOT EXISTS __standin_triggers(name TEXT COLLATE NOCASE PRIMARY KEY, tbl TEXT COLLATE NOCASE, source TEXT, sql TEXT);
+CREATE TABLE IF NOT EXISTS __standin_extprops(class TINYINT, major_id INT, minor_id INT, name NVARCHAR(128) COLLATE NOCASE, value SQL_VARIANT, PRIMARY KEY(class, major_id, minor_id, name));");
 
         const string SysViews = @"
 CREATE TEMP VIEW sys_objects AS
@@ -93,7 +99,11 @@ CREATE TEMP VIEW sys_objects AS
   UNION ALL SELECT 1000000 + p.rowid, p.name, 1, 0, 'P', 'SQL_STORED_PROCEDURE', 0 FROM main.__standin_procs p
   UNION ALL SELECT 2000000 + c.rowid, c.name, 1, (SELECT m.rowid FROM main.sqlite_master m WHERE m.name = c.tbl AND m.type = 'table'), c.kind,
     CASE c.kind WHEN 'F' THEN 'FOREIGN_KEY_CONSTRAINT' WHEN 'D' THEN 'DEFAULT_CONSTRAINT' WHEN 'PK' THEN 'PRIMARY_KEY_CONSTRAINT' ELSE 'UNIQUE_CONSTRAINT' END, 0
-  FROM main.__standin_constraints c;
+  FROM main.__standin_constraints c
+  UNION ALL SELECT 3000000 + g.rowid, g.name, 1, (SELECT m.rowid FROM main.sqlite_master m WHERE m.name = g.tbl AND m.type = 'table'), 'TR', 'SQL_TRIGGER', 0
+  FROM main.__standin_triggers g;
+CREATE TEMP VIEW sys_triggers AS SELECT o.name AS name, o.object_id AS object_id, o.parent_object_id AS parent_id, 1 AS parent_class, 0 AS is_disabled,
+  0 AS is_instead_of_trigger, 'TR' AS type FROM sys_objects o WHERE o.type = 'TR';
 CREATE TEMP VIEW sys_tables AS SELECT * FROM sys_objects WHERE type = 'U';
 CREATE TEMP VIEW sys_views AS SELECT * FROM sys_objects WHERE type = 'V';
 CREATE TEMP VIEW sys_procedures AS SELECT * FROM sys_objects WHERE type = 'P';
@@ -101,6 +111,7 @@ CREATE TEMP VIEW sys_foreign_keys AS SELECT o.*, (SELECT m.rowid FROM main.sqlit
   FROM sys_objects o JOIN main.__standin_constraints c ON o.object_id = 2000000 + c.rowid WHERE o.type = 'F';
 CREATE TEMP VIEW sys_default_constraints AS SELECT o.*, c.default_def AS definition, c.ord AS parent_column_id
   FROM sys_objects o JOIN main.__standin_columns c ON o.name = c.default_name WHERE o.type = 'D';
+CREATE TEMP VIEW sys_extended_properties AS SELECT class, major_id, minor_id, name, value FROM main.__standin_extprops;
 CREATE TEMP VIEW sys_schemas AS SELECT 1 AS schema_id, 'dbo' AS name;
 CREATE TEMP VIEW sys_columns AS
   SELECT o.object_id AS object_id, c.col AS name, c.ord AS column_id, __type_id(c.type) AS system_type_id, __type_id(c.type) AS user_type_id,
@@ -135,20 +146,48 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
   'PROCEDURE' AS ROUTINE_TYPE FROM main.__standin_procs;";
 
         public string HostName = "", AppName = "";
+        public int ClientPid;
         public int Spid => spid;
         public byte[] ContextInfo;
+        readonly HashSet<string> attached = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+        public bool IsCurrentDatabase(string db) => string.Equals(db, Database, StringComparison.OrdinalIgnoreCase);
+
+        public bool HasAttached(string db) => attached.Contains(db);
+
+        public void Detach(string db)
+        {
+            if (!attached.Remove(db)) return;
+            Server.Exec(conn, "DETACH DATABASE \"" + db.Replace("\"", "\"\"") + "\"");
+        }
+
+        /// <summary>Attaches another database's file under its name, for three-part names.</summary>
+        public string Attach(string db)
+        {
+            if (attached.Contains(db)) return db;
+            string file = server.FileOf(db);
+            if (file == null) throw new SqlError(911, "Database '" + db + "' does not exist. Make sure that the name is entered correctly.");
+            if (db.Equals("master", StringComparison.OrdinalIgnoreCase)) return "mcat";
+            using var cmd = conn.CreateCommand();
+            cmd.CommandText = "ATTACH DATABASE @f AS " + "\"" + db.Replace("\"", "\"\"") + "\"";
+            cmd.Parameters.AddWithValue("@f", file);
+            cmd.ExecuteNonQuery();
+            attached.Add(db);
+            return db;
+        }
+        public Action Kill;
 
         /// <summary>sys.sysprocesses and sys.dm_exec_sessions as temp tables of the server's current sessions.</summary>
         void RefreshSessionTables()
         {
-            Server.Exec(conn, @"CREATE TEMP TABLE IF NOT EXISTS sys_sysprocesses(spid SMALLINT, dbid SMALLINT, loginame NCHAR(128), hostname NCHAR(128), program_name NCHAR(128), status NCHAR(30));
+            Server.Exec(conn, @"CREATE TEMP TABLE IF NOT EXISTS sys_sysprocesses(spid SMALLINT, dbid SMALLINT, loginame NCHAR(128), hostname NCHAR(128), program_name NCHAR(128), hostprocess NCHAR(10), status NCHAR(30));
                 CREATE TEMP TABLE IF NOT EXISTS sys_dm_exec_sessions(session_id SMALLINT, database_id SMALLINT, is_user_process BIT, login_name NVARCHAR(128), host_name NVARCHAR(128), program_name NVARCHAR(128), status NVARCHAR(30));
                 CREATE TEMP VIEW IF NOT EXISTS sysprocesses AS SELECT * FROM sys_sysprocesses;
                 DELETE FROM sys_sysprocesses; DELETE FROM sys_dm_exec_sessions;");
             foreach (var x in server.Sessions())
             {
                 var id = Convert.ToInt64(RunScalar("SELECT database_id FROM sys_databases WHERE name = @n", ("@n", x.Database ?? "master")) ?? 1L);
-                Run("INSERT INTO sys_sysprocesses VALUES(@s, @d, @l, @h, @p, 'runnable')", ("@s", x.Spid), ("@d", id), ("@l", x.User), ("@h", x.HostName), ("@p", x.AppName));
+                Run("INSERT INTO sys_sysprocesses VALUES(@s, @d, @l, @h, @p, @pid, 'runnable')", ("@s", x.Spid), ("@d", id), ("@l", x.User), ("@h", x.HostName), ("@p", x.AppName), ("@pid", x.ClientPid.ToString()));
                 Run("INSERT INTO sys_dm_exec_sessions VALUES(@s, @d, 1, @l, @h, @p, 'running')", ("@s", x.Spid), ("@d", id), ("@l", x.User), ("@h", x.HostName), ("@p", x.AppName));
             }
         }
@@ -187,6 +226,7 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
             catch (Exception e) when (!(e is ReturnSignal || e is LoopSignal)) { SendError(new SqlError(50000, "SQL Server stand-in failed: " + e.Message)); }
             catch (ReturnSignal) { }
             catch (LoopSignal) { }
+            DropTableVars(scope);
             w.Done(0, 0, 0, false);
         }
 
@@ -224,7 +264,7 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
                         try { ExecList(Parser.Parse(stmt)); }
                         catch (ReturnSignal) { }
                     }
-                    finally { scope = saved; procDepth = 0; }
+                    finally { DropTableVars(sc); scope = saved; procDepth = 0; }
                     int ord = 0;
                     foreach (var p in ps)
                     {
@@ -308,7 +348,7 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
                 case SqlStmt s:
                     try
                     {
-                        try { Simple(s); }
+                        try { Simple(s); errorNumber = 0; }
                         catch (SqliteException e) { throw MapError(e, s.Source); }
                         catch (InvalidCastException e) { throw new SqlError(245, e.Message); }
                         catch (FormatException e) { throw new SqlError(245, "Conversion failed: " + e.Message); }
@@ -319,6 +359,7 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
                     catch (SqlError e) when (!e.BatchAbort && tryDepth == 0)
                     {
                         lastError = e;
+                        errorNumber = e.Number;
                         SendError(e);
                     }
                     break;
@@ -326,6 +367,8 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
         }
 
         int tryDepth;
+        int errorNumber;
+        public int TranCount => tranCount;
 
         bool Truth(List<Token> cond)
         {
@@ -344,8 +387,12 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
 
         SqlError MapError(SqliteException e, string source)
         {
+            if (e.SqliteExtendedErrorCode == 1811) // RAISE(ABORT, ...) of a trigger kept from CREATE TRIGGER
+            {
+                int q1 = e.Message.IndexOf('\''), q2 = e.Message.LastIndexOf('\'');
+                return new SqlError(50000, q2 > q1 ? e.Message.Substring(q1 + 1, q2 - q1 - 1) : e.Message, 16, false);
+            }
             string m = e.Message;
-            int at = m.IndexOf("SQLite Error", StringComparison.Ordinal);
             string msg = m.Contains("': ") ? m.Substring(m.IndexOf("': ", StringComparison.Ordinal) + 3) : m;
             string after(string p) => msg.Substring(msg.IndexOf(p, StringComparison.Ordinal) + p.Length).Trim().TrimEnd('.', '\'');
             if (msg.Contains("no such table:")) return new SqlError(208, "Invalid object name '" + Unview(after("no such table:")) + "'.");
@@ -394,6 +441,30 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
         // ---------------------------------------------------------------- variables
 
         public SqlType VarType(string name) => scope.Vars.TryGetValue(name, out var v) ? v.Type : null;
+
+        /// <summary>The temp table behind a table variable of the current scope, or null.</summary>
+        public string TableVar(string name) => scope.TableVars.TryGetValue(name, out var n) ? n : null;
+
+        int tableVarCount;
+
+        /// <summary>DECLARE @t TABLE (...): a temp table that lives as long as the batch or procedure.</summary>
+        void DeclareTable(List<Token> t)
+        {
+            string name = t[1].Text;
+            string temp = "__tv" + (++tableVarCount) + "_" + name.TrimStart('@');
+            var create = new List<Token> { Token.W("CREATE"), Token.W("TABLE"), new Token { Kind = Tk.Word, Text = "#" + temp, Space = true } };
+            create.AddRange(t.GetRange(3, t.Count - 3));
+            CreateTable(create, 2);
+            scope.TableVars[name] = "#" + temp;
+        }
+
+        void DropTableVars(Scope sc)
+        {
+            foreach (var n in sc.TableVars.Values)
+                try { Server.Exec(conn, "DROP TABLE IF EXISTS temp.\"" + n + "\""); } catch (SqliteException) { }
+            if (sc.TableVars.Count > 0) Invalidate();
+            sc.TableVars.Clear();
+        }
 
         public SqlType ColumnType(string column) =>
             currentColumns != null && currentColumns.TryGetValue(column, out var t) ? t : null;
@@ -480,7 +551,7 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
             {
                 case "@__rowcount": return rowCount;
                 case "@__trancount": return (long)tranCount;
-                case "@__error": return (long)(lastError?.Number ?? 0);
+                case "@__error": return (long)errorNumber;
                 case "@__spid": return (long)spid;
                 case "@__version": return "Microsoft SQL Server 2008 R2 (SQL Server stand-in on SQLite) 10.50.1600.1";
                 case "@__servername": return "STANDIN";
@@ -488,7 +559,7 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
                 case "@__language": return "us_english";
                 case "@__datefirst": return 7L;
                 case "@__max_precision": return 38L;
-                case "@__fetch_status": return -1L;
+                case "@__fetch_status": return FetchStatus;
                 case "@__options": return 0L;
                 case "@__nestlevel": return (long)procDepth;
             }

@@ -14,7 +14,7 @@ namespace BellaVan.Forms
         /// Label of the first row in the below-cost list, which carries the caller's current price.
         /// </summary>
         public const string ConfirmCurrentPriceText = "همین قیمت تایید شود";
-        private BellaVan.Classes.TblProduct tp = new Classes.TblProduct();
+        private BellaVan.TblProduct tp = new BellaVan.TblProduct();
         /// <summary>
         /// Zero means no below-cost highlighting.
         /// </summary>
@@ -203,7 +203,7 @@ namespace BellaVan.Forms
                 label.TextAlign = ContentAlignment.MiddleRight;
                 label.ForeColor = Color.FromArgb(146, 64, 14);
                 label.Font = new Font("Tahoma", 9.75F, cost.IsBasis ? FontStyle.Bold : FontStyle.Regular, GraphicsUnit.Point, ((byte)(178)));
-                label.Text = ObvaVo.clsDigits.Convert(cost.Title + " : " + (cost.Amount == null ? "ندارد" : ObvaVo.clsNumberDisplay.Format(cost.Amount.Value)) + (cost.IsBasis ? "  (مبنا)" : ""));
+                label.Text = BellaVan.clsDigits.Convert(cost.Title + " : " + (cost.Amount == null ? "ندارد" : BellaVan.clsNumberDisplay.Format(cost.Amount.Value)) + (cost.IsBasis ? "  (مبنا)" : ""));
                 table.Controls.Add(label);
             }
 

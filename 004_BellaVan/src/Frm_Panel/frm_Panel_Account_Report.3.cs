@@ -1,4 +1,3 @@
-using ObvaVo.BaseForms;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -7,17 +6,12 @@ using System.Management;
 using Telerik.WinControls.UI;
 using BellaVan.Classes;
 using BellaVan.Definition;
-using BellaVan.Types;
 using static BellaVan.Classes.EnumarationAccount;
 
 namespace BellaVan.Frm_Panel
 {
     public partial class frm_Panel_Account_Report : frmJaltelin
     {
-        private System.Windows.Forms.Button btnCustomerTotal;
-        private System.Windows.Forms.ContextMenuStrip mnuTotalCustomer;
-        private readonly List<ReportRow> rows;
-        private frmCustomerReport fcr;
 
         /// <summary>
         /// Maps "I"+InvoiceID and "A"+AccountID to the stored description. The letter keeps invoice
@@ -94,7 +88,7 @@ namespace BellaVan.Frm_Panel
                 else if (type == AccountNoeSanad.Daryaft || type == AccountNoeSanad.Pardakht || type == AccountNoeSanad.HazineKala)
                 {
                     var pr = new Norrora.Forms.frmPayReceipt(type);
-                    pr.DraftCostType = bolEdit ? EnumarationAccount.Document_Type.Edit : EnumarationAccount.Document_Type.View;
+                    pr.DraftCostType = bolEdit ? EnumarationAccount.Document_Type.Edit_Mode : EnumarationAccount.Document_Type.View_Mode;
                     pr.Tag = ObvaVo.Windows.Enumaration.Document_Type.Edit.ToString();
                     pr.lblTitrJaltelin.Text = prefix + title;
                     frm = pr;
