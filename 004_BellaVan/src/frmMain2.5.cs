@@ -174,7 +174,7 @@ namespace BellaVan
 
         private void btnEdit_Click(object sender, EventArgs e)
         {
-            var frm = new frm_Panel_View_Or_Edit { Tag = Document_Type.Edit_Mode.ToString(), LblTitr = { Text = @"اصلاح سند" }, Text = @"اصلاح سند" };
+            var frm = new Frm_Panel.frm_Panel_View_Or_Edit { Tag = Document_Type.Edit_Mode.ToString(), LblTitr = { Text = @"اصلاح سند" }, Text = @"اصلاح سند" };
             frm.Show((IWin32Window)this);
         }
 
