@@ -5,9 +5,7 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
 using Stimulsoft.Report;
-using ObvaVo.ButtonsColorPack;
 using BellaVan.Classes;
-using BellaVan.Classes.Stimul;
 using System.Data.Linq;
 using Telerik.WinControls.UI;
 using System.Transactions;
@@ -18,8 +16,6 @@ using System.Data;
 using Telerik.WinControls;
 using System.Data.Linq.SqlClient;
 using Telerik.WinControls.UI.Localization;
-using static BellaVan.Classes.clsPartyCredit;
-using static BellaVan.frmReportInvoice;
 using System.Drawing.Imaging;
 using Stimulsoft.Report.Dictionary;
 using Stimulsoft.Base.Drawing;
@@ -866,7 +862,7 @@ namespace BellaVan
             catch (Exception ex)
             {
                 // On failure the form works on without the messenger button.
-                BellaVan.Classes.clsErrorLog.Write(ex, "دکمه ارسال در پیام\u200Cرسان فاکتور");
+                clsErrorLog.Write(ex, "دکمه ارسال در پیام\u200Cرسان فاکتور");
             }
         }
 

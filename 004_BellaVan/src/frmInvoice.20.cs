@@ -20,11 +20,8 @@ using Stimulsoft.Report.Design;
 using Stimulsoft.Report.Dictionary;
 using Stimulsoft.Report.Chart;
 using Stimulsoft.Report;
-using ObvaVo.Windows.Classes;
 using System.Data.Entity;
-using Norrora.DataLayer;
 using ObvaVo.Windows;
-using Norrora.Ministry_Of_Finance;
 
 namespace BellaVan
 {
@@ -340,7 +337,7 @@ namespace BellaVan
                     DocumetMainIDAfterEdit = lngInvoiceIDForPrint,
                     DocumetMainIDBeforeEdit = TblInvoiceForEditOrView.InvoiceID,
                     RecycleDateTime = DateTime.Now,
-                    RecycleType = (int)RecycleType.Edit,
+                    RecycleType = (int)Recycle.Edit,
                     RefrenceID = (int)_InvoiceType,
                     UserID = clsPublic.shortUserID
                 };
@@ -575,7 +572,7 @@ namespace BellaVan
                     .ToList();
 
                 List<TblAccount> differentDateAccounts = oldAccounts
-                    .Where(acc => acc.DocumentDate != mskDateSales.English_Date)
+                    .Where(acc => acc.AccountDate != mskDateSales.English_Date)
                     .ToList();
 
                 if (differentDateAccounts.Count > 0)
@@ -589,7 +586,7 @@ namespace BellaVan
                             MessageBoxIcon.Asterisk,
                             MessageBoxDefaultButton.Button2) == DialogResult.Yes)
                     {
-                        differentDateAccounts.ForEach(acc => acc.DocumentDate = mskDateSales.English_Date);
+                        differentDateAccounts.ForEach(acc => acc.AccountDate = mskDateSales.English_Date);
                     }
                 }
 

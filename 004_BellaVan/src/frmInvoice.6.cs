@@ -5,12 +5,10 @@ using System.Data.Linq.SqlClient;
 using System.Linq;
 using System.Windows.Forms;
 using static ObvaVo.Windows.Enumaration;
-using ObvaVo.Windows.Functions;
 using Stimulsoft.Report;
 using Telerik.WinControls;
 using Telerik.WinControls.UI;
 using BellaVan.Classes;
-using BellaVan.StaticClass;
 using BellaVan.Core;
 
 namespace BellaVan

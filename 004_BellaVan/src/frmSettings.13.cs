@@ -5,15 +5,11 @@ using System.Windows.Forms;
 using BellaVan.Classes;
 using System.ServiceProcess;
 using System.Management;
-using BellaVan.Objects;
 using Telerik.WinControls.UI;
-using static BellaVan.Definition.frmCloseFiscalYears;
 using System.Transactions;
 using Stimulsoft.Report.Dictionary;
-using BellaVan.printing;
 using Telerik.WinControls.UI.Data;
 using System.Globalization;
-using BellaVan.Passenger.com;
 
 namespace BellaVan
 {
@@ -90,7 +86,7 @@ namespace BellaVan
             cardTouchTable.Size = new Size(cardTouchInvoice.Width, 124);
             cardTouchTable.Anchor = cardTouchInvoice.Anchor;
 
-            chkAskTable = new ObvaVo.Classes.ToggleSwitch();
+            chkAskTable = new ToggleSwitch();
             chkAskTable.Name = "chkAskTable";
             chkAskTable.Text = "درخواست انتخاب میز یا بیرون\u200cبر برای هر فاکتور لمسی";
             chkAskTable.SetBounds(16, 52, cardTouchTable.Width - 32, 28);

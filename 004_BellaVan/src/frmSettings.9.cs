@@ -5,9 +5,9 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using ObvaVo.Windows.Forms;
+using Label = System.Windows.Forms.Label;
+using ComboBox = System.Windows.Forms.ComboBox;
 using BellaVan.Classes;
-using BellaVan.Classes.Moavenat;
-using BellaVan.Forms_Queries;
 using BellaVan.Forms_Report;
 
 namespace BellaVan
