@@ -28,7 +28,7 @@ namespace Telerik.WinControls.UI
         public RadPageViewPage(string text) : this() { Text = text; }
         [Browsable(true)] public override string Text { get { return base.Text; } set { base.Text = value; var o = Owner; if (o != null) o.Invalidate(); } }
         public RadPageView Owner { get { return Parent as RadPageView; } }
-        public Size ItemSize { get; set; }
+        public SizeF ItemSize { get; set; }
         public string Description { get; set; }
         public string Title { get; set; }
         public Image Image { get; set; }
@@ -186,7 +186,7 @@ namespace Telerik.WinControls.UI
             {
                 var item = ItemOf(p);
                 var font = item.Font ?? Font;
-                int w = p.ItemSize.Width > 0 ? p.ItemSize.Width : TextRenderer.MeasureText(p.Text ?? "", font).Width + 20 + item.Padding.Horizontal;
+                int w = p.ItemSize.Width > 0 ? (int)p.ItemSize.Width : TextRenderer.MeasureText(p.Text ?? "", font).Width + 20 + item.Padding.Horizontal;
                 w = Math.Max(w, item.MinSize.Width);
                 var r = new Rectangle(rtl ? ClientSize.Width - x - w : x, y, w, StripHeight);
                 item.Bounds = r;

@@ -285,9 +285,15 @@ namespace Telerik.WinControls.UI
         internal readonly Control Control;
         internal RadTextBoxEditorElement(Control c) { Control = c; }
         public override string Text { get { return Control.Text; } set { Control.Text = value; } }
-        public TextBox TextBoxItem { get { return Control as TextBox; } }
+        public RadTextBoxItem TextBoxItem { get { return new RadTextBoxItem(Control as TextBox); } }
         public int SelectionStart { get { var t = Control as TextBoxBase; return t == null ? 0 : t.SelectionStart; } set { var t = Control as TextBoxBase; if (t != null) t.SelectionStart = value; } }
         public int SelectionLength { get { var t = Control as TextBoxBase; return t == null ? 0 : t.SelectionLength; } set { var t = Control as TextBoxBase; if (t != null) t.SelectionLength = value; } }
+    }
+    /// <summary>The item that holds an editor's text box.</summary>
+    public class RadTextBoxItem
+    {
+        internal RadTextBoxItem(TextBox box) { TextBoxControl = box; }
+        public TextBox TextBoxControl { get; private set; }
     }
     /// <summary>The number box inside a decimal cell editor.</summary>
     public class GridSpinEditorElement : RadTextBoxEditorElement

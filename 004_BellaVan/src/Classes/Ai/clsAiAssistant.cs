@@ -200,6 +200,7 @@ namespace BellaVan.Classes.Ai
             if (e.Ticket != null && e.Ticket.MaxTokens > 0) body["max_tokens"] = e.Ticket.MaxTokens;
             if (s.Provider == AiProvider.Offline && !string.IsNullOrWhiteSpace(s.KeepAlive)) body["keep_alive"] = s.KeepAlive.Trim();
             usage = null;
+            DateTime started = DateTime.Now;
             try
             {
                 byte[] answer = Send(Request(e, "/chat/completions", "application/json"), Encoding.UTF8.GetBytes(body.ToString(Formatting.None)));
@@ -210,6 +211,7 @@ namespace BellaVan.Classes.Ai
                     CachedTokens = (int?)o.SelectToken("usage.prompt_tokens_details.cached_tokens") ?? 0,
                     CompletionTokens = (int?)o.SelectToken("usage.completion_tokens") ?? 0
                 };
+                clsAiUsage.Record(s.UsageConnection, AiTask.Chat, model, usage, (long)(DateTime.Now - started).TotalMilliseconds);
                 if (e.Ticket != null) clsAiCredit.Report(e.Ticket, usage);
                 return (string)o.SelectToken("choices[0].message.content") ?? "";
             }
