@@ -16,7 +16,7 @@ namespace BellaVan
 	/// this entity can snapshot the old values and write only the changed columns on SubmitChanges.
 	/// </summary>
 	[global::System.Data.Linq.Mapping.TableAttribute(Name="dbo.TblInvoice")]
-	public class TblInvoice : INotifyPropertyChanging, INotifyPropertyChanged
+	public partial class TblInvoice : INotifyPropertyChanging, INotifyPropertyChanged
 	{
 		
 		/// <summary>

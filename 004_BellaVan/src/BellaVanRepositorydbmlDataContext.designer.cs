@@ -10,7 +10,7 @@ namespace BellaVan
 	
 	
 	[global::System.Data.Linq.Mapping.DatabaseAttribute(Name="BellaVanRepository")]
-	public class BellaVanRepositorydbmlDataContext : System.Data.Linq.DataContext
+	public partial class BellaVanRepositorydbmlDataContext : System.Data.Linq.DataContext
 	{
 		
 		private static System.Data.Linq.Mapping.MappingSource mappingSource = new AttributeMappingSource();

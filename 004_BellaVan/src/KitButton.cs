@@ -23,14 +23,16 @@ namespace BellaVan
         private Image iconHover;
         private Color accent = CheckFormKit.Accent;
 
-        public KitButton(string caption, string shortcut, string glyph, bool primary, Color hoverGlyph)
+        /// <summary>filled is primary and iconColor or background the glyph's hover colour, under the names some forms use.</summary>
+        public KitButton(string caption, string shortcut, string glyph, bool primary = false, Color hoverGlyph = default(Color),
+                         bool filled = false, Color? background = null, Color? iconColor = null)
         {
             // User painting with double buffering. ResizeRedraw repaints the whole face on resize,
             // because the layout is centred on the width.
             SetStyle(ControlStyles.UserPaint | ControlStyles.ResizeRedraw | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
-            this.primary = primary;
+            this.primary = primary || filled;
             this.glyph = glyph;
-            this.hoverGlyph = hoverGlyph;
+            this.hoverGlyph = iconColor ?? background ?? hoverGlyph;
             Text = caption;
             Shortcut = shortcut;
             Font = CheckFormKit.Regular(9f);

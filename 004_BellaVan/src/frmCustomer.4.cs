@@ -295,7 +295,7 @@ namespace BellaVan
 
             // فقط حساب موجود را پیدا کن
             clsCustomer obj = new clsCustomer();
-            TblCustomer tbl = obj.CustomerProperty(long.Parse(string.IsNullOrEmpty(txtCustomerCod.Text) ? "0" : txtCustomerCod.Text));
+            TblCustomer tbl = obj.CustomerPropertyWithCod(long.Parse(string.IsNullOrEmpty(txtCustomerCod.Text) ? "0" : txtCustomerCod.Text));
             // A match counts as a replacement only when it is not the record already being edited.
             bool bolReplaced = tbl != null && (TblCustomerBeforeEdit == null || TblCustomerBeforeEdit.CustomerID != tbl.CustomerID);
 

@@ -516,7 +516,6 @@ namespace BellaVan
             }
 
             long lngDocumentNumber = 0; //شماره سندی برای زمانی است که شماره سند باکس عوض می شود.
-            TblInvoice_Worksheet tblInvoice_Worksheet = null;
             if (!AskInvoiceSettlement())
             {
                 lngInvoiceIDForPrint = 0; bolPrint = false; bolGenrateSerial = false;
@@ -536,92 +535,12 @@ namespace BellaVan
             // method.
             if (Core.Db.Save(() =>
             {
-                DataContext.Connection.Open();
-                DataContext.Transaction = DataContext.Connection.BeginTransaction();
-
-                // Old stock adjustments and worksheets are undone only when the document number is
-                // unchanged.
-                if (long.Parse(txtDocumentNumber.Text) ==
-                                TblInvoiceForEditOrView.DocumentNumber)
-                {
-                    if ((_InvoiceType == Invoice_And_PayReceipt_Type.فاکتور_خرید) ||
-                        (_InvoiceType == Invoice_And_PayReceipt_Type.فاکتور_فروش))
-                        if (clsOption.UseQuanyInAnother)
-                        {
-                            decimal in_begin = 0;
-                            foreach (var item in TblInvoiceForEditOrView.TblInvoice_Details)
-                            {
-                                if(_InvoiceType.ToString().Contains("خرید"))
-                                {
-                                    if (item.TblQuantityCtlWarehouses.Count == 0)
-                                    {
-                                        var sumQuanty =
-                                            DataContext.TblQuantityCtlWarehouses.Where(sq => sq.ProductID == item.ProductID).
-                                                Sum(sq => sq.FirstQuanty);
-
-                                        // A LINQ to SQL Sum over no rows returns null for a
-                                        // nullable column, so a missing value counts as zero.
-                                        sumQuanty = (sumQuanty == null ? 0 : sumQuanty);
-
-                                        in_begin = (decimal)sumQuanty;
-                                    }
-                                    else
-                                    {
-                                        var firstQty = item.TblQuantityCtlWarehouses.FirstOrDefault().FirstQuanty;
-
-                                        firstQty = (firstQty == null ? 0 : firstQty);
-
-                                        in_begin = (decimal)firstQty;
-                                    }
-                                }
-
-                                // Purchase example: in_begin 10 and quantity 4 lower In_Begin by
-                                // 6. For a sale in_begin stays 0, so quantity 4 lowers In_Begin by
-                                // 4.
-                                if (_InvoiceType == Invoice_And_PayReceipt_Type.فاکتور_خرید)
-                                    item.Product.In_Begin -= in_begin - item.InvoiceQuantity;
-                                else if (_InvoiceType == Invoice_And_PayReceipt_Type.فاکتور_فروش)
-                                    item.Product.In_Begin -= in_begin + item.InvoiceQuantity;
-
-                                // Changes are submitted per detail row inside the open
-                                // transaction.
-                                DataContext.SubmitChangesYas();
-                            }
-                        }
-
-                    if ((_InvoiceType == Invoice_And_PayReceipt_Type.فاکتور_فروش ||
-                             _InvoiceType == Invoice_And_PayReceipt_Type.فاکتور_خرید) &&
-                            (_InvoiceType != Invoice_And_PayReceipt_Type.فاکتور_پیش_فروش) &&
-                            (_InvoiceType != Invoice_And_PayReceipt_Type.فاکتور_برگشت_از_فروش) &&
-                            (_InvoiceType != Invoice_And_PayReceipt_Type.فاکتور_خرید))
-                    {
-                        foreach (TblInvoice_Worksheet ti in TblInvoiceForEditOrView.TblInvoice_Worksheets)
-                        {
-                            DataContext.TblInvoice_Worksheets.Attach(ti);
-                            tblInvoice_Worksheet = DataContext.TblInvoice_Worksheets.Single(db => db.Invoice_WorksheetID == ti.Invoice_WorksheetID);
-                            DataContext.TblInvoice_Worksheets.DeleteOnSubmit(tblInvoice_Worksheet);
-                        }
-                        DataContext.SubmitChanges();
-                    }
-                    // Whatever worksheet remains on the loaded invoice is also marked for
-                    // deletion.
-                    tblInvoice_Worksheet = TblInvoiceForEditOrView.TblInvoice_Worksheets.FirstOrDefault();
-                    if (tblInvoice_Worksheet != null)
-                        DataContext.TblInvoice_Worksheets.DeleteOnSubmit(tblInvoice_Worksheet);
-                }
-
-                DataContext.TblInvoice_Details.Attach(TblInvoiceForEditOrView.TblInvoice_Details.Single());
-
-                // FillInvoiceInf returns the document number actually used, which can differ from
-                // the one typed in the box.
-                lngDocumentNumber = FillInvoiceInf();
-
-                // The ID is read after FillInvoiceInf, so serial moves are tied to the invoice
-                // just saved.
-                lngLastSavedInvoiceID = TblInvoiceForEditOrView.InvoiceID;
-                CommitSerialMoves(lngLastSavedInvoiceID);
-
-                BuildInvoiceOverview("", ref tblInvoice_Worksheet);
+                // An edit recycles the old invoice and its serials and saves the form as a new
+                // invoice (SaveinvoiceFactor); false leaves the transaction unsaved.
+                if (!SaveinvoiceFactor(sender)) return false;
+                // The document number actually used can differ from the one typed in the box.
+                lngDocumentNumber = clsPublic.BellaVanRepositorydbmlDataContextInstance.TblInvoices
+                    .Where(i => i.InvoiceID == lngLastSavedInvoiceID).Select(i => i.DocumentNumber).FirstOrDefault();
                 return true;
             })) //ذخیره همه چیز در در یک تراکنش
             {
@@ -653,8 +572,8 @@ namespace BellaVan
                             var t = new TblInvoice()
                             {
                                 Mob = !string.IsNullOrEmpty(txtMob.Text) ? txtMob.Text : TblInvoiceForEditOrView.TblCustomer.CustomerMob,
-                                InvoiceTotalAmount = TblInvoiceForEditOrView.InvoiceTotalAmount,
-                                TotalPaid = TblInvoiceForEditOrView.TotalPaid,
+                                TotalAmount = TblInvoiceForEditOrView.TotalAmount,
+                                PrePay = TblInvoiceForEditOrView.PrePay,
 
                                 SMSMessage = (clsOption.SmsMessageForSales)
                                 .Replace("*نام مشتری*", (!string.IsNullOrEmpty(txtName.Text) ? txtName.Text : TblInvoiceForEditOrView.TblCustomer.tblIdentity.IdentityName + " " + TblInvoiceForEditOrView.TblCustomer.CustomerName))

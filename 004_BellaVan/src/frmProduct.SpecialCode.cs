@@ -17,7 +17,7 @@ namespace BellaVan
             return productTypeId >= 2 && productTypeId <= 5 ? SpecialBase + productTypeId : 0;
         }
 
-        static byte ProductTypeOfPrefix(int prefix)
+        internal static byte ProductTypeOfPrefix(int prefix)
         {
             int type = prefix - SpecialBase;
             if (type < 2 || type > 5) return 0;
@@ -25,7 +25,7 @@ namespace BellaVan
             catch (Exception) { return 0; }
         }
 
-        static bool IsSpecialCode(long code)
+        internal static bool IsSpecialCode(long code)
         {
             return code >= 1000000 && code <= 9999999 && ProductTypeOfPrefix((int)(code / SpecialSpan)) != 0;
         }

@@ -24,7 +24,7 @@ namespace BellaVan
                 return;
             try
             {
-                Classes.Scale.clsScaleStore.Delete(link.Id);
+                Classes.clsScaleStore.Delete(link.Id);
                 clsAuditLog.Write("حذف", "ترازو", link.Id.ToString(CultureInfo.InvariantCulture), "اتصال ترازو «" + link.Title + "» حذف شد.");
             }
             catch (Exception ex)
@@ -56,7 +56,7 @@ namespace BellaVan
                 return;
             try
             {
-                Classes.Scale.clsScaleStore.Skip(row.Id);
+                Classes.clsScaleStore.Skip(row.Id);
                 clsAuditLog.Write("اصلاح", "ترازو", row.Key, "فاکتور معطل ترازو کنار گذاشته شد: " + row.Message);
             }
             catch (Exception ex)

@@ -265,7 +265,7 @@ namespace BellaVan
             cmbWhatsAppMethod.SelectedIndex = selectedMethod;
             try
             {
-                var layouts = BellaVan.Core.Db.Read(dc => dc.dbo_PrintLables.ToList());
+                var layouts = BellaVan.Core.Db.Read(dc => dc.TblInvoiceForPrints.ToList());
                 foreach (var layout in layouts)
                     cmbMessengerLayout.Items.Add(new MessengerLayoutItem
                     {
