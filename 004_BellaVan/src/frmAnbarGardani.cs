@@ -144,7 +144,7 @@ namespace BellaVan
             // With any Tag other than "save" the button does nothing and the form stays open.
             if (this.Tag.ToString().ToLower() == "save")
             {
-                if (this._noAnbargardani == clsPublic.Noe_AnbarGardani.Anbargardani)
+                if (this._noAnbargardani == clsPublic.Noe_AnbarGardani.EntekhabAzSerialHayeMojod)
                 {
                     // When Save reports false the form stays open and nothing after the lambda
                     // runs.

@@ -163,23 +163,23 @@ namespace BellaVan
             root.Controls.Add(split, 0, 0);
 
             lblMessage = new Label { Font = CheckFormKit.Regular(9f), AutoEllipsis = true };
-            btnPick = new KitButton("انتخاب", "Enter", ArchiveKit.Glyph(59198), primary: true, iconColor: Color.White);     btnPick.Name = "btnPickDocument";    btnPick.Width = 140; btnPick.Visible = false;
+            btnPick = new KitButton("انتخاب", "Enter", ArchiveKit.Glyph(59198), primary: true, hoverGlyph: Color.White);     btnPick.Name = "btnPickDocument";    btnPick.Width = 140; btnPick.Visible = false;
             btnPick.Click += (s, e) => Pick();
-            btnNew      = new KitButton("مدرک تازه", "Insert", ArchiveKit.Glyph(59152), primary: true, iconColor: Color.White);   btnNew.Name = "btnNewDocument";  btnNew.Width = 160;
+            btnNew      = new KitButton("مدرک تازه", "Insert", ArchiveKit.Glyph(59152), primary: true, hoverGlyph: Color.White);   btnNew.Name = "btnNewDocument";  btnNew.Width = 160;
             btnNew.Click += (s, e) => NewDocument();
-            btnEdit     = new KitButton("اصلاح مدرک", "Enter", ArchiveKit.Glyph(59151), primary: false, iconColor: CheckFormKit.Accent);   btnEdit.Name = "btnEditDocument";  btnEdit.Width = 150;
+            btnEdit     = new KitButton("اصلاح مدرک", "Enter", ArchiveKit.Glyph(59151), primary: false, hoverGlyph: CheckFormKit.Accent);   btnEdit.Name = "btnEditDocument";  btnEdit.Width = 150;
             btnEdit.Click += (s, e) => EditCurrent();
-            btnDelete   = new KitButton("حذف مدرک", null, ArchiveKit.Glyph(59213), primary: false, iconColor: CheckFormKit.Danger);  btnDelete.Name = "btnDeleteJaltelin";  btnDelete.Width = 130;
+            btnDelete   = new KitButton("حذف مدرک", null, ArchiveKit.Glyph(59213), primary: false, hoverGlyph: CheckFormKit.Danger);  btnDelete.Name = "btnDeleteJaltelin";  btnDelete.Width = 130;
             btnDelete.Click += (s, e) => DeleteCurrent();
-            btnOpenFile = new KitButton("باز کردن فایل", null, ArchiveKit.Glyph(59621), primary: false, iconColor: CheckFormKit.Accent);    btnOpenFile.Name = "btnOpenFile";    btnOpenFile.Width = 140;
+            btnOpenFile = new KitButton("باز کردن فایل", null, ArchiveKit.Glyph(59621), primary: false, hoverGlyph: CheckFormKit.Accent);    btnOpenFile.Name = "btnOpenFile";    btnOpenFile.Width = 140;
             btnOpenFile.Click += (s, e) => OpenFile();
-            btnSaveFile = new KitButton("ذخیره فایل در...", null, ArchiveKit.Glyph(59542), primary: false, iconColor: CheckFormKit.Accent);    btnSaveFile.Name = "btnSaveFileAs";    btnSaveFile.Width = 150;
+            btnSaveFile = new KitButton("ذخیره فایل در...", null, ArchiveKit.Glyph(59542), primary: false, hoverGlyph: CheckFormKit.Accent);    btnSaveFile.Name = "btnSaveFileAs";    btnSaveFile.Width = 150;
             btnSaveFile.Click += (s, e) => SaveFileAs();
-            btnPersons  = new KitButton("اشخاص این نوع مدرک", null, ArchiveKit.Glyph(59628), primary: false, iconColor: ArchiveKit.Accent);     btnPersons.Name  = "btnArchivePersons"; btnPersons.Width = 190;
+            btnPersons  = new KitButton("اشخاص این نوع مدرک", null, ArchiveKit.Glyph(59628), primary: false, hoverGlyph: ArchiveKit.Accent);     btnPersons.Name  = "btnArchivePersons"; btnPersons.Width = 190;
             btnPersons.Click += (s, e) => ShowPersons();
-            btnTitles   = new KitButton("عنوان‌ها", null, ArchiveKit.Glyph(59628), primary: false, iconColor: ArchiveKit.Accent);     btnTitles.Name   = "btnArchiveTitles"; btnTitles.Width = 120;
+            btnTitles   = new KitButton("عنوان‌ها", null, ArchiveKit.Glyph(59628), primary: false, hoverGlyph: ArchiveKit.Accent);     btnTitles.Name   = "btnArchiveTitles"; btnTitles.Width = 120;
             btnTitles.Click += (s, e) => ManageTitles();
-            var btnExit = new KitButton("بستن", "Esc", ArchiveKit.Glyph(59153), primary: false, iconColor: CheckFormKit.Danger);      btnExit.Name = "btnExitJaltelin";  btnExit.Width = 120;
+            var btnExit = new KitButton("بستن", "Esc", ArchiveKit.Glyph(59153), primary: false, hoverGlyph: CheckFormKit.Danger);      btnExit.Name = "btnExitJaltelin";  btnExit.Width = 120;
             btnExit.Click += (s, e) => Close();
 
             string bannerGlyph = ArchiveKit.Glyph(59320);

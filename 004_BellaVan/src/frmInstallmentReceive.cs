@@ -276,7 +276,7 @@ namespace BellaVan
 			InstallmentUi.SetMoney(this.txtPenalty, total);
 			// Penalty entry is disabled when the plan has no penalty mode. The Penalty property
 			// then returns 0 whatever the box holds.
-			this.chkPenalty.Enabled = this.txtPenalty.Enabled = this.plan.PenaltyMode != clsInstallmentScheduleControl.PenaltyMode.None;
+			this.chkPenalty.Enabled = this.txtPenalty.Enabled = (Classes.InstallmentPenalty)this.plan.PenaltyMode != Classes.InstallmentPenalty.None;
 			// This is reset on every date change, which overrides a manual uncheck.
 			this.chkPenalty.Checked = total > 0;
 		}

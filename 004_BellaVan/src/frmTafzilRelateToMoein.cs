@@ -226,10 +226,10 @@ namespace BellaVan
                                       where cr.Recycle == exist && (personID == 0L || cr.CustomerID == personID)
                                       join cs in db.TblCustomers on cr.CustomerID equals cs.CustomerID
                                       join m in db.TblCustomers on cr.LinkToCustomerID equals m.CustomerID
-                                      orderby cs.CustomerCod, m.AccMainCod, m.MoeinCod, cs.CustomerName
+                                      orderby cs.CustomerCod, m.AccMainCod, m.CustomerCod, cs.CustomerName
                                       select new { cr.RelationID, CustomerCod = cs.CustomerCod,
                                           PersonName = cs.CustomerName, MoeinName = m.CustomerName,
-                                          m.AccMainCod, m.MoeinCod }).ToList());
+                                          m.AccMainCod, MoeinCod = m.CustomerCod }).ToList());
 
             grid.Rows.Clear();
             int row = 0;

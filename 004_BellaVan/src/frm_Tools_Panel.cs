@@ -617,8 +617,8 @@ namespace BellaVan {
       }
 
       private void frm_Tools_Panel_Load(object sender, EventArgs e) {
-         if (Program.int_Program_Type == (int)typeVersion.Silver ||
-             Program.int_Program_Type == (int)typeVersion.Student) {
+         if (Program.int_Program_Type == (int)ObvaVo.Windows.Enumaration.ProgramType.Silver ||
+             Program.int_Program_Type == (int)ObvaVo.Windows.Enumaration.ProgramType.Student) {
             // Both FitToContent and ApplyFilter skip tiles in unavailableTiles, so they must be
             // filled before either runs. A tile in this set stays hidden whatever is typed.
             unavailableTiles.Add(lblPrintLabel);

@@ -314,6 +314,7 @@ namespace ObvaVo.Windows
             DevelopmentCompanyEitelaf = 4,
             GroupTicket = 5,
             Transportation = 6,
+            Silver = 8, // no code fixes its number: 8 is no other edition's
         }
 
     }

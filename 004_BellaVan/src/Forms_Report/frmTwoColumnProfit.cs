@@ -129,11 +129,11 @@ namespace BellaVan.Forms_Report
                 Text = "13"
             };
 
-            btnShow = new KitButton("نمایش", "F5", "\uE72C", filled: true, background: Color.White);
+            btnShow = new KitButton("نمایش", "F5", "\uE72C", primary: true, hoverGlyph: Color.White);
             btnShow.Name = "btnShowTwoColumnProfit";
             btnShow.AccentColor = Accent;
             btnShow.Click += (s, e) => LoadReport();
-            btnWhole = new KitButton("کل بازه", "", "\uE787", filled: false, background: Accent);
+            btnWhole = new KitButton("کل بازه", "", "\uE787", primary: false, hoverGlyph: Accent);
             btnWhole.Name = "btnWholeRangeTwoColumnProfit";
             btnWhole.Click += (s, e) =>
             {
@@ -233,13 +233,13 @@ namespace BellaVan.Forms_Report
             root.Controls.Add(layout, 0, 1);
 
             lblMessage = new Label();
-            btnPrint = new KitButton("چاپ", "Ctrl+P", "\uE749", filled: false, background: Accent);
+            btnPrint = new KitButton("چاپ", "Ctrl+P", "\uE749", primary: false, hoverGlyph: Accent);
             btnPrint.Name = "btnPrintTwoColumnProfit"; btnPrint.Width = 140;
             btnPrint.Click += (s, e) => Print();
-            btnColor = new KitButton("رنگ جدول", "Ctrl+R", "\uE790", filled: false, background: Accent);
+            btnColor = new KitButton("رنگ جدول", "Ctrl+R", "\uE790", primary: false, hoverGlyph: Accent);
             btnColor.Name = "btnColorTwoColumnProfit"; btnColor.Width = 140;
             btnColor.Click += (s, e) => ShowColorMenu();
-            btnClose = new KitButton("بستن", "Esc", "\uE711", filled: false, background: CheckFormKit.Danger);
+            btnClose = new KitButton("بستن", "Esc", "\uE711", primary: false, hoverGlyph: CheckFormKit.Danger);
             btnClose.Name = "btnExitTwoColumnProfit"; btnClose.Width = 140;
             btnClose.Click += (s, e) => Close();
 

@@ -24,7 +24,7 @@ namespace ObvaVo.Windows.Forms
             this.TextAlign = ContentAlignment.MiddleLeft;
         }
 
-        public int Opacity
+        public double Opacity
         {
             get;
             set;
