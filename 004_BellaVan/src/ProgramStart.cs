@@ -66,6 +66,8 @@ namespace BellaVan
         private static void InstallShortcutKeys()
         {
             clsCashBalanceShortcut.Install();   // F6
+            clsSendToEmail.Install();           // Ctrl+Shift+E
+            clsAiShortcut.Install();            // Ctrl+Shift+A
             clsButtonCustom.Install();          // Ctrl+Shift+B
             clsControlLock.Install();           // Ctrl+Shift+L
             clsTabNavigation.Install();         // Alt + ← / →

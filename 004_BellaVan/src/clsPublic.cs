@@ -33,6 +33,24 @@ namespace BellaVan
 
         #region متغیر های عمومی
         public static short shortUserID;
+        /// <summary>
+        /// AccID of the top-level account groups that decide a new account's commerce type; the
+        /// same rule as the payroll accounts (group 7 gives type 2, group 6 type 3, others 1).
+        /// </summary>
+        public enum HesabTypeDetail : long
+        {
+            ModirMali = 6,
+            ModirAmel = 7
+        }
+
+        /// <summary>TblCustomer.CustomerAccType of a new account.</summary>
+        public enum CommerceType
+        {
+            DealerOrAssociate = 1,
+            Supplier = 2,
+            Customer = 3
+        }
+
         public static string ServerName;
         public static string CurrentDBName;
         public static string DBUserName;

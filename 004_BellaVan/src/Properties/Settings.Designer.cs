@@ -35,5 +35,15 @@ namespace BellaVan.Properties {
                 return ((string)(this["BellaVan_NorroraServerSide_ws_tpir"]));
             }
         }
+            
+        /// <summary>Address of the SMS web service; it points at this machine unless the config says otherwise.</summary>
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.SpecialSettingAttribute(global::System.Configuration.SpecialSetting.WebServiceUrl)]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://localhost/SMSWebServerService.asmx")]
+        public string BellaVan_tc_iran_webservice_SMSWebServerService {
+            get {
+                return ((string)(this["BellaVan_tc_iran_webservice_SMSWebServerService"]));
+            }
+        }
     }
 }
