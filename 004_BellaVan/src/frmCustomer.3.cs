@@ -7,11 +7,11 @@ using System.Linq;
 using System.Windows.Forms;
 using ObvaVo.Windows.Forms;
 using static ObvaVo.Windows.Enumaration;
+using ObvaVo.Windows;
 using Telerik.WinControls.UI;
 using BellaVan.Core;
 using BellaVan.Properties;
 using BellaVan.Classes;
-using BellaVan.Extensions;
 namespace BellaVan
 {
     public partial class frmCustomer : frmJaltelin

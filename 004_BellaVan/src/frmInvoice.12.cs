@@ -11,8 +11,6 @@ using Telerik.WinControls.Data;
 using BellaVan.Classes;
 using BellaVan.Core;
 using BellaVan.Forms;
-using BellaVan.Services;
-using BellaVan.UI;
 using AccountNoeSanad = BellaVan.Classes.EnumarationAccount.AccountNoeSanad;
 
 namespace BellaVan

@@ -126,7 +126,6 @@ namespace BellaVan
             e.CellElement.MinSize = new Size(0, 42);  // ارتفاع هدر متناسب با ردیف
         }
 
-        private double gridNaturalWidth;
 
         private void FitGridColumns()
         {

@@ -5,9 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using static ObvaVo.Windows.Enumaration;
 using BellaVan.Classes;
-using BellaVan.Connection;
-using BellaVan.Linq;
-using BellaVan.Logic.Common;
 
 namespace BellaVan
 {

@@ -1,6 +1,6 @@
 namespace BellaVan
 {
-    public partial class frmProduct : GeneggForm.frmJaltelin
+    public partial class frmProduct : frmJaltelin
     {
         private void InitializeComponent()
         {
@@ -114,9 +114,9 @@ namespace BellaVan
             this.fld_txtModelStart = new ObvaVo.Windows.Controls.LoginField();
             this.txtModelStart = new ObvaVo.Windows.Forms.TextBox();
             this.grpCustomerIdEntry = new BellaVan.SettingsCard();
-            this.ucCustomerSelect1 = new frmSaleReport.ucCustomerSelect();
+            this.ucCustomerSelect1 = new ucCustomerSelect();
             this.grpCustomerIdExit = new BellaVan.SettingsCard();
-            this.ucCustomerSelect2 = new frmSaleReport.ucCustomerSelect();
+            this.ucCustomerSelect2 = new ucCustomerSelect();
             this.groupBox4 = new BellaVan.SettingsCard();
             this.label6 = new ObvaVo.Windows.Forms.Label();
             this.fld_txtMoreSerial = new ObvaVo.Windows.Controls.LoginField();
@@ -157,7 +157,7 @@ namespace BellaVan
             this.cmbProductDocumentType = new ObvaVo.Windows.Forms.ComboBox();
             this.radGridView1 = new Telerik.WinControls.UI.RadGridView();
             this.button1 = new System.Windows.Forms.Button();
-            this.ucProductGroupSelect1 = new GeneggForm.ucProductGroupSelect();
+            this.ucProductGroupSelect1 = new ucProductGroupSelect();
             this.panel3 = new System.Windows.Forms.Panel();
             this.cardPlacement = new BellaVan.SettingsCard();
             this.lblLastProduct = new ObvaVo.Windows.Forms.Label();
