@@ -40,7 +40,7 @@ namespace BellaVan
             Invalidate();
         }
 
-        private Rectangle CardRect
+        protected Rectangle CardBounds
         {
             get { return new Rectangle(0, 0, Width - 1, Height - GapBottom - 1); }
         }
@@ -50,7 +50,7 @@ namespace BellaVan
             Graphics g = e.Graphics;
             g.Clear(Parent != null ? Parent.BackColor : PageUi.Surface);
             g.SmoothingMode = SmoothingMode.AntiAlias;
-            Rectangle card = CardRect;
+            Rectangle card = CardBounds;
             if (card.Width <= 2 || card.Height <= 2) return;
             using (GraphicsPath path = PageUi.Round(card, 12))
             {

@@ -3,7 +3,7 @@ using System.Linq;
 namespace BellaVan.Classes
 {
     /// <summary>Looks persons up by the code typed in the grids.</summary>
-    internal class clsCustomer
+    internal partial class clsCustomer
     {
         /// <summary>The person with this code, or null when none has it.</summary>
         internal TblCustomer CustomerPropertyWithCod(long lngCustomerCode)
