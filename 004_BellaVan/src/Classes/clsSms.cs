@@ -50,6 +50,12 @@ namespace BellaVan.Classes
         public const byte CreditCenter = 10;    // آی‌حساب — بدون نیاز به سامانهٔ پیامک
         public const string Contract   = "sms"; // نوع قرارداد در فایل JSON الگوها
 
+        /// <summary>TblMessageManagment.SendTypeID of a message that goes out as an SMS, as the appointment and instalment notices queue it.</summary>
+        public enum SendType : byte
+        {
+            Sms = 12
+        }
+
         // فهرست مرکزها: اعتباری و پیش‌فرض، سپس هر الگوی اتصال پیامک.
         public static List<SmsCenter> Centers()
         {
