@@ -16,7 +16,6 @@ namespace BellaVan
         {
             Text = "کاربران گوشی\u200cها و وضعیت";
             RightToLeft = RightToLeft.Yes;
-            RightToLeftLayout = true;
             StartPosition = FormStartPosition.CenterParent;
             MinimizeBox = false;
             ShowInTaskbar = false;
