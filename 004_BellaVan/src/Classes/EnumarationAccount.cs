@@ -83,6 +83,26 @@ namespace BellaVan.Classes
         /// Values are implicit: Checke_Moshtari is 0, Checke_Khodeman 1 and
         /// Checke_Khodeman_Moshtari 2.
         /// </summary>
+        /// <summary>
+        /// Cheque states the cheque entry checks: Normal is a customer's cheque type, and the four
+        /// states are those a customer's cheque can be handed on or deposited from
+        /// (clsCheckOperation.DepositableStatuses).
+        /// </summary>
+        public enum VaziateCheck
+        {
+            Normal = (int)Check_Type.Checke_Moshtari,
+            SandoghTasfie = (int)Check_Refrence.Daryafte_Check_Az_Moshtari,
+            Bargashti = (int)Check_Refrence.Bargashte_Checke_Moshtari,
+            BazgahtBeMoshtari = (int)Check_Refrence.Bargashte_Checke_Moshtari_AzMoshtari,
+            Vosool = (int)Check_Refrence.Bargashte_Checke_Moshtari_Az_Hesab
+        }
+
+        /// <summary>Reference of a cheque of our own that was issued.</summary>
+        public enum KindReferenceCheck
+        {
+            HarjStatuse = (int)Check_Refrence.Pardakhte_Checke_Khodeman
+        }
+
         public enum Check_Type
         {
             //1- چک هان خودمان

@@ -156,8 +156,8 @@ namespace BellaVan.Classes
                 {
                     case AttendanceKind.UnpaidLeave: sum.UnpaidDays++; continue;
                     case AttendanceKind.Absent: sum.AbsenceDays++; continue;
-                    case AttendanceKind.Present: break;
-                    default: workMinutes += normal; continue;   // paid leave, sick leave, mission
+                    case AttendanceKind.Present: sum.PresentDays++; break;
+                    default: sum.PaidLeaveDays++; workMinutes += normal; continue;   // paid leave, sick leave, mission
                 }
                 if (!day.In.HasValue || !day.Out.HasValue)
                 {

@@ -50,6 +50,8 @@ namespace BellaVan.Classes
         public bool Tracked;
         public int EmployedDays;
         public int UnpaidDays;
+        public int PresentDays;
+        public int PaidLeaveDays;
         public decimal AbsenceDays;
         public decimal WorkHours;
         public decimal OvertimeHours;
