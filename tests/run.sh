@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Builds everything in BellaVan.sln, starts the SQL Server stand-in, runs the xunit tests under Mono and Xvfb,
+# Builds everything in BellaVan.sln, starts the SQL Server and licence-server stand-ins, runs the xunit tests under Mono and Xvfb,
 # and ends with one line "N passed, N failed".
 set -uo pipefail
 cd "$(dirname "$0")/.."
@@ -11,7 +11,11 @@ port=${BELLAVAN_SQL_PORT:-$(python3 -c 'import socket; s = socket.socket(); s.bi
 dotnet stubs/SqlServer/bin/Release/net10.0/SqlServerStandIn.dll "$port" "$data" > "$data/server.log" 2>&1 &
 server=$!
 export BELLAVAN_SQL_SERVER="127.0.0.1,$port"
-trap 'kill $server 2>/dev/null; rm -rf "$data"' EXIT
+licport=$(python3 -c 'import socket; s = socket.socket(); s.bind(("127.0.0.1", 0)); print(s.getsockname()[1])')
+dotnet stubs/LicenseServer/bin/Release/net10.0/LicenseServerStandIn.dll "$licport" > "$data/license.log" 2>&1 &
+licence=$!
+export BELLAVAN_LICENSE_URL="http://127.0.0.1:$licport"
+trap 'kill $server $licence 2>/dev/null; rm -rf "$data"' EXIT
 for i in $(seq 50); do (echo > "/dev/tcp/127.0.0.1/$port") 2>/dev/null && break; sleep 0.2; done
 
 runner=$(ls ~/.nuget/packages/xunit.runner.console/*/tools/net472/xunit.console.exe | tail -1)
