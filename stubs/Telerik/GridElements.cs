@@ -294,6 +294,7 @@ namespace Telerik.WinControls.UI
     {
         internal RadTextBoxItem(TextBox box) { TextBoxControl = box; }
         public TextBox TextBoxControl { get; private set; }
+        public void SelectAll() { if (TextBoxControl != null) TextBoxControl.SelectAll(); }
     }
     /// <summary>The number box inside a decimal cell editor.</summary>
     public class GridSpinEditorElement : RadTextBoxEditorElement
