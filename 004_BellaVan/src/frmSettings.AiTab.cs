@@ -84,6 +84,9 @@ namespace BellaVan
 
             BuildAiIHesabPanel();
             BuildAiOfflinePanel();
+            // The voice rows start folded under «تغییر مدل‌های صدا».
+            foreach (AiPanel p in aiPanels.Values)
+                if (p.More != null) AiApplyAdvanced(p);
 
             lblAiKeepAlive = MyEmailLabel(cardAi, "ماندن مدل در حافظه:", 0);
             cmbAiKeepAlive = MyEmailField(cardAi, new ComboBox
