@@ -40,8 +40,9 @@ namespace BellaVan.CustomForms
         /// list. WrapSaveButtons uses it to take out the existing handler and put a checking
         /// wrapper in its place.
         /// </summary>
-        static readonly object EventClickKey = typeof(Control)
-            .GetField("EventClick", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        // The key is EventClick in the .NET Framework and ClickEvent in Mono's Windows Forms.
+        static readonly object EventClickKey = (typeof(Control).GetField("EventClick", BindingFlags.Static | BindingFlags.NonPublic)
+            ?? typeof(Control).GetField("ClickEvent", BindingFlags.Static | BindingFlags.NonPublic)).GetValue(null);
         static readonly PropertyInfo EventsProperty = typeof(Component)
             .GetProperty("Events", BindingFlags.Instance | BindingFlags.NonPublic);
 
