@@ -57,7 +57,8 @@ namespace BellaVan.Classes.UsbGuard
                 using (var temp = Icon.FromHandle(handle))
                 {
                     var icon = (Icon)temp.Clone();
-                    DestroyIcon(handle);
+                    // user32 is absent under Mono, where the handle belongs to the bitmap library.
+                    try { DestroyIcon(handle); } catch (EntryPointNotFoundException) { } catch (DllNotFoundException) { }
                     return icon;
                 }
             }
