@@ -51,7 +51,7 @@ namespace BellaVan.Classes
 
         /// <summary>
         /// Decodes what SavePrinterName stored. Null, empty or text that is not an encoded value
-        /// gives an empty string. Zero padding may remain at the end.
+        /// gives an empty string. The zero padding of the last block is dropped.
         /// </summary>
         public static string ReturnPrinterName(string encoded)
         {
@@ -62,7 +62,7 @@ namespace BellaVan.Classes
             if (data.Length == 0 || data.Length % 16 != 0) return string.Empty;
             using (SymmetricAlgorithm aes = Cipher())
             using (ICryptoTransform dec = aes.CreateDecryptor())
-                return Encoding.UTF8.GetString(dec.TransformFinalBlock(data, 0, data.Length));
+                return Encoding.UTF8.GetString(dec.TransformFinalBlock(data, 0, data.Length)).TrimEnd('\0');
         }
     }
 

@@ -36,7 +36,7 @@ namespace BellaVan.Tests.Schema
                 foreach (var member in type.GetMembers(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
                 {
                     var column = member.GetCustomAttribute<ColumnAttribute>();
-                    if (column != null && !create.Contains("[" + (column.Name ?? member.Name) + "] "))
+                    if (column != null && !create.Contains("[" + (column.Name ?? member.Name).Trim('[', ']') + "] "))
                         missing.Add(name + "." + (column.Name ?? member.Name));
                 }
             }
