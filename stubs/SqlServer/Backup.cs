@@ -20,6 +20,9 @@ namespace SqlServerStandIn
             return null;
         }
 
+        /// <summary>The server stood in for is a Windows one: a backslash in a disk path separates folders.</summary>
+        static string DiskPath(string file) => file == null ? null : file.Replace('\\', Path.DirectorySeparatorChar);
+
         string DatabaseArg(List<Token> t, int i) =>
             t[i].Kind == Tk.Var ? Convert.ToString(Eval(new List<Token> { t[i] }), CultureInfo.InvariantCulture) : t[i].Name;
 
@@ -27,7 +30,7 @@ namespace SqlServerStandIn
         {
             var t = s.Toks;
             if (!W(t, 1, "DATABASE")) throw CannotTranslate(s);
-            string db = DatabaseArg(t, 2), file = OptionValue(t, "DISK"), name = OptionValue(t, "NAME");
+            string db = DatabaseArg(t, 2), file = DiskPath(OptionValue(t, "DISK")), name = OptionValue(t, "NAME");
             string source = server.FileOf(db);
             if (source == null) throw new SqlError(911, "Database '" + db + "' does not exist. Make sure that the name is entered correctly.");
             if (file == null) throw CannotTranslate(s);
@@ -100,7 +103,7 @@ namespace SqlServerStandIn
         void Restore(SqlStmt s)
         {
             var t = s.Toks;
-            string file = OptionValue(t, "DISK");
+            string file = DiskPath(OptionValue(t, "DISK"));
             if (file == null) throw CannotTranslate(s);
             var h = BackupHeader(file);
             if (W(t, 1, "HEADERONLY"))
