@@ -35,7 +35,9 @@ namespace BellaVan
         public static int Main(string[] args)
         {
             clsErrorLog.Install();
-            if (HasSwitch(args, clsAiAgent.Switch)) return clsAiAgent.Run(args);
+            // The agent reads its own arguments (--book, --parent, the config key) without the switch.
+            if (HasSwitch(args, clsAiAgent.Switch))
+                return clsAiAgent.Run(args.Where(a => !string.Equals(a, clsAiAgent.Switch, StringComparison.OrdinalIgnoreCase)).ToArray());
             if (HasSwitch(args, clsUsbGuard.Switch)) return clsUsbGuard.Run();
 
             Application.EnableVisualStyles();
