@@ -16,6 +16,13 @@ namespace BellaVan
 {
     public partial class frmProduct : frmJaltelin
     {
+        /// <summary>The designer's controls, then the movable layout built over them (InitCustomization).</summary>
+        public frmProduct()
+        {
+            InitializeComponent();
+            InitCustomization();
+        }
+
         // =====================================================================================
         // شناسه یکتای کالا
         // =====================================================================================
