@@ -255,7 +255,7 @@ namespace BellaVan
 
         private void ApplyHint()
         {
-            SendMessage(box.Handle, EM_SETCUEBANNER, (IntPtr)1, hint);
+            try { SendMessage(box.Handle, EM_SETCUEBANNER, (IntPtr)1, hint); } catch (TypeLoadException) { } // no user32 under Mono: no cue text
         }
 
         private void SetHot(bool value)

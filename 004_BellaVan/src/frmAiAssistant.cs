@@ -470,7 +470,7 @@ namespace BellaVan
         {
             // EM_SETCUEBANNER with wParam 1 keeps the hint visible even while the box has focus.
             // It is sent on every HandleCreated because a recreated handle loses the hint.
-            box.HandleCreated += (s, e) => NativeMethods.SendMessage(box.Handle, 0x1501, (IntPtr)1, text);
+            box.HandleCreated += (s, e) => { try { NativeMethods.SendMessage(box.Handle, 0x1501, (IntPtr)1, text); } catch (TypeLoadException) { } }; // no user32 under Mono: no cue text
         }
 
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)

@@ -1271,7 +1271,7 @@ namespace BellaVan
             // Sending the prompt text needs a live window handle. If the handle is recreated, the
             // text is sent again.
             txtSearch.HandleCreated += delegate {
-                SendMessage(txtSearch.Handle, 0x1501, new IntPtr(1), "جستجو در نام، کد یا شماره همراه...");
+                try { SendMessage(txtSearch.Handle, 0x1501, new IntPtr(1), "جستجو در نام، کد یا شماره همراه..."); } catch (TypeLoadException) { } // no user32 under Mono: no cue text
             };
             txtSearch.TextChanged += delegate { ApplyListFilter(); };
             cmbFilter.SelectedIndexChanged += delegate { ApplyListFilter(); };

@@ -1214,7 +1214,7 @@ namespace BellaVan
             pnlToolbar.Resize += (_, __) => LayoutToolbar();
 
             // متن راهنمای کادر جستجو (EM_SETCUEBANNER) و بازفیلتر با هر تغییر
-            txtSearch.HandleCreated += (_, __) => SendMessage(txtSearch.Handle, 0x1501, (IntPtr)1, "جستجو در نام، کد یا شماره همراه...");
+            txtSearch.HandleCreated += (_, __) => { try { SendMessage(txtSearch.Handle, 0x1501, (IntPtr)1, "جستجو در نام، کد یا شماره همراه..."); } catch (TypeLoadException) { } }; // no user32 under Mono: no cue text
             txtSearch.TextChanged += (_, __) => ApplyListFilter();
             cmbFilter.SelectedIndexChanged += (_, __) => ApplyListFilter();
 

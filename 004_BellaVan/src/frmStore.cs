@@ -1548,7 +1548,7 @@ namespace BellaVan
 
             // The message needs a native handle, so it is sent on HandleCreated. It is sent again
             // if the handle is ever recreated.
-            txtSearch.HandleCreated += (x, y) => SendMessage(txtSearch.Handle, 0x1501, (IntPtr)1, "جستجو در نام، کد، شهر یا تلفن...");
+            txtSearch.HandleCreated += (x, y) => { try { SendMessage(txtSearch.Handle, 0x1501, (IntPtr)1, "جستجو در نام، کد، شهر یا تلفن..."); } catch (TypeLoadException) { } }; // no user32 under Mono: no cue text
             txtSearch.TextChanged += (x, y) => ApplyListFilter();
             cmbFilter.SelectedIndexChanged += (x, y) => ApplyListFilter();
 

@@ -290,7 +290,7 @@ namespace BellaVan
         {
             // 0x1501 is EM_SETCUEBANNER; a wParam of 1 keeps the hint visible while the box has
             // focus.
-            SendMessage(txtSearch.Handle, 0x1501, new IntPtr(1), "جستجوی تعاریف...");
+            try { SendMessage(txtSearch.Handle, 0x1501, new IntPtr(1), "جستجوی تعاریف..."); } catch (TypeLoadException) { } // no user32 under Mono: no cue text
         }
 
         private static string NormalizeSearchText(string text)

@@ -251,7 +251,7 @@ namespace BellaVan {
       private void SetSearchCue() {
          // A wParam of 1 keeps the cue text visible while the empty box has focus. Reading Handle
          // creates the window handle if needed, so this runs from Load.
-         SendMessage(txtSearch.Handle, 0x1501, new IntPtr(1), "جستجوی امکانات...");
+         try { SendMessage(txtSearch.Handle, 0x1501, new IntPtr(1), "جستجوی امکانات..."); } catch (TypeLoadException) { } // no user32 under Mono: no cue text
       }
 
       private static string NormalizeSearchText(string text) {

@@ -610,7 +610,7 @@ namespace BellaVan.Frm_Panel
             txtSearch.KeyDown += txtSearch_KeyDown;
             // Sent from HandleCreated because the hint needs the native edit handle. It is sent
             // again whenever the handle is recreated.
-            txtSearch.HandleCreated += (s, e) => SendMessage(txtSearch.Handle, 0x1501, new IntPtr(1), "جستجوی گزارش...");
+            txtSearch.HandleCreated += (s, e) => { try { SendMessage(txtSearch.Handle, 0x1501, new IntPtr(1), "جستجوی گزارش..."); } catch (TypeLoadException) { } }; // no user32 under Mono: no cue text
 
             searchBox.Controls.Add(txtSearch);
             searchBox.Controls.Add(search);

@@ -81,7 +81,7 @@ namespace BellaVan.Classes.Ai
         public static void StopMp3()
         {
             // The close result is ignored, so this also runs when nothing is open.
-            mciSendString("close " + Alias, null, 0, IntPtr.Zero);
+            try { mciSendString("close " + Alias, null, 0, IntPtr.Zero); } catch (TypeLoadException) { } // no winmm under Mono
             if (mp3File != null)
             {
                 // A failed delete is ignored and the name is forgotten anyway.
