@@ -853,7 +853,7 @@ namespace BellaVan
             FieldStyler.DecorateFramed(txtSearch, new Rectangle(0, 8, 300, 38), 38);
             // The hint text is sent from HandleCreated because it needs the native handle. It is
             // sent again if the handle is recreated.
-            txtSearch.HandleCreated += new EventHandler((s, e) => SendMessage(txtSearch.Handle, 0x1501, (IntPtr)1, "جستجو در این فهرست؛ Enter = جستجو در همه حساب\u200Cها"));
+            txtSearch.HandleCreated += new EventHandler((s, e) => { try { SendMessage(txtSearch.Handle, 0x1501, (IntPtr)1, "جستجو در این فهرست؛ Enter = جستجو در همه حساب\u200Cها"); } catch (TypeLoadException) { } }); // no user32 under Mono: no cue text
             txtSearch.TextChanged += new EventHandler(txtSearch_TextChanged);
             txtSearch.KeyDown += new KeyEventHandler(txtSearch_KeyDown);
             pnlToolbar.Resize += (s, e) => LayoutToolbar();
