@@ -872,8 +872,10 @@ namespace BellaVan.Core
                     Restore(attached[i]);
                 attached.Clear();
 
+                // Closed outside the ambient scope: Mono's SqlClient reads the transaction's state on
+                // close, which Mono refuses once the scope is complete.
                 if (connection != null)
-                    connection.Dispose();
+                    using (new TransactionScope(TransactionScopeOption.Suppress)) connection.Dispose();
             }
             finally
             {
@@ -883,6 +885,11 @@ namespace BellaVan.Core
                 try
                 {
                     scope.Dispose();
+                }
+                catch (Exception ex) when ((ex.InnerException ?? ex) is ObjectDisposedException
+                    && (ex.InnerException ?? ex).StackTrace.Contains("CleanupConnectionOnTransactionCompletion"))
+                {
+                    // Mono's SqlClient: the commit or rollback went through; its clean-up then rolls the finished transaction back again.
                 }
                 catch
                 {
