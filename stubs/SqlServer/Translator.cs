@@ -168,6 +168,25 @@ namespace SqlServerStandIn
                     int end = Apply(t, i, o);
                     if (end > i) { i = end; continue; }
                 }
+                if (k.Kind == Tk.LParen && i + 1 < t.Count && t[i + 1].Is("VALUES"))
+                {
+                    // (VALUES ...) [AS] d (c1, c2 ...): SQLite takes no column list and names them column1, column2 ...
+                    int close = Match(t, i), at = close + 1;
+                    if (at < t.Count && t[at].Is("AS")) at++;
+                    if (at + 1 < t.Count && t[at].IsName && t[at + 1].Kind == Tk.LParen)
+                    {
+                        int colsEnd = Match(t, at + 1);
+                        var cols = Split(t, at + 2, colsEnd);
+                        o.Add(LP()); o.Add(Token.W("SELECT"));
+                        for (int c = 0; c < cols.Count; c++)
+                        {
+                            if (c > 0) o.Add(Token.O(",", Tk.Comma));
+                            o.Add(Token.W("column" + (c + 1))); o.Add(Token.W("AS")); o.Add(new Token { Kind = Tk.Ident, Value = cols[c][0].Name, Space = true });
+                        }
+                        o.Add(Token.W("FROM")); o.AddRange(Pass(t.GetRange(i, close - i + 1))); o.Add(RP()); o.Add(Token.W("AS")); o.Add(t[at]);
+                        i = colsEnd; continue;
+                    }
+                }
                 if (k.Is("TOP") && i > 0 && (t[i - 1].Is("SELECT") || t[i - 1].Is("DISTINCT") || t[i - 1].Is("ALL")))
                 {
                     i = Top(t, i, o);
