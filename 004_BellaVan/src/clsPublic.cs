@@ -725,7 +725,7 @@ namespace BellaVan
                     // مبنای فروش و جمع حسابداری
                     MaxDocumentNumber_LocationFrom = (from y in db.TblInvoices
                                                           where y.Recycle == 1 && y.InvoiceType == (Byte)_Invoice_Type
-                                                      select y.DocumentNumber).Max();
+                                                      select (long?)y.DocumentNumber).Max();
                 }
                 else if (clsOption.EachStoreUseOwnFactor)
                 {
@@ -740,7 +740,7 @@ namespace BellaVan
                                                           where
                                                               y.Recycle == 1 && y.InvoiceType == (Byte)_Invoice_Type &&
                                                               y.StoreID == StoreId
-                                                          select y.DocumentNumber).Max();
+                                                          select (long?)y.DocumentNumber).Max();
                         if (MaxDocumentNumber_LocationFrom == null || MaxDocumentNumber_LocationFrom < TblStoreInstance.FactorFrom)
                         {
                             MaxDocumentNumber_LocationFrom = TblStoreInstance.FactorFrom - 1;
@@ -809,19 +809,19 @@ namespace BellaVan
             {
                 DocumentNumber_LocationFrom = (from y in BellaVanRepositorydbmlDataContextInstance.TblSerialMains
                                                where y.Recycle == 1 && (y.OperationTypeID == 1 || y.OperationTypeID == 3)
-                                               select y.DocumentNumber).Max();
+                                               select (long?)y.DocumentNumber).Max();
             }
             else if (_Serila_Type == Serial_Type.Khoroj || _Serila_Type == Serial_Type.KhorojeAnbarGardani)
             {
                 DocumentNumber_LocationFrom = (from y in BellaVanRepositorydbmlDataContextInstance.TblSerialMains
                                                where y.Recycle == 1 && (y.OperationTypeID == 2 || y.OperationTypeID == 6)
-                                               select y.DocumentNumber).Max();
+                                               select (long?)y.DocumentNumber).Max();
             }
             else if (_Serila_Type == Serial_Type.KhorojeEnteghalBeAnbar || _Serila_Type == Serial_Type.VorodeEnteghalAzAnbar)
             {
                 DocumentNumber_LocationFrom = (from y in BellaVanRepositorydbmlDataContextInstance.TblSerialMains
                                                where y.Recycle == 1 && (y.OperationTypeID == 4 || y.OperationTypeID == 5)
-                                               select y.DocumentNumber).Max();
+                                               select (long?)y.DocumentNumber).Max();
             }
 
             // The candidate is the highest number plus one, or 1 when the pair has no rows yet.
