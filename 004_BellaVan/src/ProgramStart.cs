@@ -55,8 +55,17 @@ namespace BellaVan
             if (!SelectBook()) return 0;
 
             clsErrorLog.StartHangWatchdog();
+            // A hardware lock that is plugged in at start is watched: pulling it blocks the screen
+            // until it is back.
+            if (!clsSoftLock.Active && HardwareLockPresent()) clsLockWatch.Start(HardwareLockPresent);
             Application.Run(new frmMain2());
             return 0;
+        }
+
+        private static bool HardwareLockPresent()
+        {
+            try { return clsTinyLock.IsOurLock(clsTinyLock.Create()); }
+            catch (Exception) { return false; }
         }
 
         private static bool HasSwitch(string[] args, string name)

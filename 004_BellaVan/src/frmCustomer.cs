@@ -590,7 +590,8 @@ namespace BellaVan
                 // scroll bar is toggled. The bar appears only when the displayed lines overflow
                 // the client area. For example, with a font height of 15 and a client height of
                 // 60, four lines (60) show no bar and five lines (75) show one.
-                ShowScrollBar(box.Handle, 1 , lines * box.Font.Height > box.ClientSize.Height);
+                // user32 is absent under Mono, where the box keeps its own scroll bar setting.
+                try { ShowScrollBar(box.Handle, 1 , lines * box.Font.Height > box.ClientSize.Height); } catch (TypeLoadException) { }
             };
             // The handler is hooked to HandleCreated because a recreated handle would otherwise
             // lose the bar state. It is also run once right away in case the handle already

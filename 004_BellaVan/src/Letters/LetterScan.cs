@@ -25,7 +25,7 @@ namespace BellaVan.Letters
         /// </summary>
         public static byte[] Scan(IWin32Window owner, string title)
         {
-            var wiaType = Type.GetTypeFromProgID("WIA.CommonDialog");
+            var wiaType = WiaAutomation.WiaCommonDialog.Find();
             if (wiaType == null)
             {
                 AppMessageBox.Show(owner, "سرویس اسکن ویندوز (WIA) روی این رایانه نیست؛ فرم را با برنامه اسکنر ذخیره کنید و از «تصویر از فایل» بگذارید.",

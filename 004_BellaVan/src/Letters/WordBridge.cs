@@ -28,7 +28,7 @@ namespace BellaVan.Letters
                 try
                 {
                     // Only checks that the ProgID is registered. Word is not started.
-                    return Type.GetTypeFromProgID("Word.Application") != null;
+                    return WordAutomation.WordApplication.Find() != null;
                 }
                 catch (Exception) { return false; }
             }
@@ -57,7 +57,7 @@ namespace BellaVan.Letters
         /// </summary>
         private static bool Convert(string source, string target, int format)
         {
-            Type t = Type.GetTypeFromProgID("Word.Application");
+            Type t = WordAutomation.WordApplication.Find();
             if (t == null) return false;
             object word = null, doc = null;
             try
@@ -298,7 +298,7 @@ namespace BellaVan.Letters
 
         private static bool OpenInWord(string path)
         {
-            Type t = Type.GetTypeFromProgID("Word.Application");
+            Type t = WordAutomation.WordApplication.Find();
             if (t == null) return false;
             try
             {

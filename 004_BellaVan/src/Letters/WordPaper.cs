@@ -100,7 +100,7 @@ namespace BellaVan.Letters
 
         private static WordPaperInfo ReadWithWord(string file, bool headerOnly)
         {
-            Type type = Type.GetTypeFromProgID("Word.Application");
+            Type type = WordAutomation.WordApplication.Find();
             // A null type means Word is not registered on this machine.
             if (type == null) return null;
             object word = null, document = null;
