@@ -112,23 +112,16 @@ namespace BellaVan
                 {
                     // Never saved from the server settings: SQL login sa with the default password.
                     clsPublic.DBUserName = "sa";
-                    clsPublic.DBPassword = ReadPassword(clsNetworkDb.DefaultEncryptedPassword);
+                    clsPublic.DBPassword = frmServerSetting.DecryptPassword(clsNetworkDb.DefaultEncryptedPassword);
                 }
                 else
                 {
                     // An empty user id means Windows authentication.
                     clsPublic.DBUserName = Convert.ToString(userId);
-                    clsPublic.DBPassword = ReadPassword(Convert.ToString(settings.GetValue("ServerUserPassword", "")));
+                    clsPublic.DBPassword = frmServerSetting.DecryptPassword(Convert.ToString(settings.GetValue("ServerUserPassword", "")));
                 }
             }
             clsPublic.bolConnectionFromNet = !clsNetworkDb.IsLocalServer(clsPublic.ServerName);
-        }
-
-        private static string ReadPassword(string stored)
-        {
-            if (string.IsNullOrEmpty(stored)) return string.Empty;
-            try { return clsPrinter.ReturnPrinterName(stored) ?? string.Empty; }
-            catch (Exception) { return stored; }
         }
 
         /// <summary>

@@ -440,7 +440,7 @@ namespace BellaVan
             this.ActiveControl = btnTest;
         }
 
-        private static string DecryptPassword(string stored)
+        internal static string DecryptPassword(string stored)
         {
             if (string.IsNullOrEmpty(stored)) return string.Empty;
             try
