@@ -18,7 +18,7 @@ export BELLAVAN_LICENSE_URL="http://127.0.0.1:$licport"
 trap 'kill $server $licence 2>/dev/null; rm -rf "$data"' EXIT
 for i in $(seq 50); do (echo > "/dev/tcp/127.0.0.1/$port") 2>/dev/null && break; sleep 0.2; done
 
-runner=$(ls ~/.nuget/packages/xunit.runner.console/*/tools/net472/xunit.console.exe | tail -1)
+runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/*/tools/net472/xunit.console.exe | tail -1)
 out=$(mktemp)
 xvfb-run -a mono "$runner" tests/BellaVan.Tests/bin/Release/net48/BellaVan.Tests.dll -parallel none -noshadow 2>&1 | tee "$out"
 line=$(grep -E "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+, Skipped: [0-9]+" "$out" | tail -1)
