@@ -29,9 +29,10 @@ namespace BellaVan.Classes
         /// <summary>وضعیت‌هایی که زمان را اشغال می‌کنند.</summary>
         public static bool Occupies(byte status)
         {
-            // Moved still counts as holding its slot. The cancelled statuses and NoShow free it.
+            // The same statuses as clsAppt.OccupyingSql: a no-show still holds its slot; the
+            // cancelled statuses and the old half of a move free it.
             return status == (byte)ApptStatus.Booked || status == (byte)ApptStatus.Arrived
-                || status == (byte)ApptStatus.Done   || status == (byte)ApptStatus.Moved;
+                || status == (byte)ApptStatus.Done   || status == (byte)ApptStatus.NoShow;
         }
 
         /// <summary>لغوشده‌ها.</summary>

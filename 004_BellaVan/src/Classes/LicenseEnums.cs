@@ -15,7 +15,7 @@ namespace BellaVan.Classes
     }
 
     /// <summary>ماژول‌های دارای کلید جدا (FF در کلید ماژول، ستون Module از نوع tinyint)</summary>
-    public enum LicenseModule : byte
+    public enum LicenseModule
     {
         Installment = 1,
         Appointment = 2,
