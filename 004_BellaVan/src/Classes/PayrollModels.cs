@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace BellaVan.Classes
 {
     /// <summary>روش پرداخت حقوق (همان MethodOfSalaryID کارمند)</summary>
-    public enum PayMethod : byte
+    public enum PayMethod
     {
         Hourly = 1,
         Daily = 2,

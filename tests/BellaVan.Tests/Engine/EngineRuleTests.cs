@@ -135,6 +135,15 @@ namespace BellaVan.Tests.Engine
         }
 
         [Fact]
+        public void EmployeesSalaryMethodBecomesTheLinesMethod()
+        {
+            var s = new PayrollSettings();
+            var monthly = new clsPayroll.EmployeeDb { MethodOfSalaryID = (int)PayMethod.Monthly, Salary = 20000000m };
+            Assert.Equal(PayMethod.Monthly, clsPayroll.NewLine(monthly, s, 30).Method);
+            Assert.Equal(PayMethod.Daily, clsPayroll.NewLine(new clsPayroll.EmployeeDb { MethodOfSalaryID = 99 }, s, 30).Method);
+        }
+
+        [Fact]
         public void AttendanceCountsOvertimeAndAbsence()
         {
             var s = new PayrollSettings { DailyHours = 8, ThursdayHours = 4 };
