@@ -179,7 +179,7 @@ namespace BellaVan.Classes.OpenApi
                 Example = new JObject() },
             new Command { Kind = "report.run", Title = "اجرای گزارش", Query = true,
                 Description = "گزارش آماده‌ی دسکتاپ (key از report.catalog)؛ from/to تاریخ میلادی؛ personId برای صورتحساب (key = statement)",
-                Example = J("") },
+                Example = new JObject() },
             new Command { Kind = "doc.pdf", Title = "PDF فاکتور یا سند", Query = true,
                 Description = "چاپ با طرح دفتر (Stimulsoft) به PDF base64؛ invoiceId یا accountId",
                 Example = J("{\"invoiceId\":345}") },
