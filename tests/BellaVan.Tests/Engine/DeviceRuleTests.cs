@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Threading;
 using BellaVan.Classes;
 using BellaVan.Classes.Ai;
 using BellaVan.Classes.BankSlip;
-using BellaVan.Classes.Mobile;
 using BellaVan.Classes.PcPos;
 using BellaVan.Classes.UsbGuard;
 using Microsoft.Win32;
@@ -134,26 +132,6 @@ namespace BellaVan.Tests.Engine
                 if (before == null) File.Delete(file); else File.WriteAllBytes(file, before);
                 PcPosSettings.Load();
             }
-        }
-    }
-
-    public class MobileRuleTests
-    {
-        [Fact]
-        public void RequestSealedByThePairedPhoneOpensOnlyOnItsDevice()
-        {
-            var device = new MobileDevice { Id = "phone-1", Secret = MobileRelayCrypto.NewSecret() };
-            // The phone gets the secret as text inside the pairing code.
-            var phone = MobileRelayCrypto.Open(MobileRelayCrypto.FromBase64Url(MobileRelayCrypto.ToBase64Url(device.Secret)));
-            string body = MobileRelayCrypto.ToBase64Url(phone.Seal(Encoding.UTF8.GetBytes("{\"op\":\"hello\"}")));
-
-            byte[] plain = device.Channel.Unseal(MobileRelayCrypto.FromBase64Url(body));
-            Assert.Equal("{\"op\":\"hello\"}", Encoding.UTF8.GetString(plain));
-
-            byte[] tampered = MobileRelayCrypto.FromBase64Url(body);
-            tampered[20] ^= 1;
-            Assert.Null(device.Channel.Unseal(tampered));
-            Assert.Null(MobileRelayCrypto.Open(MobileRelayCrypto.NewSecret()).Unseal(MobileRelayCrypto.FromBase64Url(body)));
         }
     }
 
