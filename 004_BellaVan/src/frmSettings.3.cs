@@ -84,15 +84,15 @@ namespace BellaVan
 
                 DateTime dt_Now = DateTime.Now;
 
-                mskSaleMaliAz.Text = clsOption.AccBeaginDate;
                 // With no stored start date, the fiscal year starts on January 1 of the current
                 // year.
                 mskSaleMaliAz.English_Date = string.IsNullOrEmpty(clsOption.AccBeaginDate) ? DateTime.Parse(dt_Now.Year.ToString() + "-01-01") : DateTime.Parse(clsOption.AccBeaginDate.ToString());
+                mskSaleMaliAz.Text = clsPublic.ConvertEnglishDateToPersianDate(mskSaleMaliAz.English_Date);
 
-                mskSaleMaliTa.Text = clsOption.AccEndDate;
                 // DateTime.MaxValue's month and day are 12 and 31, so with no stored end date this
                 // gives the last day of the current year, e.g. 2024-12-31.
                 mskSaleMaliTa.English_Date = !string.IsNullOrEmpty(clsOption.AccEndDate) ? DateTime.Parse(clsOption.AccEndDate.ToString()) : DateTime.Parse(dt_Now.Year.ToString() + "-" + DateTime.MaxValue.Month.ToString() + "-" + DateTime.MaxValue.Day.ToString());
+                mskSaleMaliTa.Text = clsPublic.ConvertEnglishDateToPersianDate(mskSaleMaliTa.English_Date);
 
                 #endregion
 

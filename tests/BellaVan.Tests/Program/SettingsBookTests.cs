@@ -1,0 +1,33 @@
+namespace BellaVan.Tests.Program
+{
+    using System;
+    using System.Reflection;
+    using System.Windows.Forms;
+    using Xunit;
+
+    /// <summary>The settings window over a new book (the fiscal year it was made with).</summary>
+    public class SettingsBookTests
+    {
+        [Fact]
+        public void SettingsShowTheBooksFiscalYearAsPersianDates()
+        {
+            string database = NewBookTests.CreateBook("Sett" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            Core.Db.Connect(clsNetworkDb.BuildConnectionString(clsPublic.ServerName, database, "sa", "x"));
+            clsPublic.StoreId = 1;
+            clsPublic.shortUserID = 1;
+            Core.Db.ResetShared();
+
+            using (var form = new frmSettings())
+            {
+                form.Show();
+                Application.DoEvents();
+                Func<string, string> text = name => ((Control)typeof(frmSettings)
+                    .GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Text;
+                // The book was made for 1405/01/01 to 1405/12/29 (2026-03-21 to 2027-03-20).
+                Assert.Equal("1405/01/01", text("mskSaleMaliAz"));
+                Assert.Equal("1405/12/29", text("mskSaleMaliTa"));
+                form.Close();
+            }
+        }
+    }
+}
