@@ -1590,6 +1590,8 @@ IF NOT EXISTS (SELECT 1 FROM [dbo].[TblOption] WHERE [OptionName] = N'EachStoreU
 IF NOT EXISTS (SELECT 1 FROM [dbo].[TblOption] WHERE [OptionName] = N'ShoCustomerNameAndTelInExitSerial') INSERT INTO [dbo].[TblOption] ([OptionID], [OptionParentID], [OptionName], [OptionValueNumber], [OptionValueText], [OptionValueBoolean], [OptionDescription]) VALUES (68, 0, N'ShoCustomerNameAndTelInExitSerial', 0, NULL, 0, N'مشتری در خروج سریال');
 IF NOT EXISTS (SELECT 1 FROM [dbo].[TblOption] WHERE [OptionName] = N'RapidSerialEntry') INSERT INTO [dbo].[TblOption] ([OptionID], [OptionParentID], [OptionName], [OptionValueNumber], [OptionValueText], [OptionValueBoolean], [OptionDescription]) VALUES (69, 0, N'RapidSerialEntry', 0, NULL, 0, N'ورود سریع سریال');
 IF NOT EXISTS (SELECT 1 FROM [dbo].[TblOption] WHERE [OptionName] = N'DateTimeFromServer') INSERT INTO [dbo].[TblOption] ([OptionID], [OptionParentID], [OptionName], [OptionValueNumber], [OptionValueText], [OptionValueBoolean], [OptionDescription]) VALUES (70, 0, N'DateTimeFromServer', 0, NULL, 1, N'ساعت از سرور');
+IF NOT EXISTS (SELECT 1 FROM [dbo].[TblOption] WHERE [OptionName] = N'PrintLogoImage') INSERT INTO [dbo].[TblOption] ([OptionID], [OptionParentID], [OptionName], [OptionValueNumber], [OptionValueText], [OptionValueBoolean], [OptionDescription]) VALUES (71, 0, N'PrintLogoImage', 0, N'', 0, N'لوگوی چاپ');
+IF NOT EXISTS (SELECT 1 FROM [dbo].[TblOption] WHERE [OptionName] = N'PrintLogoLayout') INSERT INTO [dbo].[TblOption] ([OptionID], [OptionParentID], [OptionName], [OptionValueNumber], [OptionValueText], [OptionValueBoolean], [OptionDescription]) VALUES (72, 0, N'PrintLogoLayout', 0, N'', 0, N'جای لوگوی چاپ');
 SET IDENTITY_INSERT [dbo].[TblOption] OFF;
 GO
 

@@ -5,18 +5,22 @@ namespace BellaVan.Tests.Program
     using System.Windows.Forms;
     using Xunit;
 
-    /// <summary>The settings window over a new book (the fiscal year it was made with).</summary>
+    /// <summary>The settings window over a new book: the fiscal year it was made with, and the print logo save.</summary>
     public class SettingsBookTests
     {
-        [Fact]
-        public void SettingsShowTheBooksFiscalYearAsPersianDates()
+        private static void UseNewBook()
         {
             string database = NewBookTests.CreateBook("Sett" + Guid.NewGuid().ToString("N").Substring(0, 8));
             Core.Db.Connect(clsNetworkDb.BuildConnectionString(clsPublic.ServerName, database, "sa", "x"));
             clsPublic.StoreId = 1;
             clsPublic.shortUserID = 1;
             Core.Db.ResetShared();
+        }
 
+        [Fact]
+        public void SettingsShowTheBooksFiscalYearAsPersianDates()
+        {
+            UseNewBook();
             using (var form = new frmSettings())
             {
                 form.Show();
@@ -28,6 +32,16 @@ namespace BellaVan.Tests.Program
                 Assert.Equal("1405/12/29", text("mskSaleMaliTa"));
                 form.Close();
             }
+        }
+
+        [Fact]
+        public void PrintLogoLayoutIsSavedInANewBook()
+        {
+            UseNewBook();
+            // What the settings' save does for the print logo (frmSettings.SavePrintLogoSettings).
+            clsPrintLogo.Save(new clsPrintLogo.Settings { HeightMm = 35, OnReceipt = true });
+            Assert.Equal(35, clsPrintLogo.Get().HeightMm);
+            Assert.True(clsPrintLogo.Get().OnReceipt);
         }
     }
 }
