@@ -1639,9 +1639,9 @@ INSERT INTO [dbo].[TblPayReceiptType] ([PayReceiptID], [PayReceiptName], [Refren
 SET IDENTITY_INSERT [dbo].[TblPayReceiptType] OFF;
 GO
 
--- انواع کالا
+-- انواع کالا (فرم کالا نوع اولِ فهرستِ مرتب‌شده بر پایهٔ نام را برمی‌گزیند؛ نام نوع ۱ پیش از دیگران می‌آید)
 SET IDENTITY_INSERT [dbo].[TblProductType] ON;
-INSERT INTO [dbo].[TblProductType] ([ProductTypeID], [ProductTypeName]) VALUES (1, N'کالا');
+INSERT INTO [dbo].[TblProductType] ([ProductTypeID], [ProductTypeName]) VALUES (1, N'اجناس و کالا');
 INSERT INTO [dbo].[TblProductType] ([ProductTypeID], [ProductTypeName]) VALUES (2, N'خدمات');
 SET IDENTITY_INSERT [dbo].[TblProductType] OFF;
 GO

@@ -5,7 +5,7 @@ namespace BellaVan.Tests.Program
     using System.Windows.Forms;
     using Xunit;
 
-    /// <summary>The settings window over a new book: the fiscal year it was made with, and the print logo save.</summary>
+    /// <summary>The settings and definition forms over a new book: its fiscal year, the print logo save, the product form's type.</summary>
     public class SettingsBookTests
     {
         private static void UseNewBook()
@@ -42,6 +42,22 @@ namespace BellaVan.Tests.Program
             clsPrintLogo.Save(new clsPrintLogo.Settings { HeightMm = 35, OnReceipt = true });
             Assert.Equal(35, clsPrintLogo.Get().HeightMm);
             Assert.True(clsPrintLogo.Get().OnReceipt);
+        }
+
+        [Fact]
+        public void NewProductIsGoodsByDefault()
+        {
+            UseNewBook();
+            using (var form = new frmProduct())
+            {
+                form.Show();
+                Application.DoEvents();
+                // Type 1 is the stocked product; type 2 (services) gets a special code and is left
+                // out of the stock checks.
+                var type = (ComboBox)typeof(frmProduct).GetField("cmbProductType", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                Assert.Equal("1", Convert.ToString(type.SelectedValue));
+                form.Close();
+            }
         }
     }
 }
