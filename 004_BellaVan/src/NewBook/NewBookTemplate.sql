@@ -1020,8 +1020,8 @@ BEGIN
     SET NOCOUNT ON;
     SELECT ISNULL(md.MainDocumentID, 0) AS MainDocumentID, ta.AccountID, CAST(ta.DocumentNumber AS NVARCHAR(50)) AS DocumentNumber,
         ta.AccountDate AS [Date],
-        ISNULL(pr.PayReceiptName, CASE WHEN @ReceiptType = 9 THEN N'پرداخت' ELSE N'دریافت' END) AS Operation,
-        CASE WHEN @ReceiptType = 9 THEN tad.Debit ELSE tad.Creditor END AS Amount,
+        ISNULL(pr.PayReceiptName, CASE WHEN @ReceiptType = 1 THEN N'پرداخت' ELSE N'دریافت' END) AS Operation,
+        CASE WHEN @ReceiptType = 1 THEN tad.Debit ELSE tad.Creditor END AS Amount,
         tad.RowDescription, ta.Description, ta.DraftID, ch.CheckNumber, ch.Jari, ch.CheckDate, ch.BranchName, ch.BranchCode,
         b.BankName, tad.PayReceiptID AS PayReceiptId
     FROM dbo.TblAccount ta
@@ -1031,7 +1031,7 @@ BEGIN
     LEFT JOIN dbo.TblCheck ch ON ch.AccountDetailsID = tad.AccountDetailsID
     LEFT JOIN dbo.TblBank b ON b.BankId = CASE WHEN ch.BankId IS NULL THEN tad.BankId ELSE ch.BankId END
     WHERE ta.AccountID = @AccountID
-      AND ((@ReceiptType = 9 AND tad.Debit > 0) OR (ISNULL(@ReceiptType, 8) <> 9 AND tad.Creditor > 0))
+      AND ((@ReceiptType = 1 AND tad.Debit > 0) OR (ISNULL(@ReceiptType, 2) <> 1 AND tad.Creditor > 0))
     ORDER BY tad.RowIndex, tad.AccountDetailsID
 END
 GO
