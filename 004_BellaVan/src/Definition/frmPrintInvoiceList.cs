@@ -108,8 +108,8 @@ namespace BellaVan.Definition
 
         private void btnCancelJaltelin_Click(object sender, EventArgs e)
         {
-            // Cancel reports DialogResult.No, and only OK means print.
-            this.DialogResult = DialogResult.No;
+            // Cancel reports DialogResult.Cancel, which the callers take as "print nothing".
+            this.DialogResult = DialogResult.Cancel;
         }
 
         private void btnSaveJaltelin_Click(object sender, EventArgs e)
