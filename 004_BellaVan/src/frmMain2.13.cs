@@ -411,7 +411,7 @@ namespace BellaVan
             string cue = calNotesAvailable
                 ? "یادداشت برای " + IranCalendar.Format(calView.Selected, CalendarKind.Persian, persianDigits: true) + " ..."
                 : "یادداشت\u200Cها در دسترس نیست (اتصال به دیتابیس)";
-            SendCueMessage(txtCalNote.Handle, 0x1501, (IntPtr)1, cue);
+            try { SendCueMessage(txtCalNote.Handle, 0x1501, (IntPtr)1, cue); } catch (TypeLoadException) { } // no user32 under Mono: no cue text
         }
 
         /// <summary>
