@@ -348,6 +348,14 @@ namespace BellaVan
                 fade.Start();
             }
 
+            protected override void OnClosed(ToolStripDropDownClosedEventArgs e)
+            {
+                // Under Mono, Close leaves the drop-down as the keyboard target (only its internal
+                // dismiss lets go), so the next key after the idle disposal fails on a disposed popup.
+                typeof(ToolStrip).GetProperty("KeyboardActive", BindingFlags.NonPublic | BindingFlags.Instance)?.SetValue(this, false, null);
+                base.OnClosed(e);
+            }
+
             /// <summary>ترجیح گوشه گرد پنجره؛ ویندوزهای قدیمی‌تر آن را نادیده می‌گیرند.</summary>
             private const int DwmwaWindowCornerPreference = 33;
             [DllImport("dwmapi.dll")]
