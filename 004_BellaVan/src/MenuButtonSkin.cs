@@ -242,6 +242,8 @@ namespace BellaVan
             // colours exact when stretched, rather than blended or faded at the edges.
             g.InterpolationMode = InterpolationMode.NearestNeighbor;
             g.PixelOffsetMode = PixelOffsetMode.Half;
+            // The button's own text is drawn before Paint; the art covers it only where it is opaque.
+            g.Clear(b.BackColor);
             g.DrawImage(back, r);
 
             // The strip keeps its aspect ratio at the button's height, with integer division
