@@ -307,6 +307,7 @@ namespace BellaVan
                     Activate();
                 }));
                 clsAccess.Reload();
+                SyncFormTabs(); // the form tabs were read in the constructor, before any book was open or user known
                 clsAuditLog.Write("ورود به برنامه", null, null, "دفتر مالی: " + clsPublic.CurrentDBName);
                 // سقف تعداد کاربر هم‌زمان: اگر جایی آزاد نباشد پیام داده و برنامه بسته می‌شود
                 string seatUserName = "";
