@@ -10,22 +10,56 @@ namespace BellaVan.Tests.Program
     /// <summary>The main window of a new book, reached through its own login (frmLogin shown from its Load).</summary>
     public class MainWindowTests
     {
+        private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+
         [Fact]
         public void MainWindowOpensAfterLogin()
         {
-            string database = NewBookTests.CreateBook("Main" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            string database = NewBook("Main");
+            OnMainWindow(main =>
+            {
+                Assert.True(main.Visible);
+                Assert.Equal(database, new System.Data.SqlClient.SqlConnectionStringBuilder(clsPublic.strConnectionString).InitialCatalog);
+                Assert.Contains("دفتر آزمون", ((Control)typeof(frmMain2).GetField("lblDbName", Private).GetValue(main)).Text);
+            });
+        }
+
+        [Fact]
+        public void FormTabsAreTheLoggedInUsers()
+        {
+            string database = NewBook("Tabs");
+            Core.Db.Connect(clsNetworkDb.BuildConnectionString(clsPublic.ServerName, database, "sa", "x"));
+            clsPublic.shortUserID = 1;
+            Assert.True(clsMainTabs.Save(new[] { "profit2" }));
+            clsPublic.shortUserID = 0; // no one has logged in when the window is made
+
+            OnMainWindow(main =>
+            {
+                var tabs = (TabControl)typeof(frmMain2).GetField("tabTools", Private).GetValue(main);
+                Assert.Contains(tabs.TabPages.Cast<TabPage>(), p => (p.Tag as MainTabItem)?.Key == "profit2");
+            });
+        }
+
+        private static string NewBook(string prefix)
+        {
+            string database = NewBookTests.CreateBook(prefix + Guid.NewGuid().ToString("N").Substring(0, 8));
             clsPublic.CurrentDBName = database;
             clsPublic.ListeDatabase = clsFinancialBook.ListBooks(clsFinancialBook.ServerConnectionString());
-            const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+            return database;
+        }
 
-            // The login is modal inside the window's Load: a timer types the admin's password and logs in.
+        /// <summary>Shows the main window; a timer types the admin's password into its modal login and logs in.</summary>
+        private static void OnMainWindow(Action<frmMain2> check)
+        {
             var timer = new Timer { Interval = 200 };
             timer.Tick += (s, e) =>
             {
                 var login = Application.OpenForms.OfType<frmLogin>().FirstOrDefault(f => f.Visible);
                 if (login == null) return;
                 timer.Stop();
-                ((TextBox)typeof(frmLogin).GetField("txtPass", Private).GetValue(login)).Text = "1234";
+                var password = (TextBox)typeof(frmLogin).GetField("txtPass", Private).GetValue(login);
+                password.Focus(); // leaving the user list picks the user, as a click into the password box does
+                password.Text = "1234";
                 ((Button)typeof(frmLogin).GetField("btnLogin", Private).GetValue(login)).PerformClick();
             };
             timer.Start();
@@ -36,11 +70,8 @@ namespace BellaVan.Tests.Program
                 var clock = Stopwatch.StartNew();
                 while (main.Opacity < 1 && clock.Elapsed < TimeSpan.FromSeconds(60))
                     Application.DoEvents();
-
-                Assert.True(main.Visible);
                 Assert.Equal(1, main.Opacity);
-                Assert.Equal(database, new System.Data.SqlClient.SqlConnectionStringBuilder(clsPublic.strConnectionString).InitialCatalog);
-                Assert.Contains("دفتر آزمون", ((Control)typeof(frmMain2).GetField("lblDbName", Private).GetValue(main)).Text);
+                check(main);
             }
             finally
             {
