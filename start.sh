@@ -42,5 +42,6 @@ setreg softlock ServerUrl "http://127.0.0.1:$licport"
 
 exe=004_BellaVan/src/bin/Release/net48/BellaVan.exe
 if [ -n "${DISPLAY:-}" ]; then mono "$exe" "$@"; else xvfb-run -a -s "-screen 0 1366x768x24" mono "$exe" "$@"; fi
-# The program restarts itself after a new book, a restore or a server setting: the stand-ins stay up for the new process.
-while pgrep -f "$exe" > /dev/null; do sleep 1; done
+# The program restarts itself after a new book, a restore or a server setting: the stand-ins stay up for the new
+# process (not for its background /usb-guard, which runs on).
+while pgrep -f "$exe\$" > /dev/null; do sleep 1; done

@@ -11,7 +11,6 @@ namespace BellaVan
     public class frmReportSplash : Form
     {
         private readonly Label lblTitle;
-        private readonly ProgressBar progress;
         private readonly Timer poll;
 
         /// <summary>Set from another thread when the splash should go; polled on the splash's own thread.</summary>
@@ -35,10 +34,10 @@ namespace BellaVan
             RightToLeft = RightToLeft.Yes;
             BackColor = Color.White;
             Size = new Size(360, 90);
-            lblTitle = new Label { Dock = DockStyle.Top, Height = 50, TextAlign = ContentAlignment.MiddleCenter, Text = "لطفا صبر کنید ..." };
-            progress = new ProgressBar { Dock = DockStyle.Bottom, Height = 18, Style = ProgressBarStyle.Marquee };
+            // A still label: the splash runs its own message loop beside the main one, and under Mono
+            // a control that keeps repainting (a marquee bar) from that second thread can break GDI+.
+            lblTitle = new Label { Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleCenter, Text = "لطفا صبر کنید ..." };
             Controls.Add(lblTitle);
-            Controls.Add(progress);
             poll = new Timer { Interval = 100 };
             poll.Tick += (s, e) => Poll();
         }

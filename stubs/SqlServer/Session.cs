@@ -67,6 +67,7 @@ namespace SqlServerStandIn
             attached.Clear();
             Database = server.CanonicalName(db);
             conn = Server.Open(file);
+            busyMs = 15000;
             EnsureMeta(conn);
             columnCache.Clear();
             Functions.Register(this, conn);
@@ -151,6 +152,25 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
         public byte[] ContextInfo;
         readonly HashSet<string> attached = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
+        /// <summary>True while a request of this session runs; false while it waits for its client.</summary>
+        public volatile bool Running;
+        int busyMs = 15000;
+
+        /// <summary>
+        /// SQL Server locks rows, SQLite the whole file: a client that keeps a write transaction open on one
+        /// connection while it writes other rows on a second one (the program's number reservation) would wait
+        /// the full timeout. When the holder is an idle session of the same client, the wait ends after a second.
+        /// </summary>
+        public void BeginRequest()
+        {
+            Running = true;
+            bool sameClientHolds = server.Sessions().Any(x => x != this && !x.Running && x.TranCount > 0 && x.ClientPid == ClientPid && x.HostName == HostName);
+            int ms = sameClientHolds ? 1000 : 15000;
+            if (ms == busyMs || conn == null) return;
+            Server.Exec(conn, "PRAGMA busy_timeout=" + ms);
+            busyMs = ms;
+        }
+
         public bool IsCurrentDatabase(string db) => string.Equals(db, Database, StringComparison.OrdinalIgnoreCase);
 
         public bool HasAttached(string db) => attached.Contains(db);
@@ -168,6 +188,9 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
             string file = server.FileOf(db);
             if (file == null) throw new SqlError(911, "Database '" + db + "' does not exist. Make sure that the name is entered correctly.");
             if (db.Equals("master", StringComparison.OrdinalIgnoreCase)) return "mcat";
+            // SQLite attaches at most ten files (mcat among them): a long-lived session that has read
+            // many books lets the oldest go first, outside a transaction.
+            if (attached.Count >= 8 && tranCount == 0) Detach(attached.First());
             using var cmd = conn.CreateCommand();
             cmd.CommandText = "ATTACH DATABASE @f AS " + "\"" + db.Replace("\"", "\"\"") + "\"";
             cmd.Parameters.AddWithValue("@f", file);

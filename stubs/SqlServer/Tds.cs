@@ -49,15 +49,20 @@ namespace SqlServerStandIn
                             w.Error(18456, 14, "Login failed: LOGIN7 expected.");
                             w.Done(2, 0, 0, false);
                         }
-                        else switch (type)
+                        else try
                         {
-                            case PktLogin7: Login(msg, w); break;
-                            case PktBatch: session.RunBatch(Encoding.Unicode.GetString(msg, HeadersLength(msg), msg.Length - HeadersLength(msg)), w); break;
-                            case PktRpc: Rpc(msg, HeadersLength(msg), w); break;
-                            case PktTransMgr: TransMgr(msg, HeadersLength(msg), w); break;
-                            case PktAttention: w.Done(0x20, 0, 0, false); break;
-                            default: w.Error(50000, 16, "SQL Server stand-in: packet type " + type + " is not handled."); w.Done(2, 0, 0, false); break;
+                            session?.BeginRequest();
+                            switch (type)
+                            {
+                                case PktLogin7: Login(msg, w); break;
+                                case PktBatch: session.RunBatch(Encoding.Unicode.GetString(msg, HeadersLength(msg), msg.Length - HeadersLength(msg)), w); break;
+                                case PktRpc: Rpc(msg, HeadersLength(msg), w); break;
+                                case PktTransMgr: TransMgr(msg, HeadersLength(msg), w); break;
+                                case PktAttention: w.Done(0x20, 0, 0, false); break;
+                                default: w.Error(50000, 16, "SQL Server stand-in: packet type " + type + " is not handled."); w.Done(2, 0, 0, false); break;
+                            }
                         }
+                        finally { if (session != null) session.Running = false; }
                         reply = w.ToArray();
                     }
                     Send(PktReply, reply);
