@@ -489,7 +489,7 @@ namespace BellaVan
             }
 
             txtDescription.Text = tblAccountForViewOrEdit.Description;
-            mskDocumentDate.Text = tblAccountForViewOrEdit.AccountDate.ToShortDateString();
+            mskDocumentDate.Text = clsPublic.ConvertEnglishDateToPersianDate(tblAccountForViewOrEdit.AccountDate);
             mskDocumentDate.English_Date = tblAccountForViewOrEdit.AccountDate;
 
             int I = 1;

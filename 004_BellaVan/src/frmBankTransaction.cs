@@ -503,7 +503,7 @@ namespace BellaVan
                 try
                 {
                     LoadLists();
-                    mskDate.Text = clsPublic.DefaultInputDate.ToShortDateString();
+                    mskDate.Text = clsPublic.ConvertEnglishDateToPersianDate(clsPublic.DefaultInputDate);
                     ShowNextDocumentNumber();
                 }
                 catch (Exception ex)
@@ -573,7 +573,7 @@ namespace BellaVan
                                                             {
                                                                 Id = (int)c.CashID,
                                                                 AccountId = c.CustomerID,
-                                                                Title = string.IsNullOrWhiteSpace(c.CashName) ? "صندوق" : c.CashName.Trim(),
+                                                                Title = (c.CashName ?? "").Trim() == "" ? "صندوق" : c.CashName.Trim(),
                                                                 Detail = "صندوق"
                                                             }).ToList());
                 // tillCount counts only the tills, which come first in the list, before persons
@@ -1050,7 +1050,7 @@ namespace BellaVan
             if (!dateEntered)
             {
                 documentDate = clsPublic.DefaultInputDate.Date;
-                mskDate.Text = documentDate.ToShortDateString();
+                mskDate.Text = clsPublic.ConvertEnglishDateToPersianDate(documentDate);
             }
 
             // Warn from the same balances the preview reads, so the promise matches.
