@@ -198,7 +198,7 @@ namespace Norrora.Forms
                 ? EnumarationAccount.NoeChek.PardakhtAsnadeKhodeman : EnumarationAccount.NoeChek.Daryaft;
             using (frmCheck f = new frmCheck(kind) { Tag = EnumarationAccount.Document_Type.Save_Mode.ToString() })
             {
-                f.AsnadeTaeedShode = kind == EnumarationAccount.NoeChek.Daryaft ? ListeAsnad : ListeAsnadeKhodeman;
+                f.AsnadeTaeedShode = (kind == EnumarationAccount.NoeChek.Daryaft ? ListeAsnad : ListeAsnadeKhodeman) ?? new List<clsChekProperty>();
                 f.ShowDialog(this);
             }
             var list = kind == EnumarationAccount.NoeChek.Daryaft ? ListeAsnad : ListeAsnadeKhodeman;
@@ -281,23 +281,51 @@ namespace Norrora.Forms
                 dc.TblAccounts.InsertOnSubmit(header);
                 dc.SubmitChanges();
                 int index = 0;
+                TblAccountDetail chequeDetail = null;
+                // The other side of each row: the cheque account for cheques, the slip's bank, else
+                // the first till (the chart's cash account while no till is defined).
+                long till = dc.TblCashes.Where(c => c.Recycle == 1 && c.CustomerID > 0).OrderBy(c => c.CashID).Select(c => c.CustomerID).FirstOrDefault();
+                long bank = slipDraft == null ? 0 : dc.TblBanks.Where(b => b.BankId == slipDraft.BankId).Select(b => b.CustomerID).FirstOrDefault();
                 foreach (GridViewRowInfo r in rows)
                 {
                     decimal amount = RowAmount(r);
-                    dc.TblAccountDetails.InsertOnSubmit(new TblAccountDetail
+                    bool chequeRow = Convert.ToString(r.Tag) == "cheque";
+                    long other = chequeRow ? (long)(receipt ? EnumarationAccount.Main_cod.AsnadeDaryafti : EnumarationAccount.Main_cod.Pardakhte_ChekeKhodeman)
+                        : bank > 0 ? bank : till > 0 ? till : (long)EnumarationAccount.Main_cod.Sandogh;
+                    var detail = new TblAccountDetail
                     {
                         AccountID = header.AccountID,
                         CustomerID = TblCustomerInstance.CustomerID,
                         Creditor = receipt ? amount : 0,
                         Debit = receipt ? 0 : amount,
-                        CreditorID = receipt ? TblCustomerInstance.CustomerID : 0,
-                        DebitID = receipt ? 0 : TblCustomerInstance.CustomerID,
+                        CreditorID = receipt ? TblCustomerInstance.CustomerID : other,
+                        DebitID = receipt ? other : TblCustomerInstance.CustomerID,
                         PayReceiptID = r.Cells["clmPayReceiptID"].Value == null ? 0 : Convert.ToInt32(r.Cells["clmPayReceiptID"].Value),
                         RowDescription = Convert.ToString(r.Cells["clmRowDescription"].Value) ?? "",
                         BankId = slipDraft != null ? slipDraft.BankId : 0,
                         RowIndex = ++index
-                    });
+                    };
+                    dc.TblAccountDetails.InsertOnSubmit(detail);
+                    var counter = new TblAccountDetail
+                    {
+                        AccountID = detail.AccountID, CustomerID = detail.CustomerID, Creditor = detail.Debit, Debit = detail.Creditor,
+                        CreditorID = detail.CreditorID, DebitID = detail.DebitID, PayReceiptID = detail.PayReceiptID,
+                        RowDescription = detail.RowDescription, BankId = detail.BankId, RowIndex = detail.RowIndex
+                    };
+                    dc.TblAccountDetails.InsertOnSubmit(counter);
+                    if (chequeRow) chequeDetail = counter;
                 }
+                dc.SubmitChanges();
+                // The cheques entered in frmCheck hang on the cheque row, each with its status row.
+                var cheques = (receipt ? ListeAsnad : ListeAsnadeKhodeman) ?? new List<clsChekProperty>();
+                if (chequeDetail != null)
+                    foreach (clsChekProperty c in cheques.Where(c => c.Mablagh != 0))
+                    {
+                        TblCheck check = BellaVan.Classes.Ai.clsAiPosting.InsertCheck(dc, chequeDetail, new BellaVan.Classes.Ai.AiCheck
+                        { Amount = (decimal)c.Mablagh, Number = ((long)c.shomareCheck).ToString(), DueDate = c.dat_tasvee ?? "", BankId = c.BankId }, !receipt, header.AccountDate, "سند " + DocumentKindName);
+                        check.Jari = string.IsNullOrEmpty(c.jare_chk) ? check.Jari : c.jare_chk;
+                        check.BranchName = string.IsNullOrEmpty(c.shob_chk) ? check.BranchName : c.shob_chk;
+                    }
                 dc.SubmitChanges();
                 if (slipDraft != null && !string.IsNullOrEmpty(slipDraft.Tracking))
                     clsPayTracking.Save(header.AccountID, 0, 1, slipDraft.Tracking, Total);
@@ -370,7 +398,7 @@ namespace Norrora.Forms
             mskDocumentDate.Text = clsPublic.ConvertEnglishDateToPersianDate(account.AccountDate);
             lngDraftID = account.DraftID ?? 0;
             grdCost.Rows.Clear();
-            foreach (TblAccountDetail d in clsAccountInstance.ReturnTblAccountDetails(account.AccountID).OrderBy(x => x.RowIndex))
+            foreach (TblAccountDetail d in clsAccountInstance.ReturnTblAccountDetails(account.AccountID).Where(x => (account.AccountType == (byte)EnumarationAccount.AccountNoeSanad.Pardakht ? x.Debit : x.Creditor) != 0).OrderBy(x => x.RowIndex))
             {
                 GridViewRowInfo row = grdCost.Rows.AddNew();
                 row.Cells["clmPayReceiptID"].Value = (long)d.PayReceiptID;

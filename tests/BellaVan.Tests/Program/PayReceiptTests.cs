@@ -1,0 +1,101 @@
+namespace BellaVan.Tests.Program
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Data.SqlClient;
+    using System.Linq;
+    using BellaVan.Classes;
+    using Norrora.Forms;
+    using Xunit;
+
+    /// <summary>The receipt document (frmPayReceipt) saving a person's receipt in a new book.</summary>
+    public class PayReceiptTests
+    {
+        private static TblCustomer NewBookWithPerson(string prefix)
+        {
+            string database = NewBookTests.CreateBook(prefix + Guid.NewGuid().ToString("N").Substring(0, 8));
+            Core.Db.Connect(clsNetworkDb.BuildConnectionString(clsPublic.ServerName, database, "sa", "x"));
+            clsPublic.StoreId = 1;
+            clsPublic.shortUserID = 1;
+            clsOption.ShowSuccedMessageAfterSaveOdeEdit = false;
+            var db = Core.Db.ResetShared();
+            var person = new TblCustomer
+            {
+                CustomerName = "علی رضایی", CustomerCod = 101, AccMainCod = 1, Active = true, Recycle = false,
+                CustomerTypeCode = 1, AccID = 0, IdentityID = 7, StoreID = 1, LevelID = 1, TurnID = 1
+            };
+            db.TblCustomers.InsertOnSubmit(person);
+            db.SubmitChanges();
+            return person;
+        }
+
+        private static frmPayReceipt Receipt(TblCustomer person, decimal amount)
+        {
+            var form = new frmPayReceipt(EnumarationAccount.AccountNoeSanad.Daryaft);
+            form.Show();
+            form.TblCustomerInstance = person;
+            var row = form.grdCost.Rows.AddNew();
+            row.Cells["clmPayReceiptID"].Value = 1;
+            row.Cells["clmAmount"].Value = amount;
+            return form;
+        }
+
+        private static decimal Balance(long customerId)
+        {
+            using (var cn = new SqlConnection(clsPublic.strConnectionString))
+            using (var cmd = new SqlCommand("EXEC dbo.CustomerTotalAmount @CustomerID", cn))
+            {
+                cmd.Parameters.AddWithValue("@CustomerID", customerId);
+                cn.Open();
+                using (var r = cmd.ExecuteReader())
+                {
+                    Assert.True(r.Read());
+                    return Convert.ToDecimal(r["CustomerTotalAmount"]);
+                }
+            }
+        }
+
+        [Fact]
+        public void CashReceiptCreditsThePerson()
+        {
+            TblCustomer person = NewBookWithPerson("Receipt");
+            using (frmPayReceipt form = Receipt(person, 1500000))
+            {
+                form.btnSaveJaltelin.PerformClick();
+                Assert.Equal("1", form.txtDocumentNumber.Text);
+            }
+
+            var db = Core.Db.ResetShared();
+            TblAccount account = db.TblAccounts.Single(a => a.CustomerID == person.CustomerID);
+            Assert.Equal((byte)EnumarationAccount.AccountNoeSanad.Daryaft, account.AccountType);
+            var rows = db.TblAccountDetails.Where(d => d.AccountID == account.AccountID).ToList();
+            Assert.Equal(2, rows.Count);
+            Assert.Equal(1500000m, rows.Single(d => d.CreditorID == person.CustomerID && d.Creditor > 0).Creditor);
+            Assert.Equal(1500000m, rows.Single(d => d.DebitID == (long)EnumarationAccount.Main_cod.Sandogh && d.Debit > 0).Debit);
+            Assert.Equal(-1500000m, Balance(person.CustomerID));
+        }
+
+        [Fact]
+        public void ReceivedChequeIsRecordedWithItsStatus()
+        {
+            TblCustomer person = NewBookWithPerson("Cheque");
+            using (frmPayReceipt form = Receipt(person, 2000000))
+            {
+                form.grdCost.Rows[0].Tag = "cheque";
+                form.ListeAsnad = new List<clsChekProperty>
+                {
+                    new clsChekProperty { Mablagh = 2000000, shomareCheck = 123456, dat_tasvee = "1405/10/15", jare_chk = "777" }
+                };
+                form.btnSaveJaltelin.PerformClick();
+            }
+
+            var db = Core.Db.ResetShared();
+            TblCheck check = db.TblChecks.Single();
+            Assert.Equal(123456, check.CheckNumber);
+            Assert.Equal(2000000, check.Amount);
+            Assert.Equal("777", check.Jari);
+            Assert.Equal(person.CustomerID, check.TblAccountDetail.TblAccount.CustomerID);
+            Assert.Equal((byte)EnumarationAccount.Check_Refrence.Daryafte_Check_Az_Moshtari, db.TblCheckStatus.Single(s => s.CheckID == check.CheckID).CheckStatus);
+        }
+    }
+}
