@@ -155,7 +155,7 @@ namespace BellaVan
             grdAccount.Columns["clmCreditor"].DataType = typeof(decimal);
 
             //If form was opened in edit mode ,we call permission form
-            if (this.Tag.ToString().ToLower() == ObvaVo.Windows.Enumaration.Document_Type.delete.ToString().ToLower())
+            if (IsMode(ObvaVo.Windows.Enumaration.Document_Type.delete))
             {
                 TblUser tblUserInstance = clsPublic.BellaVanRepositorydbmlDataContextInstance.TblUsers.FirstOrDefault(uid => uid.UserID == clsPublic.shortUserID);
                 frmValidatePassEditAndView FrmValidatePassEditAndViewInstance = new frmValidatePassEditAndView();
@@ -169,7 +169,7 @@ namespace BellaVan
             mskDocumentDate.English_Date = clsPublic.DefaultInputDate;
             //Documen number adjust
 
-            if (this.Tag.ToString().ToLower() == ObvaVo.Windows.Enumaration.Document_Type.Save.ToString().ToLower())
+            if (IsMode(ObvaVo.Windows.Enumaration.Document_Type.Save))
             {
                 //If form was opened in add mode ,we need new number from AccountTable
                 txtDocumentNumber.Text = clsAccountInstance.MaxDocumentNumber().ToString();
@@ -191,6 +191,13 @@ namespace BellaVan
             {
                 grdAccount.Rows.AddNew();
             }
+        }
+
+        /// <summary>Tag holds a mode's name; its aliases (save_mode, Save, show, View …) are one value of Document_Type.</summary>
+        private bool IsMode(ObvaVo.Windows.Enumaration.Document_Type mode)
+        {
+            ObvaVo.Windows.Enumaration.Document_Type tag;
+            return Enum.TryParse(Convert.ToString(Tag), true, out tag) && tag == mode;
         }
 
         private void btnSave_Click(object sender, EventArgs e)
@@ -230,7 +237,7 @@ namespace BellaVan
             bolSuccedOperation = Core.Db.Save(() =>
             {
                 long lngDocumentNumber = 0;
-                if (this.Tag.ToString().ToLower() == ObvaVo.Windows.Enumaration.Document_Type.Save.ToString().ToLower())
+                if (IsMode(ObvaVo.Windows.Enumaration.Document_Type.Save))
                 {
                     // In add mode the number is read again at save time, not taken from the number
                     // shown on load.
@@ -376,7 +383,7 @@ namespace BellaVan
 
         private void btnSaveMovaghat_Click(object sender, EventArgs e)
         {
-            if (this.Tag.ToString().ToLower() != Document_Type.show.ToString().ToLower())
+            if (!IsMode(Document_Type.show))
             {
                 // The flag is reset first so a success left over from an earlier save cannot let
                 // printing go ahead after a failed save.
@@ -519,7 +526,7 @@ namespace BellaVan
                 I++;
             }
             // In show mode no empty entry row is added.
-            if (Convert.ToString(this.Tag).ToLower() != Document_Type.show.ToString().ToLower())
+            if (!IsMode(Document_Type.show))
                 grdAccount.Rows.AddNew();
             CalculateSum();
         }
@@ -560,7 +567,7 @@ namespace BellaVan
         private void btnDelete_Click(object sender, EventArgs e)
         {
             // Deleting is allowed only when the form was opened with the delete Tag.
-            if (this.Tag.ToString().ToLower() != Document_Type.delete.ToString().ToLower()) return;
+            if (!IsMode(Document_Type.delete)) return;
 
             // A posted document may only be deleted through CustomForm
             if (tblAccountForViewOrEdit != null
@@ -823,7 +830,7 @@ namespace BellaVan
 
         private bool ReadOnlyDocument
         {
-            get { return bolViewOnly || Convert.ToString(this.Tag).ToLower() == Document_Type.show.ToString().ToLower(); }
+            get { return bolViewOnly || IsMode(Document_Type.show); }
         }
 
         /// <summary>
@@ -890,7 +897,7 @@ namespace BellaVan
                 // the edited document's saved rows are already in the total; take
                 // them out so the grid rows are counted once
                 if (tblAccountForViewOrEdit != null && tblAccountForViewOrEdit.AccountID > 0
-                    && Convert.ToString(this.Tag).ToLower() == Document_Type.delete.ToString().ToLower())
+                    && IsMode(Document_Type.delete))
                 {
                     long accountId = tblAccountForViewOrEdit.AccountID;
                     byte exist = 1;

@@ -76,6 +76,30 @@ namespace BellaVan.Tests.Program
         }
 
         [Fact]
+        public void AccountingDocumentFromTheMenuIsSavedAsNew()
+        {
+            TblCustomer person = NewBookWithPerson("Journal");
+            using (var form = new frmAccounting())
+            {
+                // As the main menu opens it: the designer's tag "save_mode" names the new-document mode.
+                form.Show();
+                var grid = (Telerik.WinControls.UI.RadGridView)typeof(frmAccounting).GetField("grdAccount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+                grid.Rows[0].Cells["clmCustomerOrProductID"].Value = (long)EnumarationAccount.Main_cod.Sandogh;
+                grid.Rows[0].Cells["clmDebit"].Value = 700000m;
+                var second = grid.Rows.AddNew();
+                second.Cells["clmCustomerOrProductID"].Value = person.CustomerID;
+                second.Cells["clmCreditor"].Value = 700000m;
+                typeof(frmAccounting).GetMethod("btnSave_Click", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(form, new object[] { form, EventArgs.Empty });
+            }
+
+            var db = Core.Db.ResetShared();
+            TblAccount account = db.TblAccounts.Single();
+            Assert.Equal(1, account.DocumentNumber);
+            Assert.Equal(700000m, db.TblAccountDetails.Where(d => d.AccountID == account.AccountID).Sum(d => d.Debit));
+            Assert.Equal(700000m, Balance(person.CustomerID) * -1);
+        }
+
+        [Fact]
         public void ReceivedChequeIsRecordedWithItsStatus()
         {
             TblCustomer person = NewBookWithPerson("Cheque");
