@@ -451,6 +451,9 @@ namespace Telerik.WinControls.UI
                     }
                     if (first > 0 && first < count) { try { View.FirstDisplayedScrollingRowIndex = first; } catch (InvalidOperationException) { } }
                 }
+                // A filter that hides the current row moves the current row to the first row shown.
+                if (currentRow != null && currentRow != newRow && currentRow.template != null && !shownData.Contains(currentRow) && master.FilterDescriptors.Count + (master.EnableCustomFiltering ? 1 : 0) > 0)
+                    ChangeCurrentRow(shownData.FirstOrDefault());
                 SyncViewCurrentNow();
                 View.Invalidate();
             }
