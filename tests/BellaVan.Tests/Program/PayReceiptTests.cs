@@ -5,6 +5,7 @@ namespace BellaVan.Tests.Program
     using System.Data.SqlClient;
     using System.Linq;
     using BellaVan.Classes;
+    using System.Windows.Forms;
     using Norrora.Forms;
     using Xunit;
 
@@ -73,6 +74,23 @@ namespace BellaVan.Tests.Program
             Assert.Equal(1500000m, rows.Single(d => d.CreditorID == person.CustomerID && d.Creditor > 0).Creditor);
             Assert.Equal(1500000m, rows.Single(d => d.DebitID == (long)EnumarationAccount.Main_cod.Sandogh && d.Debit > 0).Debit);
             Assert.Equal(-1500000m, Balance(person.CustomerID));
+        }
+
+        [Fact]
+        public void PartySearchReturnsTheRowLeftAfterTyping()
+        {
+            TblCustomer person = NewBookWithPerson("Search");
+            using (var search = new frmSearchCustomer(true))
+            {
+                // The receipt's party search (F3): the first row of the full list is current until the code is typed.
+                search.Show();
+                Application.DoEvents();
+                var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                ((System.Windows.Forms.TextBox)typeof(frmSearchCustomer).GetField("txtSearch", flags).GetValue(search)).Text = "101";
+                for (int i = 0; i < 5; i++) Application.DoEvents();
+                typeof(frmSearchCustomer).GetMethod("btnSaveJaltelin_Click", flags).Invoke(search, new object[] { search, EventArgs.Empty });
+                Assert.Equal(person.CustomerID, search.TblCustomerInstance.CustomerID);
+            }
         }
 
         [Fact]
