@@ -479,7 +479,7 @@ namespace BellaVan
 
         private void btnBayganieMadarek_Click(object sender, EventArgs e)
         {
-
+            contextMenuStrip1.Show(btnBayganieMadarek, new Point(0, btnBayganieMadarek.Height), ToolStripDropDownDirection.BelowRight);
         }
 
         private void btnSerilaExit_Click(object sender, EventArgs e)
@@ -564,17 +564,21 @@ namespace BellaVan
 
         private void mnuDocumentTitle_Click(object sender, EventArgs e)
         {
+            new frmArchive().Show();
         }
 
         private void mnuAddDocument_Click(object sender, EventArgs e)
         {
+            new frmArchiveDetails().Show();
         }
 
         private void mnuEditdocument_Click(object sender, EventArgs e)
         {
+            new frmArchiveDetails { Tag = "edit" }.Show();
         }
         private void mnuDocumentList_Click(object sender, EventArgs e)
         {
+            new frmArchiveList().Show();
         }
         private void bynExit_Click(object sender, EventArgs e)
         {

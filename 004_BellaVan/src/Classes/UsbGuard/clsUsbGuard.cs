@@ -429,7 +429,9 @@ namespace BellaVan.Classes.UsbGuard
         {
             List<UsbDriveRow> result = new List<UsbDriveRow>();
             // The Windows drive itself is never listed.
-            string systemDrive = Path.GetPathRoot(Environment.GetFolderPath(Environment.SpecialFolder.Windows)) ?? "";
+            // Mono on Linux has no Windows folder and returns an empty path, which GetPathRoot refuses.
+            string windows = Environment.GetFolderPath(Environment.SpecialFolder.Windows);
+            string systemDrive = windows.Length > 0 ? Path.GetPathRoot(windows) ?? "" : "";
             HashSet<string> present = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             foreach (DriveInfo d in DriveInfo.GetDrives())
             {

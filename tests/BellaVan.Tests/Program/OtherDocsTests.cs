@@ -1,0 +1,53 @@
+namespace BellaVan.Tests.Program
+{
+    using System;
+    using System.IO;
+    using System.Linq;
+    using System.Reflection;
+    using System.Windows.Forms;
+    using BellaVan.Classes.UsbGuard;
+    using Xunit;
+
+    /// <summary>Jobs of the main window's "other records" and documents menus, through their own forms.</summary>
+    public class OtherDocsTests
+    {
+        [Fact]
+        public void AddedDocumentIsArchivedWithItsFile()
+        {
+            string database = NewBookTests.CreateBook("Arch" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            string cs = clsNetworkDb.BuildConnectionString(clsPublic.ServerName, database, "sa", "x");
+            Core.Db.Connect(cs);
+            clsPublic.StoreId = 1;
+            clsPublic.shortUserID = 1;
+            Core.Db.ResetShared();
+            string path = Path.Combine(Path.GetTempPath(), "contract-" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".txt");
+            byte[] content = { 1, 2, 3, 250 };
+            File.WriteAllBytes(path, content);
+
+            using (var form = new frmArchiveDetails())
+            {
+                form.Show();
+                Application.DoEvents();
+                const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+                ((ComboBox)typeof(frmArchiveDetails).GetField("cmbTitle", flags).GetValue(form)).SelectedIndex = 0;
+                typeof(frmArchiveDetails).GetMethod("AddFiles", flags).Invoke(form, new object[] { new[] { path } });
+                typeof(frmArchiveDetails).GetMethod("DoSave", flags).Invoke(form, null);
+                form.Close();
+            }
+
+            using (var db = new BellaVanRepositorydbmlDataContext(cs))
+            {
+                TblArchiveMain main = db.TblArchiveMains.Single();
+                Assert.Equal(Path.GetFileNameWithoutExtension(path), main.ArchiveName);
+                Assert.Equal(content, db.TblArchiveDetails.Single(d => d.ArchiveMainID == main.ArchiveMainID).ArchiveFile.ToArray());
+            }
+        }
+
+        [Fact]
+        public void UsbDriveListWorksWithoutAWindowsFolder()
+        {
+            // Under Mono the Windows folder is an empty path; the drive list still comes back.
+            Assert.NotNull(clsUsbGuard.Drives());
+        }
+    }
+}
