@@ -86,9 +86,9 @@ namespace BellaVan
         /// <summary>Solar date box.</summary>
         public static MaskedTextBox DateBox()
         {
-            // The box starts with the two leading century digits so the user only types the rest
-            // of the solar year.
-            return new MaskedTextBox { Masked = Mask.Date, Text = "13" };
+            // The date mask already holds the two leading century digits, so the user only types
+            // the rest of the solar year; a "13" typed over the "14" prefix left an invalid date.
+            return new MaskedTextBox { Masked = Mask.Date };
         }
 
         public static ComboBox Combo(params string[] items)

@@ -151,7 +151,7 @@ namespace BellaVan
             page.Controls.Add(card);
             // The date is set after the fields are laid out. OnShown computes the first figures
             // from it.
-            mskVatDate.English_Date = clsPublic.DefaultInputDate;
+            clsDateInput.SetDate(mskVatDate, clsPublic.DefaultInputDate);
         }
         #endregion
 
@@ -498,7 +498,7 @@ namespace BellaVan
             DateTime start, end;
             int year;
             clsFinancialBook.DefaultFiscalYear(clsPublic.DefaultInputDate, out year, out start, out end);
-            mskYearEnd.English_Date = end;
+            clsDateInput.SetDate(mskYearEnd, end);
             // The default year name is the current fiscal year plus one, shown in Persian digits.
             txtYearName.Text = clsDigits.Convert((year + 1).ToString(CultureInfo.InvariantCulture));
             // If the current book name cannot be read, the box is left empty and the user must
@@ -692,7 +692,7 @@ namespace BellaVan
             ComboBox cmbCategory = InstallmentUi.Combo(clsFixedAsset.Categories);
             ComboBox cmbKind = InstallmentUi.Combo(new[] { "خرید تازه (سند خرید)", "موجود از قبل (سند افتتاحیه)" });
             MaskedTextBox mskDate = InstallmentUi.DateBox();
-            mskDate.English_Date = clsPublic.DefaultInputDate;
+            clsDateInput.SetDate(mskDate, clsPublic.DefaultInputDate);
             TextBox txtCost = InstallmentUi.MoneyBox();
             TextBox txtSalvage = InstallmentUi.MoneyBox();
             TextBox txtVat = InstallmentUi.MoneyBox();
@@ -703,7 +703,7 @@ namespace BellaVan
             ComboBox cmbPay = SourceCombo(sources);
             TextBox txtAccum = InstallmentUi.MoneyBox();
             MaskedTextBox mskTo = InstallmentUi.DateBox();
-            mskTo.English_Date = clsPublic.DefaultInputDate;
+            clsDateInput.SetDate(mskTo, clsPublic.DefaultInputDate);
             TextBox txtDesc = new TextBox { RightToLeft = RightToLeft.Yes, MaxLength = 400 };
             InstallmentUi.Field(layout, "کد دارایی", txtCode, 0, 0);
             InstallmentUi.Field(layout, "نام دارایی", txtName, 1, 0, 2);
@@ -850,7 +850,7 @@ namespace BellaVan
             if (!CanPost()) return;
             Form form = Dialog("ثبت استهلاک دارایی‌های ثابت", 900, 520);
             MaskedTextBox mskDate = InstallmentUi.DateBox();
-            mskDate.English_Date = clsPublic.DefaultInputDate;
+            clsDateInput.SetDate(mskDate, clsPublic.DefaultInputDate);
             SettingsCard card = InstallmentUi.Card("استهلاک تا تاریخ");
             InstallmentUi.Field(InstallmentUi.FieldGrid(card, 3, 1), "تا تاریخ (پایان دوره)", mskDate, 0, 0);
             card.Dock = DockStyle.Top;
@@ -938,7 +938,7 @@ namespace BellaVan
             SettingsCard card = InstallmentUi.Card(asset.AssetName + " (کد " + clsDigits.Convert(asset.AssetCode) + ")");
             var layout = InstallmentUi.FieldGrid(card, 3, 2);
             MaskedTextBox mskDate = InstallmentUi.DateBox();
-            mskDate.English_Date = clsPublic.DefaultInputDate;
+            clsDateInput.SetDate(mskDate, clsPublic.DefaultInputDate);
             TextBox txtAmount = InstallmentUi.MoneyBox();
             List<Source> sources = Sources(true);
             ComboBox cmbReceive = SourceCombo(sources);

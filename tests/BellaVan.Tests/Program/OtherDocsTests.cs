@@ -11,15 +11,21 @@ namespace BellaVan.Tests.Program
     /// <summary>Jobs of the main window's "other records" and documents menus, through their own forms.</summary>
     public class OtherDocsTests
     {
-        [Fact]
-        public void AddedDocumentIsArchivedWithItsFile()
+        private static string NewConnectedBook(string prefix)
         {
-            string database = NewBookTests.CreateBook("Arch" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            string database = NewBookTests.CreateBook(prefix + Guid.NewGuid().ToString("N").Substring(0, 8));
             string cs = clsNetworkDb.BuildConnectionString(clsPublic.ServerName, database, "sa", "x");
             Core.Db.Connect(cs);
             clsPublic.StoreId = 1;
             clsPublic.shortUserID = 1;
             Core.Db.ResetShared();
+            return cs;
+        }
+
+        [Fact]
+        public void AddedDocumentIsArchivedWithItsFile()
+        {
+            string cs = NewConnectedBook("Arch");
             string path = Path.Combine(Path.GetTempPath(), "contract-" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".txt");
             byte[] content = { 1, 2, 3, 250 };
             File.WriteAllBytes(path, content);
@@ -40,6 +46,18 @@ namespace BellaVan.Tests.Program
                 TblArchiveMain main = db.TblArchiveMains.Single();
                 Assert.Equal(Path.GetFileNameWithoutExtension(path), main.ArchiveName);
                 Assert.Equal(content, db.TblArchiveDetails.Single(d => d.ArchiveMainID == main.ArchiveMainID).ArchiveFile.ToArray());
+            }
+        }
+
+        [Fact]
+        public void PeriodEndShowsTheWorkDateAsAWholeDate()
+        {
+            NewConnectedBook("Period");
+            using (var form = new frmPeriodEnd())
+            {
+                var box = (ObvaVo.Windows.Forms.MaskedTextBox)typeof(frmPeriodEnd).GetField("mskVatDate", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                Assert.True(InstallmentUi.ReadDate(box, out DateTime date));
+                Assert.Equal(clsPublic.DefaultInputDate.Date, date.Date);
             }
         }
 
