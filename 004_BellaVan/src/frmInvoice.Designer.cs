@@ -343,6 +343,10 @@ namespace BellaVan
             this.btnDeleteJaltelin.Text = "حذف";
             this.btnCancelJaltelin.Text = "انصراف";
             this.btnExitJaltelin.Text = "خروج";
+            this.cmbDiscountType.Items.AddRange(new object[] { "ندارد", "درصدی", "مبلغی" });
+            this.cmbSerialOperationType.Items.AddRange(new object[] { "سریال خودکار", "سریال دستی" });
+            this.cmbFactorStatus.Items.AddRange(new object[] { "بلا تکلیف", "تایید شده" });
+            this.txtPrePay.Text = "0";
             this.lblTitr.Dock = System.Windows.Forms.DockStyle.Top;
             this.lblTitr.Height = 40;
             this.lblTitr.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
