@@ -1814,7 +1814,7 @@ INSERT INTO [dbo].[TblCash] ([CashID], [CashName], [CustomerID], [SalesManID], [
 SET IDENTITY_INSERT [dbo].[TblCash] OFF;
 GO
 SET IDENTITY_INSERT [dbo].[TblSalesMan] ON;
-INSERT INTO [dbo].[TblSalesMan] ([SalesManID], [SalesManName], [IsActive], [SalesManCod], [NationalCod]) VALUES (0, N'-', 0, 0, 0);
+INSERT INTO [dbo].[TblSalesMan] ([SalesManID], [SalesManName], [IsActive], [SalesManCod], [NationalCod]) VALUES (0, N'-', 1, 0, 0);
 SET IDENTITY_INSERT [dbo].[TblSalesMan] OFF;
 GO
 SET IDENTITY_INSERT [dbo].[TblFactory] ON;
