@@ -581,7 +581,7 @@ namespace SqlServerStandIn
             switch (kind)
             {
                 case "BEGIN":
-                    if (tranCount == 0) { Run("BEGIN IMMEDIATE"); tranId++; w.EnvChangeBytes(8, BitConverter.GetBytes(tranId), null); }
+                    if (tranCount == 0) { Run("BEGIN"); tranId++; w.EnvChangeBytes(8, BitConverter.GetBytes(tranId), null); }
                     tranCount++;
                     break;
                 case "COMMIT":
