@@ -1,0 +1,149 @@
+namespace BellaVan.Tests.Program
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Reflection;
+    using System.Windows.Forms;
+    using ObvaVo.Windows;
+    using Telerik.WinControls.UI;
+    using Xunit;
+
+    /// <summary>The sales invoice's rows grid on the grid replacement: a row entered and edited the way the form takes keys, then saved.</summary>
+    public class InvoiceRowsTests
+    {
+        private const BindingFlags Any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+
+        [Fact]
+        public void SalesInvoiceTakesARowAndAQuantityEditAndSavesThem()
+        {
+            string database = NewBookTests.CreateBook("Inv" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            Core.Db.Connect(clsNetworkDb.BuildConnectionString(clsPublic.ServerName, database, "sa", "x"));
+            clsPublic.StoreId = 1;
+            clsPublic.shortUserID = 1;
+            var db = Core.Db.ResetShared();
+            db.TblProducts.InsertOnSubmit(new TblProduct
+            {
+                ProductName = "خودکار آبی", ProductSerial = "", ProductCod = 3001, ParentID = 0,
+                Recycle = 1, showInList = true, ProductTypeID = 1, UnitID1 = 1, UnitID2 = 1, UnitID3 = 1,
+                Unit1Count = 1, Image1 = "", BarcodModel = "", SingleUnitPrice = 5000
+            });
+            db.TblCustomers.InsertOnSubmit(new TblCustomer
+            {
+                CustomerName = "مشتری آزمون", CustomerCod = 1201, IdentityID = 7, Active = true, Recycle = true,
+                CustomerParentID = 12, AccParentID = 12, TypeOfBalance = 1, RelationID = 1, Nature = 1, LevelID = 1, TurnID = 1, StoreID = 1
+            });
+            db.SubmitChanges();
+            // The sales account the invoice posts to by its fixed id (EnumarationAccount.Main_cod.Forosh); the book template lacks it.
+            db.ExecuteCommand("SET IDENTITY_INSERT TblCustomer ON; INSERT INTO TblCustomer (CustomerID, CustomerName, CustomerCod, IdentityID, Active, Recycle, AccID, CustomerParentID, CreditWithCheck, CreditWithoutCheck, "
+                + "SettlementAccount1, SettlementAccount2, SettlementAccount3, SettlementAccount4, SettlementAccount5, SettlementAccount6, SettlementAccount7, TypeOfBalance, RelationID, AccMainCod, Nature, AccParentID, "
+                + "CustomerAccType, CustomerTypeCode, CustomerType, CustomerMainCod, LevelID, TurnID, StoreID) SELECT {0}, CustomerName, CustomerCod, IdentityID, Active, Recycle, {0}, CustomerParentID, CreditWithCheck, CreditWithoutCheck, "
+                + "SettlementAccount1, SettlementAccount2, SettlementAccount3, SettlementAccount4, SettlementAccount5, SettlementAccount6, SettlementAccount7, TypeOfBalance, RelationID, AccMainCod, Nature, AccParentID, "
+                + "CustomerAccType, CustomerTypeCode, CustomerType, CustomerMainCod, LevelID, TurnID, StoreID FROM TblCustomer WHERE CustomerID = {1}; SET IDENTITY_INSERT TblCustomer OFF", 77L, 81L);
+
+            // The program's dates are Persian in the current culture (ToShortDateString into its date inputs).
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            var persian = (System.Globalization.CultureInfo)new System.Globalization.CultureInfo("fa-IR").Clone();
+            typeof(System.Globalization.DateTimeFormatInfo).GetField("calendar", Any).SetValue(persian.DateTimeFormat, new System.Globalization.PersianCalendar());
+            persian.DateTimeFormat.ShortDatePattern = "yyyy/MM/dd";
+            System.Threading.Thread.CurrentThread.CurrentCulture = persian;
+            var asked = new List<string>();
+            bool done = false;
+            var form = new frmInvoice(Enumaration.Invoice_And_PayReceipt_Type.Form_Of_Saled_Goods) { Tag = Enumaration.Document_Type.New_Doc.ToString() };
+            // The program's questions are answered from the message loop that is running, modal ones included.
+            var answer = new System.Threading.Thread(() =>
+            {
+                while (!done) { System.Threading.Thread.Sleep(150); try { form.BeginInvoke(new Action(() => AnswerDialogs(asked))); } catch (InvalidOperationException) { } }
+            }) { IsBackground = true };
+            try
+            {
+                form.Show();
+                answer.Start();
+                Application.DoEvents();
+                var grid = Get<RadGridView>(form, "grdFactor");
+                var customers = Get<ucCustomerSelect>(form, "ucCustomerSelect1");
+                customers.TblCustomerInstance = clsPublic.BellaVanRepositorydbmlDataContextInstance.TblCustomers.Single(c => c.CustomerCod == 1201);
+
+                // The entry row: the product code typed into the model cell, Enter resolves it and moves to the quantity.
+                GridViewRowInfo entry = grid.Rows.Last();
+                Type(form, grid, entry, "clmProductModel", "3001");
+                Assert.Equal("خودکار آبی", entry.Cells["clmProductName"].Value);
+                Assert.Equal("clmQuantity", grid.CurrentColumn.Name);
+
+                // Quantity 2 and Enter commits the row and opens a new entry row; the new book shows no price, so the price cell is next.
+                Type(form, grid, grid.CurrentRow, "clmQuantity", "2");
+                GridViewRowInfo row = grid.Rows.First();
+                Assert.Equal(2, grid.Rows.Count);
+                Assert.Same(row, grid.CurrentRow);
+                Assert.Equal("clmUnitPrice", grid.CurrentColumn.Name);
+                Type(form, grid, row, "clmUnitPrice", "5000");
+                Assert.Equal(10000m, Convert.ToDecimal(row.Cells["clmTotalAmount"].Value));
+
+                // An edit of the committed row's quantity: the row total and the invoice total follow.
+                Type(form, grid, row, "clmQuantity", "3");
+                Assert.Equal(15000m, Convert.ToDecimal(row.Cells["clmTotalAmount"].Value));
+                Assert.Equal(15000m, decimal.Parse(Get<TextBox>(form, "txtTotalAmount").Text.Replace(",", "").Replace("،", "")));
+
+                form.GetType().GetMethod("btnSaveJaltelin_Click", Any).Invoke(form, new object[] { Get<Control>(form, "btnSaveJaltelin"), EventArgs.Empty });
+            }
+            finally
+            {
+                done = true;
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                form.Dispose();
+            }
+
+            using (var read = new BellaVanRepositorydbmlDataContext(clsNetworkDb.BuildConnectionString(clsPublic.ServerName, database, "sa", "x")))
+            {
+                TblInvoice invoice = read.TblInvoices.SingleOrDefault();
+                Assert.True(invoice != null, "no invoice saved; asked: " + string.Join(" | ", asked));
+                Assert.Equal(15000m, invoice.TotalAmount);
+                var detail = read.TblInvoiceDetails.Single(d => d.InvoiceID == invoice.InvoiceID);
+                Assert.Equal(3m, detail.Quantity);
+                Assert.Equal(5000m, detail.UnitPrice);
+            }
+        }
+
+        /// <summary>Moves to the cell, opens its editor, types the text and presses Enter, as the form's key handling does.</summary>
+        private static void Type(frmInvoice form, RadGridView grid, GridViewRowInfo row, string column, string text)
+        {
+            grid.CurrentRow = row;
+            grid.CurrentColumn = grid.Columns[column];
+            grid.BeginEdit();
+            grid.ActiveEditor.Value = text;
+            form.GetType().GetMethod("HandleGridKey", Any).Invoke(form, new object[] { Keys.Return, false, false });
+            Application.DoEvents();
+        }
+
+        private static T Get<T>(object form, string field) where T : class
+        {
+            return (T)form.GetType().GetField(field, Any).GetValue(form);
+        }
+
+        /// <summary>Answers the program's questions the way a user goes on: Yes where asked, else the default button.</summary>
+        private static void AnswerDialogs(List<string> asked)
+        {
+            foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+            {
+                asked.Add(box.Text + ": " + string.Join(" ", Descendants(box).OfType<Label>().Select(l => l.Text)));
+                Button yes = Descendants(box).OfType<Button>().FirstOrDefault(b => b.Text == "بله");
+                Form target = box;
+                box.BeginInvoke(new Action(() =>
+                {
+                    if (yes != null) yes.PerformClick();
+                    else if (target.AcceptButton != null) target.AcceptButton.PerformClick();
+                    else target.Close();
+                }));
+            }
+        }
+
+        private static IEnumerable<Control> Descendants(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                yield return c;
+                foreach (Control d in Descendants(c)) yield return d;
+            }
+        }
+    }
+}
