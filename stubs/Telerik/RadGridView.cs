@@ -679,7 +679,7 @@ namespace Telerik.WinControls.UI
             View.ColumnHeaderMouseClick += (s, e) => { if (e.Button == MouseButtons.Left) SortBy(ColumnAt(e.ColumnIndex)); };
             View.CurrentCellDirtyStateChanged += (s, e) => { if (View.IsCurrentCellDirty && View.CurrentCell is DataGridViewCheckBoxCell) View.CommitEdit(DataGridViewDataErrorContexts.Commit); };
             View.DataError += (s, e) => { e.ThrowException = false; var a = new GridViewDataErrorEventArgs(e.Exception, e.ColumnIndex, e.RowIndex, e.Context); OnDataError(this, a); };
-            View.EditingControlShowing += (s, e) => MakeEditor(e.Control);
+            View.EditingControlShowing += (s, e) => { MakeEditor(e.Control); Guard(InitEditor); };
             View.SelectionChanged += (s, e) =>
             {
                 if (syncing || !master.MultiSelect) return;
@@ -881,6 +881,16 @@ namespace Telerik.WinControls.UI
             else if (col is GridViewDateTimeColumn) activeEditor = new RadDateTimeEditor(c);
             else activeEditor = new RadTextBoxEditor(c);
         }
+
+        /// <summary>A text or number editor opens on the cell's value, not on the text the formatting events showed; then CellEditorInitialized.</summary>
+        void InitEditor()
+        {
+            if (currentRow == null || currentColumn == null) return;
+            if (activeEditor is RadTextBoxEditor || activeEditor is GridSpinEditor)
+                ((BaseGridEditor)activeEditor).Value = currentRow.GetValue(currentColumn);
+            OnCellEditorInitialized(this, new GridViewCellEventArgs(currentRow, currentColumn, activeEditor));
+        }
+        protected virtual void OnCellEditorInitialized(object sender, GridViewCellEventArgs e) { var h = CellEditorInitialized; if (h != null) h(this, e); }
 
         void ViewKeyDown(KeyEventArgs e)
         {
