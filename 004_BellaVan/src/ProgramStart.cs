@@ -42,6 +42,7 @@ namespace BellaVan
 
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            UsePersianDates();
 
             // Fonts and the input and report hooks are in place before the first form is made.
             clsFontLoader.Load();
@@ -60,6 +61,20 @@ namespace BellaVan
             if (!clsSoftLock.Active && HardwareLockPresent()) clsLockWatch.Start(HardwareLockPresent);
             Application.Run(new frmMain2());
             return 0;
+        }
+
+        /// <summary>
+        /// Dates show and parse in the Persian calendar as yyyy/MM/dd, as the date inputs and the forms' ToShortDateString and
+        /// DateTime.Parse round trips expect. Mono's cultures offer no Persian calendar, so it is set on the date format itself.
+        /// </summary>
+        private static void UsePersianDates()
+        {
+            var culture = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.CurrentCulture.Clone();
+            var calendar = typeof(System.Globalization.DateTimeFormatInfo).GetField("calendar", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            if (calendar == null) return;
+            calendar.SetValue(culture.DateTimeFormat, new System.Globalization.PersianCalendar());
+            culture.DateTimeFormat.ShortDatePattern = "yyyy/MM/dd";
+            System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.DefaultThreadCurrentCulture = culture;
         }
 
         private static bool HardwareLockPresent()
