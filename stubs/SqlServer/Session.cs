@@ -349,6 +349,10 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
                     try
                     {
                         try { Simple(s); errorNumber = 0; }
+                        catch (SqliteException e) when (e.SqliteExtendedErrorCode == 517 && RestartUnwrittenTran())
+                        {
+                            try { Simple(s); errorNumber = 0; } catch (SqliteException e2) { throw MapError(e2, s.Source); }
+                        }
                         catch (SqliteException e) { throw MapError(e, s.Source); }
                         catch (InvalidCastException e) { throw new SqlError(245, e.Message); }
                         catch (FormatException e) { throw new SqlError(245, "Conversion failed: " + e.Message); }

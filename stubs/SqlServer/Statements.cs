@@ -230,6 +230,20 @@ namespace SqlServerStandIn
             return name;
         }
 
+        long tranChanges;
+
+        /// <summary>
+        /// A transaction that has only read so far is begun again holding the write lock when its first write finds that another
+        /// session wrote since its reads began (SQLite can't upgrade that snapshot; SQL Server's read committed reads see no such snapshot).
+        /// </summary>
+        bool RestartUnwrittenTran()
+        {
+            if (tranCount == 0 || savepoints.Count > 0 || (long)RunScalar("SELECT total_changes()") != tranChanges) return false;
+            Run("ROLLBACK");
+            Run("BEGIN IMMEDIATE");
+            return true;
+        }
+
         long Run(string sql, params (string, object)[] ps)
         {
             Log("  sqlite: " + sql);
@@ -581,7 +595,7 @@ namespace SqlServerStandIn
             switch (kind)
             {
                 case "BEGIN":
-                    if (tranCount == 0) { Run("BEGIN"); tranId++; w.EnvChangeBytes(8, BitConverter.GetBytes(tranId), null); }
+                    if (tranCount == 0) { Run("BEGIN"); tranChanges = (long)RunScalar("SELECT total_changes()"); tranId++; w.EnvChangeBytes(8, BitConverter.GetBytes(tranId), null); }
                     tranCount++;
                     break;
                 case "COMMIT":
