@@ -31,15 +31,9 @@ namespace BellaVan.Tests.Program
             db.TblCustomers.InsertOnSubmit(new TblCustomer
             {
                 CustomerName = "مشتری آزمون", CustomerCod = 1201, IdentityID = 7, Active = true, Recycle = true,
-                CustomerParentID = 12, AccParentID = 12, TypeOfBalance = 1, RelationID = 1, Nature = 1, LevelID = 1, TurnID = 1, StoreID = 1
+                CustomerParentID = 109, AccParentID = 12, TypeOfBalance = 1, RelationID = 1, Nature = 1, LevelID = 1, TurnID = 1, StoreID = 1
             });
             db.SubmitChanges();
-            // The sales account the invoice posts to by its fixed id (EnumarationAccount.Main_cod.Forosh); the book template lacks it.
-            db.ExecuteCommand("SET IDENTITY_INSERT TblCustomer ON; INSERT INTO TblCustomer (CustomerID, CustomerName, CustomerCod, IdentityID, Active, Recycle, AccID, CustomerParentID, CreditWithCheck, CreditWithoutCheck, "
-                + "SettlementAccount1, SettlementAccount2, SettlementAccount3, SettlementAccount4, SettlementAccount5, SettlementAccount6, SettlementAccount7, TypeOfBalance, RelationID, AccMainCod, Nature, AccParentID, "
-                + "CustomerAccType, CustomerTypeCode, CustomerType, CustomerMainCod, LevelID, TurnID, StoreID) SELECT {0}, CustomerName, CustomerCod, IdentityID, Active, Recycle, {0}, CustomerParentID, CreditWithCheck, CreditWithoutCheck, "
-                + "SettlementAccount1, SettlementAccount2, SettlementAccount3, SettlementAccount4, SettlementAccount5, SettlementAccount6, SettlementAccount7, TypeOfBalance, RelationID, AccMainCod, Nature, AccParentID, "
-                + "CustomerAccType, CustomerTypeCode, CustomerType, CustomerMainCod, LevelID, TurnID, StoreID FROM TblCustomer WHERE CustomerID = {1}; SET IDENTITY_INSERT TblCustomer OFF", 77L, 81L);
 
             // The program's dates are Persian in the current culture (ToShortDateString into its date inputs).
             var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
