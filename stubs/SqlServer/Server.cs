@@ -44,7 +44,9 @@ namespace SqlServerStandIn
 
         public static SqliteConnection Open(string path)
         {
-            var c = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = path, Pooling = false, DefaultTimeout = 30 }.ToString());
+            // SQLite's busy_timeout does the waiting for locks; Microsoft.Data.Sqlite's own retry of a busy statement (which
+            // also retries a stale snapshot's write, where waiting never helps) stops after a second.
+            var c = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = path, Pooling = false, DefaultTimeout = 1 }.ToString());
             c.Open();
             AddCollation(c);
             string dir = Path.GetDirectoryName(Path.GetFullPath(path));

@@ -168,8 +168,6 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
             int ms = sameClientHolds ? 1000 : 15000;
             if (ms == busyMs || conn == null) return;
             Server.Exec(conn, "PRAGMA busy_timeout=" + ms);
-            // Microsoft.Data.Sqlite retries a busy statement itself until the command timeout.
-            conn.DefaultTimeout = ms == 1000 ? 1 : 30;
             busyMs = ms;
         }
 
