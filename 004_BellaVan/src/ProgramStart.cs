@@ -67,7 +67,7 @@ namespace BellaVan
         /// Dates show and parse in the Persian calendar as yyyy/MM/dd, as the date inputs and the forms' ToShortDateString and
         /// DateTime.Parse round trips expect. Mono's cultures offer no Persian calendar, so it is set on the date format itself.
         /// </summary>
-        private static void UsePersianDates()
+        internal static void UsePersianDates()
         {
             var culture = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.CurrentCulture.Clone();
             var calendar = typeof(System.Globalization.DateTimeFormatInfo).GetField("calendar", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);

@@ -496,7 +496,7 @@ namespace BellaVan
             }
 
             txtDescription.Text = tblAccountForViewOrEdit.Description;
-            mskDocumentDate.Text = clsPublic.ConvertEnglishDateToPersianDate(tblAccountForViewOrEdit.AccountDate);
+            mskDocumentDate.Text = tblAccountForViewOrEdit.AccountDate.ToShortDateString();
             mskDocumentDate.English_Date = tblAccountForViewOrEdit.AccountDate;
 
             int I = 1;

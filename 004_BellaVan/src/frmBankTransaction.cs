@@ -503,7 +503,7 @@ namespace BellaVan
                 try
                 {
                     LoadLists();
-                    mskDate.Text = clsPublic.ConvertEnglishDateToPersianDate(clsPublic.DefaultInputDate);
+                    mskDate.Text = clsPublic.DefaultInputDate.ToShortDateString();
                     ShowNextDocumentNumber();
                 }
                 catch (Exception ex)
@@ -1050,7 +1050,7 @@ namespace BellaVan
             if (!dateEntered)
             {
                 documentDate = clsPublic.DefaultInputDate.Date;
-                mskDate.Text = clsPublic.ConvertEnglishDateToPersianDate(documentDate);
+                mskDate.Text = documentDate.ToShortDateString();
             }
 
             // Warn from the same balances the preview reads, so the promise matches.

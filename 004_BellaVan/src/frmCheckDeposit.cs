@@ -140,7 +140,7 @@ namespace BellaVan
                 // LoadChecks computes Location through BankText, which reads bankById, so banks
                 // must be loaded first.
                 LoadBanks( );
-                mskDate.Text = clsPublic.ConvertEnglishDateToPersianDate(clsPublic.DefaultInputDate);
+                mskDate.Text = clsPublic.DefaultInputDate.ToShortDateString( );
                 lngDocumentNumber = new clsAccount( ).MaxDocumentNumber( );
                 txtDocNumber.Text = lngDocumentNumber.ToString( );
                 LoadAccountNames( );
@@ -1288,7 +1288,7 @@ namespace BellaVan
             if (!validDate)
             {
                 dtDeposit = clsPublic.DefaultInputDate.Date;
-                mskDate.Text = clsPublic.ConvertEnglishDateToPersianDate(dtDeposit);
+                mskDate.Text = dtDeposit.ToShortDateString( );
                 // Days to due and the Ras tile depend on the date, so the table and detail are
                 // rebuilt after the date changes.
                 RefreshPicked( );

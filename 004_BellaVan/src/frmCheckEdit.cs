@@ -360,7 +360,7 @@ namespace BellaVan
                 return;
             }
             txtNumber.Text = specs.CheckNumber.ToString();
-            mskDue.Text = clsPublic.ConvertEnglishDateToPersianDate(specs.CheckDate);
+            mskDue.Text = specs.CheckDate.ToShortDateString();
             txtAmount.Text = CheckFormKit.Money(specs.Amount);
             txtBranch.Text = specs.BranchName ?? "";
             txtBranchCode.Text = specs.BranchCode.HasValue ? specs.BranchCode.Value.ToString() : "";

@@ -298,7 +298,7 @@ namespace BellaVan
                     LoadBanks();
                     // Default register date, applied before ApplyRowContext so that a date from
                     // the context replaces it.
-                    mskRegister.Text = clsPublic.ConvertEnglishDateToPersianDate(clsPublic.DefaultInputDate);
+                    mskRegister.Text = clsPublic.DefaultInputDate.ToShortDateString();
                     if (Dialog)
                         ApplyRowContext();
                     else
@@ -360,9 +360,9 @@ namespace BellaVan
                 txtNumber.Text = row.CheckNumber.ToString();
                 txtAmount.Text = row.Amount > 0 ? CheckFormKit.Money(row.Amount) : "";
                 if (row.CheckDate.HasValue)
-                    mskDue.Text = clsPublic.ConvertEnglishDateToPersianDate(row.CheckDate.Value);
+                    mskDue.Text = row.CheckDate.Value.ToShortDateString();
                 if (row.RegisterDate.HasValue)
-                    mskRegister.Text = clsPublic.ConvertEnglishDateToPersianDate(row.RegisterDate.Value);
+                    mskRegister.Text = row.RegisterDate.Value.ToShortDateString();
                 // Runs while loading is set, so the direction change does not fire DefaultKind and
                 // overwrite the kind taken from the context on the next line.
                 cmbDirection.SelectedIndex = row.Direction == clsSayad.Direction.Issued ? 1 : 0;
@@ -546,7 +546,7 @@ namespace BellaVan
                 txtNumber.Text = c.CheckNumber.ToString();
                 txtAmount.Text = c.Amount > 0 ? CheckFormKit.Money(c.Amount) : "";
                 if (c.CheckDate.HasValue)
-                    mskDue.Text = clsPublic.ConvertEnglishDateToPersianDate(c.CheckDate.Value);
+                    mskDue.Text = c.CheckDate.Value.ToShortDateString();
                 cmbDirection.SelectedIndex = c.IsOwnCheck == true ? 1 : 0;
                 SelectBank(c.BankId);
             }

@@ -37,10 +37,8 @@ namespace BellaVan.Tests.Program
 
             // The program's dates are Persian in the current culture (ToShortDateString into its date inputs).
             var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
-            var persian = (System.Globalization.CultureInfo)new System.Globalization.CultureInfo("fa-IR").Clone();
-            typeof(System.Globalization.DateTimeFormatInfo).GetField("calendar", Any).SetValue(persian.DateTimeFormat, new System.Globalization.PersianCalendar());
-            persian.DateTimeFormat.ShortDatePattern = "yyyy/MM/dd";
-            System.Threading.Thread.CurrentThread.CurrentCulture = persian;
+            var defaultCulture = System.Globalization.CultureInfo.DefaultThreadCurrentCulture;
+            global::BellaVan.Program.UsePersianDates();
             var asked = new List<string>();
             bool done = false;
             var form = new frmInvoice(Enumaration.Invoice_And_PayReceipt_Type.Form_Of_Saled_Goods) { Tag = Enumaration.Document_Type.New_Doc.ToString() };
@@ -84,6 +82,7 @@ namespace BellaVan.Tests.Program
             {
                 done = true;
                 System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                System.Globalization.CultureInfo.DefaultThreadCurrentCulture = defaultCulture;
                 form.Dispose();
             }
 
