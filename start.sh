@@ -18,6 +18,16 @@ sql=$!
 dotnet stubs/LicenseServer/bin/Release/net10.0/LicenseServerStandIn.dll "$licport" > "$data/license-server.log" 2>&1 &
 lic=$!
 trap 'kill $sql $lic 2>/dev/null' EXIT
+# No sound card: Mono's player would spin a CPU for each sound, so it gets ALSA's null device (a card keeps its sound).
+if ! ls /dev/snd/pcm* > /dev/null 2>&1; then
+  echo 'pcm.!default { type null }' > "$data/alsa-null.conf"
+  export ALSA_CONFIG_PATH="$data/alsa-null.conf"
+fi
+# The printer's stand-in: CUPS with a PDF queue (printer-driver-cups-pdf); a print lands as a PDF under ~/PDF.
+if command -v cupsd > /dev/null; then
+  pgrep -x cupsd > /dev/null || cupsd || true
+  [ -n "$(lpstat -e 2>/dev/null)" ] || { lpadmin -p PDF -E -v cups-pdf:/ -m lsb/usr/cups-pdf/CUPS-PDF_opt.ppd && lpadmin -d PDF; } || true
+fi
 for i in $(seq 50); do (echo > "/dev/tcp/127.0.0.1/$sqlport") 2>/dev/null && break; sleep 0.2; done
 
 # The program's server setting (what frmServerSetting saves) and the licence server's address, in Mono's
@@ -41,7 +51,9 @@ setreg database ServerUserID sa
 setreg softlock ServerUrl "http://127.0.0.1:$licport"
 
 exe=004_BellaVan/src/bin/Release/net48/BellaVan.exe
-if [ -n "${DISPLAY:-}" ]; then mono "$exe" "$@"; else xvfb-run -a -s "-screen 0 1366x768x24" mono "$exe" "$@"; fi
+# On its own Xvfb a small window manager (openbox) activates the windows, as a desktop does.
+if [ -n "${DISPLAY:-}" ]; then mono "$exe" "$@"
+else xvfb-run -a -s "-screen 0 1920x1080x24" bash -c '(command -v openbox > /dev/null && openbox &); exec mono "$@"' - "$exe" "$@"; fi
 # The program restarts itself after a new book, a restore or a server setting: the stand-ins stay up for the new
 # process (not for its background /usb-guard, which runs on).
 while pgrep -f "$exe\$" > /dev/null; do sleep 1; done

@@ -17,10 +17,15 @@ licence=$!
 export BELLAVAN_LICENSE_URL="http://127.0.0.1:$licport"
 trap 'kill $server $licence 2>/dev/null; rm -rf "$data"' EXIT
 for i in $(seq 50); do (echo > "/dev/tcp/127.0.0.1/$port") 2>/dev/null && break; sleep 0.2; done
+# No sound card: Mono's player would spin a CPU for each message box's sound, so it gets ALSA's null device.
+if ! ls /dev/snd/pcm* > /dev/null 2>&1; then
+  echo 'pcm.!default { type null }' > "$data/alsa-null.conf"
+  export ALSA_CONFIG_PATH="$data/alsa-null.conf"
+fi
 
 runner=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/*/tools/net472/xunit.console.exe | tail -1)
 out=$(mktemp)
-xvfb-run -a mono "$runner" tests/BellaVan.Tests/bin/Release/net48/BellaVan.Tests.dll -parallel none -noshadow 2>&1 | tee "$out"
+xvfb-run -a -s "-screen 0 1920x1080x24" mono "$runner" tests/BellaVan.Tests/bin/Release/net48/BellaVan.Tests.dll -parallel none -noshadow 2>&1 | tee "$out"
 line=$(grep -E "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+, Skipped: [0-9]+" "$out" | tail -1)
 if [ -z "$line" ]; then echo "0 passed, 1 failed"; exit 1; fi
 total=$(sed -E 's/.*Total: ([0-9]+).*/\1/' <<<"$line")

@@ -81,12 +81,14 @@ namespace BellaVan
             _items.Clear();
             if (_tabs == null) return;
             bool rtl = RightToLeft == RightToLeft.Yes;
-            int x = rtl ? Width - 8 : 8, h = Height - 14, y = 7;
+            int start = rtl ? Width - 8 : 8, x = start, h = 38, y = 7;
             foreach (TabPage page in _tabs.TabPages)
             {
                 string glyph = GlyphFor == null ? null : GlyphFor(page);
                 bool icon = !string.IsNullOrEmpty(glyph) && PageUi.HasIconFont;
                 int w = TextRenderer.MeasureText(page.Text, Font).Width + (icon ? 48 : 28);
+                // A tab that doesn't fit starts another row, so every page stays reachable.
+                if (x != start && (rtl ? x - w < 8 : x + w > Width - 8)) { x = start; y += h + 6; }
                 Rectangle r = new Rectangle(rtl ? x - w : x, y, w, h);
                 x = rtl ? x - w - 6 : x + w + 6;
                 _items.Add(new KeyValuePair<TabPage, Rectangle>(page, r));
@@ -107,6 +109,7 @@ namespace BellaVan
                 }
                 TextRenderer.DrawText(g, page.Text, Font, text, fore, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
             }
+            if (Height != y + h + 7) Height = y + h + 7;
         }
     }
 }

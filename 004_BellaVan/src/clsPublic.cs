@@ -330,6 +330,14 @@ namespace BellaVan
 
 
 
+        /// <summary>Opens an address in the desktop's browser. Mono's shell execute of an address fails without
+        /// reaching xdg-open, so under Mono xdg-open is run itself.</summary>
+        public static void OpenUrl(string url)
+        {
+            if (Type.GetType("Mono.Runtime") == null) Process.Start(url);
+            else Process.Start("xdg-open", "\"" + url + "\"");
+        }
+
         #region Dispaly/Close Splash (for loading databases)
 
         public static void DisplaySplashScreen_Start()

@@ -218,7 +218,7 @@ namespace BellaVan
                     {
                         // A trailing slash on the server address is removed so the login path is
                         // not doubled.
-                        try { System.Diagnostics.Process.Start(BellaVan.Classes.clsSoftLock.ServerUrl.TrimEnd('/') + "/login"); }
+                        try { clsPublic.OpenUrl(BellaVan.Classes.clsSoftLock.ServerUrl.TrimEnd('/') + "/login"); }
                         catch (Exception) { AppMessageBox.Show("مرورگر باز نشد.", "پنل کاربری", MessageBoxButtons.OK, MessageBoxIcon.Information); }
                     })
                 },

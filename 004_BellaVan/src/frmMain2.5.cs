@@ -186,7 +186,7 @@ namespace BellaVan
 
         private void lblShop_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            Process.Start("https://vendor-shop.example");
+            clsPublic.OpenUrl("https://vendor-shop.example");
         }
         #endregion
 
@@ -315,7 +315,7 @@ namespace BellaVan
 
         private void lblNews_LinkClicked(object sender, EventArgs e)
         {
-            Process.Start("https://vendor-shop.example");
+            clsPublic.OpenUrl("https://vendor-shop.example");
         }
 
 

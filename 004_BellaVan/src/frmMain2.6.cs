@@ -439,7 +439,7 @@ namespace BellaVan
                 }
                 catch (Exception)
                 {
-                    System.Diagnostics.Process.Start("https://vendor-support.example");
+                    clsPublic.OpenUrl("https://vendor-support.example");
                 }
             }
         }

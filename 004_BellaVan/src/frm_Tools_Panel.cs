@@ -603,7 +603,7 @@ namespace BellaVan {
 
       private void btnConnectFromInternet_Click(object sender, EventArgs e) {
          Hide();
-         System.Diagnostics.Process.Start("https://vendor.example");
+         clsPublic.OpenUrl("https://vendor.example");
       }
 
       private void btnLearning_Click(object sender, EventArgs e) {

@@ -285,7 +285,7 @@ namespace BellaVan.Classes
             {
                 try
                 {
-                    Process.Start(new ProcessStartInfo(urls[i]) { UseShellExecute = true });
+                    clsPublic.OpenUrl(urls[i]);
                     return;
                 }
                 catch (System.ComponentModel.Win32Exception)

@@ -170,7 +170,7 @@ namespace BellaVan.Classes
                 {
                     if (ok)
                     {
-                        try { Process.Start(url); }
+                        try { clsPublic.OpenUrl(url); }
                         catch (Exception) { AppMessageBox.Show("مرورگر باز نشد.", "پنل خرید و شارژ", MessageBoxButtons.OK, MessageBoxIcon.Information); }
                     }
                     else if (fallback != null) fallback();

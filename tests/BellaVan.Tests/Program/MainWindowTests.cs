@@ -1,7 +1,9 @@
 namespace BellaVan.Tests.Program
 {
     using System;
+    using System.Collections.Generic;
     using System.Diagnostics;
+    using System.Drawing;
     using System.Linq;
     using System.Reflection;
     using System.Windows.Forms;
@@ -37,6 +39,12 @@ namespace BellaVan.Tests.Program
             {
                 var tabs = (TabControl)typeof(frmMain2).GetField("tabTools", Private).GetValue(main);
                 Assert.Contains(tabs.TabPages.Cast<TabPage>(), p => (p.Tag as MainTabItem)?.Key == "profit2");
+                // the desk's strip reaches every tab, the added one too, though they don't fit in one row
+                var strip = (NavStrip)typeof(frmMain2).GetField("navStrip", Private).GetValue(main);
+                strip.Refresh();
+                strip.Refresh();
+                var items = (List<KeyValuePair<TabPage, Rectangle>>)typeof(NavStrip).GetField("_items", Private).GetValue(strip);
+                Assert.All(tabs.TabPages.Cast<TabPage>(), p => Assert.Contains(items, i => i.Key == p && strip.ClientRectangle.Contains(i.Value)));
             });
         }
 
