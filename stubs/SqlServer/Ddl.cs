@@ -593,7 +593,7 @@ namespace SqlServerStandIn
         /// <summary>
         /// CREATE TRIGGER t ON tbl AFTER INSERT, UPDATE, DELETE AS BEGIN [SET NOCOUNT ON] IF cond BEGIN
         /// [ROLLBACK] RAISERROR(N'msg', 16, 1) [ROLLBACK] [RETURN] END END: the guard shape, kept as SQLite
-        /// triggers that stop the statement with the message when cond holds. Other bodies are not translated.
+        /// triggers that stop the statement with the message when cond holds. A body with no IF goes to RowTrigger.
         /// </summary>
         void CreateTrigger(SqlStmt s, List<Token> t, int i, bool replace)
         {
@@ -609,6 +609,7 @@ namespace SqlServerStandIn
             if (j >= t.Count || events.Count == 0) throw CannotTranslate(s);
             var body = Parser.Parse(s.Source.Substring(t[j].End - t[0].Start));
             if (body.Count == 1 && body[0] is BlockStmt b) body = b.Body;
+            if (!body.Any(st => st is IfStmt)) { RowTrigger(s, name, tbl, events, body, replace); return; }
             IfStmt guard = null;
             foreach (var st in body)
             {
@@ -633,6 +634,63 @@ namespace SqlServerStandIn
             string cond = Tr(guard.Cond);
             var sqls = events.Select(ev => "CREATE TRIGGER " + Q("__standin_trg_" + name + "_" + ev) + " BEFORE " + ev + " ON " + Q(tbl)
                 + " WHEN " + cond + " BEGIN SELECT RAISE(ABORT, " + Lit(message) + "); END").ToList();
+            foreach (var sql in sqls) Run(sql);
+            Run("INSERT INTO main.__standin_triggers VALUES(@n, @t, @s, @q)", ("@n", name), ("@t", tbl), ("@s", s.Source), ("@q", string.Join("\u0001", sqls)));
+            StmtDone(0, 0, false);
+        }
+
+        /// <summary>
+        /// A trigger body of DECLARE @v = expr and INSERT/UPDATE/DELETE statements over inserted and deleted: kept
+        /// as SQLite row triggers, one an event, where inserted and deleted are the row's NEW and OLD (or no row)
+        /// and each variable stands as its expression. A statement that touches several rows runs the body once a row.
+        /// </summary>
+        void RowTrigger(SqlStmt s, string name, string tbl, List<string> events, List<Stmt> body, bool replace)
+        {
+            var vars = new Dictionary<string, List<Token>>(StringComparer.OrdinalIgnoreCase);
+            var stmts = new List<List<Token>>();
+            foreach (var st in body)
+            {
+                if (!(st is SqlStmt q)) throw CannotTranslate(s);
+                var x = q.Toks;
+                if (x[0].Is("SET")) continue;
+                if (x[0].Is("DECLARE") && x.Count > 3 && x[1].Kind == Tk.Var && x.FindIndex(y => y.IsOp("=")) is int eq && eq > 0)
+                { vars[x[1].Text] = x.GetRange(eq + 1, x.Count - eq - 1); continue; }
+                if (!(x[0].Is("INSERT") || x[0].Is("UPDATE") || x[0].Is("DELETE"))) throw CannotTranslate(s);
+                if (x[0].Is("INSERT") && !W(x, 1, "INTO")) { x = new List<Token>(x); x.Insert(1, Token.W("INTO")); }
+                stmts.Add(x);
+            }
+            bool exists = RunScalar("SELECT 1 FROM main.__standin_triggers WHERE name = @n", ("@n", name)) != null;
+            if (exists && !replace) throw new SqlError(2714, "There is already an object named '" + name + "' in the database.");
+            DropTrigger(name);
+            var cols = TableColumns(tbl).Keys.ToList();
+            var sqls = new List<string>();
+            foreach (var ev in events)
+            {
+                List<Token> Rows(string set)
+                {
+                    string row = set == "inserted" ? (ev == "DELETE" ? null : "NEW") : (ev == "INSERT" ? null : "OLD");
+                    return Lexer.Lex("(SELECT " + string.Join(", ", cols.Select(c => (row == null ? "NULL" : row + "." + Q(c)) + " AS " + Q(c))) + (row == null ? " WHERE 0" : "") + ")");
+                }
+                List<Token> Sub(List<Token> x)
+                {
+                    var n = new List<Token>();
+                    for (int k = 0; k < x.Count; k++)
+                    {
+                        bool set = (x[k].Is("inserted") || x[k].Is("deleted")) && !(k > 0 && x[k - 1].Kind == Tk.Dot) && !(k + 1 < x.Count && x[k + 1].Kind == Tk.Dot);
+                        if (set)
+                        {
+                            n.AddRange(Rows(x[k].Text.ToLowerInvariant()));
+                            bool aliased = k + 1 < x.Count && x[k + 1].IsName && !(x[k + 1].Kind == Tk.Word && (JoinWords.Contains(x[k + 1].Text) || x[k + 1].Is("UNION")));
+                            if (!aliased) { n.Add(Token.W("AS")); n.Add(Token.Id(x[k].Text)); }
+                        }
+                        else if (x[k].Kind == Tk.Var && vars.TryGetValue(x[k].Text, out var e)) { n.Add(Token.O("(", Tk.LParen)); n.AddRange(Sub(e)); n.Add(Token.O(")", Tk.RParen)); }
+                        else n.Add(x[k]);
+                    }
+                    return n;
+                }
+                sqls.Add("CREATE TRIGGER " + Q("__standin_trg_" + name + "_" + ev) + " AFTER " + ev + " ON " + Q(tbl) + " FOR EACH ROW BEGIN "
+                    + string.Join(" ", stmts.Select(x => Tr(Sub(x)) + ";")) + " END");
+            }
             foreach (var sql in sqls) Run(sql);
             Run("INSERT INTO main.__standin_triggers VALUES(@n, @t, @s, @q)", ("@n", name), ("@t", tbl), ("@s", s.Source), ("@q", string.Join("\u0001", sqls)));
             StmtDone(0, 0, false);

@@ -133,8 +133,42 @@ namespace SqlServerStandIn
             }
         }
 
+        static readonly System.Collections.Concurrent.ConcurrentDictionary<string, System.Text.RegularExpressions.Regex> Likes =
+            new System.Collections.Concurrent.ConcurrentDictionary<string, System.Text.RegularExpressions.Regex>();
+
+        /// <summary>T-SQL's LIKE: % and _ wildcards, [abc], [a-z] and [^x] classes, an optional escape, case-insensitive.</summary>
+        static object Like(string pattern, string value, string escape)
+        {
+            if (pattern == null || value == null) return null;
+            var re = Likes.GetOrAdd(pattern + "\u0001" + escape, _ =>
+            {
+                var sb = new StringBuilder("^");
+                for (int i = 0; i < pattern.Length; i++)
+                {
+                    char ch = pattern[i];
+                    int close = ch == '[' ? pattern.IndexOf(']', i + 2) : -1;
+                    if (!string.IsNullOrEmpty(escape) && ch == escape[0] && i + 1 < pattern.Length) sb.Append(System.Text.RegularExpressions.Regex.Escape(pattern[++i].ToString()));
+                    else if (ch == '%') sb.Append(".*");
+                    else if (ch == '_') sb.Append('.');
+                    else if (close > 0)
+                    {
+                        string set = pattern.Substring(i + 1, close - i - 1);
+                        bool not = set[0] == '^';
+                        sb.Append(not ? "[^" : "[").Append(System.Text.RegularExpressions.Regex.Escape(not ? set.Substring(1) : set)).Append(']');
+                        i = close;
+                    }
+                    else sb.Append(System.Text.RegularExpressions.Regex.Escape(ch.ToString()));
+                }
+                return new System.Text.RegularExpressions.Regex(sb.Append('$').ToString(),
+                    System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.CultureInvariant);
+            });
+            return re.IsMatch(value) ? 1L : 0L;
+        }
+
         public static void Register(Session s, SqliteConnection c)
         {
+            c.CreateFunction<string, string, object>("like", (p, v) => Like(p, v, null), true);
+            c.CreateFunction<string, string, string, object>("like", (p, v, e) => Like(p, v, e), true);
             F(c, "__len", a => Null(a, 0) ? null : (object)(long)S(a[0]).TrimEnd(' ').Length, true);
             F(c, "__datalength", a => Null(a, 0) ? null : a[0] is byte[] b ? b.Length : (object)(long)(S(a[0]).Length * 2), true);
             F(c, "__charindex", a =>

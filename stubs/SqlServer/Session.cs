@@ -36,6 +36,7 @@ namespace SqlServerStandIn
         bool noCount;
         SqlError lastError;
         readonly Dictionary<string, Dictionary<string, SqlType>> columnCache = new Dictionary<string, Dictionary<string, SqlType>>(StringComparer.OrdinalIgnoreCase);
+        long schemaVersion;
         Dictionary<string, SqlType> currentColumns;
 
         public Session(Server server, string user)
@@ -607,6 +608,12 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
         Result Query(List<Token> tsql)
         {
             var tr = new Translator(this);
+            // another session's CREATE or ALTER makes this session's column types stale
+            using (var version = conn.CreateCommand())
+            {
+                version.CommandText = "PRAGMA schema_version";
+                if (version.ExecuteScalar() is long sv && sv != schemaVersion) { Invalidate(); schemaVersion = sv; }
+            }
             currentColumns = ColumnsOf(tsql);
             var hints = Hints(tsql);
             var noName = unnamed;

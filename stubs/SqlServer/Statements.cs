@@ -70,6 +70,7 @@ namespace SqlServerStandIn
                     Send(Query(t), 0xC1);
                     return;
                 case "WITH":
+                    if (CteUpdate(s)) return;
                     Send(Query(t), 0xC1);
                     return;
                 case "INSERT": Dml(s, 0xC3); return;
@@ -635,6 +636,14 @@ namespace SqlServerStandIn
             if (fmtOnly) { StmtDone(curCmd, 0, false); return; }
             var t = new List<Token>(s.Toks);
             string table = null;
+            if (t[0].Is("INSERT") && W(t, 1, "BULK"))
+            {
+                // SqlBulkCopy's INSERT BULK names the table and its columns; the rows follow in a bulk-load message
+                string tbl = NameAfter(t, 2, out int open);
+                bulkTarget = (tbl, SplitTop(t, open + 1, Translator.Match(t, open)).Select(c => c[0].Name).ToList());
+                StmtDone(0, 0, false);
+                return;
+            }
             if (t[0].Is("INSERT"))
             {
                 if (!W(t, 1, "INTO")) t.Insert(1, Token.W("INTO"));
@@ -704,6 +713,73 @@ namespace SqlServerStandIn
             if (table != null && r.Changes > 0 && IdentityColumn(table) != null)
                 lastIdentity = (long)RunScalar("SELECT last_insert_rowid()");
             Send(r, curCmd);
+        }
+
+        /// <summary>
+        /// WITH c AS (SELECT [TOP n] ... FROM T [a] ...) UPDATE c SET ...: SQLite updates no CTE, so the statement
+        /// updates T's rows that c selects (UPDATE T SET ... WHERE rowid IN (SELECT [TOP n] a.rowid FROM T [a] ...)).
+        /// </summary>
+        bool CteUpdate(SqlStmt s)
+        {
+            var t = s.Toks;
+            if (!(t.Count > 5 && t[1].IsName && W(t, 2, "AS") && t[3].Kind == Tk.LParen && W(t, 4, "SELECT"))) return false;
+            int close = Translator.Match(t, 3), m = close + 1;
+            if (!W(t, m, "UPDATE") || m + 1 >= t.Count || !t[m + 1].IsName || !t[m + 1].Name.Equals(t[1].Name, StringComparison.OrdinalIgnoreCase)) return false;
+            var body = t.GetRange(4, close - 4);
+            int from = TopLevel(body, "FROM", 0);
+            if (from < 0) return false;
+            string table = NameAfter(body, from + 1, out int e), alias = table;
+            if (W(body, e, "AS")) alias = body[e + 1].Name;
+            else if (e < body.Count && body[e].IsName && !(body[e].Kind == Tk.Word && (JoinWords.Contains(body[e].Text) || body[e].Is("WITH")))) alias = body[e].Name;
+            var n = new List<Token> { t[m], Token.Id(table) };
+            n.AddRange(t.GetRange(m + 2, t.Count - m - 2));
+            int where = TopLevel(n, "WHERE", 2);
+            var cond = new List<Token> { Token.W("rowid"), Token.W("IN"), Token.O("(", Tk.LParen) };
+            cond.AddRange(body.GetRange(0, SelectListStart(body, 0)));
+            cond.Add(Token.Id(alias)); cond.Add(Token.O(".", Tk.Dot)); cond.Add(Token.W("rowid"));
+            cond.AddRange(body.GetRange(from, body.Count - from));
+            cond.Add(Token.O(")", Tk.RParen));
+            if (where < 0) { n.Add(Token.W("WHERE")); n.AddRange(cond); }
+            else { cond.Add(Token.W("AND")); n.InsertRange(where + 1, cond); }
+            Dml(new SqlStmt { Toks = n, Source = s.Source }, 0xC5);
+            return true;
+        }
+
+        (string table, List<string> cols) bulkTarget;
+
+        /// <summary>A bulk-load message (COLMETADATA, then ROW tokens): its rows go into the table INSERT BULK named.</summary>
+        public void BulkLoad(TdsReader r, bool wide, TokenWriter writer)
+        {
+            w = writer;
+            scope = new Scope();
+            long n = 0;
+            try
+            {
+                if (bulkTarget.table == null || r.Byte() != 0x81) throw new SqlError(4804, "The bulk load has no INSERT BULK before it.");
+                int count = r.UShort();
+                var types = new List<SqlType>();
+                for (int i = 0; i < count; i++)
+                {
+                    if (wide) r.Int(); else r.UShort(); // user type
+                    r.UShort(); // flags
+                    var type = r.TypeInfo();
+                    if (type.Wire == 0x22 || type.Wire == 0x23 || type.Wire == 0x63) for (int parts = r.Byte(); parts > 0; parts--) r.Unicode(r.UShort());
+                    r.BVarchar();
+                    types.Add(type);
+                }
+                var ins = Lexer.Lex("INSERT INTO [" + bulkTarget.table + "] ([" + string.Join("], [", bulkTarget.cols) + "]) VALUES (" + string.Join(", ", types.Select((x, i) => "@__bulk" + i)) + ")");
+                Log("bulk load into " + bulkTarget.table);
+                while (r.Byte() == 0xD1)
+                {
+                    for (int i = 0; i < count; i++) scope.Vars["@__bulk" + i] = new Var { Type = types[i], Value = r.Value(types[i]) };
+                    Query(ins);
+                    n++;
+                }
+            }
+            catch (SqlError e) { SendError(e); }
+            catch (SqliteException e) { SendError(MapError(e, "INSERT BULK " + bulkTarget.table)); }
+            bulkTarget = default;
+            w.Done(0, 0, n, true);
         }
 
         static int TopLevel(List<Token> t, string word, int from)
@@ -972,6 +1048,20 @@ namespace SqlServerStandIn
                 return server.GetAppLock(this, key, mode, tran, timeout);
             }
 
+            if (name.Equals("sp_tablecollations_100", StringComparison.OrdinalIgnoreCase))
+            {
+                // SqlBulkCopy reads each column's id, name, TDS collation and collation name
+                string tbl = Convert.ToString(args.Count > 0 ? args[0].Value : null) ?? "";
+                tbl = tbl.Substring(tbl.LastIndexOf('.') + 1).Trim('[', ']');
+                var res = new Result { HasColumns = true };
+                foreach (var (col, type) in new[] { ("colid", "int"), ("name", "nvarchar(128)"), ("tds_collation_100", "varbinary(5)"), ("collation_100", "nvarchar(128)") })
+                    res.Columns.Add(new Column { Name = col, Type = SqlType.Parse(type).ForResult(false) });
+                int id = 0;
+                foreach (var c in TableColumns(tbl) ?? throw new SqlError(208, "Invalid object name '" + tbl + "'."))
+                    res.Rows.Add(new object[] { ++id, c.Key, c.Value.IsString ? TdsConnection.Collation : null, c.Value.IsString ? "SQL_Latin1_General_CP1_CI_AS" : null });
+                Send(res, 0xC1);
+                return 0;
+            }
             var source = RunScalar("SELECT source FROM main.__standin_procs WHERE name = @n", ("@n", name)) as string;
             if (source == null) throw new SqlError(2812, "Could not find stored procedure '" + name + "'.");
             var t = Lexer.Lex(source);

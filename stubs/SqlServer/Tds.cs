@@ -1,4 +1,4 @@
-// Stand-in for SQL Server: the TDS side. Reads client packets (PRELOGIN, LOGIN7, SQL batch, RPC,
+// Stand-in for SQL Server: the TDS side. Reads client packets (PRELOGIN, LOGIN7, SQL batch, RPC, bulk load,
 // transaction manager, attention) and writes the tokens SqlClient reads.
 using System;
 using System.Collections.Generic;
@@ -11,7 +11,7 @@ namespace SqlServerStandIn
     /// <summary>One client connection: reads messages, hands them to the session, writes the answer.</summary>
     sealed class TdsConnection
     {
-        const byte PktBatch = 1, PktRpc = 3, PktReply = 4, PktAttention = 6, PktTransMgr = 14, PktLogin7 = 16, PktPrelogin = 18;
+        const byte PktBatch = 1, PktRpc = 3, PktReply = 4, PktAttention = 6, PktBulk = 7, PktTransMgr = 14, PktLogin7 = 16, PktPrelogin = 18;
         /// <summary>SQL_Latin1_General_CP1_CI_AS; text goes on the wire as UCS-2 anyway.</summary>
         public static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
 
@@ -58,6 +58,7 @@ namespace SqlServerStandIn
                                 case PktBatch: session.RunBatch(Encoding.Unicode.GetString(msg, HeadersLength(msg), msg.Length - HeadersLength(msg)), w); break;
                                 case PktRpc: Rpc(msg, HeadersLength(msg), w); break;
                                 case PktTransMgr: TransMgr(msg, HeadersLength(msg), w); break;
+                                case PktBulk: session.BulkLoad(new TdsReader(msg, 0, Wide), Wide, w); break;
                                 case PktAttention: w.Done(0x20, 0, 0, false); break;
                                 default: w.Error(50000, 16, "SQL Server stand-in: packet type " + type + " is not handled."); w.Done(2, 0, 0, false); break;
                             }

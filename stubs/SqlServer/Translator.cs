@@ -37,7 +37,7 @@ namespace SqlServerStandIn
             return Lexer.Render(toks);
         }
 
-        static int Match(List<Token> t, int open)
+        internal static int Match(List<Token> t, int open)
         {
             int d = 0;
             for (int i = open; i < t.Count; i++)
@@ -127,7 +127,7 @@ namespace SqlServerStandIn
         /// <summary>The main rewrite pass; recursive for function arguments.</summary>
         public List<Token> Pass(List<Token> t)
         {
-            t = InlineApply(t);
+            t = ScalarApply(InlineApply(t));
             var o = new List<Token>();
             for (int i = 0; i < t.Count; i++)
             {
@@ -414,6 +414,58 @@ namespace SqlServerStandIn
                     n.Add(t[k]);
                 }
                 return InlineApply(n);
+            }
+            return t;
+        }
+
+        /// <summary>
+        /// OUTER APPLY (SELECT TOP 1 e1 AS a1, x.a2 FROM (subquery) x ...) d, whose FROM is not one table: the clause
+        /// goes and every d.a1 becomes the correlated scalar subquery (SELECT TOP 1 e1 FROM (subquery) x ...).
+        /// </summary>
+        static List<Token> ScalarApply(List<Token> t)
+        {
+            for (int i = 0; i + 5 < t.Count; i++)
+            {
+                if (!(t[i].Is("OUTER") && t[i + 1].Is("APPLY") && t[i + 2].Kind == Tk.LParen && t[i + 3].Is("SELECT") && t[i + 4].Is("TOP"))) continue;
+                int close = Match(t, i + 2), j = i + 5;
+                if (t[j].Kind == Tk.LParen) j++;
+                if (t[j].Text != "1") continue;
+                j = t[j + 1].Kind == Tk.RParen ? j + 2 : j + 1;
+                int from = -1, d = 0;
+                for (int k = j; k < close; k++)
+                {
+                    if (t[k].Kind == Tk.LParen) d++; else if (t[k].Kind == Tk.RParen) d--;
+                    else if (d == 0 && t[k].Is("FROM")) { from = k; break; }
+                }
+                if (from < 0 || t[from + 1].Kind != Tk.LParen) continue;
+                int a = close + 1;
+                if (a < t.Count && t[a].Is("AS")) a++;
+                if (a >= t.Count || !t[a].IsName) continue;
+                string alias = t[a].Name;
+                var map = new Dictionary<string, List<Token>>(StringComparer.OrdinalIgnoreCase);
+                foreach (var item in Split(t, j, from))
+                    map[item[item.Count - 1].Name ?? ""] = item.Count >= 3 && item[item.Count - 2].Is("AS") ? item.GetRange(0, item.Count - 2) : item;
+                var rest = t.GetRange(from, close - from);
+                var n = new List<Token>();
+                for (int k = 0, depth = 0; k < t.Count; k++)
+                {
+                    if (k == i) { k = a; continue; }
+                    if (t[k].IsName && t[k].Name.Equals(alias, StringComparison.OrdinalIgnoreCase) && k + 2 < t.Count && t[k + 1].Kind == Tk.Dot
+                        && t[k + 2].IsName && map.TryGetValue(t[k + 2].Name, out var e) && (k == 0 || t[k - 1].Kind != Tk.Dot))
+                    {
+                        n.Add(new Token { Kind = Tk.LParen, Text = "(", Space = t[k].Space });
+                        n.Add(Token.W("SELECT")); n.Add(Token.W("TOP")); n.Add(new Token { Kind = Tk.Num, Text = "1", Space = true });
+                        n.AddRange(e); n.AddRange(rest); n.Add(RP());
+                        // a whole item of the outer select list keeps its column's name
+                        if (depth == 0 && k > 0 && (t[k - 1].Kind == Tk.Comma || t[k - 1].Is("SELECT")) && k + 3 < t.Count && (t[k + 3].Kind == Tk.Comma || t[k + 3].Is("FROM")))
+                        { n.Add(Token.W("AS")); n.Add(Token.Id(t[k + 2].Name)); }
+                        k += 2;
+                        continue;
+                    }
+                    if (t[k].Kind == Tk.LParen) depth++; else if (t[k].Kind == Tk.RParen) depth--;
+                    n.Add(t[k]);
+                }
+                return ScalarApply(n);
             }
             return t;
         }

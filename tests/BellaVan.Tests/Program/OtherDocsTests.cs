@@ -11,7 +11,7 @@ namespace BellaVan.Tests.Program
     /// <summary>Jobs of the main window's "other records" and documents menus, through their own forms.</summary>
     public class OtherDocsTests
     {
-        private static string NewConnectedBook(string prefix)
+        internal static string NewConnectedBook(string prefix)
         {
             string database = NewBookTests.CreateBook(prefix + Guid.NewGuid().ToString("N").Substring(0, 8));
             string cs = clsNetworkDb.BuildConnectionString(clsPublic.ServerName, database, "sa", "x");

@@ -1,0 +1,80 @@
+namespace BellaVan.Tests.Program
+{
+    using System;
+    using System.Data.SqlClient;
+    using System.Linq;
+    using Xunit;
+
+    /// <summary>Jobs whose statements the SQL Server stand-in once refused, run through the program's own classes.</summary>
+    public class StatementJobsTests
+    {
+        private static string NewConnectedBook(string prefix) => OtherDocsTests.NewConnectedBook(prefix);
+
+        private static void Run(string cs, string sql)
+        {
+            using (var con = new SqlConnection(cs))
+            using (var cmd = new SqlCommand(sql, con)) { con.Open(); cmd.ExecuteNonQuery(); }
+        }
+
+        [Fact]
+        public void ChangeBookFindsTheDocumentThatReplacedAnEditedOne()
+        {
+            string cs = NewConnectedBook("Change");
+            clsChangeBook.EnsureTable();
+            Run(cs, "INSERT INTO TblAccount (AccountDate, MainDocumentID, DocumentNumber, Recycle, UserID, AccountDateTimeRegister, CustomerID, AccountType, BillNumber, Automatic, StoreID, ClientAccountID, ServerAccountID) " +
+                    "VALUES (GETDATE(), 0, 7, 0, 1, GETDATE(), 1, 1, 0, 0, 1, 0, 0)");
+            Run(cs, "INSERT INTO TblChangeBook (UserID, Kind, DocGroup, DocKind, RecordID, Replaced, DocNumber) VALUES (1, N'edit', 2, 1, 0, 1, 7)");
+
+            var row = clsChangeBook.Read(new clsChangeBook.Filter { From = DateTime.Today, To = DateTime.Today }).Single();
+            Assert.Equal(7, row.DocNumber);
+            Assert.NotNull(row.NewID);
+        }
+
+        [Fact]
+        public void BotWorkerClaimsTheOldestMessageOfItsQueue()
+        {
+            string cs = NewConnectedBook("BotQueue");
+            Classes.Ai.clsAiBotActivity.EnsureSchema(cs);
+            Classes.Ai.clsAiBotActivity.Enqueue(cs, Classes.MessengerChannel.Telegram, Newtonsoft.Json.Linq.JObject.Parse("{\"message\":{\"chat\":{\"id\":5},\"text\":\"salam\"}}"));
+
+            var queue = typeof(Classes.Ai.clsAiBotActivity).Assembly.GetType("BellaVan.Classes.Ai.clsAiBotQueue");
+            var take = queue.GetMethod("Take", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            queue.GetMethod("Beat", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { cs, 2, true });
+            Assert.True((bool)take.Invoke(null, new object[] { cs, true, null }));
+            Assert.False((bool)take.Invoke(null, new object[] { cs, true, null }));
+        }
+    
+        [Fact]
+        public void TrainingListShowsACourseAndTheNextNumber()
+        {
+            string cs = NewConnectedBook("Training");
+            // a pooled connection that looked for the course table before training made it
+            using (var early = new SqlConnection(cs))
+            {
+                early.Open();
+                Assert.Throws<SqlException>(() => new SqlCommand("SELECT COUNT(*) FROM dbo.TblTrainingCourse", early).ExecuteScalar());
+                Training.TrainingDb.Ensure();
+            }
+            Assert.Equal(1, Training.TrainingDb.PeekNumber());
+            Assert.True(Training.TrainingDb.Save(new Training.TrainingCourse { Title = "Excel" }));
+
+            var course = Training.TrainingDb.Courses(null, null).Single();
+            Assert.Equal(0m, course.SessionHours);
+            Assert.Equal(2, Training.TrainingDb.PeekNumber());
+        }
+    
+        [Fact]
+        public void MobileSyncLogsAPersonEditedAfterItIsTurnedOn()
+        {
+            string cs = NewConnectedBook("Mobile");
+            Classes.Mobile.clsMobileStore.EnsureReady();
+            Classes.Mobile.clsMobileStore.Enable();
+            Assert.True(Classes.Mobile.clsMobileStore.IsEnabled());
+            long before = Classes.Mobile.clsMobileStore.CurrentVersion();
+
+            Run(cs, "UPDATE TblCustomer SET CustomerName = N'x' WHERE CustomerID = (SELECT MAX(CustomerID) FROM TblCustomer)");
+            var change = Classes.Mobile.clsMobileStore.Since(before, 10).Single(c => c.Type == "Customer");
+            Assert.Equal("U", change.Op);
+        }
+    }
+}
