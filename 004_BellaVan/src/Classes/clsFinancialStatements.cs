@@ -24,6 +24,8 @@ namespace BellaVan.Classes
         private const byte Exist = 1;
         /// <summary>حساب اختتامیه؛ سندهایی که به آن خورده‌اند در «بدون اختتامیه» کنار می‌روند</summary>
         private const long ClosingAccount = 90;
+        /// <summary>حساب‌ها و اسناد دریافتنی و پرداختنی تجاری (AccID) که فرم اشخاص حساب‌های شخص را زیرشان می‌سازد</summary>
+        private const long ReceivableAccID = 12, PayableAccID = 23;
 
         /// <summary>جمع یک حساب: مانده اول دوره و گردش دوره به تفکیک بدهکار و بستانکار</summary>
         public sealed class AccountTotal
@@ -58,7 +60,7 @@ namespace BellaVan.Classes
         // ------------------------------------------------------------------
         // Tree
 
-        private static List<Node> LoadTree(BellaVanRepositorydbmlDataContext db)
+        private static List<Node> LoadTree(BellaVanRepositorydbmlDataContext db, Dictionary<long, AccountTotal> totals = null)
         {
             var rows = db.TblCustomers
                 .Where(c => c.Recycle == false && c.AccParentID != null)
@@ -73,8 +75,10 @@ namespace BellaVan.Classes
             foreach (var r in rows)
             {
                 // The same split as the account chart: persons are rows with a join parent, or
-                // type 1 with an identity other than 7; they hang under their AccParentID.
-                bool person = r.CustomerJoinParentID != null || (r.CustomerTypeCode == 1 && r.IdentityID != 7);
+                // type 1 with an identity other than 7; they hang under their AccParentID. The
+                // people form saves its persons and debtors-creditors under no account (parent 0),
+                // whatever their title.
+                bool person = r.CustomerJoinParentID != null || (r.CustomerTypeCode == 1 && (r.IdentityID != 7 || r.Parent == 0));
                 if (!person && r.Parent == 0 && (r.AccID < 1 || r.AccID > 9)) continue;
                 var n = new Node
                 {
@@ -88,6 +92,13 @@ namespace BellaVan.Classes
             {
                 Node parent;
                 if (n.ParentAccID > 0 && byAcc.TryGetValue(n.ParentAccID, out parent) && !ReferenceEquals(parent, n))
+                {
+                    n.Parent = parent;
+                    parent.Children.Add(n);
+                }
+                // A person the people form saved under no account hangs where that form puts its own
+                // receivable and payable accounts: under trade payables while its balance is credit.
+                else if (n.IsPerson && byAcc.TryGetValue(Balance(totals, n.CustomerID) < 0 ? PayableAccID : ReceivableAccID, out parent))
                 {
                     n.Parent = parent;
                     parent.Children.Add(n);
@@ -112,6 +123,12 @@ namespace BellaVan.Classes
             return nodes.Where(n => seen.Contains(n)).ToList();
         }
 
+        private static decimal Balance(Dictionary<long, AccountTotal> totals, long id)
+        {
+            AccountTotal t;
+            return totals != null && totals.TryGetValue(id, out t) ? t.OpenD - t.OpenC + t.TurnD - t.TurnC : 0;
+        }
+
         /// <summary>The main group (1 to 9) of every account and person that hangs in the chart, by CustomerID.</summary>
         public Dictionary<long, int> AccountGroups(BellaVanRepositorydbmlDataContext db)
         {
@@ -127,7 +144,7 @@ namespace BellaVan.Classes
         /// </summary>
         internal List<BookAccount> BookAccounts(BellaVanRepositorydbmlDataContext db, DateTime toExclusive)
         {
-            var nodes = LoadTree(db);
+            var nodes = LoadTree(db, LoadTotals(db, toExclusive, toExclusive, false));
             var posted = new HashSet<long>(db.ExecuteQuery<long>(
                 "SELECT d.DebitID FROM dbo.TblAccountDetails d JOIN dbo.TblAccount a ON a.AccountID = d.AccountID WHERE a.Recycle = {0} AND a.AccountDate < {1} AND d.Debit <> 0 " +
                 "UNION SELECT d.CreditorID FROM dbo.TblAccountDetails d JOIN dbo.TblAccount a ON a.AccountID = d.AccountID WHERE a.Recycle = {0} AND a.AccountDate < {1} AND d.Creditor <> 0",
@@ -237,10 +254,11 @@ namespace BellaVan.Classes
         /// <summary>Tree with totals rolled up to every ancestor, plus inventory at both ends.</summary>
         private static Period Load(BellaVanRepositorydbmlDataContext db, DateTime from, DateTime to, bool excludeClosing, CostMethod method)
         {
-            var p = new Period { Nodes = LoadTree(db) };
+            var totals = LoadTotals(db, from, to.Date.AddDays(1), excludeClosing);
+            var p = new Period { Nodes = LoadTree(db, totals) };
             var byId = new Dictionary<long, Node>();
             foreach (var n in p.Nodes) byId[n.CustomerID] = n;
-            foreach (var pair in LoadTotals(db, from, to.Date.AddDays(1), excludeClosing))
+            foreach (var pair in totals)
             {
                 Node n;
                 if (!byId.TryGetValue(pair.Key, out n)) continue;
