@@ -163,6 +163,8 @@ namespace BellaVan.Frm_Panel
             // هر سند با هم؛ هر ردیف: شرح عملیاتِ خودش
             List<sp_Report_Customer_CompleteResult> statement = CustomerStatementRows(rows, DocumentDescriptions(rows));
 
+            // A closed statement was disposed; the next one from this panel needs a form of its own.
+            if (fcr.IsDisposed) fcr = new BellaVan.Definition.frmCustomerReport();
             fcr.lblTitle.Text = string.Format("کاردکس {0} {1} از تاریخ {2} تا تاریخ {3}",
             Boq.customer.tblIdentity.IdentityName, Boq.customer.CustomerName, Boq.dateFrom.ToShortDateString(), Boq.dateTo.ToShortDateString());
             fcr.StartPosition = FormStartPosition.CenterScreen;
