@@ -88,7 +88,7 @@ namespace BellaVan
             cardSearch = CheckFormKit.FieldCard("جستجوی چک", EditAccent);
 
             txtNumber = new TextBox { RightToLeft = RightToLeft.No, TextAlign = HorizontalAlignment.Center, MaxLength = 18 };
-            mskDue = new MaskedTextBox { Masked = Mask.Date, Text = "13" };
+            mskDue = new MaskedTextBox { Masked = Mask.Date };
             cmbBank = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, RightToLeft = RightToLeft.Yes };
             txtBranch = new TextBox { RightToLeft = RightToLeft.Yes, MaxLength = 50 };
             txtBranchCode = new TextBox { RightToLeft = RightToLeft.No, TextAlign = HorizontalAlignment.Center, MaxLength = 9 };
@@ -352,8 +352,9 @@ namespace BellaVan
             if (!loaded)
             {
                 txtNumber.Text = txtBranch.Text = txtBranchCode.Text = txtJari.Text = txtAmount.Text = txtReason.Text = "";
-                // Restores the same starting mask text that BuildLayout sets.
-                mskDue.Text = "13";
+                // Restores the empty box BuildLayout makes; the mask holds the century digits (a
+                // "13" typed over them left an invalid date that blocked closing).
+                mskDue.Text = "";
                 cmbBank.Items.Clear();
                 lblInfo.Text = "";
                 lblMessage.Text = "";

@@ -251,7 +251,8 @@ namespace BellaVan
             txtTel.Text = TblSalesManBeforeEdit.SalesManTel;
             txtMob.Text = TblSalesManBeforeEdit.SalesManMob;
             txtAddress.Text = TblSalesManBeforeEdit.SalesManAddress;
-            txtNationalCod.Text = TblSalesManBeforeEdit.NationalCod.ToString();
+            // The code is kept as a number; its ten digits come back with their leading zeros.
+            txtNationalCod.Text = TblSalesManBeforeEdit.NationalCod == 0 ? "" : TblSalesManBeforeEdit.NationalCod.ToString("0000000000");
             txtPass.Text = TblSalesManBeforeEdit.password;
             SetHeaderEditMode(true, TblSalesManBeforeEdit.SalesManName);
         }
@@ -407,7 +408,6 @@ namespace BellaVan
             this.mskEndDate.Persian_Date = null;
             this.mskEndDate.Size = new System.Drawing.Size(94, 27);
             this.mskEndDate.TabIndex = 7;
-            this.mskEndDate.YearForMask = 13;
             // 
             // mskStartDate
             // 
@@ -422,7 +422,6 @@ namespace BellaVan
             this.mskStartDate.Persian_Date = null;
             this.mskStartDate.Size = new System.Drawing.Size(93, 27);
             this.mskStartDate.TabIndex = 6;
-            this.mskStartDate.YearForMask = 13;
             // 
             // cmbsex
             // 

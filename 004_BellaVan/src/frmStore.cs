@@ -806,7 +806,6 @@ namespace BellaVan
             this.mskEndDate.Persian_Date = null;
             this.mskEndDate.Size = new System.Drawing.Size(96, 26);
             this.mskEndDate.TabIndex = 8;
-            this.mskEndDate.YearForMask = 13;
             // 
             // mskStartDate
             // 
@@ -822,7 +821,6 @@ namespace BellaVan
             this.mskStartDate.Persian_Date = null;
             this.mskStartDate.Size = new System.Drawing.Size(96, 26);
             this.mskStartDate.TabIndex = 7;
-            this.mskStartDate.YearForMask = 13;
             // 
             // cmbsex
             // 

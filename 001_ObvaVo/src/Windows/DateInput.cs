@@ -97,10 +97,11 @@ namespace ObvaVo.Windows
 
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
-            // Enter moves to the next control. Other keys are not forwarded to base.OnKeyPress
-            // here.
+            // Enter moves to the next control. Other keys go to the mask, which places them.
             if (e.KeyChar == '\r') 
                 SendKeys.Send("{Tab}");
+            else
+                base.OnKeyPress(e);
         }
 
         [ReadOnly(true)]

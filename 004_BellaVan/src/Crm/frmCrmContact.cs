@@ -307,9 +307,9 @@ namespace BellaVan.Crm
                 return;
             }
             DateTime? next = null;
-            // Text of 4 or fewer trimmed characters counts as no follow-up date rather than an
-            // invalid one.
-            if (!string.IsNullOrWhiteSpace(mskNext.Text) && mskNext.Text.Trim().Length > 4)
+            // Four or fewer digits (the mask's slashes and blanks aside, as in an untouched "14  /  /")
+            // count as no follow-up date rather than an invalid one.
+            if (mskNext.Text.Replace(" ", "").Replace("/", "").Length > 4)
             {
                 next = CheckReports.ParseDate(mskNext.Text);
                 if (next == null)

@@ -299,8 +299,8 @@ namespace BellaVan.Forms_Report
         {
             foreach (var b in new[] { dueFrom, dueTo, receiveFrom, receiveTo, transferFrom, transferTo })
             {
-                // A box holding no more than the start of a year counts as empty; anything longer must be a valid date.
-                string t = ((Control)b).Text.Trim();
+                // A box holding no more than the start of a year (the mask's blanks aside) counts as empty; anything longer must be a valid date.
+                string t = ((Control)b).Text.Replace(" ", "");
                 // For example, four digits with or without a trailing slash is skipped as empty,
                 // while five digits is checked.
                 if (t.Length <= 5 && t.TrimEnd('/').Length <= 4)
