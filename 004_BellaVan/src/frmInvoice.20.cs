@@ -264,7 +264,7 @@ namespace BellaVan
                 PostalCod = txtPostalCod.Text,
                 Address = txtAddress.Text,
                 CustomerID = ucCustomerSelect1.TblCustomerInstance.CustomerID,
-                CustomerName = txtName.Text,
+                CustomerName = string.IsNullOrEmpty(txtName.Text) ? ucCustomerSelect1.TblCustomerInstance.CustomerName : txtName.Text,
                 InvoiceDate = mskDateSales.English_Date,
                 DeliveryDate = mskDateDelivery.Text.Length == 10 ? (DateTime?)mskDateDelivery.English_Date : null,
                 Mob = txtMob.Text,

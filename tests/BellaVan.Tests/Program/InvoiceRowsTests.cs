@@ -91,6 +91,7 @@ namespace BellaVan.Tests.Program
                 TblInvoice invoice = read.TblInvoices.SingleOrDefault();
                 Assert.True(invoice != null, "no invoice saved; asked: " + string.Join(" | ", asked));
                 Assert.Equal(15000m, invoice.TotalAmount);
+                Assert.Equal("مشتری آزمون", invoice.CustomerName);
                 var detail = read.TblInvoiceDetails.Single(d => d.InvoiceID == invoice.InvoiceID);
                 Assert.Equal(3m, detail.Quantity);
                 Assert.Equal(5000m, detail.UnitPrice);
