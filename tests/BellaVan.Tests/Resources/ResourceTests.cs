@@ -28,6 +28,15 @@ namespace BellaVan.Tests.Resources
         }
 
         [Fact]
+        public void PrintLayoutsLieBesideTheProgram()
+        {
+            // The stock report refuses to print without its layout; the yearly tax sheet and the invoice layouts load theirs.
+            string folder = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(BellaVan.frmLogin).Assembly.Location), "Reports");
+            foreach (string name in new[] { "rpt_ProductTotalAmount_1", "rpt_ProductTotalAmount_2", "Tax4", "InvoiceReport" })
+                Assert.True(System.IO.File.Exists(System.IO.Path.Combine(folder, name + ".mrt")), name);
+        }
+
+        [Fact]
         public void FormsReadTheirOwnResources()
         {
             var login = new ComponentResourceManager(typeof(BellaVan.frmLogin));
