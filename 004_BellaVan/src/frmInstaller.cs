@@ -503,7 +503,6 @@ namespace BellaVan
             this.mskEndDate.Persian_Date = null;
             this.mskEndDate.Size = new System.Drawing.Size(94, 27);
             this.mskEndDate.TabIndex = 6;
-            this.mskEndDate.YearForMask = 13;
             // 
             // mskStartDate
             // 
@@ -518,7 +517,6 @@ namespace BellaVan
             this.mskStartDate.Persian_Date = null;
             this.mskStartDate.Size = new System.Drawing.Size(93, 27);
             this.mskStartDate.TabIndex = 5;
-            this.mskStartDate.YearForMask = 13;
             // 
             // cmbsex
             // 
