@@ -33,7 +33,8 @@ namespace AiStandIn
                 return 2;
             }
             var listener = new HttpListener();
-            foreach (string port in args) listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            // Both names, since HttpListener matches the Host header and the offline card says "localhost".
+            foreach (string port in args) { listener.Prefixes.Add("http://127.0.0.1:" + port + "/"); listener.Prefixes.Add("http://localhost:" + port + "/"); }
             listener.Start();
             Console.WriteLine("AI stand-in on " + string.Join(", ", listener.Prefixes));
             while (true)

@@ -43,6 +43,7 @@ namespace BotApiStandIn
             }
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Prefixes.Add("http://localhost:" + port + "/"); // HttpListener matches the Host header
             listener.Start();
             Console.WriteLine("bot API stand-in on http://127.0.0.1:" + port + "/bot<token>/<method>");
             while (true)

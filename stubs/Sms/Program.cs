@@ -43,6 +43,7 @@ namespace SmsStandIn
 
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Prefixes.Add("http://localhost:" + port + "/"); // HttpListener matches the Host header
             listener.Start();
             Console.WriteLine("SMS stand-in on http://127.0.0.1:" + port + "/ (" + sent.Count + " messages kept)");
             while (true)
