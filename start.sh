@@ -17,7 +17,42 @@ dotnet stubs/SqlServer/bin/Release/net10.0/SqlServerStandIn.dll "$sqlport" "$dat
 sql=$!
 dotnet stubs/LicenseServer/bin/Release/net10.0/LicenseServerStandIn.dll "$licport" > "$data/license-server.log" 2>&1 &
 lic=$!
-trap 'kill $sql $lic 2>/dev/null' EXIT
+# The mail, SMS, messenger-bot and AI stand-ins (see README); the program reaches them through its own settings.
+smtpport=${BELLAVAN_SMTP_PORT:-2525}; imapport=${BELLAVAN_IMAP_PORT:-9993}; smsport=${BELLAVAN_SMS_PORT:-5181}
+botport=${BELLAVAN_BOT_PORT:-5182}; aiport=${BELLAVAN_AI_PORT:-11434}; sttport=${BELLAVAN_STT_PORT:-8008}
+for p in Mail Sms Bots Ai; do dotnet build stubs/$p/$p.csproj -c Release -v q -nologo; done
+OPENSSL_CONF=$PWD/stubs/Mail/openssl.cnf dotnet stubs/Mail/bin/Release/net10.0/MailStandIn.dll "$smtpport" "$imapport" "$data/mail" > "$data/mail.log" 2>&1 &
+services=$!
+dotnet stubs/Sms/bin/Release/net10.0/SmsStandIn.dll "$smsport" "$data/sms" > "$data/sms.log" 2>&1 &
+services="$services $!"
+dotnet stubs/Bots/bin/Release/net10.0/BotApiStandIn.dll "$botport" > "$data/bots.log" 2>&1 &
+services="$services $!"
+dotnet stubs/Ai/bin/Release/net10.0/AiStandIn.dll "$aiport" "$sttport" > "$data/ai.log" 2>&1 &
+services="$services $!"
+for i in $(seq 50); do (echo > "/dev/tcp/127.0.0.1/$imapport") 2>/dev/null && break; sleep 0.2; done
+# Mono trusts the mail stand-in's certificate for localhost (its TLS store: one PEM per subject hash).
+mkdir -p "$HOME/.config/.mono/new-certs/Trust"
+cp "$data/mail/cert.pem" "$HOME/.config/.mono/new-certs/Trust/$(openssl x509 -in "$data/mail/cert.pem" -noout -subject_hash).0"
+# The default SMS centre's address (BellaVan.exe.config) and the stand-in's connector template beside the program.
+bin=004_BellaVan/src/bin/Release/net48
+mkdir -p "$bin/Connectors"
+sed "s#http://127.0.0.1:5181#http://127.0.0.1:$smsport#" stubs/Sms/connector.json > "$bin/Connectors/sms-standin.json"
+python3 - "$bin/BellaVan.exe.config" "http://127.0.0.1:$smsport/SMSWebServerService.asmx" <<'PY'
+import re, sys
+path, url = sys.argv[1:]
+text = open(path, encoding="utf-8").read()
+name = "BellaVan_tc_iran_webservice_SMSWebServerService"
+if name not in text:
+    system = "System, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089"
+    text = re.sub(r"(<configuration>)", r'\1\n  <configSections>\n    <sectionGroup name="applicationSettings" type="System.Configuration.ApplicationSettingsGroup, '
+        + system + '">\n      <section name="BellaVan.Properties.Settings" type="System.Configuration.ClientSettingsSection, ' + system
+        + '" />\n    </sectionGroup>\n  </configSections>', text, count=1)
+    text = text.replace("</configuration>", '  <applicationSettings>\n    <BellaVan.Properties.Settings>\n      <setting name="' + name
+        + '" serializeAs="String">\n        <value></value>\n      </setting>\n    </BellaVan.Properties.Settings>\n  </applicationSettings>\n</configuration>')
+text = re.sub(r'(name="' + name + r'" serializeAs="String">\s*<value>)[^<]*', lambda m: m.group(1) + url, text)
+open(path, "w", encoding="utf-8").write(text)
+PY
+trap 'kill $sql $lic $services 2>/dev/null' EXIT
 for i in $(seq 50); do (echo > "/dev/tcp/127.0.0.1/$sqlport") 2>/dev/null && break; sleep 0.2; done
 
 # The program's server setting (what frmServerSetting saves) and the licence server's address, in Mono's
