@@ -416,6 +416,7 @@ namespace BellaVan
             calClock = new Timer { Interval = 1000 };
             calClock.Tick += (o, e) => TickCalendarClock();
             calClock.Start();
+            Disposed += (o, e) => calClock.Dispose(); // also when ExitThread disposes the window without closing it
 
             // The initial fill runs after all handlers are attached, so the tab is populated
             // before it is first shown.

@@ -290,6 +290,9 @@ namespace BellaVan
             if (frm.ShowDialog() != DialogResult.OK)
             {
                 Application.ExitThread();
+                // The login's exit or restart (Application.Exit) has already disposed this window, and Mono posts the quit
+                // to the window's gone handle, so its message loop would never end: the process ends here.
+                Environment.Exit(0);
             }
             else
             {

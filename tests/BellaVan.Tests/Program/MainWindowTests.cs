@@ -40,6 +40,15 @@ namespace BellaVan.Tests.Program
             });
         }
 
+        [Fact]
+        public void CalendarClockStopsWithTheWindow()
+        {
+            NewBook("Clock");
+            Timer clock = null;
+            OnMainWindow(main => clock = (Timer)typeof(frmMain2).GetField("calClock", Private).GetValue(main));
+            Assert.False(clock.Enabled); // a window disposed by a cancelled login left it ticking on its gone tabs
+        }
+
         private static string NewBook(string prefix)
         {
             string database = NewBookTests.CreateBook(prefix + Guid.NewGuid().ToString("N").Substring(0, 8));
@@ -77,7 +86,7 @@ namespace BellaVan.Tests.Program
             {
                 timer.Dispose();
                 // The window's own timers outlive it (not all are in its container): stop them before it goes.
-                foreach (var field in typeof(frmMain2).GetFields(Private).Where(f => f.FieldType == typeof(Timer)))
+                foreach (var field in typeof(frmMain2).GetFields(Private).Where(f => f.FieldType == typeof(Timer) && f.Name != "calClock"))
                     ((Timer)field.GetValue(main))?.Stop();
                 main.Dispose();
             }
