@@ -146,14 +146,62 @@ namespace BellaVan
             foreach (string p in paths) clsDraftStore.MarkSaving(p, false);
         }
 
-        /// <summary>The question asked before the program closes; it names the forms with unsaved work.</summary>
+        /// <summary>The question asked before the program closes; it names the forms with unsaved work (null when there is none).</summary>
         public static string ExitQuestion()
         {
             CaptureAll();
             List<string> open = tracked.Where(kv => kv.Value.Written && !kv.Key.IsDisposed).Select(kv => kv.Key.Text).ToList();
-            if (open.Count == 0) return "آیا از برنامه خارج می‌شوید؟";
+            if (open.Count == 0) return null; // no unsaved form: the caller asks its own plain question
             return clsDigits.Convert(open.Count + " فرم اطلاعات ذخیره نشده دارد (" + string.Join("، ", open) + ").") + Environment.NewLine
                 + "با خروج، پیش‌نویس آن‌ها پاک می‌شود. آیا از برنامه خارج می‌شوید؟";
+        }
+
+        /// <summary>
+        /// After the login: the open forms are followed from now on, and the drafts an earlier run of this user left behind
+        /// (a crash, a power cut) are offered in frmDraftRecovery; the chosen ones reopen their forms, the discarded ones are
+        /// deleted, the rest wait for the next start.
+        /// </summary>
+        public static void Offer(Form owner)
+        {
+            EnsureTimer();
+            clsDraftStore.CleanSessions();
+            List<DraftData> drafts = clsDraftStore.Orphans(Directory(), TimeSpan.FromDays(30));
+            if (drafts.Count == 0) return;
+            using (frmDraftRecovery dlg = new frmDraftRecovery(drafts))
+            {
+                if (dlg.ShowDialog(owner) != DialogResult.OK) return;
+                foreach (DraftData d in dlg.Discarded) clsDraftStore.Delete(d.Path);
+                // Modal forms last: their dialog holds the loop until closed.
+                foreach (DraftData d in dlg.Restored.OrderBy(x => x.Modal)) Restore(d, owner);
+            }
+        }
+
+        private static void Restore(DraftData d, Form owner)
+        {
+            try
+            {
+                Type type = typeof(clsDraftRecovery).Assembly.GetType(d.FormType);
+                // Forms with an opener of their own (permission, a single instance) come back through it, already shown.
+                Form form = type == typeof(CustomForms.frmCustomFormEntry) ? CustomForms.frmCustomFormEntry.OpenForDraft(d.Extra)
+                    : type == typeof(TouchPos.frmTouchPos) ? TouchPos.frmTouchPos.OpenForDraft()
+                    : (Form)Activator.CreateInstance(type);
+                if (form == null) return;
+                // The form goes on in the same draft file, now owned by this run.
+                d.Session = clsDraftStore.Session;
+                tracked[form] = new Entry { Data = d, LastState = d.Extra, Written = true };
+                form.FormClosed += delegate { Release(form); };
+                EnsureTimer();
+                IDraftForm source = (IDraftForm)form;
+                // The state goes in once the form has loaded its lists.
+                if (form.Visible) source.LoadDraft(d.Extra);
+                else if (d.Modal)
+                {
+                    form.Shown += delegate { source.LoadDraft(d.Extra); };
+                    using (form) form.ShowDialog(owner);
+                }
+                else { form.Show(owner); source.LoadDraft(d.Extra); }
+            }
+            catch (Exception ex) { clsErrorLog.Write(ex, "بازیابی پیش‌نویس " + d.Title); }
         }
 
         /// <summary>The user chose to leave: the drafts of the open forms are dropped.</summary>

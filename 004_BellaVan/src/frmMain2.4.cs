@@ -350,6 +350,7 @@ namespace BellaVan
                 // Guarantee sync runs in the background; LockGuaranteeStartup waits for it once the window is up.
                 clsLockGuarantee.StartSync(clsPrinterProperty.PrinterIndexMain, clsPrinterProperty.PrinterIndex1);
                 Shown += (so, se) => LockGuaranteeStartup();
+                Shown += (so, se) => BeginInvoke(new MethodInvoker(() => clsDraftRecovery.Offer(this))); // a crash's unsaved drafts
                 BellaVan.Classes.Scale.clsScaleImport.Start();
             }
             splitContainer1.Panel1Collapsed = false;
