@@ -524,6 +524,7 @@ public partial class frmMain2 : frmJaltelin
         lblSerial.TabIndex = 60;
         lblSerial.Text = "---";
         lblSerial.TextAlign = ContentAlignment.MiddleLeft;
+        lblSerial.Click += new EventHandler(lblSerial_Click);
         tabControl1.Controls.Add(tabPage1);
         tabControl1.Controls.Add(tabPage2);
         tabControl1.Controls.Add(tabPage3);

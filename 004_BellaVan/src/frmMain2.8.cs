@@ -208,6 +208,8 @@ namespace BellaVan
 			this.lblDateOfGaranty.Text = "0 روز مانده";
 			this.lblDateOfGaranty.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			this.lblDateOfGaranty.UseCompatibleTextRendering = true;
+			// The guarantee's days: a soft lock is renewed by activating its renewed serial again, a hardware lock by its guarantee code.
+			this.lblDateOfGaranty.Click += (s, e) => { if (BellaVan.Classes.clsSoftLock.Active) RenewSoftLock(); else ShowLockRenewal(); };
 			// 
 			// lblCustomerName
 			// 

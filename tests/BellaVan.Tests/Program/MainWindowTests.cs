@@ -49,6 +49,32 @@ namespace BellaVan.Tests.Program
             Assert.False(clock.Enabled); // a window disposed by a cancelled login left it ticking on its gone tabs
         }
 
+        [Fact]
+        public void SerialLabelOpensAboutAndLicence()
+        {
+            NewBook("About");
+            OnMainWindow(main =>
+            {
+                bool shown = false;
+                var closer = new Timer { Interval = 100 };
+                closer.Tick += (s, e) =>
+                {
+                    var about = Application.OpenForms.OfType<frmAboutLicense>().FirstOrDefault(f => f.Visible);
+                    if (about != null) { shown = true; about.Close(); }
+                };
+                closer.Start();
+                Click(main, "lblSerial");
+                closer.Dispose();
+                Assert.True(shown);
+            });
+        }
+
+        private static void Click(frmMain2 main, string control)
+        {
+            var c = (Control)typeof(frmMain2).GetField(control, Private).GetValue(main);
+            typeof(Control).GetMethod("OnClick", Private).Invoke(c, new object[] { EventArgs.Empty });
+        }
+
         private static string NewBook(string prefix)
         {
             string database = NewBookTests.CreateBook(prefix + Guid.NewGuid().ToString("N").Substring(0, 8));
