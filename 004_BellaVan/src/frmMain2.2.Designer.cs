@@ -456,6 +456,7 @@ public partial class frmMain2 : frmJaltelin
         label13.Text = "         support@vendor.example";
         label13.TextAlign = ContentAlignment.MiddleLeft;
         label13.UseCompatibleTextRendering = true;
+        label13.Click += new EventHandler(btnGoContact_Click); // the support address opens the message panel to support
         lblDbName.BackColor = Color.FromArgb(140, 153, 166);
         lblDbName.Dock = DockStyle.Bottom;
         lblDbName.Font = new Font("Microsoft Sans Serif", 11.25f, FontStyle.Regular, GraphicsUnit.Point, 178);

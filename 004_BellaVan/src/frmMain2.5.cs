@@ -368,6 +368,9 @@ namespace BellaVan
             splitContainer1.Panel2Collapsed = false;
             txtContactTitleName.Focus();
             ActiveControl = txtContactTitleName;
+            // The conversation so far is fetched in the background.
+            if (!backChekChat.IsBusy)
+                backChekChat.RunWorkerAsync();
         }
 
         private void optNoMessage_CheckedChanged(object sender, EventArgs e)
@@ -861,6 +864,7 @@ namespace BellaVan
             radSendMessage_Prog.StartWaiting();
             radSendMessage_Prog.Visible = true;
             btnSend.Enabled = false;
+            bak_Send_Message.RunWorkerAsync(rich_Message_Content.Text);
         }
 
         private void bak_Send_Message_DoWork(object sender, DoWorkEventArgs e)

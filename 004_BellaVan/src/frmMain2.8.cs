@@ -371,6 +371,7 @@ namespace BellaVan
 			label3.TabIndex = 2;
 			label3.Text = "متن خبر";
 			label3.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			label3.Click += new System.EventHandler(label3_Click);
 			// 
 			// tabNote
 			// 

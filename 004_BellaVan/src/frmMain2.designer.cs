@@ -232,6 +232,7 @@ namespace BellaVan
             this.btnSend.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
             this.btnSend.UseCompatibleTextRendering = true;
             this.btnSend.UseVisualStyleBackColor = true;
+            this.btnSend.Click += new System.EventHandler(this.btnSend_Click);
             // pnlbtnExitJaltelin
             this.pnlbtnExitJaltelin.Controls.Add(this.btnExitJaltelin);
             this.pnlbtnExitJaltelin.Dock = System.Windows.Forms.DockStyle.Fill;
@@ -263,6 +264,7 @@ namespace BellaVan
             this.btnExitJaltelin.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             this.btnExitJaltelin.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
             this.btnExitJaltelin.UseVisualStyleBackColor = true;
+            this.btnExitJaltelin.Click += new System.EventHandler(this.btnExitJaltelin_Click);
             // radSendMessage_Prog
             this.radSendMessage_Prog.BackColor = System.Drawing.SystemColors.ControlLightLight;
             this.radSendMessage_Prog.Dock = System.Windows.Forms.DockStyle.Fill;

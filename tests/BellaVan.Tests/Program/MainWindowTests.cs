@@ -69,6 +69,19 @@ namespace BellaVan.Tests.Program
             });
         }
 
+        [Fact]
+        public void SupportAddressOpensTheSupportChat()
+        {
+            NewBook("Chat");
+            OnMainWindow(main =>
+            {
+                Click(main, "label13");
+                var split = (SplitContainer)typeof(frmMain2).GetField("splitContainer1", Private).GetValue(main);
+                Assert.False(split.Panel2Collapsed);
+                Assert.True(((System.ComponentModel.BackgroundWorker)typeof(frmMain2).GetField("backChekChat", Private).GetValue(main)).IsBusy);
+            });
+        }
+
         private static void Click(frmMain2 main, string control)
         {
             var c = (Control)typeof(frmMain2).GetField(control, Private).GetValue(main);
