@@ -15,7 +15,7 @@ namespace BellaVan
     /// </summary>
     public static class Program
     {
-        /// <summary>نوع نسخهٔ نرم‌افزار (Enumaration.ProgramType / typeVersion).</summary>
+        /// <summary>نوع نسخهٔ نرم‌افزار (Enumaration.ProgramType / typeVersion): HKCU\Software\NorroraSetting\ProgramType, 0 (the ordinary edition) when unset.</summary>
         public static int int_Program_Type;
 
         /// <summary>صفحهٔ انتظار و نخی که آن را اجرا می‌کند (clsPublic.DisplaySplashScreen_Start).</summary>
@@ -53,6 +53,8 @@ namespace BellaVan
             clsUsbGuard.EnsureDefault();
 
             ReadServerSettings();
+            using (RegistryKey settings = Registry.CurrentUser.CreateSubKey(@"Software\NorroraSetting"))
+                int.TryParse(Convert.ToString(settings.GetValue("ProgramType", 0)), out int_Program_Type);
             if (!SelectBook()) return 0;
 
             clsErrorLog.StartHangWatchdog();

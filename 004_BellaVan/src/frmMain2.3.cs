@@ -334,6 +334,9 @@ namespace BellaVan
             bool allBranches = !budget || clsPublic.StoreId == 1;
             btnMenuPeople.Visible = allBranches;
             btnMenuProducts.Visible = allBranches;
+            // The Pishkhan edition's own buttons and title; the ordinary edition takes the name its login shows.
+            pnlPishKhan.Visible = budget;
+            if (!budget) lblTitr.Text = "نرم افزار آی حساب";
             FitMenuButtons();
         }
 

@@ -82,6 +82,22 @@ namespace BellaVan.Tests.Program
             });
         }
 
+        [Fact]
+        public void PishkhanEditionShowsItsPanelAndTitle()
+        {
+            NewBook("Pish");
+            BellaVan.Program.int_Program_Type = (int)ProgramType.Program_Type.Pishkhan; // as the ProgramType setting gives it at start
+            try
+            {
+                OnMainWindow(main =>
+                {
+                    Assert.True(((Control)typeof(frmMain2).GetField("pnlPishKhan", Private).GetValue(main)).Visible);
+                    Assert.Contains("پیشخوان", ((Control)typeof(frmMain2).GetField("lblTitr", Private).GetValue(main)).Text);
+                });
+            }
+            finally { BellaVan.Program.int_Program_Type = 0; }
+        }
+
         private static void Click(frmMain2 main, string control)
         {
             var c = (Control)typeof(frmMain2).GetField(control, Private).GetValue(main);
