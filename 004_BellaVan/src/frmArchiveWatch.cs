@@ -176,7 +176,7 @@ namespace BellaVan
             else
             {
                 lblEngine.ForeColor = Color.FromArgb(185, 28, 28);
-                lblEngine.Text = reason + ". با «مسیر برنامه OCR» tesseract.exe را نشان دهید؛ فایل fas.traineddata باید در پوشه tessdata کنار آن باشد.";
+                lblEngine.Text = reason + ". با «مسیر برنامه OCR» برنامه tesseract و پوشه tessdata که fas.traineddata در آن است را نشان دهید.";
             }
         }
 
@@ -268,12 +268,16 @@ namespace BellaVan
         {
             using (OpenFileDialog dialog = new OpenFileDialog())
             {
-                dialog.Title = "tesseract.exe را انتخاب کنید";
-                dialog.Filter = "tesseract.exe|tesseract.exe";
+                dialog.Title = "برنامه tesseract را انتخاب کنید";
+                dialog.Filter = "tesseract|tesseract*";   // tesseract.exe on Windows, tesseract elsewhere
                 if (dialog.ShowDialog(this) != DialogResult.OK) return;
                 // GetDirectoryName returns null for a root path, so the empty string keeps
                 // Path.Combine from receiving null.
                 string data = Path.Combine(Path.GetDirectoryName(dialog.FileName) ?? "", "tessdata");
+                // Data kept elsewhere (Debian: /usr/share/tesseract-ocr/5/tessdata) is pointed at by hand.
+                if (!File.Exists(Path.Combine(data, "fas.traineddata")))
+                    using (FolderBrowserDialog folder = new FolderBrowserDialog { Description = "پوشه tessdata که fas.traineddata در آن است" })
+                        data = folder.ShowDialog(this) == DialogResult.OK ? folder.SelectedPath : "";
                 clsOcrSettings.Save(clsOcrSettings.Watches(), dialog.FileName,
                     File.Exists(Path.Combine(data, "fas.traineddata")) ? data : clsOcrSettings.DataPath);
                 ShowEngine();

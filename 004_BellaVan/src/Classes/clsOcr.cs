@@ -10,7 +10,7 @@ using Newtonsoft.Json;
 namespace BellaVan
 {
     /// <summary>
-    /// تنظیمات خواندن متن تصویر: مسیر tesseract.exe و پوشه‌ی tessdata، و پوشه‌هایی که مدارک
+    /// تنظیمات خواندن متن تصویر: مسیر برنامه‌ی tesseract و پوشه‌ی tessdata، و پوشه‌هایی که مدارک
     /// تازه‌شان خودکار بایگانی می‌شود. در رجیستری کاربر نگه داشته می‌شود.
     /// </summary>
     internal static class clsOcrSettings
@@ -57,7 +57,7 @@ namespace BellaVan
 
     /// <summary>
     /// خواندن متن تصویر با برنامه‌ی Tesseract (زبان فارسی و انگلیسی). مسیر برنامه از تنظیمات،
-    /// کنار برنامه یا پوشه‌ی نصب معمول آن پیدا می‌شود.
+    /// کنار برنامه، پوشه‌ی نصب معمول آن یا PATH پیدا می‌شود.
     /// </summary>
     internal static class clsOcr
     {
@@ -69,7 +69,7 @@ namespace BellaVan
             return ImageExtensions.Contains(ext, StringComparer.OrdinalIgnoreCase);
         }
 
-        /// <summary>Full path of tesseract.exe, or null when it is not found.</summary>
+        /// <summary>Full path of the tesseract program (tesseract.exe on Windows), or null when it is not found.</summary>
         public static string FindExe()
         {
             var candidates = new List<string> { clsOcrSettings.ExePath };
@@ -78,6 +78,9 @@ namespace BellaVan
             candidates.Add(Path.Combine(here, "tesseract.exe"));
             foreach (var root in new[] { Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86) })
                 if (!string.IsNullOrEmpty(root)) candidates.Add(Path.Combine(root, "Tesseract-OCR", "tesseract.exe"));
+            // As the bank-slip reader runs it: the program on PATH (Debian's tesseract-ocr is /usr/bin/tesseract).
+            foreach (var dir in (Environment.GetEnvironmentVariable("PATH") ?? "").Split(Path.PathSeparator).Where(d => d.Length > 0))
+                candidates.AddRange(new[] { Path.Combine(dir, "tesseract"), Path.Combine(dir, "tesseract.exe") });
             return candidates.FirstOrDefault(p => !string.IsNullOrWhiteSpace(p) && File.Exists(p));
         }
 
@@ -86,7 +89,14 @@ namespace BellaVan
         {
             var candidates = new List<string> { clsOcrSettings.DataPath };
             string exe = FindExe();
-            if (exe != null) candidates.Add(Path.Combine(Path.GetDirectoryName(exe) ?? "", "tessdata"));
+            if (exe != null)
+            {
+                string bin = Path.GetDirectoryName(exe) ?? "";
+                candidates.Add(Path.Combine(bin, "tessdata"));
+                // A Unix install keeps it under share/tesseract-ocr/<version>/tessdata beside bin (Debian: /usr/share/tesseract-ocr/5/tessdata).
+                string share = Path.Combine(Path.GetDirectoryName(bin) ?? "", "share", "tesseract-ocr");
+                if (Directory.Exists(share)) candidates.AddRange(Directory.GetDirectories(share).Select(d => Path.Combine(d, "tessdata")));
+            }
             candidates.Add(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "tessdata"));
             return candidates.FirstOrDefault(p => !string.IsNullOrWhiteSpace(p) && File.Exists(Path.Combine(p, "fas.traineddata")));
         }
@@ -94,7 +104,7 @@ namespace BellaVan
         /// <summary>Why text cannot be read now, or null when the engine is ready.</summary>
         public static string NotReadyReason()
         {
-            if (FindExe() == null) return "برنامه‌ی خواندن متن (tesseract.exe) پیدا نشد.";
+            if (FindExe() == null) return "برنامه‌ی خواندن متن (tesseract) پیدا نشد.";
             if (FindData() == null) return "فایل زبان فارسی (fas.traineddata) در پوشه‌ی tessdata پیدا نشد.";
             return null;
         }

@@ -67,5 +67,25 @@ namespace BellaVan.Tests.Program
             // Under Mono the Windows folder is an empty path; the drive list still comes back.
             Assert.NotNull(clsUsbGuard.Drives());
         }
+
+        [Fact]
+        public void ArchiveOcrReadsAnImageThroughTheSystemTesseract()
+        {
+            string image = Path.Combine(Path.GetTempPath(), "ocr-" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".png");
+            using (var bmp = new System.Drawing.Bitmap(900, 200))
+            using (var g = System.Drawing.Graphics.FromImage(bmp))
+            using (var font = new System.Drawing.Font("DejaVu Sans", 40))
+            {
+                g.Clear(System.Drawing.Color.White);
+                g.DrawString("Contract 0012345678", font, System.Drawing.Brushes.Black, 30, 60);
+                bmp.Save(image, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            try
+            {
+                Assert.Null(clsOcr.NotReadyReason()); // Debian's tesseract on PATH, its data under /usr/share/tesseract-ocr
+                Assert.Contains("0012345678", clsOcr.Read(image, ArchiveOcr.HasCandidate));
+            }
+            finally { File.Delete(image); }
+        }
     }
 }
