@@ -211,6 +211,8 @@ namespace BellaVan
 
                 LoadDefaultCurrencyUnit();
 
+                // The SMS tab shows the stored row; the save writes this tab's boxes back over it.
+                tblSms = clsPublic.BellaVanRepositorydbmlDataContextInstance.TblSmsSettings.FirstOrDefault();
                 if (tblSms != null)
                 {
                     txtSmsPass.Text = BellaVan.Classes.clsPrinter.ReturnPrinterName(tblSms.SmsPassword);

@@ -1,6 +1,7 @@
 namespace BellaVan.Tests.Program
 {
     using System;
+    using System.Linq;
     using System.Reflection;
     using System.Windows.Forms;
     using Xunit;
@@ -30,6 +31,29 @@ namespace BellaVan.Tests.Program
                 // The book was made for 1405/01/01 to 1405/12/29 (2026-03-21 to 2027-03-20).
                 Assert.Equal("1405/01/01", text("mskSaleMaliAz"));
                 Assert.Equal("1405/12/29", text("mskSaleMaliTa"));
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void SmsTabShowsTheStoredLine()
+        {
+            UseNewBook();
+            using (var db = new BellaVanRepositorydbmlDataContext(clsPublic.strConnectionString))
+            {
+                var sms = db.TblSmsSettings.First();
+                sms.SMSNumber = "30001234";
+                sms.SmsUserName = "panel-user";
+                db.SubmitChanges();
+            }
+            using (var form = new frmSettings())
+            {
+                form.Show();
+                Application.DoEvents();
+                Func<string, string> text = name => ((Control)typeof(frmSettings)
+                    .GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Text;
+                Assert.Equal("30001234", text("txtsmsLineNumber")); // an empty tab was saved back over the stored line
+                Assert.Equal("panel-user", text("txtSmsUserName"));
                 form.Close();
             }
         }
