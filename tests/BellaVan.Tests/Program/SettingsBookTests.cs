@@ -59,6 +59,20 @@ namespace BellaVan.Tests.Program
         }
 
         [Fact]
+        public void PcPosProvidersAreListedByName()
+        {
+            UseNewBook();
+            using (var form = new frmSettings())
+            {
+                form.Show();
+                Application.DoEvents();
+                var providers = (ComboBox)typeof(frmSettings).GetField("cmbPcPosProvider", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                Assert.Equal("سامان کیش", providers.GetItemText(providers.Items[1]));
+                form.Close();
+            }
+        }
+
+        [Fact]
         public void PrintLogoLayoutIsSavedInANewBook()
         {
             UseNewBook();

@@ -21,5 +21,8 @@ namespace BellaVan.Classes.PcPos
         public string Key { get; set; }
         public string Title { get; set; }
         public int DefaultPort { get; set; }
+
+        /// <summary>The settings' provider list shows the company's name.</summary>
+        public override string ToString() { return Title; }
     }
 }
