@@ -334,9 +334,22 @@ namespace BellaVan
             // means no key and nothing to show.
             try { key = clsOpenApiKeys.Create(name, write, types, clsOpenApi.MaxSystems, clsPublic.shortUserID); }
             catch (Exception ex) { AppMessageBox.Show(this, "کلید ساخته نشد: " + ex.Message, "API عمومی", MessageBoxButtons.OK, MessageBoxIcon.Warning); return; }
-            // If the clipboard fails, the key is still shown once in the message box below.
+            // If the clipboard fails, the key is still shown once in the dialog below.
             try { Clipboard.SetText(key); } catch (Exception) { }
-            AppMessageBox.Show(this, "کلید «" + name + "» ساخته و کپی شد. آن را فقط به برنامه‌نویس همان سیستم بدهید؛ دیگر نشان داده نمی‌شود (اگر گم شد، باطلش کنید و کلید تازه بسازید):\n\n" + key, "کلید API", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            // The key sits in a text box, not in a message: every label shows its digits in Persian, and the key typed
+            // that way is refused.
+            using (Form dialog = Dialog("کلید API", 460, 190))
+            {
+                Label note = new Label { Text = "کلید «" + name + "» ساخته و کپی شد. آن را فقط به برنامه‌نویس همان سیستم بدهید؛ دیگر نشان داده نمی‌شود (اگر گم شد، باطلش کنید و کلید تازه بسازید):", Font = CheckFormKit.Regular(9f), Location = new Point(14, 12), Size = new Size(432, 60) };
+                TextBox keyBox = new TextBox { Text = key, ReadOnly = true, RightToLeft = RightToLeft.No, Font = CheckFormKit.Regular(10f), Location = new Point(14, 80), Width = 432 };
+                Button ok = CheckFormKit.NewButton("تأیید", true);
+                ok.Location = new Point(14, 140);
+                ok.DialogResult = DialogResult.OK;
+                dialog.AcceptButton = ok;
+                dialog.Controls.AddRange(new Control[] { note, keyBox, ok });
+                FormStyler.StyleShell(dialog);
+                dialog.ShowDialog(this);
+            }
             ReloadKeys();
         }
 

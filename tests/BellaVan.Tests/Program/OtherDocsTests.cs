@@ -87,5 +87,38 @@ namespace BellaVan.Tests.Program
             }
             finally { File.Delete(image); }
         }
+
+        [Fact]
+        public void NewApiKeyIsShownAsTheApiTakesIt()
+        {
+            NewConnectedBook("Api");
+            var digits = typeof(clsDigits);
+            const BindingFlags Static = BindingFlags.NonPublic | BindingFlags.Static;
+            clsDigits.Install(); // the start's sweep: every label shows its digits in Persian
+            string shown = null;
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                var dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
+                if (dialog == null) return;
+                var texts = string.Join(" ", dialog.Controls.Cast<Control>().Concat(dialog.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>())).Select(c => c.Text));
+                if (dialog.Text == "کلید تازه") { dialog.Controls.OfType<TextBox>().First().Text = "shop"; dialog.AcceptButton.PerformClick(); }
+                else if (texts.Contains(Classes.OpenApi.clsOpenApiKeys.Prefix)) { shown = System.Text.RegularExpressions.Regex.Match(texts, "ihk_\\S+").Value; dialog.Close(); }
+            };
+            using (var form = new frmOpenApi())
+                try
+                {
+                    form.Show();
+                    timer.Start();
+                    typeof(frmOpenApi).GetMethod("NewKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
+                }
+                finally
+                {
+                    timer.Dispose();
+                    Application.Idle -= (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), digits.GetMethod("Application_Idle", Static));
+                    digits.GetField("installed", Static).SetValue(null, false);
+                }
+            Assert.NotNull(Classes.OpenApi.clsOpenApiKeys.Find(shown)); // typed in Persian digits it was refused (401)
+        }
     }
 }
