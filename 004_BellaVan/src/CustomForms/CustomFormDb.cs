@@ -988,6 +988,10 @@ namespace BellaVan.CustomForms
 
         static void FillValues(BellaVanRepositorydbmlDataContext db, List<CustomRecord> records)
         {
+            // The user who saved each record, by name (the records list's «کاربر» column).
+            var users = db.TblUsers.ToDictionary(u => u.UserID, u => (u.UserName ?? "").Trim());
+            foreach (CustomRecord r in records)
+                if (users.ContainsKey(r.UserId)) r.UserName = users[r.UserId];
             var byId = records.ToDictionary(r => r.Id);
             var ids = byId.Keys.ToList();
             // Ids go 1000 per IN list and are inlined as invariant-culture numbers. An empty list

@@ -502,6 +502,13 @@ namespace BellaVan.CustomForms
             foreach (System.Windows.Forms.DataGridViewColumn c in gridLinks.Columns) c.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.NotSortable;
             // Suppresses the default error dialog for cell values the combo lists don't hold.
             gridLinks.DataError += (s, e) => { e.ThrowException = false; };
+            // Mono's combo cells neither show a value's DisplayMember text nor keep its ValueMember value after an edit (the
+            // cell takes the text shown): the grid shows each value's text itself and ReadLinks maps a text back (LinkValue).
+            gridLinks.CellFormatting += (s, e) =>
+            {
+                var item = e.ColumnIndex < 0 ? null : LinkItem(gridLinks.Columns[e.ColumnIndex], e.Value);
+                if (item != null) { e.Value = item.Text; e.FormattingApplied = true; }
+            };
             gridLinks.CellValueChanged += (s, e) => { if (!binding) MarkDirty(); };
             // Check boxes commit at once, so CellValueChanged marks the form dirty on the click
             // instead of when the cell is left.
@@ -557,16 +564,16 @@ namespace BellaVan.CustomForms
             var links = new System.Collections.Generic.List<CustomFormLink>();
             foreach (System.Windows.Forms.DataGridViewRow row in gridLinks.Rows)
             {
-                var target = row.Cells["clmTarget"].Value as string;
+                var target = LinkValue(row.Cells["clmTarget"]) as string;
                 if (string.IsNullOrEmpty(target)) continue;
                 var link = new CustomFormLink
                 {
                     Target = target,
-                    Placement = (LinkPlacement)Convert.ToInt32(row.Cells["clmPlacement"].Value ?? 1),
+                    Placement = (LinkPlacement)Convert.ToInt32(LinkValue(row.Cells["clmPlacement"]) ?? 1),
                     Required = Convert.ToBoolean(row.Cells["clmRequired"].Value ?? false),
                     OnNew = Convert.ToBoolean(row.Cells["clmOnNew"].Value ?? true),
                     OnEdit = Convert.ToBoolean(row.Cells["clmOnEdit"].Value ?? false),
-                    Dock = (InsideDock)Convert.ToInt32(row.Cells["clmDock"].Value ?? 0),
+                    Dock = (InsideDock)Convert.ToInt32(LinkValue(row.Cells["clmDock"]) ?? 0),
                     Size = (int)Math.Max(0M, Math.Min(1200M, CustomValue.ParseNumber(Convert.ToString(row.Cells["clmSize"].Value)) ?? 0M)),
                     Collapsed = Convert.ToBoolean(row.Cells["clmCollapsed"].Value ?? false),
                     ShowButton = Convert.ToBoolean(row.Cells["clmButton"].Value ?? true)
@@ -594,6 +601,18 @@ namespace BellaVan.CustomForms
             // links in place.
             def.Links = links;
             return true;
+        }
+
+        /// <summary>The item of a links combo column whose value or shown text the cell holds; null for other columns.</summary>
+        static Item LinkItem(System.Windows.Forms.DataGridViewColumn column, object value)
+        {
+            var items = (column as System.Windows.Forms.DataGridViewComboBoxColumn)?.DataSource as System.Collections.Generic.List<Item>;
+            return items?.FirstOrDefault(i => Equals(i.Value, value)) ?? items?.FirstOrDefault(i => Equals(i.Text, value));
+        }
+
+        static object LinkValue(System.Windows.Forms.DataGridViewCell cell)
+        {
+            return LinkItem(cell.OwningColumn, cell.Value)?.Value ?? cell.Value;
         }
 
         Panel BuildPostingPage()

@@ -120,5 +120,34 @@ namespace BellaVan.Tests.Program
                 }
             Assert.NotNull(Classes.OpenApi.clsOpenApiKeys.Find(shown)); // typed in Persian digits it was refused (401)
         }
+
+        [Fact]
+        public void DesignedFormIsLinkedToTheSalesInvoiceByItsKey()
+        {
+            NewConnectedBook("Link");
+            using (var designer = new CustomForms.frmCustomFormDesigner(null))
+            {
+                designer.Show();
+                Application.DoEvents();
+                const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+                typeof(CustomForms.frmCustomFormDesigner).GetMethod("AddLink", flags).Invoke(designer, null); // the sales invoice, inside it
+                Application.DoEvents();
+                Assert.True((bool)typeof(CustomForms.frmCustomFormDesigner).GetMethod("SaveCore", flags).Invoke(designer, null));
+                // The invoice asks for its forms by key; the shown «فاکتورها ← فاکتور فروش» was saved instead.
+                var link = CustomForms.CustomFormDb.LinksFor("inv.sale").Single(l => l.Key.Id == designer.Definition.Id).Value;
+                Assert.Equal(CustomForms.LinkPlacement.Inside, link.Placement);
+                designer.Close();
+            }
+        }
+
+        [Fact]
+        public void CustomFormRecordsNameTheUserWhoSavedThem()
+        {
+            NewConnectedBook("Rec");
+            var def = CustomForms.CustomFormTemplates.All.First(t => t.Key.StartsWith("گارانتی")).Value();
+            CustomForms.CustomFormDb.SaveForm(def);
+            Assert.True(CustomForms.CustomFormDb.SaveRecord(def, new CustomForms.CustomRecord { FormId = def.Id, Date = "1405/09/24" }));
+            Assert.Equal("مدیر", CustomForms.CustomFormDb.Records(def.Id, null, null, null).Single().UserName); // the list's «کاربر»
+        }
     }
 }
