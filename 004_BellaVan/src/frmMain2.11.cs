@@ -66,7 +66,7 @@ namespace BellaVan
             tabMyButtons.Controls.Add(head);
             tabTools.TabPages.Add(tabMyButtons);
 
-            RefreshMyButtons();
+            // The tiles are read after the login (frmMain2_Load), once a book is open and the user known.
             clsButtonCustom.Changed += RefreshMyButtons;
             // Without this, later Changed events would still reach this disposed window.
             Disposed += delegate { clsButtonCustom.Changed -= RefreshMyButtons; };
@@ -172,7 +172,7 @@ namespace BellaVan
 
         private void AddSideButtons()
         {
-            RebuildSideButtons();
+            // The user's buttons are read after the login (frmMain2_Load).
             clsSideMenu.Changed += RebuildSideButtons;
             clsButtonCustom.Changed += FitMenuButtons;
             Disposed += delegate
@@ -378,10 +378,9 @@ namespace BellaVan
             };
             clsMainTabs.Changed += SyncFormTabs;
             Disposed += delegate { clsMainTabs.Changed -= SyncFormTabs; };
-            // The flag is set before the first sync; Changed events raised before this point are
-            // ignored.
+            // The flag is set before the first sync, which the login makes (frmMain2_Load); Changed
+            // events raised before this point are ignored.
             formTabsReady = true;
-            SyncFormTabs();
         }
 
         private void SyncFormTabs()

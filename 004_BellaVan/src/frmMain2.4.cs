@@ -310,7 +310,10 @@ namespace BellaVan
                     Activate();
                 }));
                 clsAccess.Reload();
-                SyncFormTabs(); // the form tabs were read in the constructor, before any book was open or user known
+                // The user's side buttons, form tabs and pinned buttons, now that a book is open and the user known.
+                RebuildSideButtons();
+                SyncFormTabs();
+                RefreshMyButtons();
                 clsAuditLog.Write("ورود به برنامه", null, null, "دفتر مالی: " + clsPublic.CurrentDBName);
                 // سقف تعداد کاربر هم‌زمان: اگر جایی آزاد نباشد پیام داده و برنامه بسته می‌شود
                 string seatUserName = "";

@@ -41,6 +41,18 @@ namespace BellaVan.Tests.Program
         }
 
         [Fact]
+        public void SideButtonsAreTheLoggedInUsers()
+        {
+            string database = NewBook("Side");
+            Core.Db.Connect(clsNetworkDb.BuildConnectionString(clsPublic.ServerName, database, "sa", "x"));
+            clsPublic.shortUserID = 1;
+            Assert.True(clsSideMenu.Save(new[] { "about" }));
+            clsPublic.shortUserID = 0; // no one has logged in when the window is made
+
+            OnMainWindow(main => Assert.NotEmpty(main.Controls.Find("btnSide_about", true)));
+        }
+
+        [Fact]
         public void CalendarClockStopsWithTheWindow()
         {
             NewBook("Clock");
