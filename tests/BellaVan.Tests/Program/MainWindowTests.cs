@@ -25,31 +25,21 @@ namespace BellaVan.Tests.Program
         }
 
         [Fact]
-        public void FormTabsAreTheLoggedInUsers()
+        public void FormTabsAndSideButtonsAreTheLoggedInUsers()
         {
             string database = NewBook("Tabs");
             Core.Db.Connect(clsNetworkDb.BuildConnectionString(clsPublic.ServerName, database, "sa", "x"));
             clsPublic.shortUserID = 1;
             Assert.True(clsMainTabs.Save(new[] { "profit2" }));
+            Assert.True(clsSideMenu.Save(new[] { "about" }));
             clsPublic.shortUserID = 0; // no one has logged in when the window is made
 
             OnMainWindow(main =>
             {
                 var tabs = (TabControl)typeof(frmMain2).GetField("tabTools", Private).GetValue(main);
                 Assert.Contains(tabs.TabPages.Cast<TabPage>(), p => (p.Tag as MainTabItem)?.Key == "profit2");
+                Assert.NotEmpty(main.Controls.Find("btnSide_about", true));
             });
-        }
-
-        [Fact]
-        public void SideButtonsAreTheLoggedInUsers()
-        {
-            string database = NewBook("Side");
-            Core.Db.Connect(clsNetworkDb.BuildConnectionString(clsPublic.ServerName, database, "sa", "x"));
-            clsPublic.shortUserID = 1;
-            Assert.True(clsSideMenu.Save(new[] { "about" }));
-            clsPublic.shortUserID = 0; // no one has logged in when the window is made
-
-            OnMainWindow(main => Assert.NotEmpty(main.Controls.Find("btnSide_about", true)));
         }
 
         [Fact]
