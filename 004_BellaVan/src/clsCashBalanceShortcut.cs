@@ -33,14 +33,18 @@ namespace BellaVan
             if (Control.ModifierKeys != Keys.None || bolShowing)
                 return bolShowing;
 
+            Control owner = Control.FromHandle(m.HWnd);
+            // If the key's target is not a .NET control, the active form becomes the owner.
+            Form parent = owner != null ? owner.FindForm() : Form.ActiveForm;
+            // A form whose own shortcut in the catalogue is F6 (a letter's preview, a test print ...) keeps the key.
+            if (parent != null && clsShortcutKeys.ForForm(parent.GetType()).Any(i => clsShortcutKeys.Get(i) == Keys.F6))
+                return false;
+
             // Stays set until the box is closed, so a press arriving meanwhile cannot open a
             // second box.
             bolShowing = true;
             try
             {
-                Control owner = Control.FromHandle(m.HWnd);
-                // If the key's target is not a .NET control, the active form becomes the owner.
-                IWin32Window parent = owner != null ? owner.FindForm() : Form.ActiveForm;
                 string text;
                 MessageBoxIcon icon = MessageBoxIcon.Information;
                 try

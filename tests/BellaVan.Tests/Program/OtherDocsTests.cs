@@ -149,5 +149,24 @@ namespace BellaVan.Tests.Program
             Assert.True(CustomForms.CustomFormDb.SaveRecord(def, new CustomForms.CustomRecord { FormId = def.Id, Date = "1405/09/24" }));
             Assert.Equal("مدیر", CustomForms.CustomFormDb.Records(def.Id, null, null, null).Single().UserName); // the list's «کاربر»
         }
+
+        [Fact]
+        public void F6ReachesAFormWithItsOwnF6()
+        {
+            NewConnectedBook("Fsix");
+            using (var list = new CustomForms.frmCustomForms())
+            {
+                list.Show();
+                Application.DoEvents();
+                var closer = new Timer { Interval = 100 };
+                closer.Tick += (s, e) => { foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Namespace == "PersianMessageBox").ToList()) box.Close(); };
+                closer.Start();
+                var key = Message.Create(list.Handle, 0x100, (IntPtr)Keys.F6, IntPtr.Zero);
+                bool taken = new clsCashBalanceShortcut().PreFilterMessage(ref key);
+                closer.Dispose();
+                Assert.False(taken); // its «رکورد جدید» (F6); the cash balance box took the key in every window
+                list.Close();
+            }
+        }
     }
 }
