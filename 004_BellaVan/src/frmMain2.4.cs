@@ -290,6 +290,9 @@ namespace BellaVan
             if (frm.ShowDialog() != DialogResult.OK)
             {
                 Application.ExitThread();
+                // The login's exit or restart (Application.Exit) has already disposed this window, and Mono posts the quit
+                // to the window's gone handle, so its message loop would never end: the process ends here.
+                Environment.Exit(0);
             }
             else
             {
@@ -307,7 +310,10 @@ namespace BellaVan
                     Activate();
                 }));
                 clsAccess.Reload();
-                SyncFormTabs(); // the form tabs were read in the constructor, before any book was open or user known
+                // The user's side buttons, form tabs and pinned buttons, now that a book is open and the user known.
+                RebuildSideButtons();
+                SyncFormTabs();
+                RefreshMyButtons();
                 clsAuditLog.Write("ورود به برنامه", null, null, "دفتر مالی: " + clsPublic.CurrentDBName);
                 // سقف تعداد کاربر هم‌زمان: اگر جایی آزاد نباشد پیام داده و برنامه بسته می‌شود
                 string seatUserName = "";
@@ -347,6 +353,7 @@ namespace BellaVan
                 // Guarantee sync runs in the background; LockGuaranteeStartup waits for it once the window is up.
                 clsLockGuarantee.StartSync(clsPrinterProperty.PrinterIndexMain, clsPrinterProperty.PrinterIndex1);
                 Shown += (so, se) => LockGuaranteeStartup();
+                Shown += (so, se) => BeginInvoke(new MethodInvoker(() => clsDraftRecovery.Offer(this))); // a crash's unsaved drafts
                 BellaVan.Classes.Scale.clsScaleImport.Start();
             }
             splitContainer1.Panel1Collapsed = false;

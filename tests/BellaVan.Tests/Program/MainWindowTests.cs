@@ -27,12 +27,13 @@ namespace BellaVan.Tests.Program
         }
 
         [Fact]
-        public void FormTabsAreTheLoggedInUsers()
+        public void FormTabsAndSideButtonsAreTheLoggedInUsers()
         {
             string database = NewBook("Tabs");
             Core.Db.Connect(clsNetworkDb.BuildConnectionString(clsPublic.ServerName, database, "sa", "x"));
             clsPublic.shortUserID = 1;
             Assert.True(clsMainTabs.Save(new[] { "profit2" }));
+            Assert.True(clsSideMenu.Save(new[] { "about" }));
             clsPublic.shortUserID = 0; // no one has logged in when the window is made
 
             OnMainWindow(main =>
@@ -45,7 +46,72 @@ namespace BellaVan.Tests.Program
                 strip.Refresh();
                 var items = (List<KeyValuePair<TabPage, Rectangle>>)typeof(NavStrip).GetField("_items", Private).GetValue(strip);
                 Assert.All(tabs.TabPages.Cast<TabPage>(), p => Assert.Contains(items, i => i.Key == p && strip.ClientRectangle.Contains(i.Value)));
+                Assert.NotEmpty(main.Controls.Find("btnSide_about", true));
             });
+        }
+
+        [Fact]
+        public void CalendarClockStopsWithTheWindow()
+        {
+            NewBook("Clock");
+            Timer clock = null;
+            OnMainWindow(main => clock = (Timer)typeof(frmMain2).GetField("calClock", Private).GetValue(main));
+            Assert.False(clock.Enabled); // a window disposed by a cancelled login left it ticking on its gone tabs
+        }
+
+        [Fact]
+        public void SerialLabelOpensAboutAndLicence()
+        {
+            NewBook("About");
+            OnMainWindow(main =>
+            {
+                bool shown = false;
+                var closer = new Timer { Interval = 100 };
+                closer.Tick += (s, e) =>
+                {
+                    var about = Application.OpenForms.OfType<frmAboutLicense>().FirstOrDefault(f => f.Visible);
+                    if (about != null) { shown = true; about.Close(); }
+                };
+                closer.Start();
+                Click(main, "lblSerial");
+                closer.Dispose();
+                Assert.True(shown);
+            });
+        }
+
+        [Fact]
+        public void SupportAddressOpensTheSupportChat()
+        {
+            NewBook("Chat");
+            OnMainWindow(main =>
+            {
+                Click(main, "label13");
+                var split = (SplitContainer)typeof(frmMain2).GetField("splitContainer1", Private).GetValue(main);
+                Assert.False(split.Panel2Collapsed);
+                Assert.True(((System.ComponentModel.BackgroundWorker)typeof(frmMain2).GetField("backChekChat", Private).GetValue(main)).IsBusy);
+            });
+        }
+
+        [Fact]
+        public void PishkhanEditionShowsItsPanelAndTitle()
+        {
+            NewBook("Pish");
+            BellaVan.Program.int_Program_Type = (int)ProgramType.Program_Type.Pishkhan; // as the ProgramType setting gives it at start
+            try
+            {
+                OnMainWindow(main =>
+                {
+                    Assert.True(((Control)typeof(frmMain2).GetField("pnlPishKhan", Private).GetValue(main)).Visible);
+                    Assert.Contains("پیشخوان", ((Control)typeof(frmMain2).GetField("lblTitr", Private).GetValue(main)).Text);
+                });
+            }
+            finally { BellaVan.Program.int_Program_Type = 0; }
+        }
+
+        private static void Click(frmMain2 main, string control)
+        {
+            var c = (Control)typeof(frmMain2).GetField(control, Private).GetValue(main);
+            typeof(Control).GetMethod("OnClick", Private).Invoke(c, new object[] { EventArgs.Empty });
         }
 
         private static string NewBook(string prefix)
@@ -85,7 +151,7 @@ namespace BellaVan.Tests.Program
             {
                 timer.Dispose();
                 // The window's own timers outlive it (not all are in its container): stop them before it goes.
-                foreach (var field in typeof(frmMain2).GetFields(Private).Where(f => f.FieldType == typeof(Timer)))
+                foreach (var field in typeof(frmMain2).GetFields(Private).Where(f => f.FieldType == typeof(Timer) && f.Name != "calClock"))
                     ((Timer)field.GetValue(main))?.Stop();
                 main.Dispose();
             }
