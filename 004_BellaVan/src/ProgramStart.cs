@@ -58,6 +58,8 @@ namespace BellaVan
             if (!SelectBook()) return 0;
 
             clsErrorLog.StartHangWatchdog();
+            // A stored software-lock activation is validated before anything reads the lock's state.
+            clsSoftLock.Load();
             // A hardware lock that is plugged in at start is watched: pulling it blocks the screen
             // until it is back.
             if (!clsSoftLock.Active && HardwareLockPresent()) clsLockWatch.Start(HardwareLockPresent);
