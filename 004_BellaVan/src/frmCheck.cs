@@ -161,20 +161,20 @@ namespace BellaVan
         private bool sayadReady;
 
         public List<clsChekProperty> AsnadeTaeedShode;
-        public List<clsChekProperty> AsnadEdit;
-        public GridViewComboBoxColumn comboColumn;
+        public List<clsChekProperty> AsnadEdit = new List<clsChekProperty>();
+        public GridViewComboBoxColumn comboColumn = new GridViewComboBoxColumn("BankId");
         private EnumarationAccount.NoeChek _noeChek;
         private bool bolLinkToAsan;
         private double dblTedadRozeRas;
         private bool bolExitFromOkorCancel;
         private bool bolExitCell;
-        private clsAccount clsAccountInstance;
+        private clsAccount clsAccountInstance = new clsAccount();
         public int BankID;
         private bool bolCurrentCellChange;
         private bool bolFirstValidate;
         public long lngAccountDetailsForViewOrEdit;
         private TblCheck TblCheckForEdit;
-        private clsCheck clsCheckInstance;
+        private clsCheck clsCheckInstance = new clsCheck();
         public DateTime TarikheShoroeRaseChek;
         private bool layoutBuilt;
         private System.ComponentModel.IContainer components;

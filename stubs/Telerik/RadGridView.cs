@@ -416,7 +416,7 @@ namespace Telerik.WinControls.UI
         {
             queued = false;
             if (!dirty || master.Updating || IsDisposed) return;
-            if (inViewEvent > 0) { OnTemplateChanged(false); return; }
+            if (inViewEvent > 0) return;   // Guard posts the refresh once the view event ends (re-posting here spun while a handler showed a dialog)
             if (View.IsCurrentCellInEditMode) { try { View.EndEdit(); } catch (InvalidOperationException) { } }
             dirty = false;
             syncing = true;
