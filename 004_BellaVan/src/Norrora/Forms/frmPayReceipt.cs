@@ -133,10 +133,17 @@ namespace Norrora.Forms
             UpdateSum();
         }
 
+        /// <summary>نقد و کارت (PayReceiptID صفر و یک، چنان‌که پرداخت‌های فاکتور و گزارش‌ها می‌خوانند)، سپس انواع این سند.</summary>
         private List<TblPayReceiptType> SafeTypes()
         {
-            try { return clsAccount.PayReciptList(noeSanad); }
-            catch (Exception ex) { clsErrorLog.Write(ex, "انواع دریافت و پرداخت"); return new List<TblPayReceiptType>(); }
+            var kinds = new List<TblPayReceiptType>
+            {
+                new TblPayReceiptType { PayReceiptID = (int)EnumarationAccount.PayReciptType.Naghd, PayReceiptName = "نقد" },
+                new TblPayReceiptType { PayReceiptID = (int)EnumarationAccount.PayReciptType.Bank, PayReceiptName = "کارت / واریز" }
+            };
+            try { kinds.AddRange(clsAccount.PayReciptList(noeSanad).Where(t => t.PayReceiptID > (int)EnumarationAccount.PayReciptType.Bank)); }
+            catch (Exception ex) { clsErrorLog.Write(ex, "انواع دریافت و پرداخت"); }
+            return kinds;
         }
 
         private void Form_KeyDown(object sender, KeyEventArgs e)
@@ -151,8 +158,8 @@ namespace Norrora.Forms
             if (tblAccountForViewOrEdit != null) return;
             if (mskDocumentDate.English_Date == DateTime.MinValue)
             {
-                mskDocumentDate.English_Date = DateTime.Today;
-                mskDocumentDate.Text = clsPublic.ConvertEnglishDateToPersianDate(DateTime.Today);
+                mskDocumentDate.English_Date = clsPublic.DefaultInputDate;
+                mskDocumentDate.Text = clsPublic.ConvertEnglishDateToPersianDate(clsPublic.DefaultInputDate);
             }
             UpdateSum();
         }
@@ -267,7 +274,7 @@ namespace Norrora.Forms
                 header = new TblAccount
                 {
                     StoreID = clsPublic.StoreId,
-                    AccountDate = mskDocumentDate.English_Date == DateTime.MinValue ? DateTime.Today : mskDocumentDate.English_Date,
+                    AccountDate = mskDocumentDate.English_Date == DateTime.MinValue ? clsPublic.DefaultInputDate : mskDocumentDate.English_Date,
                     AccountDateTimeRegister = DateTime.Now,
                     AccountType = (byte)noeSanad,
                     DocumentNumber = number,
@@ -282,16 +289,22 @@ namespace Norrora.Forms
                 dc.SubmitChanges();
                 int index = 0;
                 TblAccountDetail chequeDetail = null;
-                // The other side of each row: the cheque account for cheques, the slip's bank, else
-                // the first till (the chart's cash account while no till is defined).
+                // The other side of each row: the cheque account for cheques, the slip's bank (else the
+                // first card reader) for card rows, else the first till (the chart's cash account
+                // while no till is defined).
                 long till = dc.TblCashes.Where(c => c.Recycle == 1 && c.CustomerID > 0).OrderBy(c => c.CashID).Select(c => c.CustomerID).FirstOrDefault();
-                long bank = slipDraft == null ? 0 : dc.TblBanks.Where(b => b.BankId == slipDraft.BankId).Select(b => b.CustomerID).FirstOrDefault();
+                int cardBank = slipDraft != null ? slipDraft.BankId : clsInvoicePayment.CardReaders().Select(c => c.BankId).FirstOrDefault();
+                long bank = dc.TblBanks.Where(b => b.BankId == cardBank).Select(b => b.CustomerID).FirstOrDefault();
                 foreach (GridViewRowInfo r in rows)
                 {
                     decimal amount = RowAmount(r);
                     bool chequeRow = Convert.ToString(r.Tag) == "cheque";
+                    int kind = r.Cells["clmPayReceiptID"].Value == null ? 0 : Convert.ToInt32(r.Cells["clmPayReceiptID"].Value);
+                    bool cardRow = !chequeRow && kind == (int)EnumarationAccount.PayReciptType.Bank;
+                    if (cardRow && bank == 0)
+                        throw new InvalidOperationException("برای دریافت یا پرداخت کارت، کارتخوانی (بانک خودمان) تعریف نشده است. ابتدا در تعریف بانک، حساب کارتخوان را تعریف کنید.");
                     long other = chequeRow ? (long)(receipt ? EnumarationAccount.Main_cod.AsnadeDaryafti : EnumarationAccount.Main_cod.Pardakhte_ChekeKhodeman)
-                        : bank > 0 ? bank : till > 0 ? till : (long)EnumarationAccount.Main_cod.Sandogh;
+                        : cardRow ? bank : till > 0 ? till : (long)EnumarationAccount.Main_cod.Sandogh;
                     var detail = new TblAccountDetail
                     {
                         AccountID = header.AccountID,
@@ -300,9 +313,9 @@ namespace Norrora.Forms
                         Debit = receipt ? 0 : amount,
                         CreditorID = receipt ? TblCustomerInstance.CustomerID : other,
                         DebitID = receipt ? other : TblCustomerInstance.CustomerID,
-                        PayReceiptID = r.Cells["clmPayReceiptID"].Value == null ? 0 : Convert.ToInt32(r.Cells["clmPayReceiptID"].Value),
+                        PayReceiptID = kind,
                         RowDescription = Convert.ToString(r.Cells["clmRowDescription"].Value) ?? "",
-                        BankId = slipDraft != null ? slipDraft.BankId : 0,
+                        BankId = cardRow ? cardBank : 0,
                         RowIndex = ++index
                     };
                     dc.TblAccountDetails.InsertOnSubmit(detail);
@@ -357,6 +370,7 @@ namespace Norrora.Forms
             var report = new Stimulsoft.Report.StiReport();
             var lines = clsPublic.BellaVanRepositorydbmlDataContextInstance.TblAccountDetails
                 .Where(d => d.AccountID == tblAccountForViewOrEdit.AccountID).ToList()
+                .Where(d => (tblAccountForViewOrEdit.AccountType == (byte)EnumarationAccount.AccountNoeSanad.Pardakht ? d.Debit : d.Creditor) != 0)
                 .Select(d => new PayReceiptPropertyForFrint
                 {
                     PayReceiptTypeName = SafeTypes().Where(t => t.PayReceiptID == d.PayReceiptID).Select(t => t.PayReceiptName).FirstOrDefault() ?? "",
@@ -469,8 +483,7 @@ namespace Norrora.Forms
             GridViewRowInfo row = form.grdCost.Rows.AddNew();
             row.Cells["clmAmount"].Value = draft.Amount;
             row.Cells["clmRowDescription"].Value = draft.RowDescription;
-            var types = form.SafeTypes();
-            if (types.Count > 0) row.Cells["clmPayReceiptID"].Value = types[0].PayReceiptID;
+            row.Cells["clmPayReceiptID"].Value = (long)EnumarationAccount.PayReciptType.Bank;
             form.UpdateSum();
             form.Show();
         }
