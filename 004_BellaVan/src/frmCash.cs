@@ -207,7 +207,7 @@ namespace BellaVan
                         CustomerName = name,
                         AccMainCod = db.TblCustomers.Where(c => c.CustomerID == 98).FirstOrDefault().AccMainCod,
                         CustomerTypeCode = 8, CustomerCod = clsAcc.MaxAccCod(57),
-                        CustomerParentID = 93, AccParentID = 57
+                        CustomerParentID = 93, AccParentID = 57, LevelID = 1, TurnID = 1, StoreID = clsPublic.StoreId
                     };
                     db.TblCustomers.InsertOnSubmit(linked);
                     // This submit gives the new account its CustomerID. The register is then
