@@ -17,7 +17,7 @@ namespace BellaVan.Frm_Panel
             // Both date bounds go through ToShortDateString and Parse, so they are compared as
             // dates with the time part dropped, and both ends are inclusive.
             AccountingPrintlst = BellaVan.clsPublic.BellaVanRepositorydbmlDataContextInstance.TblAccountDetails
-                .Where(ta => (ta.TblAccount.Recycle == 1) && (ta.PayReceiptID == 0) && (ta.TblAccount.CustomerID == ((ta.Creditor == 0) ? ta.CreditorID : ta.DebitID)) && (ta.TblAccount.AccountDate >= DateTime.Parse(frmReportSelectDateAndCustomerInstance.dateInput1.English_Date.ToShortDateString())) && (ta.TblAccount.AccountDate <= DateTime.Parse(frmReportSelectDateAndCustomerInstance.dateInput2.English_Date.ToShortDateString())))
+                .Where(ta => (ta.TblAccount.Recycle == 1) && (ta.PayReceiptID == 0) && (ta.TblAccount.CustomerID == ((ta.Creditor == 0) ? ta.DebitID : ta.CreditorID)) && (ta.TblAccount.AccountDate >= DateTime.Parse(frmReportSelectDateAndCustomerInstance.dateInput1.English_Date.ToShortDateString())) && (ta.TblAccount.AccountDate <= DateTime.Parse(frmReportSelectDateAndCustomerInstance.dateInput2.English_Date.ToShortDateString())))
                 .Select(ta => new AccountingPrint()
                 {
                     DocumentNumber = ta.TblAccount.DocumentNumber,
@@ -33,15 +33,15 @@ namespace BellaVan.Frm_Panel
 
             //تراز جاری
             decimal? TotalCreditorSum = BellaVan.clsPublic.BellaVanRepositorydbmlDataContextInstance.TblAccountDetails
-                .Where(ta => (ta.TblAccount.Recycle == 1) && (ta.PayReceiptID == 0) && (ta.TblAccount.CustomerID == ((ta.Creditor == 0) ? ta.CreditorID : ta.DebitID)) && (ta.TblAccount.AccountDate < DateTime.Parse(frmReportSelectDateAndCustomerInstance.dateInput1.English_Date.ToShortDateString())))
-                .ToList().Sum(sm => sm.Creditor);
-
-            // These totals cover entries dated before the start date and read the table's own
-            // columns, which are not swapped. Sum gives null when there are no rows, so the code
-            // below treats that as 0.
-            decimal? TotalDebitSum = BellaVan.clsPublic.BellaVanRepositorydbmlDataContextInstance.TblAccountDetails
-                .Where(ta => (ta.TblAccount.Recycle == 1) && (ta.PayReceiptID == 0) && (ta.TblAccount.CustomerID == ((ta.Creditor == 0) ? ta.CreditorID : ta.DebitID)) && (ta.TblAccount.AccountDate < DateTime.Parse(frmReportSelectDateAndCustomerInstance.dateInput1.English_Date.ToShortDateString())))
+                .Where(ta => (ta.TblAccount.Recycle == 1) && (ta.PayReceiptID == 0) && (ta.TblAccount.CustomerID == ((ta.Creditor == 0) ? ta.DebitID : ta.CreditorID)) && (ta.TblAccount.AccountDate < DateTime.Parse(frmReportSelectDateAndCustomerInstance.dateInput1.English_Date.ToShortDateString())))
                 .ToList().Sum(sm => sm.Debit);
+
+            // These totals cover entries dated before the start date and are swapped like the
+            // rows above (the person's credit is the till's debit). Sum gives null when there are
+            // no rows, so the code below treats that as 0.
+            decimal? TotalDebitSum = BellaVan.clsPublic.BellaVanRepositorydbmlDataContextInstance.TblAccountDetails
+                .Where(ta => (ta.TblAccount.Recycle == 1) && (ta.PayReceiptID == 0) && (ta.TblAccount.CustomerID == ((ta.Creditor == 0) ? ta.DebitID : ta.CreditorID)) && (ta.TblAccount.AccountDate < DateTime.Parse(frmReportSelectDateAndCustomerInstance.dateInput1.English_Date.ToShortDateString())))
+                .ToList().Sum(sm => sm.Creditor);
             // افزودن سطر تراز جاری
 
             AccountingPrintlst.Insert(0, new AccountingPrint() { Creditor = (TotalCreditorSum.HasValue ? TotalCreditorSum.Value : 0), Debit = (TotalDebitSum.HasValue ? TotalDebitSum.Value : 0), Operation = "نقل از قبل" });

@@ -9,9 +9,11 @@ namespace BellaVan.Tests.Program
     using Norrora.Forms;
     using Xunit;
 
-    /// <summary>The receipt document (frmPayReceipt) saving a person's receipt in a new book.</summary>
+    /// <summary>The receipt document (frmPayReceipt) saving a person's receipt in a new book with a till.</summary>
     public class PayReceiptTests
     {
+        private static long till;
+
         private static TblCustomer NewBookWithPerson(string prefix)
         {
             string database = NewBookTests.CreateBook(prefix + Guid.NewGuid().ToString("N").Substring(0, 8));
@@ -25,18 +27,27 @@ namespace BellaVan.Tests.Program
                 CustomerName = "علی رضایی", CustomerCod = 101, AccMainCod = 1, Active = true, Recycle = false,
                 CustomerTypeCode = 1, AccID = 0, IdentityID = 7, StoreID = 1, LevelID = 1, TurnID = 1
             };
+            var tillAccount = new TblCustomer
+            {
+                CustomerName = "صندوق اصلی", CustomerCod = 1, AccMainCod = 1, Active = true, Recycle = false,
+                CustomerTypeCode = 8, AccID = 0, IdentityID = 7, StoreID = 1, LevelID = 1, TurnID = 1
+            };
             db.TblCustomers.InsertOnSubmit(person);
+            db.TblCustomers.InsertOnSubmit(tillAccount);
             db.SubmitChanges();
+            db.TblCashes.InsertOnSubmit(new TblCash { CashName = "صندوق اصلی", CustomerID = tillAccount.CustomerID, UserID = 1, Recycle = 1, CashCod = 1, IsActive = true });
+            db.SubmitChanges();
+            till = tillAccount.CustomerID;
             return person;
         }
 
-        private static frmPayReceipt Receipt(TblCustomer person, decimal amount)
+        private static frmPayReceipt Receipt(TblCustomer person, decimal amount, EnumarationAccount.AccountNoeSanad kind = EnumarationAccount.AccountNoeSanad.Daryaft)
         {
-            var form = new frmPayReceipt(EnumarationAccount.AccountNoeSanad.Daryaft);
+            var form = new frmPayReceipt(kind);
             form.Show();
             form.TblCustomerInstance = person;
             var row = form.grdCost.Rows.AddNew();
-            row.Cells["clmPayReceiptID"].Value = 1;
+            row.Cells["clmPayReceiptID"].Value = 0L;
             row.Cells["clmAmount"].Value = amount;
             return form;
         }
@@ -72,8 +83,48 @@ namespace BellaVan.Tests.Program
             var rows = db.TblAccountDetails.Where(d => d.AccountID == account.AccountID).ToList();
             Assert.Equal(2, rows.Count);
             Assert.Equal(1500000m, rows.Single(d => d.CreditorID == person.CustomerID && d.Creditor > 0).Creditor);
-            Assert.Equal(1500000m, rows.Single(d => d.DebitID == (long)EnumarationAccount.Main_cod.Sandogh && d.Debit > 0).Debit);
+            Assert.Equal(1500000m, rows.Single(d => d.DebitID == till && d.Debit > 0).Debit);
             Assert.Equal(-1500000m, Balance(person.CustomerID));
+        }
+
+        [Fact]
+        public void CashReportShowsTheTillsReceiptAndPayment()
+        {
+            TblCustomer person = NewBookWithPerson("CashRep");
+            using (frmPayReceipt receipt = Receipt(person, 100000)) receipt.btnSaveJaltelin.PerformClick();
+            using (frmPayReceipt payment = Receipt(person, 30000, EnumarationAccount.AccountNoeSanad.Pardakht)) payment.btnSaveJaltelin.PerformClick();
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) => { foreach (var f in Application.OpenForms.OfType<Definition.frmReportSelectDateAndCustomer>().Where(f => f.Visible).ToList()) f.Close(); };
+            timer.Start();
+            using (var panel = new Frm_Panel.frm_Panel_Account_Report())
+            {
+                typeof(Frm_Panel.frm_Panel_Account_Report).GetMethod("btnCashReport_Click", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(panel, new object[] { panel, EventArgs.Empty });
+                timer.Dispose();
+                using (var report = Application.OpenForms.OfType<Forms_Report.frmPayReciptReport>().Single())
+                {
+                    var rows = (List<AccountingPrint>)report.grdReport.DataSource;
+                    Assert.Equal("دریافت وجه ", rows.Single(r => r.Debit == 100000m).Operation);
+                    Assert.Equal(person.CustomerName, rows.Single(r => r.Creditor == 30000m).CustomerName);
+                    Assert.Equal(70000m, rows.Last().TotalAmount);
+                }
+            }
+        }
+
+        [Fact]
+        public void ChequeFormHandsItsChequesToTheReceipt()
+        {
+            TblCustomer person = NewBookWithPerson("ChequeForm");
+            using (frmPayReceipt form = Receipt(person, 0))
+            using (var cheques = new frmCheck(EnumarationAccount.NoeChek.Daryaft) { Tag = EnumarationAccount.Document_Type.Save_Mode.ToString(), AsnadeTaeedShode = new List<clsChekProperty>() })
+            {
+                cheques.Show(form);
+                var row = cheques.grdListeCheck.Rows[0];
+                row.Cells["clmShomareCheck"].Value = 123456;
+                row.Cells["clmTarikheSarResid"].Value = "1405/10/15";
+                row.Cells["clmMablagh"].Value = 2000000;
+                typeof(frmCheck).GetMethod("btnSaveJaltelin_Click", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(cheques, new object[] { cheques, EventArgs.Empty });
+                Assert.Equal(2000000, form.ListeAsnad.Single().Mablagh);
+            }
         }
 
         [Fact]

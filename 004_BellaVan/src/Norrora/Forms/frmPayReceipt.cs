@@ -290,8 +290,7 @@ namespace Norrora.Forms
                 int index = 0;
                 TblAccountDetail chequeDetail = null;
                 // The other side of each row: the cheque account for cheques, the slip's bank (else the
-                // first card reader) for card rows, else the first till (the chart's cash account
-                // while no till is defined).
+                // first card reader) for card rows, else the first till, which the cash reports read.
                 long till = dc.TblCashes.Where(c => c.Recycle == 1 && c.CustomerID > 0).OrderBy(c => c.CashID).Select(c => c.CustomerID).FirstOrDefault();
                 int cardBank = slipDraft != null ? slipDraft.BankId : clsInvoicePayment.CardReaders().Select(c => c.BankId).FirstOrDefault();
                 long bank = dc.TblBanks.Where(b => b.BankId == cardBank).Select(b => b.CustomerID).FirstOrDefault();
@@ -303,8 +302,10 @@ namespace Norrora.Forms
                     bool cardRow = !chequeRow && kind == (int)EnumarationAccount.PayReciptType.Bank;
                     if (cardRow && bank == 0)
                         throw new InvalidOperationException("برای دریافت یا پرداخت کارت، کارتخوانی (بانک خودمان) تعریف نشده است. ابتدا در تعریف بانک، حساب کارتخوان را تعریف کنید.");
+                    if (!chequeRow && !cardRow && till == 0)
+                        throw new InvalidOperationException("صندوق تعریف نشده است؛ ابتدا صندوق را تعریف کنید.");
                     long other = chequeRow ? (long)(receipt ? EnumarationAccount.Main_cod.AsnadeDaryafti : EnumarationAccount.Main_cod.Pardakhte_ChekeKhodeman)
-                        : cardRow ? bank : till > 0 ? till : (long)EnumarationAccount.Main_cod.Sandogh;
+                        : cardRow ? bank : till;
                     var detail = new TblAccountDetail
                     {
                         AccountID = header.AccountID,
@@ -313,7 +314,7 @@ namespace Norrora.Forms
                         Debit = receipt ? 0 : amount,
                         CreditorID = receipt ? TblCustomerInstance.CustomerID : other,
                         DebitID = receipt ? other : TblCustomerInstance.CustomerID,
-                        PayReceiptID = kind,
+                        PayReceiptID = chequeRow ? (int)(receipt ? EnumarationAccount.PayReciptType.AsnadeDaryaftiAzMoshtari : EnumarationAccount.PayReciptType.AsnadeKhodeman) : kind,
                         RowDescription = Convert.ToString(r.Cells["clmRowDescription"].Value) ?? "",
                         BankId = cardRow ? cardBank : 0,
                         RowIndex = ++index
