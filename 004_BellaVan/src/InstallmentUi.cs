@@ -198,10 +198,9 @@ namespace BellaVan
                 // A complete yyyy/MM/dd value is 10 characters. The mask's '_' placeholders are
                 // stripped first so a half-typed date counts as short.
                 if (Latin(box.Text).Replace("_", "").Trim().Length < 10) return false;
-                date = box.English_Date;
-                // Years before 1900 are treated as no date, which also rejects the
-                // DateTime.MinValue default. Any conversion exception also gives false.
-                return date.Year >= 1900;
+                // The text is read: English_Date follows it only once the box is left, so a date
+                // typed into a box that is read on each keystroke never reached it.
+                return ParsePersianDate(box.Text, out date);
             }
             catch (Exception) { return false; }
         }

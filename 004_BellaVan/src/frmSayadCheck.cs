@@ -110,8 +110,8 @@ namespace BellaVan
             cmbBank = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, RightToLeft = RightToLeft.Yes };
             txtAmount = new TextBox { RightToLeft = RightToLeft.No, TextAlign = HorizontalAlignment.Center, MaxLength = 22 };
             CheckFormKit.MoneyInput(txtAmount);
-            mskDue = new MaskedTextBox { Masked = Mask.Date, Text = "13" };
-            mskRegister = new MaskedTextBox { Masked = Mask.Date, Text = "13" };
+            mskDue = new MaskedTextBox { Masked = Mask.Date };
+            mskRegister = new MaskedTextBox { Masked = Mask.Date };
             cmbKind = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, RightToLeft = RightToLeft.Yes };
             foreach (var kind in new[] { clsSayad.Kind.Transferred, clsSayad.Kind.Issued, clsSayad.Kind.Received, clsSayad.Kind.Other })
                 cmbKind.Items.Add(new KindOption { Kind = kind });
@@ -905,7 +905,7 @@ namespace BellaVan
             try
             {
                 txtSayad.Text = txtNumber.Text = txtAmount.Text = txtDescription.Text = "";
-                mskDue.Text = "13";
+                mskDue.Text = "";
                 cmbBank.SelectedIndex = 0;
                 grdHolders.Rows.Clear();
                 grdHistory.Rows.Clear();
@@ -958,10 +958,9 @@ namespace BellaVan
                 // Fewer than 10 characters once the underscores are removed counts as incomplete.
                 if (mask.Text.Replace("_", "").Length < 10)
                     return false;
-                date = mask.English_Date;
-                // A conversion in year 1900 or earlier, or any exception, counts as no date; date
-                // is then MinValue or that early value.
-                return date.Year > 1900;
+                // The text is read: English_Date follows it only once the box is left, so a date
+                // set in code (the default register date) never reached it.
+                return clsDateInput.TryParse(mask.Text, out date);
             }
             catch (Exception)
             {

@@ -487,7 +487,7 @@ END;";
             if (byId == null && byRoot != null)
             {
                 // شماره صیادی تغییر کرده؛ سطر همان چک به‌روز شود
-                db.ExecuteCommand(
+                CustomForms.CustomFormDb.Exec(db,
                     "UPDATE dbo.TblSayadCheck SET SayadID = {0}, CheckNumber = {1}, Amount = {2}, CheckDate = {3}, BankId = {4} WHERE SayadCheckID = {5}",
                     id, checkNumber, amount, checkDate, bankId, byRoot.SayadCheckID);
                 return byRoot.SayadCheckID;
@@ -502,13 +502,13 @@ END;";
                 // CheckNumber is always overwritten, while COALESCE keeps the stored CheckID,
                 // amount, date, bank and description whenever the caller passes null. Direction is
                 // set only on insert and never changes here.
-                db.ExecuteCommand(
+                CustomForms.CustomFormDb.Exec(db,
                     "UPDATE dbo.TblSayadCheck SET CheckID = COALESCE({0}, CheckID), CheckNumber = {1}, Amount = COALESCE({2}, Amount), CheckDate = COALESCE({3}, CheckDate), BankId = COALESCE({4}, BankId), Description = COALESCE({5}, Description) WHERE SayadCheckID = {6}",
                     rootForDb, checkNumber, amount, checkDate, bankId, string.IsNullOrWhiteSpace(description) ? null : description.Trim(), byId.SayadCheckID);
                 return byId.SayadCheckID;
             }
             // SCOPE_IDENTITY is cast to BIGINT to match the long read back.
-            return db.ExecuteQuery<long>(
+            return CustomForms.CustomFormDb.Query<long>(db,
                 "INSERT INTO dbo.TblSayadCheck (SayadID, CheckID, CheckNumber, Amount, CheckDate, BankId, Direction, Description, UserID) VALUES ({0}, {1}, {2}, {3}, {4}, {5}, {6}, {7}, {8}); SELECT CAST(SCOPE_IDENTITY() AS BIGINT);",
                 id, rootForDb, checkNumber, amount, checkDate, bankId, (byte)direction, string.IsNullOrWhiteSpace(description) ? null : description.Trim(), (int)clsPublic.shortUserID).Single();
         }
@@ -542,7 +542,7 @@ END;";
                     "DELETE FROM dbo.TblSayadRegistration WHERE SayadCheckID = {0} AND DocumentNumber = {1}",
                     sayadCheckId, documentNumber.Value);
             }
-            var registrationId = db.ExecuteQuery<long>(
+            var registrationId = CustomForms.CustomFormDb.Query<long>(db,
                 "INSERT INTO dbo.TblSayadRegistration (SayadCheckID, CheckID, Kind, RegisterDate, DocumentNumber, Description, UserID) VALUES ({0}, {1}, {2}, {3}, {4}, {5}, {6}); SELECT CAST(SCOPE_IDENTITY() AS BIGINT);",
                 sayadCheckId, movementCheckId, (byte)kind, registerDate, documentNumber, string.IsNullOrWhiteSpace(description) ? null : description.Trim(), (int)clsPublic.shortUserID).Single();
             // RowIndex is 1-based and follows the list order; LoadRegistrations sorts holders by
@@ -550,7 +550,7 @@ END;";
             var row = 1;
             foreach (var h in holders)
             {
-                db.ExecuteCommand(
+                CustomForms.CustomFormDb.Exec(db,
                     "INSERT INTO dbo.TblSayadHolder (RegistrationID, RowIndex, PersonType, NationalCode, Name, CustomerID) VALUES ({0}, {1}, {2}, {3}, {4}, {5})",
                     registrationId, row++, h.PersonType, Digits(h.NationalCode), h.Name.Trim(), h.CustomerID);
             }

@@ -189,13 +189,13 @@ namespace BellaVan.CustomForms
             args = bound.ToArray();
         }
 
-        static int Exec(BellaVanRepositorydbmlDataContext db, string sql, params object[] args)
+        internal static int Exec(BellaVanRepositorydbmlDataContext db, string sql, params object[] args)
         {
             Prepare(ref sql, ref args);
             return db.ExecuteCommand(sql, args);
         }
 
-        static List<T> Query<T>(BellaVanRepositorydbmlDataContext db, string sql, params object[] args)
+        internal static List<T> Query<T>(BellaVanRepositorydbmlDataContext db, string sql, params object[] args)
         {
             Prepare(ref sql, ref args);
             return db.ExecuteQuery<T>(sql, args).ToList();

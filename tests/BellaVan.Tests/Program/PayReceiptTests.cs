@@ -9,7 +9,7 @@ namespace BellaVan.Tests.Program
     using Norrora.Forms;
     using Xunit;
 
-    /// <summary>The receipt document (frmPayReceipt) saving a person's receipt in a new book with a till.</summary>
+    /// <summary>Receipts (frmPayReceipt), cheques and Sayad registration in a new book with a person and a till.</summary>
     public class PayReceiptTests
     {
         private static long till;
@@ -50,6 +50,15 @@ namespace BellaVan.Tests.Program
             row.Cells["clmPayReceiptID"].Value = 0L;
             row.Cells["clmAmount"].Value = amount;
             return form;
+        }
+
+        /// <summary>Closes the program's dialogs that come up meanwhile, so a refused save fails the test instead of waiting.</summary>
+        private static Timer Closing(Func<Form, bool> which)
+        {
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) => { foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && which(f)).ToList()) f.Close(); };
+            timer.Start();
+            return timer;
         }
 
         private static decimal Balance(long customerId)
@@ -93,9 +102,7 @@ namespace BellaVan.Tests.Program
             TblCustomer person = NewBookWithPerson("CashRep");
             using (frmPayReceipt receipt = Receipt(person, 100000)) receipt.btnSaveJaltelin.PerformClick();
             using (frmPayReceipt payment = Receipt(person, 30000, EnumarationAccount.AccountNoeSanad.Pardakht)) payment.btnSaveJaltelin.PerformClick();
-            var timer = new Timer { Interval = 200 };
-            timer.Tick += (s, e) => { foreach (var f in Application.OpenForms.OfType<Definition.frmReportSelectDateAndCustomer>().Where(f => f.Visible).ToList()) f.Close(); };
-            timer.Start();
+            var timer = Closing(f => f is Definition.frmReportSelectDateAndCustomer);
             using (var panel = new Frm_Panel.frm_Panel_Account_Report())
             {
                 typeof(Frm_Panel.frm_Panel_Account_Report).GetMethod("btnCashReport_Click", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(panel, new object[] { panel, EventArgs.Empty });
@@ -125,6 +132,37 @@ namespace BellaVan.Tests.Program
                 typeof(frmCheck).GetMethod("btnSaveJaltelin_Click", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(cheques, new object[] { cheques, EventArgs.Empty });
                 Assert.Equal(2000000, form.ListeAsnad.Single().Mablagh);
             }
+        }
+
+        [Fact]
+        public void StandAloneSayadRegistrationIsSaved()
+        {
+            NewBookWithPerson("Sayad");
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            var defaultCulture = System.Globalization.CultureInfo.DefaultThreadCurrentCulture;
+            global::BellaVan.Program.UsePersianDates(); // the start's dates, which the form's default register date is written in
+            using (Closing(f => f.GetType().Namespace == "PersianMessageBox"))
+            using (var form = new frmSayadCheck())
+            try
+            {
+                // As the cheque menu opens it: no document, the register date left at its default, no bank or due date.
+                form.Show();
+                ((TextBox)typeof(frmSayadCheck).GetField("txtSayad", flags).GetValue(form)).Text = "1234567890123456";
+                ((TextBox)typeof(frmSayadCheck).GetField("txtNumber", flags).GetValue(form)).Text = "555001";
+                var holders = (DataGridView)typeof(frmSayadCheck).GetField("grdHolders", flags).GetValue(form);
+                var row = holders.Rows[holders.Rows.Add()];
+                row.Cells["clmCode"].Value = "1234567891";
+                row.Cells["clmName"].Value = "علی رضایی";
+                typeof(frmSayadCheck).GetMethod("Save", flags).Invoke(form, null);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                System.Globalization.CultureInfo.DefaultThreadCurrentCulture = defaultCulture;
+            }
+            var saved = clsSayad.LoadRegistrations(clsSayad.FindBySayadId("1234567890123456").SayadCheckID).Single();
+            Assert.Equal("علی رضایی", saved.Holders.Single().Name);
         }
 
         [Fact]
