@@ -410,9 +410,12 @@ namespace BellaVan
                 // When editing a record whose CustomerCod is not 0, the person's own row and
                 // recycled people are excluded. Otherwise any employee row with this code counts
                 // as a duplicate, recycled or not.
+                // The edited person's id is read first: inside the query it was read even for a new
+                // person (no TblCustomerBeforeEdit), which threw.
+                long editedId = TblCustomerBeforeEdit != null && TblCustomerBeforeEdit.CustomerCod != 0 ? TblCustomerBeforeEdit.CustomerID : 0;
                 TblEmploee tblEmploeeInstance = (from wh in clsPublic.BellaVanRepositorydbmlDataContextInstance.TblEmploees
-                                                 where (TblCustomerBeforeEdit != null && TblCustomerBeforeEdit.CustomerCod != 0) ? wh.PeronalCode == txtPeronalCode.Text
-                                                         && wh.TblCustomer.CustomerID != TblCustomerBeforeEdit.CustomerID
+                                                 where editedId != 0 ? wh.PeronalCode == txtPeronalCode.Text
+                                                         && wh.TblCustomer.CustomerID != editedId
                                                          && wh.TblCustomer.Recycle == false : wh.PeronalCode == txtPeronalCode.Text
                                                  select wh).FirstOrDefault();
                 if (tblEmploeeInstance != null)

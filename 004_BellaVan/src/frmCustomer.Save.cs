@@ -92,8 +92,8 @@ namespace BellaVan
                 Salary = decimal.Parse(txtSalary.Text),
                 TypeOfWorkTime = (byte)(optWorkOfDay.Checked ? 0 : 1),
                 CustomerID = lngCustomerID,
-                DateEnd = mskEmploeeEndDate.English_Date,
-                DateStart = mskEmploeeStartDate.English_Date,
+                DateEnd = mskEmploeeEndDate.Text.Length != 10 ? (DateTime?)null : mskEmploeeEndDate.English_Date,
+                DateStart = mskEmploeeStartDate.Text.Length != 10 ? (DateTime?)null : mskEmploeeStartDate.English_Date,
                 Description = txtEmploeeDescription.Text,
                 TypeOfWorkID = cmbEmploeeTypeOfWorks.SelectedValue != null ? byte.Parse(cmbEmploeeTypeOfWorks.SelectedValue.ToString()) : (byte)2,
             };
@@ -161,10 +161,6 @@ namespace BellaVan
                         TurnID = cmbTurn.SelectedValue != null ? int.Parse(cmbTurn.SelectedValue.ToString()) : 1,
                         StoreID = clsPublic.StoreId
                     };
-                    if (!string.IsNullOrEmpty(txtPeronalCode.Text))
-                        if (txtPeronalCode.Text != "0")
-                            clsPublic.BellaVanRepositorydbmlDataContextInstance.TblEmploees
-                                .InsertOnSubmit(TblEmploee);
 
                     clsPublic.BellaVanRepositorydbmlDataContextInstance.TblCustomers
                         .InsertOnSubmit(TblCustomer);

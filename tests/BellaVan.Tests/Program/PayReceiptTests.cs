@@ -9,7 +9,7 @@ namespace BellaVan.Tests.Program
     using Norrora.Forms;
     using Xunit;
 
-    /// <summary>Receipts (frmPayReceipt), cheques and Sayad registration in a new book with a person and a till.</summary>
+    /// <summary>Receipts (frmPayReceipt), cheques, Sayad registration and employees in a new book with a person and a till.</summary>
     public class PayReceiptTests
     {
         private static long till;
@@ -163,6 +163,25 @@ namespace BellaVan.Tests.Program
             }
             var saved = clsSayad.LoadRegistrations(clsSayad.FindBySayadId("1234567890123456").SayadCheckID).Single();
             Assert.Equal("علی رضایی", saved.Holders.Single().Name);
+        }
+
+        [Fact]
+        public void EmployeeWithPersonnelCodeIsSavedOnce()
+        {
+            NewBookWithPerson("Employee");
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            using (Closing(f => f.GetType().Namespace == "PersianMessageBox"))
+            using (var form = new frmCustomer())
+            {
+                form.Show();
+                ((Control)typeof(frmCustomer).GetField("txtCustomerName", flags).GetValue(form)).Text = "رضا کریمی";
+                ((CheckBox)typeof(frmCustomer).GetField("chkIsEmploee", flags).GetValue(form)).Checked = true;
+                ((Control)typeof(frmCustomer).GetField("txtPeronalCode", flags).GetValue(form)).Text = "1001";
+                typeof(frmCustomer).GetMethod("btnSaveJaltelin_Click", flags).Invoke(form, new object[] { form, EventArgs.Empty });
+            }
+            var employee = Core.Db.ResetShared().TblEmploees.Single();
+            Assert.Equal("1001", employee.PeronalCode);
+            Assert.Null(employee.DateEnd);
         }
 
         [Fact]
