@@ -62,6 +62,15 @@ namespace BellaVan
                     // WARN line without details is written.
                     Write(e.ExceptionObject as Exception, "UnhandledException (بسته شدن برنامه: " + e.IsTerminating + ")");
                 };
+                // Windows offers its continue-or-quit dialog for a window event's unhandled exception;
+                // Mono without a desktop session calls Application.Exit instead, which asked the main
+                // window's exit question by itself.
+                System.Windows.Forms.Application.ThreadException += (s, e) =>
+                {
+                    Write(e.Exception, "ThreadException");
+                    using (var dialog = new System.Windows.Forms.ThreadExceptionDialog(e.Exception))
+                        if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.Abort) System.Windows.Forms.Application.Exit();
+                };
                 System.Threading.Tasks.TaskScheduler.UnobservedTaskException += (s, e) =>
                 {
                     Write(e.Exception, "UnobservedTaskException");

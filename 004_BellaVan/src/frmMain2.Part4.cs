@@ -170,6 +170,7 @@ namespace BellaVan
                 f.Controls.AddRange(new Control[] { l, backup, exit, cancel });
                 f.AcceptButton = cancel;
                 f.CancelButton = cancel;
+                f.ActiveControl = cancel;   // else the first button, backup-and-exit, took the next Enter
                 DialogResult r = f.ShowDialog(this);
                 return r == DialogResult.Yes ? 1 : r == DialogResult.No ? 2 : 0;
             }

@@ -40,6 +40,26 @@ namespace BellaVan.Tests.Program
             });
         }
 
+        [Fact]
+        public void ExitQuestionTakesEnterAsCancel()
+        {
+            string database = NewBook("Exit");
+            Core.Db.Connect(clsNetworkDb.BuildConnectionString(clsPublic.ServerName, database, "sa", "x"));
+            int choice = -1;
+            var timer = new Timer { Interval = 200 };
+            // Enter presses the focused button of the question.
+            timer.Tick += (s, e) => { foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Text == "خروج از نرم افزار").ToList()) ((Button)f.ActiveControl).PerformClick(); };
+            timer.Start();
+            using (var main = new frmMain2())
+            {
+                choice = (int)typeof(frmMain2).GetMethod("AskExitChoice", Private).Invoke(main, null);
+                timer.Dispose();
+                foreach (var field in typeof(frmMain2).GetFields(Private).Where(f => f.FieldType == typeof(Timer)))
+                    ((Timer)field.GetValue(main))?.Stop();
+            }
+            Assert.Equal(0, choice);
+        }
+
         private static string NewBook(string prefix)
         {
             string database = NewBookTests.CreateBook(prefix + Guid.NewGuid().ToString("N").Substring(0, 8));
