@@ -148,9 +148,10 @@ namespace BellaVan
         {
             if (e.KeyCode == Keys.Escape)
             {
-                // Only Add_New mode asks before closing. Yes saves, No disposes the form without
-                // moving any selected cheque, and Cancel keeps the form open.
-                if (this.Tag.ToString() == (ObvaVo.Windows.Enumaration.Document_Type.Add_New).ToString())
+                // Only Add_New mode (the receipt's Save_Mode, read by value) asks before closing. Yes
+                // saves, No disposes the form without moving any selected cheque, and Cancel keeps it open.
+                Enumaration.Document_Type mode;
+                if (Enum.TryParse(Convert.ToString(this.Tag), true, out mode) && mode == Enumaration.Document_Type.Add_New)
                 {
                     DialogResult dr = AppMessageBox.Show("آیا اطلاعات وارد شده مورد تایید است.\nدر صورت انتخاب گزینه خیر هیچ کدام از اسنادی که انتخاب کرده اید منتقل نمیشود.", "خروج", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
                     if (dr == DialogResult.Yes)

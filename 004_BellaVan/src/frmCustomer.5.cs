@@ -21,9 +21,10 @@ namespace BellaVan
 
             private void CustomerProperty(long lngCustomerID)
             {
-                // Tag is compared with the Edit_Mode name without regard to case. In any other
-                // mode this method does nothing.
-                if (this.Tag.ToString().ToLower() == Document_Type.Edit_Mode.ToString().ToLower())
+                // Tag names a mode (F3 stores Edit_Document, a replaced code "edit"); it is read by
+                // value, since a mode may print as another of its aliases. Any other mode does nothing.
+                ObvaVo.Windows.Enumaration.Document_Type mode;
+                if (Enum.TryParse(Convert.ToString(this.Tag), true, out mode) && mode == ObvaVo.Windows.Enumaration.Document_Type.Edit_Mode)
                 {
                     if (lngCustomerID != 0)
                     {

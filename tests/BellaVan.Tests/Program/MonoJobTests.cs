@@ -1,0 +1,48 @@
+namespace BellaVan.Tests.Program
+{
+    using System;
+    using System.Reflection;
+    using System.Windows.Forms;
+    using BellaVan.Classes;
+    using Xunit;
+
+    /// <summary>Jobs that took a Windows-only path under Mono, run through the program's own forms.</summary>
+    public class MonoJobTests
+    {
+        private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        private static T Field<T>(object form, string name) => (T)form.GetType().GetField(name, Private).GetValue(form);
+
+        private static TblCustomer NewBookWithPerson(string prefix)
+        {
+            string database = NewBookTests.CreateBook(prefix + Guid.NewGuid().ToString("N").Substring(0, 8));
+            Core.Db.Connect(clsNetworkDb.BuildConnectionString(clsPublic.ServerName, database, "sa", "x"));
+            clsPublic.StoreId = 1;
+            clsPublic.shortUserID = 1;
+            var person = new TblCustomer
+            {
+                CustomerName = "علی رضایی", CustomerCod = 101, AccMainCod = 1, Active = true, Recycle = false,
+                CustomerTypeCode = 1, AccID = 0, IdentityID = 7, StoreID = 1, LevelID = 1, TurnID = 1
+            };
+            var db = Core.Db.ResetShared();
+            db.TblCustomers.InsertOnSubmit(person);
+            db.SubmitChanges();
+            return person;
+        }
+
+        [Fact]
+        public void PersonChosenWithF3OpensForEditing()
+        {
+            TblCustomer person = NewBookWithPerson("Person");
+            using (var form = new frmCustomer())
+            {
+                form.Show();
+                // As F3 does after the search: the tag holds the mode's Edit_Document alias.
+                form.GetType().GetField("frmSearchCustomerInstance", Private).SetValue(form, new frmSearchCustomer(false));
+                form.Tag = ObvaVo.Windows.Enumaration.Document_Type.Edit_Document;
+                form.GetType().GetMethod("CustomerProperty", Private).Invoke(form, new object[] { person.CustomerID });
+                Assert.Equal("علی رضایی", Field<Control>(form, "txtCustomerName").Text);
+            }
+        }
+    }
+}
