@@ -31,6 +31,8 @@ namespace BellaVan
 
         // Control.GetState(2) دیده‌شدنِ خودِ عنصر را می‌دهد، بدون توجه به والدها.
         private static readonly MethodInfo miGetState = typeof(Control).GetMethod("GetState", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(int) }, null);
+        // Mono has no GetState; it keeps the control's own flag in is_visible.
+        private static readonly FieldInfo fiIsVisible = typeof(Control).GetField("is_visible", BindingFlags.NonPublic | BindingFlags.Instance);
 
         /// <summary>
         /// Matches a parenthesised key in a button's text. For example, "Save (Ctrl + S)" gives
@@ -261,9 +263,10 @@ namespace BellaVan
 
         public static bool OwnVisible(Control c)
         {
-            // This falls back to Visible when GetState is not found. Visible would report false
-            // for everything inside the hidden bar.
-            return (miGetState == null) ? c.Visible : (bool)miGetState.Invoke(c, new object[] { 2 });
+            // Without GetState (Mono) the control's own is_visible flag is read. Visible would
+            // report false for everything inside the hidden bar.
+            if (miGetState == null) return fiIsVisible == null ? c.Visible : (bool)fiIsVisible.GetValue(c);
+            return (bool)miGetState.Invoke(c, new object[] { 2 });
         }
 
         public static bool Shown(Control b, Control bar)

@@ -44,5 +44,19 @@ namespace BellaVan.Tests.Program
                 Assert.Equal("علی رضایی", Field<Control>(form, "txtCustomerName").Text);
             }
         }
+
+        [Fact]
+        public void EscActionsOfferTheHiddenBarsDelete()
+        {
+            NewBookWithPerson("Unit");
+            using (var form = new Definition.frmUnit())
+            {
+                form.Show();
+                // The bottom bar is hidden; Esc's box lists the buttons that are shown in it.
+                form.btnDeleteJaltelin.Enabled = true; // as choosing a unit to edit does
+                Assert.False(form.btnDeleteJaltelin.Visible);
+                Assert.True(clsDocActions.Shown(form.btnDeleteJaltelin, Field<Control>(form, "pnlFooter")));
+            }
+        }
     }
 }
