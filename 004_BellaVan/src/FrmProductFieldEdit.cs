@@ -134,7 +134,7 @@ namespace BellaVan
             // EM_SETCUEBANNER needs a window handle, so the cue is sent once the handle exists,
             // using the latest defaultCue. A wParam of 1 keeps the cue visible while the box has
             // focus.
-            txtDefault.HandleCreated += (s, e) => SendCueMessage(txtDefault.Handle, EM_SETCUEBANNER, new IntPtr(1), defaultCue);
+            txtDefault.HandleCreated += (s, e) => { try { SendCueMessage(txtDefault.Handle, EM_SETCUEBANNER, new IntPtr(1), defaultCue); } catch (TypeLoadException) { } }; // no user32 under Mono: no cue text
 
             lblTab = Caption(cardBasics, _isProduct ? "در تب فرم کالا" : "در تب");
             cmbTab.Parent = cardBasics;
@@ -479,7 +479,7 @@ namespace BellaVan
             defaultCue = clsDigits.Convert(defaultCue);
             // Before the handle exists, only defaultCue is updated; the HandleCreated handler
             // sends it later.
-            if (txtDefault.IsHandleCreated) SendCueMessage(txtDefault.Handle, EM_SETCUEBANNER, new IntPtr(1), defaultCue);
+            try { if (txtDefault.IsHandleCreated) SendCueMessage(txtDefault.Handle, EM_SETCUEBANNER, new IntPtr(1), defaultCue); } catch (TypeLoadException) { } // no user32 under Mono: no cue text
             Relayout();
         }
 

@@ -210,7 +210,7 @@ namespace BellaVan
             search.LostFocus += (s, e) => searchBox.Invalidate();
             // EM_SETCUEBANNER needs a handle, so SearchHint is read when the handle is created. A
             // wParam of 1 keeps the hint visible while the box has focus.
-            search.HandleCreated += (s, e) => SendMessage(search.Handle, EM_SETCUEBANNER, (IntPtr)1, SearchHint);
+            search.HandleCreated += (s, e) => { try { SendMessage(search.Handle, EM_SETCUEBANNER, (IntPtr)1, SearchHint); } catch (TypeLoadException) { } }; // no user32 under Mono: no cue text
             searchBox.Controls.Add(search);
 
             Panel gap = new Panel { Dock = DockStyle.Top, Height = 8, BackColor = Color.White };

@@ -294,7 +294,7 @@ namespace BellaVan
             search.TextChanged += (s, e) => Filter();
             search.GotFocus += (s, e) => box.Invalidate();
             search.LostFocus += (s, e) => box.Invalidate();
-            search.HandleCreated += (s, e) => SendMessage(search.Handle, EM_SETCUEBANNER, new IntPtr(1), SearchHint);
+            search.HandleCreated += (s, e) => { try { SendMessage(search.Handle, EM_SETCUEBANNER, new IntPtr(1), SearchHint); } catch (TypeLoadException) { } }; // no user32 under Mono: no cue text
             box.Controls.Add(search);
 
             Panel gap = new Panel { Dock = DockStyle.Top, Height = 8, BackColor = Color.White };

@@ -442,7 +442,7 @@ namespace BellaVan
             {
                 // Releasing capture and sending a caption hit makes Windows run its own move loop,
                 // as if the title bar were pressed.
-                ReleaseCapture();
+                try { ReleaseCapture(); } catch (TypeLoadException) { return; } // no user32 under Mono: the window is not dragged
                 SendMessage(Handle, WM_NCLBUTTONDOWN, (IntPtr)HTCAPTION, IntPtr.Zero);
             }
         }

@@ -439,7 +439,7 @@ namespace BellaVan
         {
             if (e.Button == MouseButtons.Left)
             {
-                ReleaseCapture();
+                try { ReleaseCapture(); } catch (TypeLoadException) { return; } // no user32 under Mono: the window is not dragged
                 // 2 is the caption hit-test code, so dragging the panel moves the window the way a
                 // title bar would. ReleaseCapture first hands the mouse back to the system.
                 SendMessage(Handle, WM_NCLBUTTONDOWN, 2, 0);

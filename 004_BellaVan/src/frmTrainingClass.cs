@@ -164,7 +164,7 @@ namespace BellaVan {
             };
             // EM_SETCUEBANNER needs a window handle, so it is sent whenever the handle is created;
             // wParam 1 keeps the cue visible while the box has focus.
-            add.HandleCreated += (s, e) => SendMessage(add.Handle, EM_SETCUEBANNER, (IntPtr)1, newCue);
+            add.HandleCreated += (s, e) => { try { SendMessage(add.Handle, EM_SETCUEBANNER, (IntPtr)1, newCue); } catch (TypeLoadException) { } }; // no user32 under Mono: no cue text
             box.Controls.Add(add);
 
             var gap = new System.Windows.Forms.Panel {
@@ -488,7 +488,7 @@ namespace BellaVan {
                 MaxLength = 100
             };
             search.HandleCreated += (s, e) =>
-                SendMessage(search.Handle, EM_SETCUEBANNER, (IntPtr)1, "جستجوی نام، کد ملی یا کد شخص");
+                { try { SendMessage(search.Handle, EM_SETCUEBANNER, (IntPtr)1, "جستجوی نام، کد ملی یا کد شخص"); } catch (TypeLoadException) { } }; // no user32 under Mono: no cue text
             search.TextChanged += (s, e) => Fill();
             box.Controls.Add(search);
 

@@ -362,7 +362,7 @@ namespace BellaVan.Classes
 
             // The press has captured the mouse; it has to be released before the caption message
             // can start the system move loop.
-            ReleaseCapture();
+            try { ReleaseCapture(); } catch (TypeLoadException) { return; } // no user32 under Mono: the window is not dragged
             SendMessage(Handle, WM_NCLBUTTONDOWN, (IntPtr)HTCAPTION, IntPtr.Zero);
         }
 

@@ -57,7 +57,7 @@ public class PosDialog : Form
          if (e.Button != MouseButtons.Left) return;
          // Capture is released and a caption click is sent, so Windows runs its own move loop as
          // if the title bar had been grabbed.
-         ReleaseCapture();
+         try { ReleaseCapture(); } catch (TypeLoadException) { return; } // no user32 under Mono: the window is not dragged
          SendMessage(Handle, WM_NCLBUTTONDOWN, (IntPtr)HTCAPTION, IntPtr.Zero);
       };
    }
