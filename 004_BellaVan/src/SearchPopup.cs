@@ -606,6 +606,14 @@ namespace BellaVan
                 if (KeyHandler != null && KeyHandler(keyData)) return true;
                 return base.ProcessDialogKey(keyData);
             }
+
+            protected override void OnClosed(ToolStripDropDownClosedEventArgs e)
+            {
+                // Under Mono, Close leaves the drop-down as the keyboard target (as in MenuPanel),
+                // so the next key after the popup is disposed would fail on it.
+                typeof(ToolStrip).GetProperty("KeyboardActive", BindingFlags.NonPublic | BindingFlags.Instance)?.SetValue(this, false, null);
+                base.OnClosed(e);
+            }
         }
 
         private sealed class Row

@@ -46,6 +46,25 @@ namespace BellaVan.Tests.Program
         }
 
         [Fact]
+        public void DropDownListOpensItsSearchPopup()
+        {
+            using (var form = new Form())
+            {
+                var combo = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList };
+                combo.Items.AddRange(new object[] { "دفتر روزنامه", "دفتر کل" });
+                form.Controls.Add(combo);
+                FieldStyler.Decorate(combo); // as the forms' fields are styled: a closed list gets the popup
+                form.Show();
+                SearchPopup.Open(combo);
+                var popup = Field<ToolStripDropDown>(SearchPopup.Attach(combo), "popup");
+                Assert.True(popup.Visible);
+                popup.Close();
+                // Mono's next key goes to the keyboard capture; the closed popup must not hold it.
+                Assert.Null(typeof(Application).GetProperty("KeyboardCapture", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+            }
+        }
+
+        [Fact]
         public void EscActionsOfferTheHiddenBarsDelete()
         {
             NewBookWithPerson("Unit");
