@@ -155,7 +155,6 @@ namespace BellaVan
             // not throw.
             f.lblTotalCount.Text = lst.Sum(t => t.Quantity).Value.ToString("0,0.##", clsPublic.farsi_Languege_Culture);
             f.lblTotalPrice.Text = lst.Sum(t => t.TotalAmount).Value.ToString("0,0.##", clsPublic.farsi_Languege_Culture);
-            this.Hide();
             // The check box changes only the captions and this completeness check. The query dates
             // were fixed above.
             if (showDates && !chkTaTarikheSabteSerial.Checked)
@@ -180,7 +179,9 @@ namespace BellaVan
                 f.lblDateFrom.Text = "بدون توجه به تاریخ";
                 f.lblDateTo.Text = "بدون توجه به تاریخ";
             }
-            // The report takes this form's owner, because this form is only hidden, not closed.
+            // After the date check the dialog ends with Cancel, as hiding it does on Windows (Mono's
+            // Hide left the owner disabled). The report takes this form's owner.
+            this.DialogResult = DialogResult.Cancel;
             f.Owner = this.Owner;
             f.Show();
         }

@@ -122,8 +122,9 @@ namespace BellaVan.Forms_Report
                 frmReport.lblDateTo.Text = mskTodate.English_Date.ToShortDateString();
             }
 
-            // The dialog is hidden, not closed. The report gets this dialog's owner.
-            this.Hide();
+            // The dialog ends with Cancel, as hiding it does on Windows (Mono's Hide left the owner
+            // disabled). The report gets this dialog's owner.
+            this.DialogResult = DialogResult.Cancel;
 
             frmReport.Owner = this.Owner;
             frmReport.Show();

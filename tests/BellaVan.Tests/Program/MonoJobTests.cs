@@ -1,6 +1,7 @@
 namespace BellaVan.Tests.Program
 {
     using System;
+    using System.Linq;
     using System.Reflection;
     using System.Windows.Forms;
     using BellaVan.Classes;
@@ -61,6 +62,22 @@ namespace BellaVan.Tests.Program
                 popup.Close();
                 // Mono's next key goes to the keyboard capture; the closed popup must not hold it.
                 Assert.Null(typeof(Application).GetProperty("KeyboardCapture", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+            }
+        }
+
+        [Fact]
+        public void InvoiceListFilterLeavesTheReportsPanelEnabled()
+        {
+            NewBookWithPerson("Filter");
+            using (var panel = new Form())
+            using (var filter = new Forms_Report.frmPrint_Factors_Filter())
+            {
+                panel.Show();
+                filter.Shown += (s, e) => filter.BeginInvoke(new Action(() => filter.btnOk.PerformClick()));
+                filter.ShowDialog(panel); // as the reports panel opens it
+                Assert.True(panel.Enabled);
+                using (var report = Application.OpenForms.OfType<frm_Sales_Report>().Single())
+                    Assert.Same(panel, report.Owner);
             }
         }
 
