@@ -1,8 +1,11 @@
 namespace BellaVan.Tests.Program
 {
     using System;
+    using System.Diagnostics;
+    using System.IO;
     using System.Linq;
     using System.Reflection;
+    using System.Threading;
     using System.Windows.Forms;
     using BellaVan.Classes;
     using Xunit;
@@ -78,6 +81,33 @@ namespace BellaVan.Tests.Program
                 Assert.True(panel.Enabled);
                 using (var report = Application.OpenForms.OfType<frm_Sales_Report>().Single())
                     Assert.Same(panel, report.Owner);
+            }
+        }
+
+        [Fact]
+        public void SecondUsbGuardOfTheUserExits()
+        {
+            // Two starts of the guard as the program makes them, for one user (a HOME of their own).
+            string home = Path.Combine(Path.GetTempPath(), "guard-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            Directory.CreateDirectory(home);
+            Func<Process> start = () =>
+            {
+                var info = new ProcessStartInfo("mono", "\"" + typeof(clsPublic).Assembly.Location + "\" " + Classes.UsbGuard.clsUsbGuard.Switch) { UseShellExecute = false };
+                info.EnvironmentVariables["HOME"] = home;
+                return Process.Start(info);
+            };
+            using (Process first = start())
+            {
+                Thread.Sleep(4000);
+                using (Process second = start())
+                {
+                    bool ended = second.WaitForExit(15000);
+                    bool firstRuns = !first.HasExited;
+                    if (!ended) second.Kill();
+                    first.Kill();
+                    Assert.True(firstRuns);
+                    Assert.True(ended && second.ExitCode == 0);
+                }
             }
         }
 

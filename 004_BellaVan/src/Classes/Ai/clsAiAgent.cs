@@ -186,12 +186,8 @@ namespace BellaVan.Classes.Ai
 
         public static bool Running(string config)
         {
-            Mutex unused;
-            // A running copy is known only by its mutex existing. The handle opened here is closed
-            // at once.
-            if (!Mutex.TryOpenExisting(MutexName(config), out unused)) return false;
-            unused.Dispose();
-            return true;
+            // A running copy is known only by its lock being taken.
+            return clsUserLock.Taken(MutexName(config));
         }
 
         public static int Run(string[] args)
@@ -211,12 +207,11 @@ namespace BellaVan.Classes.Ai
             }
             config = string.IsNullOrWhiteSpace(config) ? DefaultConfig : config.Trim();
 
-            bool first;
-            // Each book gets its own mutex, separate from the service's. A second copy of either
+            // Each book gets its own lock, separate from the service's. A second copy of either
             // exits with 0 without doing anything.
-            using (var once = new Mutex(true, MutexName(book == null ? config : config + "_" + book), out first))
+            using (var once = clsUserLock.Take(MutexName(book == null ? config : config + "_" + book)))
             {
-                if (!first) return 0;
+                if (once == null) return 0;
                 return book == null ? clsAiBotService.Run(config) : RunBook(config, book, parent);
             }
         }

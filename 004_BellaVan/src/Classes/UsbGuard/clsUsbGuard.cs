@@ -110,11 +110,8 @@ namespace BellaVan.Classes.UsbGuard
 
         public static bool Running()
         {
-            Mutex m;
-            // The mutex exists only while a guard process is inside Run.
-            if (!Mutex.TryOpenExisting(MutexName, out m)) return false;
-            m.Dispose();
-            return true;
+            // The lock is taken only while a guard process is inside Run.
+            return clsUserLock.Taken(MutexName);
         }
 
         /// <summary>روشن/خاموش کردن؛ جای دایمی نگه‌دار (Run) هم همین‌جا مدیریت می‌شود</summary>
@@ -997,12 +994,11 @@ namespace BellaVan.Classes.UsbGuard
         /// <summary>اجرای نگه‌دار در پس‌زمینه با آیکون سینی · کدهای برگشت: 0 تکراری یا پایان · 2 خاموش شده</summary>
         public static int Run()
         {
-            bool first;
-            using (new Mutex(true, MutexName, out first))
+            using (IDisposable once = clsUserLock.Take(MutexName))
             {
-                // Another guard already holds the mutex. This one keeps it until the using block
+                // Another guard already holds the lock. This one keeps it until the using block
                 // ends.
-                if (!first) return 0;
+                if (once == null) return 0;
                 if (!Enabled) return 2;
                 TrimLog();
                 ApplyAutorunPolicy();
