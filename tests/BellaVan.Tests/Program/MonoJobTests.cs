@@ -112,6 +112,19 @@ namespace BellaVan.Tests.Program
         }
 
         [Fact]
+        public void LabelFormShowsTheChosenProductsPrice()
+        {
+            using (var form = new frmPrintLabel())
+            {
+                form.Show();
+                // Leaving the product box, as the user does to type the count, fills the grouped price.
+                Field<ucProductSelect>(form, "ucProductSelect1").TblProductInstance = new TblProduct { ProductID = 1, SingleUnitPrice = 250000 };
+                form.GetType().GetMethod("ucProductSelect1_Leave", Private).Invoke(form, new object[] { form, EventArgs.Empty });
+                Assert.Equal(250000m, decimal.Parse(Field<Control>(form, "txtUnitPrice").Text.Replace(",", "").Replace("،", "")));
+            }
+        }
+
+        [Fact]
         public void EscActionsOfferTheHiddenBarsDelete()
         {
             NewBookWithPerson("Unit");

@@ -180,9 +180,11 @@ namespace ObvaVo.Windows.Forms
                         // '.' is shown as '/', the decimal mark that OnKeyPress also produces.
                         string strFiltered = ((strNewText.Contains(".") && _input_text_type == Text_Input_Type.Number) || (_input_text_type == Text_Input_Type.Currency)) ? strNewText.Replace(".", "/") : strNewText;
                         // Only a rewrite that changes the text raises TextChanged, so only then is the next
-                        // change skipped.
-                        bolTextChange = strFiltered != this.Text;
-                        this.Text = strFiltered;
+                        // change skipped. An amount's group separators are the regrouping's below, so
+                        // they are no change (stripping them raised the regrouping again, without end).
+                        string strShown = _input_text_type == Text_Input_Type.Currency ? this.Text.Replace(",", "").Replace("،", "") : this.Text;
+                        bolTextChange = strFiltered != strShown;
+                        if (bolTextChange) this.Text = strFiltered;
 
                     }
                     catch (Exception)
