@@ -125,10 +125,11 @@ namespace BellaVan.Definition
                 BellaVan.Core.Db.ResetShared();
             }
 
-            // Formatting and reparsing drops the time part, so both bounds are midnight and the
-            // range is compared inclusively.
-            var dt1 = DateTime.Parse(fromDate.English_Date.ToShortDateString());
-            var dt2 = DateTime.Parse(toDate.English_Date.ToShortDateString());
+            // The time part is dropped, so both bounds are midnight and the range is compared
+            // inclusively. With no season chosen both are the empty date (formatting it in the
+            // Persian calendar threw), and nothing is found.
+            var dt1 = fromDate.English_Date.Date;
+            var dt2 = toDate.English_Date.Date;
 
 
             BellaVanRepositorydbmlDataContext dbm = clsPublic.BellaVanRepositorydbmlDataContextInstance;
@@ -220,17 +221,26 @@ namespace BellaVan.Definition
             lblEmtenaeFactorSum.Text = dataDetails.Where(fb => fb.InvoiceType == 2 && (string.IsNullOrEmpty(fb.NationalCod) || fb.NationalCod == "0")).Sum(sm => sm.TotalAmountAfterTaxAndDiscount).ToString();
 
             //خرید فروش و امتناع هر سه به مشخصات خرید فروش امتناع نگاشت شده 
-            OleDbConnection aConn = new OleDbConnection();
             string connString = "Jet OLEDB:Global Partial Bulk Ops=2;Jet OLEDB:Registry Path=;Jet OLEDB:Database Locking Mode=1;";
             connString += "Data Source=" + strTTMSFileName + ";";
             connString += "Jet OLEDB:Engine Type=5;Provider=Microsoft.Jet.OLEDB.4.0;Jet OLEDB:System database=;";
             connString += "Jet OLEDB:SFP=False;persist security info=False;Extended Properties=;Mode=Share Deny None;Jet OLEDB:Encrypt Database=False;Jet OLEDB:Create System Database=False;Jet OLEDB:Don't Copy Locale on Compact=False;Jet OLEDB:Compact Without Replica Repair=False;User ID=Admin;Jet OLEDB:Global Bulk Transactions=1";
-            aConn.ConnectionString = connString;
 
             ADODB.Connection connection = new ADODB.Connection();
             // All rows are written through this ADODB connection, which is opened with the Jet
-            // connection string built above.
-            connection.Open(connString);
+            // connection string built above. It is opened first: without the Access (Jet OLE DB)
+            // driver the export stops here and says so (Windows' error dialog did; Mono's closes
+            // the program), and Mono, which has no OleDb, never makes the
+            // OleDbConnection below (its constructor throws and its finalizer ends the program).
+            try { connection.Open(connString); }
+            catch (Exception ex)
+            {
+                AppMessageBox.Show("فایل TTMS نوشته نشد.\n" + ex.Message, "اخطار...", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
+                return;
+            }
+
+            OleDbConnection aConn = new OleDbConnection();
+            aConn.ConnectionString = connString;
 
             OleDbCommand cmd = new OleDbCommand();
             cmd.Connection = aConn;

@@ -125,6 +125,52 @@ namespace BellaVan.Tests.Program
         }
 
         [Fact]
+        public void TtmsExportWithoutTheAccessDriverSaysTheFileWasNotWritten()
+        {
+            TblCustomer person = NewBookWithPerson("Ttms");
+            var db = Core.Db.Shared;
+            var invoice = new TblInvoice
+            {
+                CustomerID = person.CustomerID, CustomerName = "", InvoiceDate = new DateTime(2026, 10, 1), Decisive = true, Recycle = 1,
+                UserID = 1, DocumentNumber = 1, InvoiceType = 2, TotalAmount = 500000, NationalCod = "0", StoreID = 1, Description = "", Address = ""
+            };
+            var product = new TblProduct { ProductName = "کالا", ProductSerial = "", ProductCod = 3001, Recycle = 1, ProductTypeID = 1, UnitID1 = 1, UnitID2 = 1, UnitID3 = 1, Unit1Count = 1, Image1 = "", BarcodModel = "" };
+            db.TblInvoices.InsertOnSubmit(invoice);
+            db.TblProducts.InsertOnSubmit(product);
+            db.SubmitChanges();
+            db.TblInvoiceDetails.InsertOnSubmit(new TblInvoiceDetail
+            {
+                InvoiceID = invoice.InvoiceID, ProductID = product.ProductID, Quantity = 2, Quantity2 = 0, Quantity3 = 2, UnitPrice = 250000,
+                TotalAmount = 500000, TotalAmountTaxDiscount = 500000, RepositoryID = 1, RowDescription = "", DateOfTsv = invoice.InvoiceDate
+            });
+            db.SubmitChanges();
+
+            using (var form = new Definition.frmTaxOffline())
+            {
+                form.Show();
+                // The season, a chosen TTMS file, the threshold and no tax or address filter.
+                Field<ObvaVo.Windows.DateInput>(form, "fromDate").English_Date = new DateTime(2026, 9, 23);
+                Field<ObvaVo.Windows.DateInput>(form, "toDate").English_Date = new DateTime(2026, 12, 21);
+                form.GetType().GetField("strTTMSFileName", Private).SetValue(form, Path.Combine(Path.GetTempPath(), "ttms.mdb"));
+                Field<Control>(form, "txtMablagheHadeNesab").Text = "1000";
+                Field<CheckBox>(form, "chkOnlyWithTax").Checked = Field<CheckBox>(form, "chkOnlyWithAddress").Checked = false;
+                string said = null;
+                var answer = new System.Windows.Forms.Timer { Interval = 100 };
+                answer.Tick += (s, e) =>
+                {
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is PersianMessageBox.Form2);
+                    if (box == null) return;
+                    said = string.Join(" ", box.Controls.OfType<Label>().Select(l => l.Text));
+                    box.Close();
+                };
+                answer.Start();
+                form.GetType().GetMethod("btnTransmitData_Click", Private).Invoke(form, new object[] { form, EventArgs.Empty });
+                answer.Stop();
+                Assert.StartsWith("فایل TTMS نوشته نشد", said);
+            }
+        }
+
+        [Fact]
         public void EscActionsOfferTheHiddenBarsDelete()
         {
             NewBookWithPerson("Unit");
