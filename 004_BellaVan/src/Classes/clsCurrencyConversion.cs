@@ -362,10 +362,12 @@ COMMIT;
                     // Together with @Pid, this excludes every connection from this process, pooled
                     // ones included, so only other programs or machines are listed.
                     command.Parameters.Add("@Host", SqlDbType.NVarChar, 128).Value = Environment.MachineName;
-                    // An int process ID has at most 10 digits (2147483647), so it fits
-                    // NVarChar(10).
-                    command.Parameters.Add("@Pid", SqlDbType.NVarChar, 10).Value = System.Diagnostics.Process.GetCurrentProcess().Id.ToString();
                     connection.Open();
+                    // This process's sessions carry the id its SQL client sent at login: the process id
+                    // on Windows, a number of its own under Mono's client. It is read from this
+                    // session's row; an int id has at most 10 digits (2147483647), so it fits NVarChar(10).
+                    using (var own = new SqlCommand("SELECT RTRIM(hostprocess) FROM master.sys.sysprocesses WHERE spid = @@SPID", connection))
+                        command.Parameters.Add("@Pid", SqlDbType.NVarChar, 10).Value = Convert.ToString(own.ExecuteScalar());
                     using (var reader = command.ExecuteReader())
                     {
                         if (reader.Read()) canCheck = reader.GetInt32(0) == 1;

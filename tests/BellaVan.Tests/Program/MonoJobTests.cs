@@ -171,6 +171,18 @@ namespace BellaVan.Tests.Program
         }
 
         [Fact]
+        public void CurrencyConversionSeesNoOtherUserOfAOneUserBook()
+        {
+            NewBookWithPerson("Rial");
+            using (var open = new System.Data.SqlClient.SqlConnection(clsPublic.strConnectionString))
+            {
+                open.Open(); // another connection of this program, as its other windows keep
+                bool canCheck;
+                Assert.Empty(clsCurrencyConversion.OtherConnections(out canCheck));
+            }
+        }
+
+        [Fact]
         public void EscActionsOfferTheHiddenBarsDelete()
         {
             NewBookWithPerson("Unit");
