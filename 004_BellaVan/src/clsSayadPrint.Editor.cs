@@ -71,11 +71,9 @@ namespace BellaVan
                 g.FillRectangle(shadow, origin.X + 3f, origin.Y + 4f, 170f * scale, 85f * scale);
 
             var state = g.Save();
-            g.PageUnit = GraphicsUnit.Millimeter;
-            var pxPerMm = g.DpiX / 25.4f;
-            // Millimetre page units give pxPerMm pixels per unit; this scale turns that into
-            // exactly 'scale' pixels per mm, so leaf coordinates stay in mm.
-            g.ScaleTransform(scale / pxPerMm, scale / pxPerMm);
+            // Exactly 'scale' pixels per mm, so leaf coordinates stay in mm. The page stays in
+            // pixels: Mono's libgdiplus places no text in its box on a millimetre page.
+            g.ScaleTransform(scale, scale);
             // Dividing by scale makes the shift exactly origin in pixels.
             g.TranslateTransform(origin.X / scale, origin.Y / scale);
             g.SetClip(new RectangleF(-1f, -1f, 170f + 2f, 85f + 2f)); // pen needs slack

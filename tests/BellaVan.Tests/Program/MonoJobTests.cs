@@ -183,6 +183,21 @@ namespace BellaVan.Tests.Program
         }
 
         [Fact]
+        public void SayadLeafPictureShowsTheSampleChequesTexts()
+        {
+            using (var view = new SayadLeafView { Width = 400, Height = 220, Settings = clsSayadPrint.Default(), Data = clsSayadPrint.CheckData.Sample() })
+            using (var picture = new System.Drawing.Bitmap(400, 220))
+            {
+                view.DrawToBitmap(picture, new System.Drawing.Rectangle(0, 0, 400, 220));
+                int ink = 0;
+                for (int x = 0; x < 400; x++)
+                    for (int y = 0; y < 220; y++)
+                        if (picture.GetPixel(x, y).GetBrightness() < 0.3f) ink++;
+                Assert.True(ink > 300, ink + " dark pixels");
+            }
+        }
+
+        [Fact]
         public void EscActionsOfferTheHiddenBarsDelete()
         {
             NewBookWithPerson("Unit");
