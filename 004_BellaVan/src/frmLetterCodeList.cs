@@ -78,6 +78,8 @@ namespace BellaVan
             {
                 if (e.RowIndex < 0) return;
                 Line line = (Line)grid.Rows[e.RowIndex].Tag;
+                // Mono raises this while Rows.Add is still filling the row, before its Tag is set.
+                if (line == null) return;
                 if (e.ColumnIndex == personColumn.Index)
                 {
                     string chosenText = Convert.ToString(grid.Rows[e.RowIndex].Cells[personColumn.Index].Value);

@@ -105,6 +105,8 @@ namespace BellaVan
             {
                 if (e.RowIndex < 0 || e.ColumnIndex != 0) return;
                 var p = (LetterDb.PersonRow)grid.Rows[e.RowIndex].Tag;
+                // Mono raises this while Rows.Add is still filling the row, before its Tag is set.
+                if (p == null) return;
                 // An unset cell holds null rather than false, so only an explicit true counts as
                 // ticked.
                 if (Equals(grid.Rows[e.RowIndex].Cells[0].Value, true)) chosen.Add(p.CustomerID); else chosen.Remove(p.CustomerID);

@@ -14,6 +14,8 @@ namespace BellaVan.Letters
     /// <summary>چاپ و پیش‌نمایش نامه: رندر متن RTF به Metafile و Bitmap.</summary>
     internal static class LetterPrint
     {
+        private static readonly bool mono = Type.GetType("Mono.Runtime") != null;
+
         [StructLayout(LayoutKind.Sequential)]
         private struct RECT { public int Left, Top, Right, Bottom; }
 
@@ -127,7 +129,7 @@ namespace BellaVan.Letters
         }
 
         /// <summary>یک صفحهٔ بدنه از متن از «from» تا پایان صفحه.</summary>
-        public static Metafile BodyPage(RichTextBox box, LetterPaper paper, decimal top, decimal bottom, int from, out int next)
+        public static Image BodyPage(RichTextBox box, LetterPaper paper, decimal top, decimal bottom, int from, out int next)
         {
             // Width is the page minus the left and right margins. Height is the body zone, all in
             // millimetres.
@@ -135,7 +137,7 @@ namespace BellaVan.Letters
         }
 
         /// <summary>یک قطعهٔ متن در ابعاد دلخواه (سربرگ و پانویس) به Metafile.</summary>
-        public static Metafile RtfBlock(string rtf, decimal widthMm, decimal heightMm)
+        public static Image RtfBlock(string rtf, decimal widthMm, decimal heightMm)
         {
             using (RichTextBox box = LetterFields.NewBox(rtf))
             {
@@ -154,7 +156,7 @@ namespace BellaVan.Letters
             {
                 page++;
                 int next;
-                Metafile m = BodyPage(box, paper, zones.BodyTop(page), zones.BodyBottom(page), from, out next);
+                Image m = BodyPage(box, paper, zones.BodyTop(page), zones.BodyBottom(page), from, out next);
                 if (m != null) { m.Dispose(); }
                 from = next;
             } while (from < box.TextLength && page < 500);
@@ -163,7 +165,7 @@ namespace BellaVan.Letters
 
         /// <summary>رندر متن از «from» به Metafile با EM_FORMATRANGE؛
         /// next نخستین نویسهٔ چاپ‌نشده است.</summary>
-        private static Metafile PageOf(RichTextBox box, decimal widthMm, decimal heightMm, int from, out int next)
+        private static Image PageOf(RichTextBox box, decimal widthMm, decimal heightMm, int from, out int next)
         {
             next = box.TextLength;
             float widthHundredths = Hundredths(widthMm);
@@ -173,6 +175,18 @@ namespace BellaVan.Letters
             if (widthHundredths < 50 || heightHundredths < 20 || from >= box.TextLength)
             {
                 return null;
+            }
+            if (mono)
+            {
+                // No RichEdit and no metafile recording under Mono: a 200 dpi bitmap of the text.
+                Bitmap page = new Bitmap((int)(widthHundredths * 2), (int)(heightHundredths * 2));
+                using (Graphics g = Graphics.FromImage(page))
+                {
+                    g.ScaleTransform(2f, 2f);
+                    next = DrawPlain(g, box, from, new RectangleF(0, 0, widthHundredths, heightHundredths));
+                }
+                if (next <= from) next = box.TextLength;
+                return page;
             }
             Metafile metafile;
             using (Graphics probe = Graphics.FromHwnd(IntPtr.Zero))
@@ -707,6 +721,11 @@ namespace BellaVan.Letters
         private static void FormatInto(Graphics g, RichTextBox box, float left, float top, float right, float bottom,
             SizeF pageSize, float k)
         {
+            if (mono)
+            {
+                DrawPlain(g, box, 0, RectangleF.FromLTRB(left, top, right, bottom));
+                return;
+            }
             IntPtr dc = g.GetHdc();
             try
             {
@@ -740,6 +759,30 @@ namespace BellaVan.Letters
             finally
             {
                 g.ReleaseHdc(dc);
+            }
+        }
+
+        /// <summary>
+        /// Mono has neither RichEdit's EM_FORMATRANGE nor the gdi32 mapping calls: the text from
+        /// "from" is drawn in the font and alignment it starts with, in hundredths of an inch, up
+        /// to the last whole line that fits. Returns the first character not drawn.
+        /// </summary>
+        private static int DrawPlain(Graphics g, RichTextBox box, int from, RectangleF zone)
+        {
+            box.Select(from, 0);
+            Font first = box.SelectionFont ?? box.Font;
+            HorizontalAlignment align = box.SelectionAlignment;
+            string text = box.Text.Substring(from);
+            using (Font font = WorldFont(first.Name, first.SizeInPoints, first.Style))
+            using (StringFormat format = new StringFormat(StringFormatFlags.DirectionRightToLeft | StringFormatFlags.LineLimit))
+            {
+                format.Alignment = align == HorizontalAlignment.Center ? StringAlignment.Center
+                    : align == HorizontalAlignment.Left ? StringAlignment.Far : StringAlignment.Near;
+                int chars, lines;
+                g.MeasureString(text, font, zone.Size, format, out chars, out lines);
+                g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
+                g.DrawString(text.Substring(0, chars), font, Brushes.Black, zone, format);
+                return from + chars;
             }
         }
         #endregion

@@ -46,7 +46,7 @@ namespace BellaVan.Letters
 
                 using (RichTextBox box = LetterFields.NewBox(entry.Rtf))
                 {
-                    List<Metafile> images = new List<Metafile>();
+                    List<Image> images = new List<Image>();
                     int start = 0;
                     int pageNo = 0;
 

@@ -198,6 +198,50 @@ namespace BellaVan.Tests.Program
         }
 
         [Fact]
+        public void LetterPeoplePickerListsThePeople()
+        {
+            NewBookWithPerson("Picker");
+            // The try begins behind the licence gate, as the driver's setstatic does, and closes it again.
+            PropertyInfo active = typeof(clsSoftLock).GetProperty("Active"), features = typeof(clsSoftLock).GetProperty("Features");
+            active.SetValue(null, true);
+            features.SetValue(null, LicenseFeatures.Letters);
+            try
+            {
+                using (var picker = new frmLetterPersons(null))
+                {
+                    picker.Show();
+                    var grid = Field<DataGridView>(picker, "grid");
+                    Assert.Equal("علی رضایی", grid.Rows.Cast<DataGridViewRow>().Single().Cells["clmName"].Value);
+                }
+            }
+            finally
+            {
+                active.SetValue(null, false);
+                features.SetValue(null, LicenseFeatures.None);
+            }
+        }
+
+        [Fact]
+        public void LetterFromTheSampleTemplateIsFilledAndPreviewed()
+        {
+            var values = new System.Collections.Generic.Dictionary<string, string> { { "نام", "علی رضایی" } };
+            var page = new Letters.LetterPage
+            {
+                Paper = Letters.LetterPaper.Plain(), Number = "1", Date = "1405/09/24",
+                Rtf = Letters.LetterFields.Fill(Letters.LetterFields.SampleLetterRtf(), values)
+            };
+            Assert.Contains("سرکار خانم علی رضایی", Letters.LetterFields.PlainText(page.Rtf));
+            using (var preview = Letters.LetterPrint.Render(page, 600))
+            {
+                int ink = 0;
+                for (int x = 0; x < preview.Width; x++)
+                    for (int y = 0; y < preview.Height; y++)
+                        if (preview.GetPixel(x, y).GetBrightness() < 0.3f) ink++;
+                Assert.True(ink > 300, ink + " dark pixels");
+            }
+        }
+
+        [Fact]
         public void EscActionsOfferTheHiddenBarsDelete()
         {
             NewBookWithPerson("Unit");
