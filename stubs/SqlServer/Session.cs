@@ -226,6 +226,16 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
             noCount = false;
             fmtOnly = false;
             lastIdentity = null;
+            // the pooled connection's next user sees none of the last one's #temp tables
+            var temps = new List<string>();
+            using (var cmd = conn.CreateCommand())
+            {
+                cmd.CommandText = "SELECT name FROM temp.sqlite_master WHERE type = 'table' AND substr(name, 1, 1) = '#'";
+                using var r = cmd.ExecuteReader();
+                while (r.Read()) temps.Add(r.GetString(0));
+            }
+            foreach (var name in temps) Server.Exec(conn, "DROP TABLE temp." + Q(name));
+            if (temps.Count > 0) Invalidate();
             if (!string.Equals(Database, loginDb, StringComparison.OrdinalIgnoreCase) && server.FileOf(loginDb) != null)
             {
                 string old = Database;

@@ -180,6 +180,11 @@ namespace BellaVan.Tests.Program
                 bool canCheck;
                 Assert.Empty(clsCurrencyConversion.OtherConnections(out canCheck));
             }
+            // the conversion runs after its preview, on a pooled connection the preview's temp tables were made on
+            var options = new clsCurrencyConversion.Options { From = DateTime.Today.AddMonths(-1), To = DateTime.Today, Direction = clsCurrencyConversion.Direction.RialToToman };
+            clsCurrencyConversion.EnsureSchema();
+            clsCurrencyConversion.Preview(options);
+            Assert.NotNull(clsCurrencyConversion.Run(options, null, "admin"));
         }
 
         [Fact]
