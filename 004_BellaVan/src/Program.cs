@@ -22,6 +22,7 @@ namespace BellaVan
 
             RegisterBuiltInItems();
             InitUnitPricing();
+            InitOpeningStock();
 
             // A failure while building custom fields is logged and the form still opens with its
             // built-in items. The customize button is created after this block, so it exists

@@ -163,11 +163,20 @@ namespace BellaVan
         {
             var col = UiKit.TextColumn(name, header, weight);
             col.ReadOnly = false;
+            col.CellTemplate = new NumberCell();
             col.ValueType = typeof(decimal);
             col.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
             col.DefaultCellStyle.BackColor = Color.FromArgb(255, 255, 255);
             if (clsNumberFont.Active) col.DefaultCellStyle.Font = clsNumberFont.Sized(10f, FontStyle.Regular);
             return col;
+        }
+
+        // Mono's grid never raises CellParsing and converts the typed text itself, which fails on a
+        // thousands separator; its number cells read the text as Grid_CellParsing does.
+        private sealed class NumberCell : DataGridViewTextBoxCell
+        {
+            public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle,
+                System.ComponentModel.TypeConverter formattedValueTypeConverter, System.ComponentModel.TypeConverter valueTypeConverter) => ToDec(formattedValue);
         }
 
         private Control BuildSummary()

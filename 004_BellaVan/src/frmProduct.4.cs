@@ -203,11 +203,11 @@ namespace BellaVan
                 {
                     StoreID = clsPublic.StoreId,
                     CustomerID = 89, // Person Custome Id for Opeing
-                    DocumentNumber = TblInvoice.InvoiceID == 0 ? clsPublic.MaxDocumentNumberInvoice(Invoice_And_PayReceipt_Type.Sales) : TblInvoice.DocumentNumber,
+                    DocumentNumber = TblInvoice.InvoiceID == 0 ? clsPublic.MaxDocumentNumberInvoice(Invoice_And_PayReceipt_Type.InvoicePurchase) : TblInvoice.DocumentNumber,
                     InstallerID = TblInvoice.InvoiceID == 0 ? null : TblInvoice.InstallerID,
                     InvoiceDate = TblInvoice.InvoiceID == 0 ? clsPublic.CurrentDateTime : TblInvoice.InvoiceDate,
                     InvoiceSystemDateTime = DateTime.Now,
-                    InvoiceType = (byte)Invoice_And_PayReceipt_Type.Sales,
+                    InvoiceType = (byte)Invoice_And_PayReceipt_Type.InvoicePurchase,
                     IsPreInvoice = false,
                     IsDelivery = 0,
                     Recycle = 1,
@@ -273,7 +273,7 @@ namespace BellaVan
                 clsAccount BellaVanClassaccountInstance = new clsAccount();
                 // Runs only after the invoice and its lines are submitted. The entry is posted as
                 // an Edit of the old invoice when one existed, and as a Save otherwise.
-                BellaVanClassaccountInstance.Invoice_AccountingDocumentAtumatic(TblInvoiceNew.InvoiceID, Invoice_And_PayReceipt_Type.Sales, TblInvoice != null ? TblInvoice.InvoiceID : 0, TblInvoice != null && TblInvoice.InvoiceID > 0 ? Document_Type.Edit : Document_Type.Save);
+                BellaVanClassaccountInstance.Invoice_AccountingDocumentAtumatic(TblInvoiceNew.InvoiceID, Invoice_And_PayReceipt_Type.InvoicePurchase, TblInvoice != null ? TblInvoice.InvoiceID : 0, TblInvoice != null && TblInvoice.InvoiceID > 0 ? Document_Type.Edit : Document_Type.Save);
             }
             else
             {
@@ -283,7 +283,7 @@ namespace BellaVan
                 if (TblInvoice != null && TblInvoice.InvoiceID > 0)
                 {
                     clsAccount BellaVanClassaccountInstance = new clsAccount();
-                    BellaVanClassaccountInstance.Invoice_AccountingDocumentAtumatic(0, Invoice_And_PayReceipt_Type.Sales, TblInvoice.InvoiceID, Document_Type.Delete);
+                    BellaVanClassaccountInstance.Invoice_AccountingDocumentAtumatic(0, Invoice_And_PayReceipt_Type.InvoicePurchase, TblInvoice.InvoiceID, Document_Type.Delete);
                     TblInvoice.Recycle = 2;
                     clsPublic.BellaVanRepositorydbmlDataContextInstance.SubmitChanges();
                     TblRecycle TblRecycleInstance = new TblRecycle
