@@ -91,6 +91,7 @@ namespace BellaVan
                 this.Text = lblTitr.Text.Replace("کالا", "خدمت");
                 label2.Text = label2.Text.Replace("کالا", "خدمت");
             }
+            LoadValues();
         }
 
         private void txtSearch_TextChanged(object sender, EventArgs e)
@@ -877,7 +878,9 @@ namespace BellaVan
             // Only one background load runs at a time. A call made while loading returns at once.
             // The completion handler calls LoadValues again so that options ticked during the load
             // are still fetched.
-            if (bolOptionsLoading) return;
+            // The result comes back through BeginInvoke, so nothing loads before the form has its
+            // handle; the Load handler starts the first load.
+            if (bolOptionsLoading || !IsHandleCreated) return;
             // Once loaded, prices and stocks are kept for the life of the form (and any child
             // levels). They are never reloaded, only loaded if still missing.
             bool bolNeedPrices = prices == null && PriceOptions.Any(IsOn);
