@@ -312,7 +312,7 @@ namespace BellaVan
         }
 
         // Serial-number management is switchable from the advanced settings
-        private void ApplySerialManagementVisibility()
+        internal void ApplySerialManagementVisibility()
         {
             bool on = false;
             // Any exception while reading the option leaves the button hidden.

@@ -231,6 +231,9 @@ namespace BellaVan
                     // values that were just written.
                     Db.ResetShared();
                     clsOption.Reload(); // Refresh all options
+                    // Mono hands no activation back to the main window when this window closes, so its
+                    // serial button follows the saved option here.
+                    foreach (var main in Application.OpenForms.OfType<frmMain2>().ToList()) main.ApplySerialManagementVisibility();
 
                     #endregion Option(Variable)
 
