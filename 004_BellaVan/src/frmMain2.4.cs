@@ -308,6 +308,7 @@ namespace BellaVan
                 }));
                 clsAccess.Reload();
                 SyncFormTabs(); // the form tabs were read in the constructor, before any book was open or user known
+                ApplySerialManagementVisibility(); // so was the serial option, and Mono raises no Activated to read it again
                 clsAuditLog.Write("ورود به برنامه", null, null, "دفتر مالی: " + clsPublic.CurrentDBName);
                 // سقف تعداد کاربر هم‌زمان: اگر جایی آزاد نباشد پیام داده و برنامه بسته می‌شود
                 string seatUserName = "";
