@@ -235,6 +235,7 @@ namespace BellaVan
                             {
                                 OperationSystemDateTime = DateTime.Now,
                                 CustomerID = 1,
+                                StoreID = clsPublic.StoreId,
                                 Description = this.txtDescription.Text,
                                 DocumentNumber = clsPublic.MaxDocumentNumber(clsPublic.Serial_Type.Vorod),
                                 OperationDate = this.maskedTextBox1.English_Date,
@@ -262,6 +263,7 @@ namespace BellaVan
                             {
                                 OperationSystemDateTime = DateTime.Now,
                                 CustomerID = 1,
+                                StoreID = clsPublic.StoreId,
                                 Description = this.txtDescription.Text,
                                 DocumentNumber = clsPublic.MaxDocumentNumber(clsPublic.Serial_Type.Khoroj),
                                 OperationDate = this.maskedTextBox1.English_Date,
@@ -316,6 +318,7 @@ namespace BellaVan
                             {
                                 OperationSystemDateTime = DateTime.Now,
                                 CustomerID = 1,
+                                StoreID = clsPublic.StoreId,
                                 Description = this.txtDescription.Text,
                                 DocumentNumber = clsPublic.MaxDocumentNumber(clsPublic.Serial_Type.Khoroj),
                                 OperationDate = this.maskedTextBox1.English_Date,
@@ -462,6 +465,7 @@ namespace BellaVan
                                         t = new TblSerialMain()
                                         {
                                             CustomerID = 1,
+                                            StoreID = clsPublic.StoreId,
                                             Description = this.txtDescription.Text,
                                             DocumentNumber = clsPublic.MaxDocumentNumber(clsPublic.Serial_Type.Khoroj),
                                             OperationSystemDateTime = DateTime.Now,
@@ -554,6 +558,7 @@ namespace BellaVan
                             tm = new TblSerialMain()                                        //Save Vorod Anbar Gardani
                             {
                                 CustomerID = 1,
+                                StoreID = clsPublic.StoreId,
                                 Description = this.txtDescription.Text,
                                 DocumentNumber = clsPublic.MaxDocumentNumber(clsPublic.Serial_Type.Vorod),
                                 OperationDate = this.maskedTextBox1.English_Date,
@@ -643,9 +648,9 @@ namespace BellaVan
 
         private void btnAddSerial_Click(object sender, EventArgs e)
         {
-            // The explicit cast needs a product id; a null _lngProductID throws
-            // InvalidOperationException here.
-            this.frmSerialInstance.lngProductID = (long)this._lngProductID;
+            // With no product chosen in the filter (0) the serial dialog gets -1, its "no product
+            // fixed", and finds each serial's product by its serial model.
+            this.frmSerialInstance.lngProductID = this._lngProductID > 0 ? this._lngProductID.Value : -1;
             this.frmSerialInstance.SerialCount = 50000;
 
             // Index 2 is the saved-file entry. Typing is disabled and the file import runs before

@@ -35,9 +35,15 @@ namespace BellaVan
         /// </summary>
         private void btnOk_Click(object sender, EventArgs e)
         {
-            Hide();
-
+            // The wait splash ends on every way out. A check that fails leaves the filter shown for
+            // the correction; the report or stock-taking form hides it otherwise.
             clsPublic.DisplaySplashScreen_Start();
+            try { ShowReport(); }
+            finally { clsPublic.SplashScreen_End(); }
+        }
+
+        private void ShowReport()
+        {
             frmSerialList frmReportSerial = new frmSerialList();
             if (cmbFactory.SelectedValue == null)
             {
@@ -757,6 +763,7 @@ namespace BellaVan
 
                         }
 
+                        Hide();
                         frm.Show();
                     }
                     // Returning here skips the shared title code, which applies only to
@@ -783,7 +790,6 @@ namespace BellaVan
             frmReportSerial.Tag = this.Tag;
             frmReportSerial.Show(this);
             this.Hide();
-            clsPublic.SplashScreen_End();
         }
 
         private void frmSerialReport_Load(object sender, EventArgs e)
