@@ -180,7 +180,7 @@ namespace BellaVan
             if (ucProductSelect1.TblProductInstance != null)
                 frmSerialInstance.lngProductID = ucProductSelect1.TblProductInstance.ProductID;
             else
-                frmSerialInstance.lngProductID = 0;
+                frmSerialInstance.lngProductID = -1;
 
             if (ucRepositorySelect1.TblRepositoryInstance != null)
                 frmSerialInstance.lngRepositoryIDForSerial = ucRepositorySelect1.TblRepositoryInstance.RepositoryID;

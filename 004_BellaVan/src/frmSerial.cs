@@ -170,8 +170,10 @@ namespace BellaVan
                 bolMultiSerialInTxtSerial = false;
             }
             // Length and pattern rules apply only to a single typed serial. They are skipped for
-            // file input and when RegardlessFactoryPatternInEntry is set.
-            if (!bolMultiSerialInTxtSerial && !bolSelectSerialFromFile && !clsOption.RegardlessFactoryPatternInEntry)
+            // file input, when RegardlessFactoryPatternInEntry is set and when no company pattern is
+            // active; the product's serial model (its model start) then names the product below.
+            if (!bolMultiSerialInTxtSerial && !bolSelectSerialFromFile && !clsOption.RegardlessFactoryPatternInEntry
+                && clsPublic.BellaVanRepositorydbmlDataContextInstance.TblExpressions.Any(ex => ex.IsActive))
             {
                 string Regis = null;
                 var ln = (from result in clsPublic.BellaVanRepositorydbmlDataContextInstance.TblExpressions
@@ -643,11 +645,11 @@ namespace BellaVan
             txtSerial.Text = "";
             txtSerial.Focus();
             bolInsertBetweenRow = false;
-            // Product IDs are reset to 0, not -1, unless the form was opened from the entry/exit
-            // screen with a fixed product.
+            // Product IDs go back to -1 (no product fixed) unless the form was opened from the
+            // entry/exit screen with a fixed product.
             if (!bolInsertSerialFromFrmEntryAndExitSerial)
             {
-                lngProductIDForExitSerial = lngProductID = 0;
+                lngProductIDForExitSerial = lngProductID = -1;
             }
             // This restores the enabled state saved when the Insert key forced the box and button
             // on.
