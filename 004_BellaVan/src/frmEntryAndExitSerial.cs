@@ -741,8 +741,9 @@ namespace BellaVan
         private void txtDocumentNumber_Validating(object sender, CancelEventArgs e)
         {
             // This handler also serves txtLastDocumentNumber.Validating and always reads
-            // txtDocumentNumber. It does nothing while focus stays on the sender.
-            if (ActiveControl.Equals(sender))
+            // txtDocumentNumber. It does nothing while focus stays on the sender, nor for a disabled
+            // box, which only Mono validates (when the form closes).
+            if (ActiveControl.Equals(sender) || !((Control)sender).Enabled)
             {
                 return;
             }
@@ -915,7 +916,9 @@ namespace BellaVan
 
         private void txtFactorNumber_Validating(object sender, CancelEventArgs e)
         {
-            if (string.IsNullOrEmpty(txtFactorNumber.Text))
+            // Mono validates every control when the form closes, the disabled box ("no invoice", no
+            // type chosen) too, which Windows never does.
+            if (string.IsNullOrEmpty(txtFactorNumber.Text) || !txtFactorNumber.Enabled)
                 return;
             switch (cmbFactorType.SelectedItem.ToString())
             {

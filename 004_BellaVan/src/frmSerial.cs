@@ -678,7 +678,9 @@ namespace BellaVan
             if (e.KeyCode == Keys.Enter )
             {
                 bol = true;
-                e.Handled = true;
+                // Mono's RichTextBox still types the newline unless its key press is suppressed; the
+                // serial then ended in "\n" and Convert.ToChar in the serial queries threw.
+                e.Handled = e.SuppressKeyPress = true;
                 btnAddSerial_Click(sender, null);
                 txtSerial.Focus();
             }
