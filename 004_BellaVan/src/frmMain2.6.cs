@@ -294,7 +294,7 @@ namespace BellaVan
         /// Compares two serial lists read from text files and shows, in one report, which serials
         /// occur in the first list, the second, or both.
         /// </summary>
-        private void btnMoghayerat_Click(object sender, EventArgs e)
+        internal void btnMoghayerat_Click(object sender, EventArgs e)
         {
             DataTable dt1 = new DataTable();
             DataTable dt2 = new DataTable();
@@ -400,7 +400,7 @@ namespace BellaVan
             rp.ResetRenderedState();
             rp.Render(false);
             // The template is looked up under a Reports folder next to the executable.
-            string path = Application.StartupPath + "\\Reports\\rpt_Reconciliation.mrt";
+            string path = Path.Combine(Application.StartupPath, "Reports", "rpt_Reconciliation.mrt");
             rp.Load(path);
             // The business object name must match the data source name inside
             // rpt_Reconciliation.mrt, or the report has nothing to bind to. Rows are sorted by

@@ -169,6 +169,10 @@ namespace BellaVan {
             frm.lblTodate.Text = "لیست سریال ها تا تاریخ :";
             frm.Show(Owner ?? (IWin32Window)this);
          });
+         // The main window's own button for this job sits in its collapsed old serial menu.
+         add("btnSerialDiffFiles", "مغایرت دو فایل سریال", "مقایسه سریال‌های دو فایل متنی و گزارش سریال‌های هر فایل", 59897, () => {
+            (Owner as frmMain2)?.btnMoghayerat_Click(this, EventArgs.Empty);
+         });
          add("btnSerialFind", "جستجوی سریال", "پیدا کردن یک سریال و سابقه ورود و خروج آن", 59169, () => {
             new frmSearchSerial { Tag = "listeserial" }.Show(Owner ?? (IWin32Window)this);
          });
