@@ -40,6 +40,17 @@ namespace BellaVan.Tests.Program
             });
         }
 
+        [Fact]
+        public void SerialButtonShowsWhenTheBookHasSerialManagement()
+        {
+            string database = NewBook("Serial");
+            Core.Db.Connect(clsNetworkDb.BuildConnectionString(clsPublic.ServerName, database, "sa", "x"));
+            clsOption.ShowSerialManagement = true;
+            clsPublic.shortUserID = 0;
+
+            OnMainWindow(main => Assert.True(((Control)typeof(frmMain2).GetField("btnSerialManegment", Private).GetValue(main)).Visible));
+        }
+
         private static string NewBook(string prefix)
         {
             string database = NewBookTests.CreateBook(prefix + Guid.NewGuid().ToString("N").Substring(0, 8));

@@ -1,0 +1,103 @@
+namespace BellaVan.Tests.Program
+{
+    using System;
+    using System.Data;
+    using System.Linq;
+    using System.Reflection;
+    using System.Windows.Forms;
+    using Xunit;
+
+    /// <summary>Serial entry (frmSerial as the entry form opens it) and stock-taking by typed serials, over a new book.</summary>
+    public class SerialTests
+    {
+        private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        [Fact]
+        public void EntryFindsEachSerialsProductByItsModel()
+        {
+            long product = BookWithProduct("Serial", "گوشی", "AB");
+            var shown = new System.Collections.Generic.List<string>();
+            using (CloseMessages(shown))
+            using (var form = new frmSerial(clsPublic.Serial_Type.Vorod) { lngProductID = -1 })
+            {
+                form.Show();
+                foreach (string serial in new[] { "AB1001", "AB1002" })
+                    Add(form, serial);
+                Assert.Empty(shown);
+                Assert.Equal(new[] { product, product }, form.dataTable.Rows.Cast<DataRow>().Select(r => (long)r["ProductID"]));
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void StocktakingSavesTheTypedSerials()
+        {
+            long product = BookWithProduct("Count", "گوشی", "AB");
+            var shown = new System.Collections.Generic.List<string>();
+            using (CloseMessages(shown))
+            using (var form = new frmAnbarGardani(clsPublic.Noe_AnbarGardani.EnteghalBeSorateDasti, 0, 0, 0, 0, 0) { Tag = "save" })
+            {
+                form.Show();
+                var timer = new Timer { Interval = 200 };
+                timer.Tick += (s, e) =>
+                {
+                    var dialog = Application.OpenForms.OfType<frmSerial>().FirstOrDefault(f => f.Visible);
+                    if (dialog == null) return;
+                    timer.Stop();
+                    Add(dialog, "AB1007");
+                    dialog.DialogResult = DialogResult.OK;
+                };
+                timer.Start();
+                form.btnAddSerial.PerformClick();
+                timer.Dispose();
+                typeof(frmAnbarGardani).GetMethod("btnSaveJaltelin_Click", Private).Invoke(form, new object[] { null, EventArgs.Empty });
+            }
+            Assert.Empty(shown);
+            var saved = Core.Db.ResetShared().TblSerialDetails.Single(d => d.SerialNumber == "AB1007");
+            Assert.Equal(product, saved.ProductID);
+            Assert.Equal(3, saved.TblSerialMain.OperationTypeID);
+        }
+
+        /// <summary>A new book with one product whose serials start with its model; the book has no company serial patterns.</summary>
+        internal static long BookWithProduct(string prefix, string name, string model)
+        {
+            string database = NewBookTests.CreateBook(prefix + Guid.NewGuid().ToString("N").Substring(0, 8));
+            Core.Db.Connect(clsNetworkDb.BuildConnectionString(clsPublic.ServerName, database, "sa", "x"));
+            clsPublic.StoreId = 1;
+            clsPublic.shortUserID = 1;
+            var db = Core.Db.ResetShared();
+            var product = new TblProduct
+            {
+                ProductName = name, ProductSerial = "", ProductCod = 2003, ParentID = 0, Recycle = 1, showInList = true,
+                ProductTypeID = 1, UnitID1 = 1, UnitID2 = 1, UnitID3 = 1, Unit1Count = 1, Image1 = "", BarcodModel = model
+            };
+            db.TblProducts.InsertOnSubmit(product);
+            db.SubmitChanges();
+            return product.ProductID;
+        }
+
+        /// <summary>Closes every message box the program shows (a rejected serial, a failed save) and keeps its text.</summary>
+        private static Timer CloseMessages(System.Collections.Generic.List<string> shown)
+        {
+            var timer = new Timer { Interval = 300 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().FullName.Contains("MessageBox")).ToList())
+                {
+                    // Mono's own box is the date input asking about this culture's date when the form closes.
+                    if (box.GetType().Namespace == "PersianMessageBox")
+                        shown.Add(string.Join(" ", box.Controls.OfType<Label>().Select(l => l.Text)));
+                    box.Close();
+                }
+            };
+            timer.Start();
+            return timer;
+        }
+
+        private static void Add(frmSerial form, string serial)
+        {
+            form.txtSerial.Text = serial;
+            typeof(frmSerial).GetMethod("btnAddSerial_Click", Private).Invoke(form, new object[] { null, EventArgs.Empty });
+        }
+    }
+}
