@@ -314,6 +314,7 @@ namespace BellaVan
                 RebuildSideButtons();
                 SyncFormTabs();
                 RefreshMyButtons();
+                ApplySerialManagementVisibility(); // the serial option too: Mono raises no Activated to read it again
                 clsAuditLog.Write("ورود به برنامه", null, null, "دفتر مالی: " + clsPublic.CurrentDBName);
                 // سقف تعداد کاربر هم‌زمان: اگر جایی آزاد نباشد پیام داده و برنامه بسته می‌شود
                 string seatUserName = "";
