@@ -59,11 +59,12 @@ namespace BellaVan
             mskDateDelivery.English_Date = mskDateSales.English_Date = clsPublic.DefaultInputDate;
             // Both date boxes get the same default, so either date can supply the text.
             mskDateSales.Text = mskDateDelivery.Text = mskDateDelivery.English_Date.ToShortDateString();
-            // A new document number is fetched only when the form is opened as an invoice. The tag
-            // is compared without regard to case.
+            // A new document number is fetched when the form is opened as an invoice or as a new
+            // document, as its load does. The tag is compared without regard to case.
             if (this.Tag != null)
             {
-                if (this.Tag.ToString().ToLower() == ObvaVo.Windows.Enumaration.Document_Type.Invoice.ToString().ToLower())
+                if (this.Tag.ToString().ToLower() == ObvaVo.Windows.Enumaration.Document_Type.Invoice.ToString().ToLower() ||
+                    this.Tag.ToString().ToLower() == ObvaVo.Windows.Enumaration.Document_Type.New.ToString().ToLower())
                 {
                     txtDocumentNumber.Text = clsPublic.MaxDocumentNumberInvoice(_InvoiceType).ToString();
                 }

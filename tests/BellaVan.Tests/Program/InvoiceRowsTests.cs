@@ -77,6 +77,8 @@ namespace BellaVan.Tests.Program
                 Assert.Equal(15000m, decimal.Parse(Get<TextBox>(form, "txtTotalAmount").Text.Replace(",", "").Replace("،", "")));
 
                 form.GetType().GetMethod("btnSaveJaltelin_Click", Any).Invoke(form, new object[] { Get<Control>(form, "btnSaveJaltelin"), EventArgs.Empty });
+                // The window the main window opened as a new document offers the next number for the next invoice.
+                Assert.Equal("2", Get<TextBox>(form, "txtDocumentNumber").Text);
             }
             finally
             {
