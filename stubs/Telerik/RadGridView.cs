@@ -40,6 +40,15 @@ namespace Telerik.WinControls.UI
             }
             return base.ProcessDialogKey(keyData);
         }
+        /// <summary>Mono's table hands a key its open editor wants to the editor alone; as on Windows, the parents (a form's
+        /// KeyPreview, its F2) see the key first.</summary>
+        protected override bool ProcessKeyPreview(ref Message m)
+        {
+            if (m.Msg != 0x100 || !IsCurrentCellInEditMode || Owner == null) return base.ProcessKeyPreview(ref m);
+            if (Owner.PreviewKey(ref m)) return true;
+            // A parent that ended the edit (a save) has had the key; the table would hand it up once more.
+            return IsCurrentCellInEditMode && base.ProcessKeyPreview(ref m);
+        }
     }
 
     /// <summary>
@@ -719,8 +728,12 @@ namespace Telerik.WinControls.UI
 
         protected virtual void OnScroll(ScrollEventArgs e) { }
         internal void RaiseKeyDown(KeyEventArgs e) { OnKeyDown(e); }
-        /// <summary>Focus given to the grid goes on to its table.</summary>
-        protected override void OnGotFocus(EventArgs e) { base.OnGotFocus(e); if (!View.Focused && View.CanFocus) View.Focus(); }
+        internal bool PreviewKey(ref Message m) { return ProcessKeyPreview(ref m); }
+        /// <summary>Focus given to the grid goes on to its table. Mono raises the grid's Enter again for that move (a loop for
+        /// an Enter handler that selects the grid); the grid was entered already.</summary>
+        protected override void OnGotFocus(EventArgs e) { base.OnGotFocus(e); if (!View.Focused && View.CanFocus) { passingFocus = true; try { View.Focus(); } finally { passingFocus = false; } } }
+        bool passingFocus;
+        protected override void OnEnter(EventArgs e) { if (!passingFocus) base.OnEnter(e); }
         internal bool EnterMovesToNextCell(int viewRow)
         {
             return RowAt(viewRow) == newRow && newRow != null ? NewRowEnterKeyMode == RadGridViewNewRowEnterKeyMode.EnterMovesToNextCell : EnterKeyMode == RadGridViewEnterKeyMode.EnterMovesToNextCell;
