@@ -30,7 +30,7 @@ namespace BellaVan
                 ? BellaVan.Classes.clsConsignment.ReturnTypeOf(source.InvoiceType)
                 : BellaVan.Classes.clsConsignment.FinalTypeOf(source.InvoiceType);
             frmInvoice fi = new frmInvoice(targetType);
-            fi.Tag = Document_Type.lngInvoiceID.ToString();
+            fi.Tag = Document_Type.New.ToString();
             fi.lblTitr.Text = clsDigits.Convert((bolReturn
                 ? "ثبت " + BellaVan.Classes.clsConsignment.Title((byte)targetType)
                 : "صدور " + BellaVan.Classes.clsConsignment.Title((byte)targetType) + " قطعی")

@@ -100,10 +100,10 @@ namespace BellaVan
 
             #region : Get lngMainDocID :
 
-            // Tag is compared by name, ignoring case. A new invoice takes the next serial, while
-            // an edit keeps the serial of its existing main document. The value feeds
+            // A new invoice (none loaded, as the number below is chosen) takes the next serial,
+            // while an edit keeps the serial of its existing main document. The value feeds
             // NewDocumentID below.
-            if (Tag.ToString().ToLower() == Document_Type.New.ToString().ToLower())
+            if (TblInvoiceForEditOrView == null || TblInvoiceForEditOrView.InvoiceID == 0)
                 //صدور فاکتور جدید
                 lngMainDocID = clsMainDocument.MaxDocumentSerialNumber();
             else

@@ -17,41 +17,12 @@ namespace BellaVan.Tests.Program
         [Fact]
         public void SalesInvoiceTakesARowAndAQuantityEditAndSavesThem()
         {
-            string database = NewBookTests.CreateBook("Inv" + Guid.NewGuid().ToString("N").Substring(0, 8));
-            Core.Db.Connect(clsNetworkDb.BuildConnectionString(clsPublic.ServerName, database, "sa", "x"));
-            clsPublic.StoreId = 1;
-            clsPublic.shortUserID = 1;
-            var db = Core.Db.ResetShared();
-            db.TblProducts.InsertOnSubmit(new TblProduct
-            {
-                ProductName = "خودکار آبی", ProductSerial = "", ProductCod = 3001, ParentID = 0,
-                Recycle = 1, showInList = true, ProductTypeID = 1, UnitID1 = 1, UnitID2 = 1, UnitID3 = 1,
-                Unit1Count = 1, Image1 = "", BarcodModel = "", SingleUnitPrice = 5000
-            });
-            db.TblCustomers.InsertOnSubmit(new TblCustomer
-            {
-                CustomerName = "مشتری آزمون", CustomerCod = 1201, IdentityID = 7, Active = true, Recycle = true,
-                CustomerParentID = 109, AccParentID = 12, TypeOfBalance = 1, RelationID = 1, Nature = 1, LevelID = 1, TurnID = 1, StoreID = 1
-            });
-            db.SubmitChanges();
+            string database = BookWithPenAndCustomer();
 
-            // The program's dates are Persian in the current culture (ToShortDateString into its date inputs).
-            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
-            var defaultCulture = System.Globalization.CultureInfo.DefaultThreadCurrentCulture;
-            global::BellaVan.Program.UsePersianDates();
             var asked = new List<string>();
-            bool done = false;
             var form = new frmInvoice(Enumaration.Invoice_And_PayReceipt_Type.Form_Of_Saled_Goods) { Tag = Enumaration.Document_Type.New_Doc.ToString() };
-            // The program's questions are answered from the message loop that is running, modal ones included.
-            var answer = new System.Threading.Thread(() =>
+            OnShownForm(form, asked, () =>
             {
-                while (!done) { System.Threading.Thread.Sleep(150); try { form.BeginInvoke(new Action(() => AnswerDialogs(asked))); } catch (InvalidOperationException) { } }
-            }) { IsBackground = true };
-            try
-            {
-                form.Show();
-                answer.Start();
-                Application.DoEvents();
                 var grid = Get<RadGridView>(form, "grdFactor");
                 var customers = Get<ucCustomerSelect>(form, "ucCustomerSelect1");
                 customers.TblCustomerInstance = clsPublic.BellaVanRepositorydbmlDataContextInstance.TblCustomers.Single(c => c.CustomerCod == 1201);
@@ -76,17 +47,10 @@ namespace BellaVan.Tests.Program
                 Assert.Equal(15000m, Convert.ToDecimal(row.Cells["clmTotalAmount"].Value));
                 Assert.Equal(15000m, decimal.Parse(Get<TextBox>(form, "txtTotalAmount").Text.Replace(",", "").Replace("،", "")));
 
-                form.GetType().GetMethod("btnSaveJaltelin_Click", Any).Invoke(form, new object[] { Get<Control>(form, "btnSaveJaltelin"), EventArgs.Empty });
+                Save(form);
                 // The window the main window opened as a new document offers the next number for the next invoice.
                 Assert.Equal("2", Get<TextBox>(form, "txtDocumentNumber").Text);
-            }
-            finally
-            {
-                done = true;
-                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
-                System.Globalization.CultureInfo.DefaultThreadCurrentCulture = defaultCulture;
-                form.Dispose();
-            }
+            });
 
             using (var read = new BellaVanRepositorydbmlDataContext(clsNetworkDb.BuildConnectionString(clsPublic.ServerName, database, "sa", "x")))
             {
@@ -97,6 +61,96 @@ namespace BellaVan.Tests.Program
                 Assert.Equal(3m, detail.Quantity);
                 Assert.Equal(5000m, detail.UnitPrice);
             }
+        }
+
+        [Fact]
+        public void ConsignmentSaleIsClosedOutByAFinalInvoice()
+        {
+            string database = BookWithPenAndCustomer();
+            var asked = new List<string>();
+            var sale = new frmInvoice(Enumaration.Invoice_And_PayReceipt_Type.SellAmani) { Tag = Enumaration.Document_Type.New_Doc.ToString() };
+            OnShownForm(sale, asked, () =>
+            {
+                var grid = Get<RadGridView>(sale, "grdFactor");
+                Get<ucCustomerSelect>(sale, "ucCustomerSelect1").TblCustomerInstance = clsPublic.BellaVanRepositorydbmlDataContextInstance.TblCustomers.Single(c => c.CustomerCod == 1201);
+                Type(sale, grid, grid.Rows.Last(), "clmProductModel", "3001");
+                Type(sale, grid, grid.CurrentRow, "clmQuantity", "4");
+                Type(sale, grid, grid.Rows.First(), "clmUnitPrice", "5000");
+                Save(sale);
+            });
+            long source = clsPublic.BellaVanRepositorydbmlDataContextInstance.TblInvoices.Single().InvoiceID;
+
+            // The consignment balance's «فاکتور قطعی»: the form carries the outstanding rows over and saves as a new invoice.
+            frmInvoice final = frmInvoice.ForConsignment(source, false);
+            OnShownForm(final, asked, () =>
+            {
+                var clock = System.Diagnostics.Stopwatch.StartNew();
+                while (Get<RadGridView>(final, "grdFactor").Rows.Count < 2 && clock.Elapsed < TimeSpan.FromSeconds(20)) Application.DoEvents();
+                Assert.NotEqual("", Get<TextBox>(final, "txtDocumentNumber").Text);
+                Save(final);
+            });
+            using (var read = new BellaVanRepositorydbmlDataContext(clsNetworkDb.BuildConnectionString(clsPublic.ServerName, database, "sa", "x")))
+            {
+                TblInvoice invoice = read.TblInvoices.SingleOrDefault(i => i.ChangeFromInvoiceID == source);
+                Assert.True(invoice != null, "no final invoice saved; asked: " + string.Join(" | ", asked));
+                Assert.Equal(20000m, invoice.TotalAmount);
+            }
+        }
+
+        /// <summary>Shows the form with the program's Persian dates and runs the steps; the program's questions are answered
+        /// from the message loop that is running, modal ones included.</summary>
+        private static void OnShownForm(frmInvoice form, List<string> asked, Action steps)
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            var defaultCulture = System.Globalization.CultureInfo.DefaultThreadCurrentCulture;
+            global::BellaVan.Program.UsePersianDates();
+            bool done = false;
+            var answer = new System.Threading.Thread(() =>
+            {
+                while (!done) { System.Threading.Thread.Sleep(150); try { form.BeginInvoke(new Action(() => AnswerDialogs(asked))); } catch (InvalidOperationException) { } }
+            }) { IsBackground = true };
+            try
+            {
+                form.Show();
+                answer.Start();
+                Application.DoEvents();
+                steps();
+            }
+            finally
+            {
+                done = true;
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                System.Globalization.CultureInfo.DefaultThreadCurrentCulture = defaultCulture;
+                form.Dispose();
+            }
+        }
+
+        private static void Save(frmInvoice form)
+        {
+            form.GetType().GetMethod("btnSaveJaltelin_Click", Any).Invoke(form, new object[] { Get<Control>(form, "btnSaveJaltelin"), EventArgs.Empty });
+        }
+
+        /// <summary>A new book on the SQL stand-in with product 3001 and customer 1201, connected as the program connects.</summary>
+        private static string BookWithPenAndCustomer()
+        {
+            string database = NewBookTests.CreateBook("Inv" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            Core.Db.Connect(clsNetworkDb.BuildConnectionString(clsPublic.ServerName, database, "sa", "x"));
+            clsPublic.StoreId = 1;
+            clsPublic.shortUserID = 1;
+            var db = Core.Db.ResetShared();
+            db.TblProducts.InsertOnSubmit(new TblProduct
+            {
+                ProductName = "خودکار آبی", ProductSerial = "", ProductCod = 3001, ParentID = 0,
+                Recycle = 1, showInList = true, ProductTypeID = 1, UnitID1 = 1, UnitID2 = 1, UnitID3 = 1,
+                Unit1Count = 1, Image1 = "", BarcodModel = "", SingleUnitPrice = 5000
+            });
+            db.TblCustomers.InsertOnSubmit(new TblCustomer
+            {
+                CustomerName = "مشتری آزمون", CustomerCod = 1201, IdentityID = 7, Active = true, Recycle = true,
+                CustomerParentID = 109, AccParentID = 12, TypeOfBalance = 1, RelationID = 1, Nature = 1, LevelID = 1, TurnID = 1, StoreID = 1
+            });
+            db.SubmitChanges();
+            return database;
         }
 
         /// <summary>Moves to the cell, opens its editor, types the text and presses Enter, as the form's key handling does.</summary>
