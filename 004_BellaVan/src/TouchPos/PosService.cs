@@ -605,6 +605,9 @@ namespace BellaVan.TouchPos
                     RunAccounting(invoice.InvoiceID, edit ? oldInvoice.InvoiceID : 0, payments);
 
                 scope.Complete();
+                // Closed outside the completed scope, as Core.Db closes its connection: Mono refuses the
+                // completed scope's transaction to a context that reads it on close.
+                using (new TransactionScope(TransactionScopeOption.Suppress)) ctx.Dispose();
 
                 receipt = NewReceipt();
                 receipt.InvoiceId      = invoice.InvoiceID;

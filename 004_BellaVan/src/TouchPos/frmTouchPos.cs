@@ -1087,6 +1087,7 @@ namespace BellaVan.TouchPos
             }
             catch (Exception ex)
             {
+                clsErrorLog.Write(ex, "ثبت فاکتور فروش لمسی");
                 _draftSaving = null;
                 Cursor = Cursors.Default;
                 UpdateOrderView();

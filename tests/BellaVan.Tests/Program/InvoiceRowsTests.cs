@@ -131,7 +131,7 @@ namespace BellaVan.Tests.Program
         }
 
         /// <summary>A new book on the SQL stand-in with product 3001 and customer 1201, connected as the program connects.</summary>
-        private static string BookWithPenAndCustomer()
+        internal static string BookWithPenAndCustomer()
         {
             string database = NewBookTests.CreateBook("Inv" + Guid.NewGuid().ToString("N").Substring(0, 8));
             Core.Db.Connect(clsNetworkDb.BuildConnectionString(clsPublic.ServerName, database, "sa", "x"));
