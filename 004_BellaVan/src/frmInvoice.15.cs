@@ -133,8 +133,9 @@ namespace BellaVan
             try
             {
                 TblCustomer cust = clsPublic.BellaVanRepositorydbmlDataContextInstance.TblCustomers.Where(x => x.CustomerID == d.CustomerID).FirstOrDefault();
-                // Customers marked as recycled are skipped. A null Recycle counts as active.
-                if (cust != null && cust.Recycle != true)
+                // Customers marked as recycled are skipped. A null Recycle counts as active. A
+                // CustomerID of 0 (the PDF import's "keep the party") leaves the party as it is.
+                if (cust != null && cust.Recycle != true && d.CustomerID != 0)
                 {
                     // txtParty exists only when the compact strip has been built. Otherwise the
                     // older selector is filled directly.

@@ -97,6 +97,26 @@ namespace BellaVan.Tests.Program
             }
         }
 
+        [Fact]
+        public void PdfImportKeepsTheInvoicesParty()
+        {
+            BookWithPenAndCustomer();
+            var form = new frmInvoice(Enumaration.Invoice_And_PayReceipt_Type.Form_Of_Saled_Goods) { Tag = Enumaration.Document_Type.New_Doc.ToString() };
+            OnShownForm(form, new List<string>(), () =>
+            {
+                var customers = Get<ucCustomerSelect>(form, "ucCustomerSelect1");
+                TblCustomer party = clsPublic.BellaVanRepositorydbmlDataContextInstance.TblCustomers.Single(c => c.CustomerCod == 1201);
+                customers.TblCustomerInstance = party;
+                // What the PDF import hands the invoice when the invoice has its party already: CustomerID 0 and the rows.
+                var draft = new AiInvoiceDraft { CustomerID = 0 };
+                draft.Rows.Add(new AiInvoiceDraft.Row { ProductID = clsPublic.BellaVanRepositorydbmlDataContextInstance.TblProducts.Single(p => p.ProductCod == 3001).ProductID, Quantity = 2, UnitPrice = 5000 });
+                form.GetType().GetField("aiDraft", Any).SetValue(form, draft);
+                form.GetType().GetMethod("FillFromAi", Any).Invoke(form, null);
+                Assert.Same(party, customers.TblCustomerInstance);
+                Assert.Contains(Get<RadGridView>(form, "grdFactor").Rows, r => "خودکار آبی".Equals(r.Cells["clmProductName"].Value));
+            });
+        }
+
         /// <summary>Shows the form with the program's Persian dates and runs the steps; the program's questions are answered
         /// from the message loop that is running, modal ones included.</summary>
         private static void OnShownForm(frmInvoice form, List<string> asked, Action steps)
