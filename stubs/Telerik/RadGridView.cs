@@ -40,6 +40,12 @@ namespace Telerik.WinControls.UI
             }
             return base.ProcessDialogKey(keyData);
         }
+        /// <summary>Mono can be left on column -1 of a row after rows under its current cell are removed (a row count
+        /// reset); the next move then failed leaving that cell, and the view stopped half rebuilt. There is no cell to leave.</summary>
+        protected override void OnCellLeave(DataGridViewCellEventArgs e)
+        {
+            if (e.ColumnIndex >= 0 && e.RowIndex >= 0 && e.RowIndex < Rows.Count) base.OnCellLeave(e);
+        }
         /// <summary>Mono's table hands a key its open editor wants to the editor alone; as on Windows, the parents (a form's
         /// KeyPreview, its F2) see the key first.</summary>
         protected override bool ProcessKeyPreview(ref Message m)
