@@ -739,6 +739,7 @@ namespace BellaVan
             // 
             // btnSaveSell
             // 
+            this.btnSaveSell.ContextMenuStrip = this.mnuFactor;
             this.btnSaveSell.Back_Color_On_Focuse = System.Drawing.Color.FromArgb(((int)(((byte)(176)))), ((int)(((byte)(38)))), ((int)(((byte)(38)))));
             this.btnSaveSell.Back_Color_On_Lost_Focuse = System.Drawing.Color.FromArgb(((int)(((byte)(58)))), ((int)(((byte)(68)))), ((int)(((byte)(80)))));
             this.btnSaveSell.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(58)))), ((int)(((byte)(68)))), ((int)(((byte)(80)))));

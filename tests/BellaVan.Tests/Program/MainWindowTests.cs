@@ -40,6 +40,32 @@ namespace BellaVan.Tests.Program
             });
         }
 
+        [Fact]
+        public void SalesButtonsMenuOpensAnInvoiceToEdit()
+        {
+            NewBook("Menu");
+            // The invoice's date boxes are read through the start's Persian dates when the form closes.
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            var defaultCulture = System.Globalization.CultureInfo.DefaultThreadCurrentCulture;
+            global::BellaVan.Program.UsePersianDates();
+            try
+            {
+                OnMainWindow(main =>
+                {
+                    var sell = (Control)typeof(frmMain2).GetField("btnSaveSell", Private).GetValue(main);
+                    sell.ContextMenuStrip.Items["mnuEditInvoiceSales"].PerformClick();
+                    frmInvoice invoice = Application.OpenForms.OfType<frmInvoice>().Single();
+                    try { Assert.Equal("اصلاح فـاکـتـور فــروش", invoice.lblTitr.Text); }
+                    finally { invoice.Dispose(); }
+                });
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                System.Globalization.CultureInfo.DefaultThreadCurrentCulture = defaultCulture;
+            }
+        }
+
         private static string NewBook(string prefix)
         {
             string database = NewBookTests.CreateBook(prefix + Guid.NewGuid().ToString("N").Substring(0, 8));
