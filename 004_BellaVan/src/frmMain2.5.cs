@@ -492,7 +492,8 @@ namespace BellaVan
                         {
                             NoteDateChange = DateTime.Now,
                             NoteText = richNote.Text,
-                            UserID = clsPublic.shortUserID
+                            UserID = clsPublic.shortUserID,
+                            StoreID = clsPublic.StoreId
                         });
                     clsPublic.BellaVanRepositorydbmlDataContextInstance.SubmitChanges();
                 }))
