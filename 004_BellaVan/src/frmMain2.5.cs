@@ -458,7 +458,7 @@ namespace BellaVan
 
             // Each user has a separate note file named by their user ID in the program folder.
             if (File.Exists(Application.StartupPath + "\\Note_" + clsPublic.shortUserID.ToString() + ".nt"))
-                richNote.LoadFile(Application.StartupPath + "\\Note_" + clsPublic.shortUserID.ToString() + ".nt");
+                richNote.Text = File.ReadAllText(Application.StartupPath + "\\Note_" + clsPublic.shortUserID.ToString() + ".nt");
 
             // Loading the file sets Modified, so it is cleared here to keep a just-loaded note
             // from counting as unsaved.
@@ -482,7 +482,7 @@ namespace BellaVan
         {
             // The file is written before the database save. When the database save fails, the file
             // is already updated but the note is not marked as saved.
-            richNote.SaveFile(Application.StartupPath + "\\Note_" + clsPublic.shortUserID.ToString() + ".nt");
+            File.WriteAllText(Application.StartupPath + "\\Note_" + clsPublic.shortUserID.ToString() + ".nt", richNote.Text);
 
             if (!Db.Save(() =>
                 {

@@ -270,8 +270,8 @@ namespace BellaVan
             string path = NoteFilePath();
             if (File.Exists(path))
             {
-                // LoadFile with just a path reads the file as RTF.
-                richNote.LoadFile(path);
+                // The note file holds plain text, as btnSaveNote_Click writes it.
+                richNote.Text = File.ReadAllText(path);
             }
             else
             {
