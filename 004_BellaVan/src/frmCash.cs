@@ -203,6 +203,7 @@ namespace BellaVan
                 {
                     linked = new TblCustomer
                     {
+                        LevelID = 1, TurnID = 1, StoreID = clsPublic.StoreId,
                         AccID = clsAcc.MaxAccID(), RelationID = 1, Recycle = false, IdentityID = 7,
                         CustomerName = name,
                         AccMainCod = db.TblCustomers.Where(c => c.CustomerID == 98).FirstOrDefault().AccMainCod,
