@@ -1846,6 +1846,8 @@ SET IDENTITY_INSERT [dbo].[TblCash] OFF;
 GO
 SET IDENTITY_INSERT [dbo].[TblSalesMan] ON;
 INSERT INTO [dbo].[TblSalesMan] ([SalesManID], [SalesManName], [IsActive], [SalesManCod], [NationalCod]) VALUES (0, N'-', 1, 0, 0);
+-- کارشناس ۱ رزرو است (frmSalesMan حذفش نمی‌کند): ردیف‌های موجودی اول دوره کالا و مانده اول دوره اشخاص به نام او ثبت می‌شوند
+INSERT INTO [dbo].[TblSalesMan] ([SalesManID], [SalesManName], [IsActive], [SalesManCod], [NationalCod]) VALUES (1, N'بدون کارشناس فروش', 1, 1, 0);
 SET IDENTITY_INSERT [dbo].[TblSalesMan] OFF;
 GO
 SET IDENTITY_INSERT [dbo].[TblFactory] ON;
