@@ -1253,6 +1253,18 @@ CREATE PROCEDURE [dbo].[sp_Report_Product] @ProductId BIGINT, @FromDate DATE, @T
 AS
 BEGIN
     SET NOCOUNT ON;
+    -- ردیف نقل از قبل (InvoiceID = 0) نخست می‌آید؛ کاردکس مانده ابتدای بازه را در آن می‌گذارد و مانده هر ردیف بعدی را از ردیف پیشین می‌سازد
+    SELECT CAST(0 AS BIGINT) AS MainDocumentID, CAST(0 AS BIGINT) AS InvoiceDetailsID, CAST(0 AS BIGINT) AS InvoiceID, N'' AS DocumentNumber,
+        CAST(@FromDate AS DATETIME) AS [Date], N'نقل از قبل' AS Operation, NULL AS RefrenceName, CAST(0 AS MONEY) AS Quantity1,
+        CAST(0 AS MONEY) AS Quantity2, CAST(0 AS MONEY) AS Quantity3, CAST(NULL AS MONEY) AS UnitPrice, CAST(0 AS MONEY) AS TotalAmount1,
+        CAST(0 AS MONEY) AS TotalAmount2, CAST(0 AS MONEY) AS TotalAmount3, NULL AS RowDescription, CAST(NULL AS DATETIME) AS InvoiceSystemDateTime, 0 AS InvoiceType,
+        0 AS RepositoryID, NULL AS RepositoryName, 0 AS RepositoryCod, u1.UnitName AS UnitName1, u2.UnitName AS UnitName2, u3.UnitName AS UnitName3
+    FROM dbo.TblProduct p
+    LEFT JOIN dbo.TblUnit u1 ON u1.UnitID = p.UnitID1
+    LEFT JOIN dbo.TblUnit u2 ON u2.UnitID = p.UnitID2
+    LEFT JOIN dbo.TblUnit u3 ON u3.UnitID = p.UnitID3
+    WHERE p.ProductID = @ProductId
+    UNION ALL
     SELECT ti.MainDocumentID, tid.InvoiceDetailsID, ti.InvoiceID, CAST(ti.DocumentNumber AS NVARCHAR(50)) AS DocumentNumber,
         CAST(ti.InvoiceDate AS DATETIME) AS [Date],
         CASE
@@ -1277,7 +1289,7 @@ BEGIN
     LEFT JOIN dbo.TblUnit u3 ON u3.UnitID = p.UnitID3
     WHERE ti.Recycle = 1 AND tid.ProductID = @ProductId
       AND (@FromDate IS NULL OR ti.InvoiceDate >= @FromDate) AND (@ToDate IS NULL OR ti.InvoiceDate <= @ToDate)
-    ORDER BY ti.InvoiceDate, ti.InvoiceSystemDateTime
+    ORDER BY [Date], InvoiceSystemDateTime
 END
 GO
 
