@@ -1800,8 +1800,9 @@ SET IDENTITY_INSERT [dbo].[TblEmploeeTypeOfWork] OFF;
 GO
 
 SET IDENTITY_INSERT [dbo].[TblMethodOfSalary] ON;
-INSERT INTO [dbo].[TblMethodOfSalary] ([MethodOfSalaryID], [MethodOfSalaryName]) VALUES (1, N'ماهانه');
+INSERT INTO [dbo].[TblMethodOfSalary] ([MethodOfSalaryID], [MethodOfSalaryName]) VALUES (1, N'ساعتی');
 INSERT INTO [dbo].[TblMethodOfSalary] ([MethodOfSalaryID], [MethodOfSalaryName]) VALUES (2, N'روزانه');
+INSERT INTO [dbo].[TblMethodOfSalary] ([MethodOfSalaryID], [MethodOfSalaryName]) VALUES (3, N'ماهانه');
 SET IDENTITY_INSERT [dbo].[TblMethodOfSalary] OFF;
 GO
 
