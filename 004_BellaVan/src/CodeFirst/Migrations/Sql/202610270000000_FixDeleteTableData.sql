@@ -55,6 +55,13 @@ BEGIN
         DELETE FROM dbo.TblCustomerRelation;
         DELETE FROM dbo.TblLocationDetails;
         DELETE FROM dbo.TblEmploee;
+        -- اسنادی که به اشخاص برمی‌خورند (مانده اول دوره، دریافت و پرداخت و ...) پیش از خود اشخاص پاک می‌شوند
+        DECLARE @Documents TABLE (AccountID BIGINT);
+        INSERT INTO @Documents SELECT d.AccountID FROM dbo.TblAccountDetails d JOIN dbo.TblCustomer c ON c.CustomerID IN (d.DebitID, d.CreditorID)
+            WHERE c.CustomerID > 0 AND c.IdentityID <> 7;
+        DELETE FROM dbo.TblAccountDetails WHERE AccountID IN (SELECT AccountID FROM @Documents);
+        DELETE FROM dbo.TblAccount WHERE AccountID IN (SELECT AccountID FROM @Documents)
+            OR CustomerID IN (SELECT CustomerID FROM dbo.TblCustomer WHERE CustomerID > 0 AND IdentityID <> 7);
         DELETE FROM dbo.TblCustomer WHERE CustomerID > 0 AND IdentityID <> 7;
     END
     COMMIT;
