@@ -54,7 +54,7 @@ namespace BellaVan
             {
                 int store = clsPublic.StoreId;
                 foreach (TblUser u in clsPublic.BellaVanRepositorydbmlDataContextInstance.TblUsers
-                    .Where(u => u.StoreID == store && (u.Recycle == null || u.Recycle == 1)).OrderBy(u => u.UserNumber).ToList())
+                    .Where(u => u.StoreID == store && (u.Recycle == null || u.Recycle != 3)).OrderBy(u => u.UserNumber).ToList())
                 {
                     int i = grid.Rows.Add(u.UserNumber, (u.UserName ?? "").Trim());
                     grid.Rows[i].Tag = u;
