@@ -40,6 +40,23 @@ namespace BellaVan.Tests.Program
             });
         }
 
+        [Fact]
+        public void DailyNoteIsSavedAndReadBackInPersian()
+        {
+            NewBook("Note");
+            OnMainWindow(main =>
+            {
+                var note = (RichTextBox)typeof(frmMain2).GetField("richNote", Private).GetValue(main);
+                note.Text = "یادداشت امروز: تماس با مشتری";
+                typeof(frmMain2).GetMethod("btnSaveNote_Click", Private).Invoke(main, new object[] { null, EventArgs.Empty });
+                note.Text = "";
+                typeof(frmMain2).GetMethod("btnCancelNote_Click", Private).Invoke(main, new object[] { null, EventArgs.Empty });
+                Assert.Equal("یادداشت امروز: تماس با مشتری", note.Text);
+                Assert.Equal(note.Text, Core.Db.ResetShared().TblNotes.Single().NoteText);
+                System.IO.File.Delete(System.IO.Path.Combine(Application.StartupPath, "Note_1.nt"));
+            });
+        }
+
         private static string NewBook(string prefix)
         {
             string database = NewBookTests.CreateBook(prefix + Guid.NewGuid().ToString("N").Substring(0, 8));
