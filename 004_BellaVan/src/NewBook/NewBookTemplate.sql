@@ -1253,6 +1253,18 @@ CREATE PROCEDURE [dbo].[sp_Report_Product] @ProductId BIGINT, @FromDate DATE, @T
 AS
 BEGIN
     SET NOCOUNT ON;
+    -- ردیف نقل از قبل (InvoiceID = 0) نخست می‌آید؛ کاردکس مانده ابتدای بازه را در آن می‌گذارد و مانده هر ردیف بعدی را از ردیف پیشین می‌سازد
+    SELECT CAST(0 AS BIGINT) AS MainDocumentID, CAST(0 AS BIGINT) AS InvoiceDetailsID, CAST(0 AS BIGINT) AS InvoiceID, N'' AS DocumentNumber,
+        CAST(@FromDate AS DATETIME) AS [Date], N'نقل از قبل' AS Operation, NULL AS RefrenceName, CAST(0 AS MONEY) AS Quantity1,
+        CAST(0 AS MONEY) AS Quantity2, CAST(0 AS MONEY) AS Quantity3, CAST(NULL AS MONEY) AS UnitPrice, CAST(0 AS MONEY) AS TotalAmount1,
+        CAST(0 AS MONEY) AS TotalAmount2, CAST(0 AS MONEY) AS TotalAmount3, NULL AS RowDescription, CAST(NULL AS DATETIME) AS InvoiceSystemDateTime, 0 AS InvoiceType,
+        0 AS RepositoryID, NULL AS RepositoryName, 0 AS RepositoryCod, u1.UnitName AS UnitName1, u2.UnitName AS UnitName2, u3.UnitName AS UnitName3
+    FROM dbo.TblProduct p
+    LEFT JOIN dbo.TblUnit u1 ON u1.UnitID = p.UnitID1
+    LEFT JOIN dbo.TblUnit u2 ON u2.UnitID = p.UnitID2
+    LEFT JOIN dbo.TblUnit u3 ON u3.UnitID = p.UnitID3
+    WHERE p.ProductID = @ProductId
+    UNION ALL
     SELECT ti.MainDocumentID, tid.InvoiceDetailsID, ti.InvoiceID, CAST(ti.DocumentNumber AS NVARCHAR(50)) AS DocumentNumber,
         CAST(ti.InvoiceDate AS DATETIME) AS [Date],
         CASE
@@ -1277,7 +1289,7 @@ BEGIN
     LEFT JOIN dbo.TblUnit u3 ON u3.UnitID = p.UnitID3
     WHERE ti.Recycle = 1 AND tid.ProductID = @ProductId
       AND (@FromDate IS NULL OR ti.InvoiceDate >= @FromDate) AND (@ToDate IS NULL OR ti.InvoiceDate <= @ToDate)
-    ORDER BY ti.InvoiceDate, ti.InvoiceSystemDateTime
+    ORDER BY [Date], InvoiceSystemDateTime
 END
 GO
 
@@ -1595,9 +1607,40 @@ IF NOT EXISTS (SELECT 1 FROM [dbo].[TblOption] WHERE [OptionName] = N'PrintLogoL
 SET IDENTITY_INSERT [dbo].[TblOption] OFF;
 GO
 
--- شهر اول
+-- استان‌ها (شهر ۱ تهران است)؛ فرم دفتر فروش (frmStore) ردیفی را استان می‌شمارد که CityCode آن به 00000 ختم شود و شهرهای هر استان را با OstanCode آن می‌یابد
 SET IDENTITY_INSERT [dbo].[TblCity] ON;
-INSERT INTO [dbo].[TblCity] ([CityID], [CityName], [ParentID], [CityCode], [OstanCode], [OstanName]) VALUES (1, N'تهران', 0, 1, N'1', N'تهران');
+INSERT INTO [dbo].[TblCity] ([CityID], [CityName], [ParentID], [CityCode], [OstanCode], [OstanName]) VALUES
+    (2, N'آذربایجان شرقی', 0, 100000, N'1', N'آذربایجان شرقی'),
+    (3, N'آذربایجان غربی', 0, 200000, N'2', N'آذربایجان غربی'),
+    (4, N'اردبیل', 0, 300000, N'3', N'اردبیل'),
+    (5, N'اصفهان', 0, 400000, N'4', N'اصفهان'),
+    (6, N'البرز', 0, 500000, N'5', N'البرز'),
+    (7, N'ایلام', 0, 600000, N'6', N'ایلام'),
+    (8, N'بوشهر', 0, 700000, N'7', N'بوشهر'),
+    (1, N'تهران', 0, 800000, N'8', N'تهران'),
+    (9, N'چهارمحال و بختیاری', 0, 900000, N'9', N'چهارمحال و بختیاری'),
+    (10, N'خراسان جنوبی', 0, 1000000, N'10', N'خراسان جنوبی'),
+    (11, N'خراسان رضوی', 0, 1100000, N'11', N'خراسان رضوی'),
+    (12, N'خراسان شمالی', 0, 1200000, N'12', N'خراسان شمالی'),
+    (13, N'خوزستان', 0, 1300000, N'13', N'خوزستان'),
+    (14, N'زنجان', 0, 1400000, N'14', N'زنجان'),
+    (15, N'سمنان', 0, 1500000, N'15', N'سمنان'),
+    (16, N'سیستان و بلوچستان', 0, 1600000, N'16', N'سیستان و بلوچستان'),
+    (17, N'فارس', 0, 1700000, N'17', N'فارس'),
+    (18, N'قزوین', 0, 1800000, N'18', N'قزوین'),
+    (19, N'قم', 0, 1900000, N'19', N'قم'),
+    (20, N'کردستان', 0, 2000000, N'20', N'کردستان'),
+    (21, N'کرمان', 0, 2100000, N'21', N'کرمان'),
+    (22, N'کرمانشاه', 0, 2200000, N'22', N'کرمانشاه'),
+    (23, N'کهگیلویه و بویراحمد', 0, 2300000, N'23', N'کهگیلویه و بویراحمد'),
+    (24, N'گلستان', 0, 2400000, N'24', N'گلستان'),
+    (25, N'گیلان', 0, 2500000, N'25', N'گیلان'),
+    (26, N'لرستان', 0, 2600000, N'26', N'لرستان'),
+    (27, N'مازندران', 0, 2700000, N'27', N'مازندران'),
+    (28, N'مرکزی', 0, 2800000, N'28', N'مرکزی'),
+    (29, N'هرمزگان', 0, 2900000, N'29', N'هرمزگان'),
+    (30, N'همدان', 0, 3000000, N'30', N'همدان'),
+    (31, N'یزد', 0, 3100000, N'31', N'یزد');
 SET IDENTITY_INSERT [dbo].[TblCity] OFF;
 GO
 
@@ -1757,8 +1800,9 @@ SET IDENTITY_INSERT [dbo].[TblEmploeeTypeOfWork] OFF;
 GO
 
 SET IDENTITY_INSERT [dbo].[TblMethodOfSalary] ON;
-INSERT INTO [dbo].[TblMethodOfSalary] ([MethodOfSalaryID], [MethodOfSalaryName]) VALUES (1, N'ماهانه');
+INSERT INTO [dbo].[TblMethodOfSalary] ([MethodOfSalaryID], [MethodOfSalaryName]) VALUES (1, N'ساعتی');
 INSERT INTO [dbo].[TblMethodOfSalary] ([MethodOfSalaryID], [MethodOfSalaryName]) VALUES (2, N'روزانه');
+INSERT INTO [dbo].[TblMethodOfSalary] ([MethodOfSalaryID], [MethodOfSalaryName]) VALUES (3, N'ماهانه');
 SET IDENTITY_INSERT [dbo].[TblMethodOfSalary] OFF;
 GO
 
@@ -1846,6 +1890,8 @@ SET IDENTITY_INSERT [dbo].[TblCash] OFF;
 GO
 SET IDENTITY_INSERT [dbo].[TblSalesMan] ON;
 INSERT INTO [dbo].[TblSalesMan] ([SalesManID], [SalesManName], [IsActive], [SalesManCod], [NationalCod]) VALUES (0, N'-', 1, 0, 0);
+-- کارشناس ۱ رزرو است (frmSalesMan حذفش نمی‌کند): ردیف‌های موجودی اول دوره کالا و مانده اول دوره اشخاص به نام او ثبت می‌شوند
+INSERT INTO [dbo].[TblSalesMan] ([SalesManID], [SalesManName], [IsActive], [SalesManCod], [NationalCod]) VALUES (1, N'بدون کارشناس فروش', 1, 1, 0);
 SET IDENTITY_INSERT [dbo].[TblSalesMan] OFF;
 GO
 SET IDENTITY_INSERT [dbo].[TblFactory] ON;
