@@ -84,17 +84,25 @@ namespace BellaVan.Tests.Program
                 detailId = detail.MessageDetailsID;
             }
 
-            ApiResult sent = clsSmsOutbox.ResendNow(detailId);
-            Assert.True(sent.Ok, sent.Message);
-            using (var db = new BellaVanRepositorydbmlDataContext(cs))
+            // Mono's web-service client, in the runner's test AppDomain (not in the program's own), swaps the configuration for
+            // System.Web's, which holds none of the test assembly's settings: the test puts them back for the tests after it.
+            var configSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            object testConfig = configSystem.GetValue(null);
+            try
             {
-                TblMessageDetail row = db.TblMessageDetails.Single(d => d.MessageDetailsID == detailId);
-                Assert.True(row.BeSent);
-                Assert.Equal(sent.Value("messageId"), row.MessageRefrenceID);
-                bool ok;
-                Assert.Equal("پاسخ سامانه: ۱", clsSms.Test(db.TblSmsSettings.First(), out ok));
-                Assert.True(ok);
+                ApiResult sent = clsSmsOutbox.ResendNow(detailId);
+                Assert.True(sent.Ok, sent.Message);
+                using (var db = new BellaVanRepositorydbmlDataContext(cs))
+                {
+                    TblMessageDetail row = db.TblMessageDetails.Single(d => d.MessageDetailsID == detailId);
+                    Assert.True(row.BeSent);
+                    Assert.Equal(sent.Value("messageId"), row.MessageRefrenceID);
+                    bool ok;
+                    Assert.Equal("پاسخ سامانه: ۱", clsSms.Test(db.TblSmsSettings.First(), out ok));
+                    Assert.True(ok);
+                }
             }
+            finally { configSystem.SetValue(null, testConfig); }
         }
 
         [Fact]
