@@ -709,7 +709,9 @@ namespace SqlServerStandIn
             bool exists = RunScalar("SELECT 1 FROM main.__standin_procs WHERE name = @n", ("@n", name)) != null;
             if (mode == 0 && exists) throw new SqlError(2714, "There is already an object named '" + name + "' in the database.");
             if (mode == 1 && !exists) throw new SqlError(208, "Invalid object name '" + name + "'.");
-            Run("INSERT OR REPLACE INTO main.__standin_procs VALUES(@n, @s, " + Translator.Now(false) + ")", ("@n", name), ("@s", s.Source));
+            // SQL Server keeps an altered procedure's text as CREATE ..., and CREATE OR ALTER's without OR ALTER
+            string source = mode == 1 ? "CREATE" + s.Source.Substring(t[0].End - t[0].Start) : mode == 2 ? s.Source.Substring(0, t[0].End - t[0].Start) + s.Source.Substring(t[2].End - t[0].Start) : s.Source;
+            Run("INSERT OR REPLACE INTO main.__standin_procs VALUES(@n, @s, " + Translator.Now(false) + ")", ("@n", name), ("@s", source));
             StmtDone(0, 0, false);
         }
 

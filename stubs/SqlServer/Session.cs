@@ -216,6 +216,29 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
             }
         }
 
+        /// <summary>sys.parameters as a temp table of the kept procedures' parameters, read from their headers.</summary>
+        void RefreshParameters()
+        {
+            Server.Exec(conn, @"CREATE TEMP TABLE IF NOT EXISTS sys_parameters(object_id INT, name NVARCHAR(128), parameter_id INT, system_type_id TINYINT, user_type_id INT,
+                max_length SMALLINT, precision TINYINT, scale TINYINT, is_output BIT, has_default_value BIT); DELETE FROM sys_parameters;");
+            var procs = new List<(long id, string name, string source)>();
+            using (var cmd = conn.CreateCommand())
+            {
+                cmd.CommandText = "SELECT 1000000 + rowid, name, source FROM main.__standin_procs";
+                using var r = cmd.ExecuteReader();
+                while (r.Read()) procs.Add((r.GetInt64(0), r.GetString(1), r.GetString(2)));
+            }
+            foreach (var p in procs)
+            {
+                var sc = new Scope();
+                var info = new List<(string name, List<Token> def, bool output)>();
+                try { ProcHeader(p.name, p.source, sc, info); } catch (SqlError) { continue; }
+                for (int i = 0; i < info.Count; i++)
+                    Run("INSERT INTO sys_parameters VALUES(@o, @n, @i, __type_id(@t), __type_id(@t), __max_length(@t), __precision(@t), __scale(@t), @out, @def)", ("@o", p.id), ("@n", info[i].name),
+                        ("@i", i + 1), ("@t", sc.Vars[info[i].name].Type.ToString()), ("@out", info[i].output ? 1 : 0), ("@def", info[i].def != null ? 1 : 0));
+            }
+        }
+
         // ---------------------------------------------------------------- entry points
 
         /// <summary>The reset a pooled connection asks for: variables, options, transaction and database.</summary>
@@ -620,6 +643,7 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
             var toks = tr.Pass(tsql);
             string sql = Lexer.Render(toks);
             if (sql.Contains("\"sys_sysprocesses\"") || sql.Contains("\"sys_dm_exec_sessions\"") || sql.Contains("sysprocesses")) RefreshSessionTables();
+            if (sql.Contains("\"sys_parameters\"")) RefreshParameters();
             using var cmd = conn.CreateCommand();
             cmd.CommandText = sql;
             foreach (var name in toks.Where(t => t.Kind == Tk.Var).Select(t => t.Text).Distinct(StringComparer.OrdinalIgnoreCase))
@@ -653,7 +677,7 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
                         {
                             var cols = TableColumns(bt);
                             if (cols != null && cols.TryGetValue(bc, out var ct)) { type = ct; identity = IdentityColumn(bt) == bc; }
-                            else if (bt == "__standin_databases" || bt == "sys_databases")
+                            else if (bt == "__standin_databases" || bt.StartsWith("sys_"))
                                 type = SqlType.Parse(schema.Rows[i]["DataTypeName"] as string);
                         }
                         if (type == null && hints != null && i < hints.Count) type = hints[i];

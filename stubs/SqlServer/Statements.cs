@@ -1064,26 +1064,9 @@ namespace SqlServerStandIn
             }
             var source = RunScalar("SELECT source FROM main.__standin_procs WHERE name = @n", ("@n", name)) as string;
             if (source == null) throw new SqlError(2812, "Could not find stored procedure '" + name + "'.");
-            var t = Lexer.Lex(source);
-            int i = 1;
-            if (W(t, i, "OR")) i += 2;
-            i++; // PROC / PROCEDURE
-            NameAfter(t, i, out i);
-            if (i < t.Count && t[i].Kind == Tk.Semi) i += 2;
-            int asAt = -1, d = 0;
-            for (int j = i; j < t.Count; j++)
-            {
-                if (t[j].Kind == Tk.LParen) d++; else if (t[j].Kind == Tk.RParen) d--;
-                else if (d == 0 && t[j].Is("AS") && !(j > 0 && t[j - 1].Kind == Tk.Var)) { asAt = j; break; }
-            }
-            if (asAt < 0) throw new SqlError(102, "Incorrect syntax in procedure '" + name + "'.");
-            var ptoks = t.GetRange(i, asAt - i);
-            int withAt = ptoks.FindIndex(x => x.Is("WITH"));
-            if (withAt >= 0) ptoks = ptoks.GetRange(0, withAt);
-            if (ptoks.Count > 1 && ptoks[0].Kind == Tk.LParen && ptoks[ptoks.Count - 1].Kind == Tk.RParen) ptoks = ptoks.GetRange(1, ptoks.Count - 2);
             var sc = new Scope { Proc = name };
             var info = new List<(string name, List<Token> def, bool output)>();
-            if (ptoks.Count > 0) DeclareParams(sc, ptoks, info);
+            int bodyAt = ProcHeader(name, source, sc, info);
             var given = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             for (int j = 0; j < args.Count; j++)
             {
@@ -1111,7 +1094,7 @@ namespace SqlServerStandIn
                         if (p.def != null) sc.Vars[p.name].Value = Coerce(Eval(p.def), sc.Vars[p.name].Type);
                     }
                 int? status = 0;
-                var body = source.Substring(t[asAt].End);
+                var body = source.Substring(bodyAt);
                 try { ExecList(Parser.Parse(body)); }
                 catch (ReturnSignal r) { status = r.Status; }
                 for (int j = 0; j < args.Count; j++)
@@ -1122,6 +1105,30 @@ namespace SqlServerStandIn
                 return status ?? 0;
             }
             finally { DropTableVars(sc); scope = saved; noCount = savedNoCount; }
+        }
+
+        /// <summary>Declares a kept procedure's parameters into sc (and info); returns where its body starts in the source.</summary>
+        int ProcHeader(string name, string source, Scope sc, List<(string name, List<Token> def, bool output)> info)
+        {
+            var t = Lexer.Lex(source);
+            int i = 1;
+            if (W(t, i, "OR")) i += 2;
+            i++; // PROC / PROCEDURE
+            NameAfter(t, i, out i);
+            if (i < t.Count && t[i].Kind == Tk.Semi) i += 2;
+            int asAt = -1, d = 0;
+            for (int j = i; j < t.Count; j++)
+            {
+                if (t[j].Kind == Tk.LParen) d++; else if (t[j].Kind == Tk.RParen) d--;
+                else if (d == 0 && t[j].Is("AS") && !(j > 0 && t[j - 1].Kind == Tk.Var)) { asAt = j; break; }
+            }
+            if (asAt < 0) throw new SqlError(102, "Incorrect syntax in procedure '" + name + "'.");
+            var ptoks = t.GetRange(i, asAt - i);
+            int withAt = ptoks.FindIndex(x => x.Is("WITH"));
+            if (withAt >= 0) ptoks = ptoks.GetRange(0, withAt);
+            if (ptoks.Count > 1 && ptoks[0].Kind == Tk.LParen && ptoks[ptoks.Count - 1].Kind == Tk.RParen) ptoks = ptoks.GetRange(1, ptoks.Count - 2);
+            if (ptoks.Count > 0) DeclareParams(sc, ptoks, info);
+            return t[asAt].End;
         }
     }
 }

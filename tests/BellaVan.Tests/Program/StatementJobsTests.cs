@@ -76,5 +76,18 @@ namespace BellaVan.Tests.Program
             var change = Classes.Mobile.clsMobileStore.Since(before, 10).Single(c => c.Type == "Customer");
             Assert.Equal("U", change.Op);
         }
+
+        [Fact]
+        public void StartPatchGivesAnOldBooksPeopleTotalsTheirPersonFilter()
+        {
+            string cs = NewConnectedBook("Patch");
+            Run(cs, "ALTER PROCEDURE [dbo].[CustomerTotalAmount] AS SELECT tc.CustomerID, tc.CustomerName, 0 AS CustomerTotalAmount FROM TblCustomer tc where tc.active=1 and tc.Recycle=0 order by CustomerTotalAmount Desc,customername asc");
+            clsDbPerformance.Ensure(cs);
+            using (var con = new SqlConnection(cs))
+            {
+                con.Open();
+                Assert.Equal(1, new SqlCommand("SELECT COUNT(*) FROM sys.parameters WHERE object_id = OBJECT_ID(N'dbo.CustomerTotalAmount') AND name = N'@CustomerID'", con).ExecuteScalar());
+            }
+        }
     }
 }
