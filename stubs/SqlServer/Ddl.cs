@@ -445,11 +445,12 @@ namespace SqlServerStandIn
 
         void AlterTableBody(SqlStmt s, List<Token> t)
         {
-            string tbl = NameAfter(t, 2, out int i);
-            if (!TableExists(tbl)) throw new SqlError(4902, "Cannot find the object \"" + tbl + "\" because it does not exist or you do not have permissions.");
+            string tbl = NameAfter(t, 2, out int i), schema = SchemaOf(t, 2);
+            if (!TableExists(tbl, schema: schema)) throw new SqlError(4902, "Cannot find the object \"" + tbl + "\" because it does not exist or you do not have permissions.");
             if (W(t, i, "WITH") && (W(t, i + 1, "CHECK") || W(t, i + 1, "NOCHECK"))) i += 2;
             if (W(t, i, "CHECK") || W(t, i, "NOCHECK")) { StmtDone(0, 0, false); return; } // CHECK CONSTRAINT x: constraints stay enforced
             if (W(t, i, "ENABLE") && W(t, i + 1, "TRIGGER")) { StmtDone(0, 0, false); return; } // kept triggers are always enabled
+            if (schema != "main") throw CannotTranslate(s);
             var before = ColumnNames(tbl);
             if (W(t, i, "ADD"))
             {

@@ -66,6 +66,7 @@ namespace SqlServerStandIn
             if (tranCount > 0) { try { Server.Exec(conn, "ROLLBACK"); } catch { } tranCount = 0; }
             conn?.Dispose();
             attached.Clear();
+            catalogs.Clear();
             Database = server.CanonicalName(db);
             conn = Server.Open(file);
             busyMs = 15000;
@@ -137,7 +138,8 @@ CREATE TEMP VIEW sys_index_columns AS
 CREATE TEMP VIEW sys_key_constraints AS SELECT * FROM sys_objects WHERE type IN ('PK','UQ');
 CREATE TEMP VIEW sys_check_constraints AS SELECT * FROM sys_objects WHERE type = 'C';
 CREATE TEMP VIEW sys_identity_columns AS SELECT c.* FROM sys_columns c WHERE c.is_identity = 1;
-CREATE TEMP VIEW sys_sql_modules AS SELECT o.object_id AS object_id, __object_definition(o.object_id) AS definition FROM sys_objects o WHERE o.type IN ('P','V');
+CREATE TEMP VIEW sys_sql_modules AS SELECT o.object_id AS object_id, COALESCE((SELECT p.source FROM main.__standin_procs p WHERE 1000000 + p.rowid = o.object_id),
+  (SELECT m.sql FROM main.sqlite_master m WHERE m.type = 'view' AND m.rowid = o.object_id)) AS definition FROM sys_objects o WHERE o.type IN ('P','V');
 CREATE TEMP VIEW INFORMATION_SCHEMA_TABLES AS SELECT __db_name() AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, name AS TABLE_NAME,
   CASE type WHEN 'U' THEN 'BASE TABLE' ELSE 'VIEW' END AS TABLE_TYPE FROM sys_objects WHERE type IN ('U','V');
 CREATE TEMP VIEW INFORMATION_SCHEMA_COLUMNS AS SELECT __db_name() AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, c.tbl AS TABLE_NAME, c.col AS COLUMN_NAME,
@@ -199,6 +201,21 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
             attached.Add(db);
             return db;
         }
+
+        readonly HashSet<string> catalogs = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>A catalog view of another database (db.sys.columns): the session's own views, made over that database's attached file.</summary>
+        public string CatalogView(string db, string view)
+        {
+            string schema = Attach(db), quoted = "\"" + schema.Replace("\"", "\"\"") + "\"";
+            if (catalogs.Add(schema))
+                Server.Exec(conn, System.Text.RegularExpressions.Regex.Replace(SysViews.Replace("main.", quoted + ".").Replace("__db_name()", "'" + db.Replace("'", "''") + "'")
+                    .Replace("pragma_index_info(m.name)", "pragma_index_info(m.name, '" + schema.Replace("'", "''") + "')"), @"\b(sys_|INFORMATION_SCHEMA_)\w+", m => "\"" + schema + "." + m.Value + "\""));
+            return schema + "." + view;
+        }
+
+        /// <summary>The schema whose catalog views this session made for another database, or null.</summary>
+        public string CatalogOf(string db) => db != null && attached.Contains(db) && catalogs.Contains(db) ? db : null;
         public Action Kill;
 
         /// <summary>sys.sysprocesses and sys.dm_exec_sessions as temp tables of the server's current sessions.</summary>
@@ -478,6 +495,7 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
         static string Unview(string n)
         {
             n = n.Trim('"');
+            if (n.Contains(".sys_")) n = n.Replace(".sys_", ".sys.");
             if (n.StartsWith("sys_")) return "sys." + n.Substring(4);
             if (n.StartsWith("INFORMATION_SCHEMA_")) return "INFORMATION_SCHEMA." + n.Substring(19);
             if (n.StartsWith("main.")) n = n.Substring(5);

@@ -293,11 +293,15 @@ namespace SqlServerStandIn
             return d;
         }
 
-        string IdentityColumn(string tbl) =>
-            RunScalar("SELECT col FROM main.__standin_columns WHERE tbl = @t AND is_identity = 1", ("@t", tbl)) as string;
+        string IdentityColumn(string tbl, string schema = "main") =>
+            RunScalar("SELECT col FROM " + schema + ".__standin_columns WHERE tbl = @t AND is_identity = 1", ("@t", tbl)) as string;
 
-        bool TableExists(string tbl, string type = "table") =>
-            RunScalar("SELECT 1 FROM main.sqlite_master WHERE type = @ty AND name = @n COLLATE NOCASE", ("@ty", type), ("@n", tbl)) != null;
+        bool TableExists(string tbl, string type = "table", string schema = "main") =>
+            RunScalar("SELECT 1 FROM " + schema + ".sqlite_master WHERE type = @ty AND name = @n COLLATE NOCASE", ("@ty", type), ("@n", tbl)) != null;
+
+        /// <summary>The schema holding the table a name at i names: another database's attached file for db.dbo.x or db..x, else main.</summary>
+        string SchemaOf(List<Token> t, int i) =>
+            i + 3 < t.Count && t[i].IsName && t[i + 1].Kind == Tk.Dot && (t[i + 2].Kind == Tk.Dot || t[i + 3].Kind == Tk.Dot) && !IsCurrentDatabase(t[i].Name) ? Q(Attach(t[i].Name)) : "main";
 
         /// <summary>Column types of the tables a statement names (for + between strings and hints).</summary>
         Dictionary<string, SqlType> ColumnsOf(List<Token> t)
@@ -547,10 +551,10 @@ namespace SqlServerStandIn
                     }
                 case "IDENTITY_INSERT":
                     {
-                        string tbl = NameAfter(t, 2, out _);
+                        string tbl = NameAfter(t, 2, out _), schema = SchemaOf(t, 2);
                         if (tbl.StartsWith("#")) return;
-                        if (!TableExists(tbl)) throw new SqlError(208, "Invalid object name '" + tbl + "'.");
-                        if (IdentityColumn(tbl) == null) throw new SqlError(8106, "Table '" + tbl + "' does not have the identity property. Cannot perform SET operation.");
+                        if (!TableExists(tbl, schema: schema)) throw new SqlError(208, "Invalid object name '" + tbl + "'.");
+                        if (IdentityColumn(tbl, schema) == null) throw new SqlError(8106, "Table '" + tbl + "' does not have the identity property. Cannot perform SET operation.");
                         return;
                     }
                 case "ANSI_NULLS": case "QUOTED_IDENTIFIER": case "ANSI_PADDING": case "ANSI_WARNINGS": case "ARITHABORT": case "CONCAT_NULL_YIELDS_NULL":

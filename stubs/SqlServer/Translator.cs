@@ -146,7 +146,13 @@ namespace SqlServerStandIn
                         bool sysView = !dbDots && !t[i + 2].Name.Equals("dbo", StringComparison.OrdinalIgnoreCase);
                         if (s.IsCurrentDatabase(db) || (sysView && db.Equals("master", StringComparison.OrdinalIgnoreCase)) || nameAt >= t.Count)
                         { i += dbDots ? 2 : 1; continue; }
-                        if (sysView) throw new SqlError(50000, "SQL Server stand-in cannot read the catalog views of another database (" + db + "." + t[i + 2].Name + "." + t[nameAt].Name + ").");
+                        if (sysView)
+                        {
+                            string view = (t[i + 2].Name.Equals("sys", StringComparison.OrdinalIgnoreCase) ? "sys_" : "INFORMATION_SCHEMA_") + t[nameAt].Name.ToLowerInvariant();
+                            o.Add(new Token { Kind = Tk.Ident, Value = s.CatalogView(db, view), Space = k.Space });
+                            i = nameAt;
+                            continue;
+                        }
                         o.Add(new Token { Kind = Tk.Ident, Value = s.Attach(db), Space = k.Space });
                         o.Add(Token.O(".", Tk.Dot));
                         o.Add(new Token { Kind = Tk.Ident, Value = t[nameAt].Name });

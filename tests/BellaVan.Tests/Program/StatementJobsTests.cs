@@ -89,5 +89,21 @@ namespace BellaVan.Tests.Program
                 Assert.Equal(1, new SqlCommand("SELECT COUNT(*) FROM sys.parameters WHERE object_id = OBJECT_ID(N'dbo.CustomerTotalAmount') AND name = N'@CustomerID'", con).ExecuteScalar());
             }
         }
+
+        [Fact]
+        public void YearEndCopiesTheProductsIntoTheNextBook()
+        {
+            string cs = NewConnectedBook("YearEnd");
+            using (var db = new BellaVanRepositorydbmlDataContext(cs))
+            {
+                db.TblProducts.InsertOnSubmit(new TblProduct { ProductName = "کالای سال قبل", ProductSerial = "", ProductCod = 1001, Recycle = 1, showInList = true, ProductTypeID = 1, UnitID1 = 1, UnitID2 = 1, UnitID3 = 1, Unit1Count = 1, Image1 = "", BarcodModel = "" });
+                db.SubmitChanges();
+            }
+            var next = Classes.clsYearEnd.CreateNextBook(new clsFinancialBook.NewBookInfo { FiscalYearName = "1406", BookName = "دفتر بعد", DatabaseName = "Next" + Guid.NewGuid().ToString("N").Substring(0, 8),
+                StoreName = "فروشگاه", StartDate = new DateTime(2027, 3, 21), EndDate = new DateTime(2028, 3, 19), AdminUserName = "مدیر", AdminPassword = "1" }, new DateTime(2027, 3, 20), false, null);
+
+            using (var db = new BellaVanRepositorydbmlDataContext(clsNetworkDb.BuildConnectionString(clsPublic.ServerName, next.DatabaseName, "sa", "x")))
+                Assert.Equal(1001, db.TblProducts.Single(p => p.ProductName == "کالای سال قبل").ProductCod);
+        }
     }
 }
