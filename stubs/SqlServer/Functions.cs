@@ -129,7 +129,7 @@ namespace SqlServerStandIn
                 case "decimal": return 106; case "money": return 60; case "float": return 62; case "real": return 59; case "datetime": return 61;
                 case "date": return 40; case "time": return 41; case "nvarchar": return 231; case "varchar": return 167; case "nchar": return 239;
                 case "char": return 175; case "ntext": return 99; case "text": return 35; case "varbinary": return 165; case "binary": return 173;
-                case "image": return 34; case "uniqueidentifier": return 36; case "xml": return 241; default: return 0;
+                case "image": return 34; case "uniqueidentifier": return 36; case "xml": return 241; case "datetimeoffset": return 43; case "sql_variant": return 98; default: return 0;
             }
         }
 

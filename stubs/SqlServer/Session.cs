@@ -137,6 +137,10 @@ CREATE TEMP VIEW sys_index_columns AS
   UNION ALL SELECT o.object_id, 1, c.ord, 1, 0, 0 FROM sys_objects o JOIN main.__standin_columns c ON c.tbl = o.name AND c.is_identity = 1 WHERE o.type = 'U';
 CREATE TEMP VIEW sys_key_constraints AS SELECT * FROM sys_objects WHERE type IN ('PK','UQ');
 CREATE TEMP VIEW sys_check_constraints AS SELECT * FROM sys_objects WHERE type = 'C';
+CREATE TEMP VIEW sys_types AS SELECT __type_name(column1) AS name, __type_id(column1) AS system_type_id, __type_id(column1) AS user_type_id, 4 AS schema_id,
+  __max_length(column1) AS max_length, __precision(column1) AS precision, __scale(column1) AS scale, 1 AS is_nullable, 0 AS is_user_defined, 0 AS is_table_type
+  FROM (VALUES ('bigint'), ('int'), ('smallint'), ('tinyint'), ('bit'), ('decimal(38,38)'), ('money'), ('float'), ('real'), ('datetime'), ('date'), ('time'), ('datetimeoffset'),
+    ('char(8000)'), ('varchar(8000)'), ('text'), ('nchar(4000)'), ('nvarchar(4000)'), ('ntext'), ('binary(8000)'), ('varbinary(8000)'), ('image'), ('uniqueidentifier'), ('xml'), ('sql_variant'));
 CREATE TEMP VIEW sys_identity_columns AS SELECT c.* FROM sys_columns c WHERE c.is_identity = 1;
 CREATE TEMP VIEW sys_sql_modules AS SELECT o.object_id AS object_id, COALESCE((SELECT p.source FROM main.__standin_procs p WHERE 1000000 + p.rowid = o.object_id),
   (SELECT m.sql FROM main.sqlite_master m WHERE m.type = 'view' AND m.rowid = o.object_id)) AS definition FROM sys_objects o WHERE o.type IN ('P','V');
@@ -700,6 +704,7 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
                         }
                         if (type == null && hints != null && i < hints.Count) type = hints[i];
                         string name = rd.GetName(i);
+                        if (type == null && sql.Contains("\"sys_") && CatalogTypes.TryGetValue(name, out var catalogType)) type = SqlType.Parse(catalogType);
                         if (type == null && name.StartsWith("is_") && sql.Contains("\"sys_"))
                         { int col = i; if (raw.All(r => r[col] is DBNull || r[col] is long l && (l == 0 || l == 1))) type = SqlType.Parse("bit"); }
                         if (type == null) { int col = i; type = Values.Infer(raw.Select(r => r[col])); }
@@ -723,6 +728,10 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
             }
             return res;
         }
+
+        /// <summary>T-SQL types of the catalog views' numeric columns that a reader takes by type.</summary>
+        static readonly Dictionary<string, string> CatalogTypes = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+        { ["precision"] = "tinyint", ["scale"] = "tinyint", ["max_length"] = "smallint", ["system_type_id"] = "tinyint" };
 
         void Send(Result r, int curCmd)
         {

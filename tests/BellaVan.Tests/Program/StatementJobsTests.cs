@@ -91,6 +91,21 @@ namespace BellaVan.Tests.Program
         }
 
         [Fact]
+        public void DeletedProductIsRestoredFromTheAuditLog()
+        {
+            NewConnectedBook("Restore");
+            var db = clsPublic.BellaVanRepositorydbmlDataContextInstance;
+            var product = new TblProduct { ProductName = "کالای حذفی", ProductSerial = "", ProductCod = 1001, Recycle = 1, showInList = true, ProductTypeID = 1, UnitID1 = 1, UnitID2 = 1, UnitID3 = 1, Unit1Count = 1, Image1 = "", BarcodModel = "" };
+            db.TblProducts.InsertOnSubmit(product);
+            db.SubmitChanges();
+            Assert.True(Core.Db.Save(delegate { product.Recycle = 3; db.SubmitChanges(); }));
+
+            var result = clsRecycleBin.Restore(clsAuditLog.FindDelete(null, "dbo.TblProduct", product.ProductID.ToString()));
+            Assert.True(result.Ok, result.Message);
+            Assert.Equal(1, Core.Db.Refetch(product).Recycle);
+        }
+
+        [Fact]
         public void YearEndCopiesTheProductsIntoTheNextBook()
         {
             string cs = NewConnectedBook("YearEnd");
