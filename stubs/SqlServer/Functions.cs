@@ -41,6 +41,8 @@ namespace SqlServerStandIn
             return r is DBNull ? null : r;
         }
 
+        static string Quote(string n) => "\"" + n.Replace("\"", "\"\"") + "\"";
+
         static string ObjName(string n)
         {
             var t = Lexer.Lex(n).Where(x => x.IsName).ToList();
@@ -287,6 +289,17 @@ namespace SqlServerStandIn
                     case "iscomputed": return 0L;
                     default: return null;
                 }
+            });
+            // sys.partitions and sys.allocation_units: a table's rows, and its pages as the bytes its values take in 8 KB pages
+            F(c, "__table_rows", a => Scalar(c, "SELECT COUNT(*) FROM " + S(a[0]) + Quote(S(a[1]))));
+            F(c, "__table_pages", a =>
+            {
+                using var cmd = c.CreateCommand();
+                cmd.CommandText = "SELECT col FROM " + S(a[0]) + "__standin_columns WHERE tbl = @t";
+                cmd.Parameters.AddWithValue("@t", S(a[1]));
+                var cols = new System.Collections.Generic.List<string>();
+                using (var r = cmd.ExecuteReader()) while (r.Read()) cols.Add("IFNULL(length(CAST(" + Quote(r.GetString(0)) + " AS BLOB)), 0)");
+                return cols.Count == 0 ? 0L : (L(Scalar(c, "SELECT IFNULL(SUM(" + string.Join(" + ", cols) + "), 0) FROM " + S(a[0]) + Quote(S(a[1])))) + 8191) / 8192;
             });
             // the stand-in has one login with every permission
             F(c, "__has_perms_by_name", a => 1L);

@@ -141,6 +141,10 @@ CREATE TEMP VIEW sys_types AS SELECT __type_name(column1) AS name, __type_id(col
   __max_length(column1) AS max_length, __precision(column1) AS precision, __scale(column1) AS scale, 1 AS is_nullable, 0 AS is_user_defined, 0 AS is_table_type
   FROM (VALUES ('bigint'), ('int'), ('smallint'), ('tinyint'), ('bit'), ('decimal(38,38)'), ('money'), ('float'), ('real'), ('datetime'), ('date'), ('time'), ('datetimeoffset'),
     ('char(8000)'), ('varchar(8000)'), ('text'), ('nchar(4000)'), ('nvarchar(4000)'), ('ntext'), ('binary(8000)'), ('varbinary(8000)'), ('image'), ('uniqueidentifier'), ('xml'), ('sql_variant'));
+CREATE TEMP VIEW sys_partitions AS SELECT o.object_id AS partition_id, o.object_id AS object_id, 1 AS partition_number, __table_rows('main.', o.name) AS rows,
+  CASE WHEN EXISTS (SELECT 1 FROM main.__standin_columns c WHERE c.tbl = o.name AND c.is_identity = 1) THEN 1 ELSE 0 END AS index_id FROM sys_objects o WHERE o.type = 'U';
+CREATE TEMP VIEW sys_allocation_units AS SELECT x.*, x.total_pages AS used_pages, x.total_pages AS data_pages FROM (SELECT o.object_id AS allocation_unit_id, 1 AS type,
+  'IN_ROW_DATA' AS type_desc, o.object_id AS container_id, 1 AS data_space_id, __table_pages('main.', o.name) AS total_pages FROM sys_objects o WHERE o.type = 'U') x;
 CREATE TEMP VIEW sys_identity_columns AS SELECT c.* FROM sys_columns c WHERE c.is_identity = 1;
 CREATE TEMP VIEW sys_sql_modules AS SELECT o.object_id AS object_id, COALESCE((SELECT p.source FROM main.__standin_procs p WHERE 1000000 + p.rowid = o.object_id),
   (SELECT m.sql FROM main.sqlite_master m WHERE m.type = 'view' AND m.rowid = o.object_id)) AS definition FROM sys_objects o WHERE o.type IN ('P','V');

@@ -106,6 +106,20 @@ namespace BellaVan.Tests.Program
         }
 
         [Fact]
+        public void LogSettingsShowTheSizeOfTheLog()
+        {
+            NewConnectedBook("LogSize");
+            clsAuditLog.EnsureTable();
+            using (var form = new frmLogSettings())
+            {
+                form.Show();
+                System.Windows.Forms.Application.DoEvents();
+                var size = (System.Windows.Forms.Label)typeof(frmLogSettings).GetField("lblSize", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+                Assert.Contains("ردیف", size.Text);
+            }
+        }
+
+        [Fact]
         public void YearEndCopiesTheProductsIntoTheNextBook()
         {
             string cs = NewConnectedBook("YearEnd");
