@@ -30,7 +30,8 @@ namespace SqlServerStandIn
         {
             var t = s.Toks;
             if (!W(t, 1, "DATABASE")) throw CannotTranslate(s);
-            string db = DatabaseArg(t, 2), file = DiskPath(OptionValue(t, "DISK")), name = OptionValue(t, "NAME");
+            string db = DatabaseArg(t, 2), device = OptionValue(t, "DISK"), file = DiskPath(device), name = OptionValue(t, "NAME");
+            string started = DateTime.Now.ToString(Values.DateFormat, CultureInfo.InvariantCulture);
             string source = server.FileOf(db);
             if (source == null) throw new SqlError(911, "Database '" + db + "' does not exist. Make sure that the name is entered correctly.");
             if (file == null) throw CannotTranslate(s);
@@ -64,6 +65,7 @@ namespace SqlServerStandIn
             {
                 throw new SqlError(3201, "Cannot open backup device '" + file + "'. Operating system error: " + e.Message);
             }
+            server.RecordBackup(db, name, device, started, new FileInfo(file).Length, t.Any(x => x.Is("COPY_ONLY")));
             w.Info("100 percent processed.");
             w.Info("BACKUP DATABASE successfully processed " + (new FileInfo(file).Length / 8192) + " pages.");
             StmtDone(0, 0, false);

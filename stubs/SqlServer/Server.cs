@@ -26,6 +26,9 @@ namespace SqlServerStandIn
                 service_broker_guid UNIQUEIDENTIFIER, is_read_committed_snapshot_on BIT, is_auto_close_on BIT, user_access_desc NVARCHAR(60), file_name NVARCHAR(260),
                 family_guid UNIQUEIDENTIFIER);
               INSERT OR IGNORE INTO __standin_databases VALUES('master', 1, " + Translator.Now(false) + @", " + NewGuidSql + @", 0, 0, 'MULTI_USER', 'master.sqlite', " + NewGuidSql + @");
+              CREATE TABLE IF NOT EXISTS __standin_msdb_backupset(backup_set_id INTEGER PRIMARY KEY AUTOINCREMENT, media_set_id INT, name NVARCHAR(128), database_name NVARCHAR(128),
+                server_name NVARCHAR(128), backup_start_date DATETIME, backup_finish_date DATETIME, type CHAR(1), backup_size DECIMAL(20,0), is_copy_only BIT);
+              CREATE TABLE IF NOT EXISTS __standin_msdb_backupmediafamily(media_set_id INT, family_sequence_number TINYINT, physical_device_name NVARCHAR(260));
               DROP VIEW IF EXISTS sys_databases; DROP VIEW IF EXISTS sysdatabases; DROP VIEW IF EXISTS sys_database_recovery_status; DROP VIEW IF EXISTS sys_master_files;
               CREATE VIEW sys_databases AS SELECT name, database_id, create_date, service_broker_guid, is_read_committed_snapshot_on, is_auto_close_on,
                 user_access_desc, 0 AS state, 'ONLINE' AS state_desc, 100 AS compatibility_level, 'SQL_Latin1_General_CP1_CI_AS' AS collation_name,
@@ -198,6 +201,19 @@ namespace SqlServerStandIn
                 }
                 foreach (var f in new[] { file, file + "-wal", file + "-shm" }) if (File.Exists(f)) File.Delete(f);
             }
+        }
+
+        /// <summary>msdb's backup history (backupset, backupmediafamily): a full backup of db written to device.</summary>
+        public void RecordBackup(string db, string name, string device, string started, long size, bool copyOnly)
+        {
+            using var c = Open(MasterPath);
+            using var cmd = c.CreateCommand();
+            cmd.CommandText = "INSERT INTO __standin_msdb_backupset(media_set_id, name, database_name, server_name, backup_start_date, backup_finish_date, type, backup_size, is_copy_only) "
+                + "VALUES((SELECT IFNULL(MAX(media_set_id), 0) + 1 FROM __standin_msdb_backupset), @n, @d, @s, @t, " + Translator.Now(false) + ", 'D', @z, @c);"
+                + "INSERT INTO __standin_msdb_backupmediafamily VALUES((SELECT MAX(media_set_id) FROM __standin_msdb_backupset), 1, @f)";
+            foreach (var (k, v) in new (string, object)[] { ("@n", name), ("@d", CanonicalName(db)), ("@s", Environment.MachineName), ("@t", started), ("@z", size), ("@c", copyOnly ? 1 : 0), ("@f", device) })
+                cmd.Parameters.AddWithValue(k, v ?? DBNull.Value);
+            cmd.ExecuteNonQuery();
         }
 
         public void SetOption(string db, string column, object value)

@@ -703,7 +703,7 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
                         {
                             var cols = TableColumns(bt);
                             if (cols != null && cols.TryGetValue(bc, out var ct)) { type = ct; identity = IdentityColumn(bt) == bc; }
-                            else if (bt == "__standin_databases" || bt.StartsWith("sys_"))
+                            else if (bt == "__standin_databases" || bt.StartsWith("__standin_msdb_") || bt.StartsWith("sys_"))
                                 type = SqlType.Parse(schema.Rows[i]["DataTypeName"] as string);
                         }
                         if (type == null && hints != null && i < hints.Count) type = hints[i];

@@ -146,6 +146,15 @@ namespace SqlServerStandIn
                         bool sysView = !dbDots && !t[i + 2].Name.Equals("dbo", StringComparison.OrdinalIgnoreCase);
                         if (s.IsCurrentDatabase(db) || (sysView && db.Equals("master", StringComparison.OrdinalIgnoreCase)) || nameAt >= t.Count)
                         { i += dbDots ? 2 : 1; continue; }
+                        if (db.Equals("msdb", StringComparison.OrdinalIgnoreCase) && !sysView)
+                        {
+                            // msdb's backup history is kept in master's file
+                            o.Add(new Token { Kind = Tk.Ident, Value = s.IsCurrentDatabase("master") ? "main" : s.Attach("master"), Space = k.Space });
+                            o.Add(Token.O(".", Tk.Dot));
+                            o.Add(new Token { Kind = Tk.Ident, Value = "__standin_msdb_" + t[nameAt].Name });
+                            i = nameAt;
+                            continue;
+                        }
                         if (sysView)
                         {
                             string view = (t[i + 2].Name.Equals("sys", StringComparison.OrdinalIgnoreCase) ? "sys_" : "INFORMATION_SCHEMA_") + t[nameAt].Name.ToLowerInvariant();

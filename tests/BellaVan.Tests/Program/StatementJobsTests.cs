@@ -120,6 +120,18 @@ namespace BellaVan.Tests.Program
         }
 
         [Fact]
+        public void BackupFormFindsTheBooksLastBackup()
+        {
+            string database = new System.Data.SqlClient.SqlConnectionStringBuilder(NewConnectedBook("LastBackup")).InitialCatalog;
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "bellavan-last-" + Guid.NewGuid().ToString("N"));
+            Assert.True(new clsSqlManagment().BackupDb(database, folder, database));
+
+            Assert.Equal(DateTime.Today, clsSqlBackup.LastBackup(database, out string path)?.Date);
+            Assert.Equal(System.IO.Directory.GetFiles(folder).Single(), path.Replace('\\', '/'));
+            System.IO.Directory.Delete(folder, true);
+        }
+
+        [Fact]
         public void YearEndCopiesTheProductsIntoTheNextBook()
         {
             string cs = NewConnectedBook("YearEnd");
