@@ -327,7 +327,7 @@ namespace SqlServerStandIn
                     case "machinename": case "servername": return Environment.MachineName;
                     case "collation": return "SQL_Latin1_General_CP1_CI_AS";
                     case "isfulltextinstalled": case "isclustered": case "isintegratedsecurityonly": return 0L;
-                    case "instancedefaultdatapath": case "instancedefaultlogpath": return s.DataDir + "/";
+                    case "instancedefaultdatapath": case "instancedefaultlogpath": case "instancedefaultbackuppath": return s.DataDir + "/";
                     default: return null;
                 }
             });

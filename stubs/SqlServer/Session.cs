@@ -82,7 +82,7 @@ namespace SqlServerStandIn
                 Server.Exec(conn, "CREATE TEMP VIEW sys_databases AS SELECT * FROM mcat.sys_databases; CREATE TEMP VIEW sysdatabases AS SELECT * FROM mcat.sysdatabases;"
                     + "CREATE TEMP VIEW sys_database_recovery_status AS SELECT * FROM mcat.sys_database_recovery_status; CREATE TEMP VIEW sys_master_files AS SELECT * FROM mcat.sys_master_files;");
             }
-            Server.Exec(conn, SysViews);
+            Server.Exec(conn, SysViews + "CREATE TEMP VIEW sys_database_files AS SELECT file_id, type, type_desc, name, physical_name, state, size FROM sys_master_files WHERE database_id = __db_id(NULL);");
             return null;
         }
 

@@ -63,7 +63,8 @@ namespace SqlServerStandIn
                 case "FETCH": Fetch(s, t); return;
                 case "SET": SetStatement(s); return;
                 case "SELECT":
-                    if (t.Count > 2 && t[1].Kind == Tk.Var && t[2].Kind == Tk.Op && (t[2].Text == "=" || t[2].Text.Length == 2 && t[2].Text[1] == '='))
+                    int a = SelectListStart(t, 0); // SELECT [TOP n] @v = ...
+                    if (t.Count > a + 1 && t[a].Kind == Tk.Var && t[a + 1].Kind == Tk.Op && (t[a + 1].Text == "=" || t[a + 1].Text.Length == 2 && t[a + 1].Text[1] == '='))
                     { SelectAssign(t); return; }
                     if (t.Any(x => x.Is("INTO")) && IntoAtTop(t)) { SelectInto(s, t); return; }
                     if (fmtOnly) { SendFmtOnly(t); return; }
@@ -481,8 +482,9 @@ namespace SqlServerStandIn
                             if (at != null && (at.Name == "tinyint" || at.Name == "smallint" || at.Name == "bit")) return SqlType.Parse("int");
                             return at;
                         }
-                    case "MIN": case "MAX": case "ISNULL": case "COALESCE": case "ABS": case "ROUND": case "NULLIF": case "LTRIM": case "RTRIM": case "UPPER": case "LOWER":
-                    case "SUBSTRING": case "LEFT": case "RIGHT": case "REPLACE": case "CEILING": case "FLOOR":
+                    case "LTRIM": case "RTRIM": case "UPPER": case "LOWER": case "SUBSTRING": case "LEFT": case "RIGHT": case "REPLACE":
+                        return ExprType(args[0]) ?? SqlType.Parse("nvarchar(4000)"); // text, whatever the other arguments are
+                    case "MIN": case "MAX": case "ISNULL": case "COALESCE": case "ABS": case "ROUND": case "NULLIF": case "CEILING": case "FLOOR":
                         foreach (var a in args) { var at = ExprType(a); if (at != null) return at; }
                         return null;
                 }
@@ -571,7 +573,7 @@ namespace SqlServerStandIn
             int start = SelectListStart(t, 0);
             var items = SelectItems(t, 0);
             int consumed = start + items.Sum(x => x.Count) + items.Count - 1;
-            var sel = new List<Token> { Token.W("SELECT") };
+            var sel = t.GetRange(0, start);
             var targets = new List<(string name, string op)>();
             for (int i = 0; i < items.Count; i++)
             {

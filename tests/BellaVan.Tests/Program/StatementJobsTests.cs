@@ -122,13 +122,22 @@ namespace BellaVan.Tests.Program
         [Fact]
         public void BackupFormFindsTheBooksLastBackup()
         {
-            string database = new System.Data.SqlClient.SqlConnectionStringBuilder(NewConnectedBook("LastBackup")).InitialCatalog;
+            string database = new SqlConnectionStringBuilder(NewConnectedBook("LastBackup")).InitialCatalog;
             string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "bellavan-last-" + Guid.NewGuid().ToString("N"));
             Assert.True(new clsSqlManagment().BackupDb(database, folder, database));
 
             Assert.Equal(DateTime.Today, clsSqlBackup.LastBackup(database, out string path)?.Date);
             Assert.Equal(System.IO.Directory.GetFiles(folder).Single(), path.Replace('\\', '/'));
             System.IO.Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void CurrencyConversionBacksTheBookUpOnTheServer()
+        {
+            clsPublic.CurrentDBName = new SqlConnectionStringBuilder(NewConnectedBook("Convert")).InitialCatalog;
+            var onServer = typeof(Classes.clsCurrencyConversion).GetMethod("BackupOnServer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            string file = (string)onServer.Invoke(null, new object[] { "before" });
+            Assert.True(System.IO.File.Exists(file.Replace('\\', '/')), file);
         }
 
         [Fact]
