@@ -121,12 +121,26 @@ namespace SqlServerStandIn
                 case "COMMIT": Tran("COMMIT", t); return;
                 case "ROLLBACK": Tran("ROLLBACK", t); return;
                 case "SAVE": Tran("SAVE", t); return;
+                case "DBCC" when W(t, 1, "CHECKIDENT") && t.Count > 2 && t[2].Kind == Tk.LParen: CheckIdent(t); return;
                 case "BACKUP": Backup(s); return;
                 case "RESTORE": Restore(s); return;
                 case "BREAK": throw new LoopSignal { Break = true };
                 case "CONTINUE": throw new LoopSignal { Break = false };
             }
             throw CannotTranslate(s);
+        }
+
+        /// <summary>DBCC CHECKIDENT ('T' [, RESEED [, n]]): the identity counter goes to n, or (when below) up to the column's largest value.</summary>
+        void CheckIdent(List<Token> t)
+        {
+            var args = SplitTop(t, 3, Translator.Match(t, 2));
+            string tbl = Convert.ToString(Eval(args[0]), CultureInfo.InvariantCulture);
+            tbl = NameAfter(Lexer.Lex(tbl), 0, out _);
+            string col = IdentityColumn(tbl) ?? throw new SqlError(7997, "'" + tbl + "' does not contain an identity column.");
+            object current = RunScalar("SELECT seq FROM main.sqlite_sequence WHERE name = @n", ("@n", tbl)), max = RunScalar("SELECT MAX(" + Q(col) + ") FROM " + Q(tbl));
+            object seq = args.Count > 2 ? Eval(args[2]) : !W(args.Count > 1 ? args[1] : t, 0, "NORESEED") && max != null && (current == null || Convert.ToInt64(max) > Convert.ToInt64(current)) ? max : null;
+            if (seq != null && Run("UPDATE main.sqlite_sequence SET seq = @s WHERE name = @n", ("@s", seq), ("@n", tbl)) == 0) Run("INSERT INTO main.sqlite_sequence(name, seq) VALUES(@n, @s)", ("@n", tbl), ("@s", seq));
+            if (!t.Any(x => x.Is("NO_INFOMSGS"))) w.Info("Checking identity information: current identity value '" + (current ?? "NULL") + "', current column value '" + (max ?? "NULL") + "'.");
         }
 
         /// <summary>SELECT ... INTO t FROM ...: a new table with the result's column types, filled with its rows.</summary>
