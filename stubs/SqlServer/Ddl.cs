@@ -28,7 +28,9 @@ namespace SqlServerStandIn
             if (W(t, 1, "OR") && W(t, 2, "ALTER")) { orAlter = true; i = 3; }
             if (W(t, i, "DATABASE"))
             {
-                server.CreateDatabase(NameAfter(t, i + 1, out _));
+                // ON (FILENAME = ...) FOR ATTACH / FOR ATTACH_REBUILD_LOG: the first file is the database's
+                if (t.Any(x => x.Is("ATTACH") || x.Is("ATTACH_REBUILD_LOG"))) server.AttachDatabase(NameAfter(t, i + 1, out _), DiskPath(OptionValue(t, "FILENAME")));
+                else server.CreateDatabase(NameAfter(t, i + 1, out _));
                 return;
             }
             if (W(t, i, "TABLE")) { CreateTable(t, i + 1); Invalidate(); return; }

@@ -183,7 +183,27 @@ namespace SqlServerStandIn
             }
         }
 
-        public void DropDatabase(string name, Session by)
+        /// <summary>CREATE DATABASE ... FOR ATTACH: a database file (of this stand-in) put back into the catalog under a name.</summary>
+        public void AttachDatabase(string name, string file)
+        {
+            lock (Lock)
+            {
+                if (FileOf(name) != null) throw new SqlError(1801, "Database '" + name + "' already exists. Choose a different database name.");
+                if (!File.Exists(file)) throw new SqlError(5120, "Unable to open the physical file \"" + file + "\". Operating system error 2: \"2(The system cannot find the file specified.)\".");
+                try { using var db = Open(file); Exec(db, "SELECT 1 FROM __standin_columns LIMIT 1"); }
+                catch (SqliteException) { throw new SqlError(5172, "The header for file '" + file + "' is not a valid database file header."); }
+                using var c = Open(MasterPath);
+                using var cmd = c.CreateCommand();
+                cmd.CommandText = "INSERT INTO __standin_databases VALUES(@n, (SELECT MAX(MAX(database_id) + 1, 5) FROM __standin_databases), "
+                    + Translator.Now(false) + ", " + NewGuidSql + ", 0, 0, 'MULTI_USER', @f, " + NewGuidSql + ")";
+                cmd.Parameters.AddWithValue("@n", name);
+                cmd.Parameters.AddWithValue("@f", Path.GetFullPath(file));
+                cmd.ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>DROP DATABASE, or sp_detach_db (detach: the files stay).</summary>
+        public void DropDatabase(string name, Session by, bool detach = false)
         {
             lock (Lock)
             {
@@ -191,7 +211,8 @@ namespace SqlServerStandIn
                 if (file == null) throw new SqlError(3701, "Cannot drop the database '" + name + "', because it does not exist or you do not have permission.");
                 if (name.Equals("master", StringComparison.OrdinalIgnoreCase)) throw new SqlError(3708, "Cannot drop the database 'master' because it is a system database.");
                 by?.Detach(name);
-                if (InUse(name, by) || string.Equals(by?.Database, name, StringComparison.OrdinalIgnoreCase)) throw new SqlError(3702, "Cannot drop database \"" + name + "\" because it is currently in use.");
+                if (InUse(name, by) || string.Equals(by?.Database, name, StringComparison.OrdinalIgnoreCase))
+                    throw detach ? new SqlError(3703, "Cannot detach the database '" + name + "' because it is currently in use.") : new SqlError(3702, "Cannot drop database \"" + name + "\" because it is currently in use.");
                 using (var c = Open(MasterPath))
                 using (var cmd = c.CreateCommand())
                 {
@@ -199,6 +220,7 @@ namespace SqlServerStandIn
                     cmd.Parameters.AddWithValue("@n", name);
                     cmd.ExecuteNonQuery();
                 }
+                if (detach) { using var c = Open(file); Exec(c, "PRAGMA wal_checkpoint(TRUNCATE)"); return; }
                 foreach (var f in new[] { file, file + "-wal", file + "-shm" }) if (File.Exists(f)) File.Delete(f);
             }
         }

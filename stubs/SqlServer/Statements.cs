@@ -1068,6 +1068,12 @@ namespace SqlServerStandIn
                 return server.GetAppLock(this, key, mode, tran, timeout);
             }
 
+            if (name.Equals("sp_detach_db", StringComparison.OrdinalIgnoreCase))
+            {
+                var db = args.FirstOrDefault(x => x.Name == null || x.Name.Equals("@dbname", StringComparison.OrdinalIgnoreCase));
+                server.DropDatabase(Convert.ToString(db?.Value) ?? throw new SqlError(201, "Procedure or function 'sp_detach_db' expects parameter '@dbname', which was not supplied."), this, true);
+                return 0;
+            }
             if (name.Equals("sp_tablecollations_100", StringComparison.OrdinalIgnoreCase))
             {
                 // SqlBulkCopy reads each column's id, name, TDS collation and collation name
