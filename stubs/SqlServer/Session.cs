@@ -161,7 +161,7 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
         public int ClientPid;
         public int Spid => spid;
         public byte[] ContextInfo;
-        readonly HashSet<string> attached = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        readonly List<string> attached = new List<string>(); // least recently used first
 
         /// <summary>True while a request of this session runs; false while it waits for its client.</summary>
         public volatile bool Running;
@@ -184,24 +184,27 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
 
         public bool IsCurrentDatabase(string db) => string.Equals(db, Database, StringComparison.OrdinalIgnoreCase);
 
-        public bool HasAttached(string db) => attached.Contains(db);
+        int AttachedAt(string db) => attached.FindIndex(x => x.Equals(db, StringComparison.OrdinalIgnoreCase));
+
+        public bool HasAttached(string db) => AttachedAt(db) >= 0;
 
         public void Detach(string db)
         {
-            if (!attached.Remove(db)) return;
+            if (AttachedAt(db) is int at && at < 0) return;
+            attached.RemoveAt(at);
             Server.Exec(conn, "DETACH DATABASE \"" + db.Replace("\"", "\"\"") + "\"");
         }
 
         /// <summary>Attaches another database's file under its name, for three-part names.</summary>
         public string Attach(string db)
         {
-            if (attached.Contains(db)) return db;
+            if (AttachedAt(db) is int at && at >= 0) { db = attached[at]; attached.RemoveAt(at); attached.Add(db); return db; }
             string file = server.FileOf(db);
             if (file == null) throw new SqlError(911, "Database '" + db + "' does not exist. Make sure that the name is entered correctly.");
             if (db.Equals("master", StringComparison.OrdinalIgnoreCase)) return "mcat";
             // SQLite attaches at most ten files (mcat among them): a long-lived session that has read
-            // many books lets the oldest go first, outside a transaction.
-            if (attached.Count >= 8 && tranCount == 0) Detach(attached.First());
+            // many books lets the one used longest ago go first, outside a transaction.
+            if (attached.Count >= 8 && tranCount == 0) Detach(attached[0]);
             using var cmd = conn.CreateCommand();
             cmd.CommandText = "ATTACH DATABASE @f AS " + "\"" + db.Replace("\"", "\"\"") + "\"";
             cmd.Parameters.AddWithValue("@f", file);
@@ -223,7 +226,7 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
         }
 
         /// <summary>The schema whose catalog views this session made for another database, or null.</summary>
-        public string CatalogOf(string db) => db != null && attached.Contains(db) && catalogs.Contains(db) ? db : null;
+        public string CatalogOf(string db) => db != null && HasAttached(db) && catalogs.Contains(db) ? db : null;
         public Action Kill;
 
         /// <summary>sys.sysprocesses and sys.dm_exec_sessions as temp tables of the server's current sessions.</summary>
