@@ -28,7 +28,9 @@ namespace SqlServerStandIn
             if (W(t, 1, "OR") && W(t, 2, "ALTER")) { orAlter = true; i = 3; }
             if (W(t, i, "DATABASE"))
             {
-                server.CreateDatabase(NameAfter(t, i + 1, out _));
+                // ON (FILENAME = ...) FOR ATTACH / FOR ATTACH_REBUILD_LOG: the first file is the database's
+                if (t.Any(x => x.Is("ATTACH") || x.Is("ATTACH_REBUILD_LOG"))) server.AttachDatabase(NameAfter(t, i + 1, out _), DiskPath(OptionValue(t, "FILENAME")));
+                else server.CreateDatabase(NameAfter(t, i + 1, out _));
                 return;
             }
             if (W(t, i, "TABLE")) { CreateTable(t, i + 1); Invalidate(); return; }
@@ -445,11 +447,12 @@ namespace SqlServerStandIn
 
         void AlterTableBody(SqlStmt s, List<Token> t)
         {
-            string tbl = NameAfter(t, 2, out int i);
-            if (!TableExists(tbl)) throw new SqlError(4902, "Cannot find the object \"" + tbl + "\" because it does not exist or you do not have permissions.");
+            string tbl = NameAfter(t, 2, out int i), schema = SchemaOf(t, 2);
+            if (!TableExists(tbl, schema: schema)) throw new SqlError(4902, "Cannot find the object \"" + tbl + "\" because it does not exist or you do not have permissions.");
             if (W(t, i, "WITH") && (W(t, i + 1, "CHECK") || W(t, i + 1, "NOCHECK"))) i += 2;
             if (W(t, i, "CHECK") || W(t, i, "NOCHECK")) { StmtDone(0, 0, false); return; } // CHECK CONSTRAINT x: constraints stay enforced
             if (W(t, i, "ENABLE") && W(t, i + 1, "TRIGGER")) { StmtDone(0, 0, false); return; } // kept triggers are always enabled
+            if (schema != "main") throw CannotTranslate(s);
             var before = ColumnNames(tbl);
             if (W(t, i, "ADD"))
             {
@@ -709,7 +712,9 @@ namespace SqlServerStandIn
             bool exists = RunScalar("SELECT 1 FROM main.__standin_procs WHERE name = @n", ("@n", name)) != null;
             if (mode == 0 && exists) throw new SqlError(2714, "There is already an object named '" + name + "' in the database.");
             if (mode == 1 && !exists) throw new SqlError(208, "Invalid object name '" + name + "'.");
-            Run("INSERT OR REPLACE INTO main.__standin_procs VALUES(@n, @s, " + Translator.Now(false) + ")", ("@n", name), ("@s", s.Source));
+            // SQL Server keeps an altered procedure's text as CREATE ..., and CREATE OR ALTER's without OR ALTER
+            string source = mode == 1 ? "CREATE" + s.Source.Substring(t[0].End - t[0].Start) : mode == 2 ? s.Source.Substring(0, t[0].End - t[0].Start) + s.Source.Substring(t[2].End - t[0].Start) : s.Source;
+            Run("INSERT OR REPLACE INTO main.__standin_procs VALUES(@n, @s, " + Translator.Now(false) + ")", ("@n", name), ("@s", source));
             StmtDone(0, 0, false);
         }
 

@@ -26,6 +26,9 @@ namespace SqlServerStandIn
                 service_broker_guid UNIQUEIDENTIFIER, is_read_committed_snapshot_on BIT, is_auto_close_on BIT, user_access_desc NVARCHAR(60), file_name NVARCHAR(260),
                 family_guid UNIQUEIDENTIFIER);
               INSERT OR IGNORE INTO __standin_databases VALUES('master', 1, " + Translator.Now(false) + @", " + NewGuidSql + @", 0, 0, 'MULTI_USER', 'master.sqlite', " + NewGuidSql + @");
+              CREATE TABLE IF NOT EXISTS __standin_msdb_backupset(backup_set_id INTEGER PRIMARY KEY AUTOINCREMENT, media_set_id INT, name NVARCHAR(128), database_name NVARCHAR(128),
+                server_name NVARCHAR(128), backup_start_date DATETIME, backup_finish_date DATETIME, type CHAR(1), backup_size DECIMAL(20,0), is_copy_only BIT);
+              CREATE TABLE IF NOT EXISTS __standin_msdb_backupmediafamily(media_set_id INT, family_sequence_number TINYINT, physical_device_name NVARCHAR(260));
               DROP VIEW IF EXISTS sys_databases; DROP VIEW IF EXISTS sysdatabases; DROP VIEW IF EXISTS sys_database_recovery_status; DROP VIEW IF EXISTS sys_master_files;
               CREATE VIEW sys_databases AS SELECT name, database_id, create_date, service_broker_guid, is_read_committed_snapshot_on, is_auto_close_on,
                 user_access_desc, 0 AS state, 'ONLINE' AS state_desc, 100 AS compatibility_level, 'SQL_Latin1_General_CP1_CI_AS' AS collation_name,
@@ -180,7 +183,27 @@ namespace SqlServerStandIn
             }
         }
 
-        public void DropDatabase(string name, Session by)
+        /// <summary>CREATE DATABASE ... FOR ATTACH: a database file (of this stand-in) put back into the catalog under a name.</summary>
+        public void AttachDatabase(string name, string file)
+        {
+            lock (Lock)
+            {
+                if (FileOf(name) != null) throw new SqlError(1801, "Database '" + name + "' already exists. Choose a different database name.");
+                if (!File.Exists(file)) throw new SqlError(5120, "Unable to open the physical file \"" + file + "\". Operating system error 2: \"2(The system cannot find the file specified.)\".");
+                try { using var db = Open(file); Exec(db, "SELECT 1 FROM __standin_columns LIMIT 1"); }
+                catch (SqliteException) { throw new SqlError(5172, "The header for file '" + file + "' is not a valid database file header."); }
+                using var c = Open(MasterPath);
+                using var cmd = c.CreateCommand();
+                cmd.CommandText = "INSERT INTO __standin_databases VALUES(@n, (SELECT MAX(MAX(database_id) + 1, 5) FROM __standin_databases), "
+                    + Translator.Now(false) + ", " + NewGuidSql + ", 0, 0, 'MULTI_USER', @f, " + NewGuidSql + ")";
+                cmd.Parameters.AddWithValue("@n", name);
+                cmd.Parameters.AddWithValue("@f", Path.GetFullPath(file));
+                cmd.ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>DROP DATABASE, or sp_detach_db (detach: the files stay).</summary>
+        public void DropDatabase(string name, Session by, bool detach = false)
         {
             lock (Lock)
             {
@@ -188,7 +211,8 @@ namespace SqlServerStandIn
                 if (file == null) throw new SqlError(3701, "Cannot drop the database '" + name + "', because it does not exist or you do not have permission.");
                 if (name.Equals("master", StringComparison.OrdinalIgnoreCase)) throw new SqlError(3708, "Cannot drop the database 'master' because it is a system database.");
                 by?.Detach(name);
-                if (InUse(name, by) || string.Equals(by?.Database, name, StringComparison.OrdinalIgnoreCase)) throw new SqlError(3702, "Cannot drop database \"" + name + "\" because it is currently in use.");
+                if (InUse(name, by) || string.Equals(by?.Database, name, StringComparison.OrdinalIgnoreCase))
+                    throw detach ? new SqlError(3703, "Cannot detach the database '" + name + "' because it is currently in use.") : new SqlError(3702, "Cannot drop database \"" + name + "\" because it is currently in use.");
                 using (var c = Open(MasterPath))
                 using (var cmd = c.CreateCommand())
                 {
@@ -196,8 +220,22 @@ namespace SqlServerStandIn
                     cmd.Parameters.AddWithValue("@n", name);
                     cmd.ExecuteNonQuery();
                 }
+                if (detach) { using var c = Open(file); Exec(c, "PRAGMA wal_checkpoint(TRUNCATE)"); return; }
                 foreach (var f in new[] { file, file + "-wal", file + "-shm" }) if (File.Exists(f)) File.Delete(f);
             }
+        }
+
+        /// <summary>msdb's backup history (backupset, backupmediafamily): a full backup of db written to device.</summary>
+        public void RecordBackup(string db, string name, string device, string started, long size, bool copyOnly)
+        {
+            using var c = Open(MasterPath);
+            using var cmd = c.CreateCommand();
+            cmd.CommandText = "INSERT INTO __standin_msdb_backupset(media_set_id, name, database_name, server_name, backup_start_date, backup_finish_date, type, backup_size, is_copy_only) "
+                + "VALUES((SELECT IFNULL(MAX(media_set_id), 0) + 1 FROM __standin_msdb_backupset), @n, @d, @s, @t, " + Translator.Now(false) + ", 'D', @z, @c);"
+                + "INSERT INTO __standin_msdb_backupmediafamily VALUES((SELECT MAX(media_set_id) FROM __standin_msdb_backupset), 1, @f)";
+            foreach (var (k, v) in new (string, object)[] { ("@n", name), ("@d", CanonicalName(db)), ("@s", Environment.MachineName), ("@t", started), ("@z", size), ("@c", copyOnly ? 1 : 0), ("@f", device) })
+                cmd.Parameters.AddWithValue(k, v ?? DBNull.Value);
+            cmd.ExecuteNonQuery();
         }
 
         public void SetOption(string db, string column, object value)

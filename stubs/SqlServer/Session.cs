@@ -66,6 +66,7 @@ namespace SqlServerStandIn
             if (tranCount > 0) { try { Server.Exec(conn, "ROLLBACK"); } catch { } tranCount = 0; }
             conn?.Dispose();
             attached.Clear();
+            catalogs.Clear();
             Database = server.CanonicalName(db);
             conn = Server.Open(file);
             busyMs = 15000;
@@ -81,7 +82,7 @@ namespace SqlServerStandIn
                 Server.Exec(conn, "CREATE TEMP VIEW sys_databases AS SELECT * FROM mcat.sys_databases; CREATE TEMP VIEW sysdatabases AS SELECT * FROM mcat.sysdatabases;"
                     + "CREATE TEMP VIEW sys_database_recovery_status AS SELECT * FROM mcat.sys_database_recovery_status; CREATE TEMP VIEW sys_master_files AS SELECT * FROM mcat.sys_master_files;");
             }
-            Server.Exec(conn, SysViews);
+            Server.Exec(conn, SysViews + "CREATE TEMP VIEW sys_database_files AS SELECT file_id, type, type_desc, name, physical_name, state, size FROM sys_master_files WHERE database_id = __db_id(NULL);");
             return null;
         }
 
@@ -136,8 +137,17 @@ CREATE TEMP VIEW sys_index_columns AS
   UNION ALL SELECT o.object_id, 1, c.ord, 1, 0, 0 FROM sys_objects o JOIN main.__standin_columns c ON c.tbl = o.name AND c.is_identity = 1 WHERE o.type = 'U';
 CREATE TEMP VIEW sys_key_constraints AS SELECT * FROM sys_objects WHERE type IN ('PK','UQ');
 CREATE TEMP VIEW sys_check_constraints AS SELECT * FROM sys_objects WHERE type = 'C';
+CREATE TEMP VIEW sys_types AS SELECT __type_name(column1) AS name, __type_id(column1) AS system_type_id, __type_id(column1) AS user_type_id, 4 AS schema_id,
+  __max_length(column1) AS max_length, __precision(column1) AS precision, __scale(column1) AS scale, 1 AS is_nullable, 0 AS is_user_defined, 0 AS is_table_type
+  FROM (VALUES ('bigint'), ('int'), ('smallint'), ('tinyint'), ('bit'), ('decimal(38,38)'), ('money'), ('float'), ('real'), ('datetime'), ('date'), ('time'), ('datetimeoffset'),
+    ('char(8000)'), ('varchar(8000)'), ('text'), ('nchar(4000)'), ('nvarchar(4000)'), ('ntext'), ('binary(8000)'), ('varbinary(8000)'), ('image'), ('uniqueidentifier'), ('xml'), ('sql_variant'));
+CREATE TEMP VIEW sys_partitions AS SELECT o.object_id AS partition_id, o.object_id AS object_id, 1 AS partition_number, __table_rows('main.', o.name) AS rows,
+  CASE WHEN EXISTS (SELECT 1 FROM main.__standin_columns c WHERE c.tbl = o.name AND c.is_identity = 1) THEN 1 ELSE 0 END AS index_id FROM sys_objects o WHERE o.type = 'U';
+CREATE TEMP VIEW sys_allocation_units AS SELECT x.*, x.total_pages AS used_pages, x.total_pages AS data_pages FROM (SELECT o.object_id AS allocation_unit_id, 1 AS type,
+  'IN_ROW_DATA' AS type_desc, o.object_id AS container_id, 1 AS data_space_id, __table_pages('main.', o.name) AS total_pages FROM sys_objects o WHERE o.type = 'U') x;
 CREATE TEMP VIEW sys_identity_columns AS SELECT c.* FROM sys_columns c WHERE c.is_identity = 1;
-CREATE TEMP VIEW sys_sql_modules AS SELECT o.object_id AS object_id, __object_definition(o.object_id) AS definition FROM sys_objects o WHERE o.type IN ('P','V');
+CREATE TEMP VIEW sys_sql_modules AS SELECT o.object_id AS object_id, COALESCE((SELECT p.source FROM main.__standin_procs p WHERE 1000000 + p.rowid = o.object_id),
+  (SELECT m.sql FROM main.sqlite_master m WHERE m.type = 'view' AND m.rowid = o.object_id)) AS definition FROM sys_objects o WHERE o.type IN ('P','V');
 CREATE TEMP VIEW INFORMATION_SCHEMA_TABLES AS SELECT __db_name() AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, name AS TABLE_NAME,
   CASE type WHEN 'U' THEN 'BASE TABLE' ELSE 'VIEW' END AS TABLE_TYPE FROM sys_objects WHERE type IN ('U','V');
 CREATE TEMP VIEW INFORMATION_SCHEMA_COLUMNS AS SELECT __db_name() AS TABLE_CATALOG, 'dbo' AS TABLE_SCHEMA, c.tbl AS TABLE_NAME, c.col AS COLUMN_NAME,
@@ -151,7 +161,7 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
         public int ClientPid;
         public int Spid => spid;
         public byte[] ContextInfo;
-        readonly HashSet<string> attached = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        readonly List<string> attached = new List<string>(); // least recently used first
 
         /// <summary>True while a request of this session runs; false while it waits for its client.</summary>
         public volatile bool Running;
@@ -174,24 +184,27 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
 
         public bool IsCurrentDatabase(string db) => string.Equals(db, Database, StringComparison.OrdinalIgnoreCase);
 
-        public bool HasAttached(string db) => attached.Contains(db);
+        int AttachedAt(string db) => attached.FindIndex(x => x.Equals(db, StringComparison.OrdinalIgnoreCase));
+
+        public bool HasAttached(string db) => AttachedAt(db) >= 0;
 
         public void Detach(string db)
         {
-            if (!attached.Remove(db)) return;
+            if (AttachedAt(db) is int at && at < 0) return;
+            attached.RemoveAt(at);
             Server.Exec(conn, "DETACH DATABASE \"" + db.Replace("\"", "\"\"") + "\"");
         }
 
         /// <summary>Attaches another database's file under its name, for three-part names.</summary>
         public string Attach(string db)
         {
-            if (attached.Contains(db)) return db;
+            if (AttachedAt(db) is int at && at >= 0) { db = attached[at]; attached.RemoveAt(at); attached.Add(db); return db; }
             string file = server.FileOf(db);
             if (file == null) throw new SqlError(911, "Database '" + db + "' does not exist. Make sure that the name is entered correctly.");
             if (db.Equals("master", StringComparison.OrdinalIgnoreCase)) return "mcat";
             // SQLite attaches at most ten files (mcat among them): a long-lived session that has read
-            // many books lets the oldest go first, outside a transaction.
-            if (attached.Count >= 8 && tranCount == 0) Detach(attached.First());
+            // many books lets the one used longest ago go first, outside a transaction.
+            if (attached.Count >= 8 && tranCount == 0) Detach(attached[0]);
             using var cmd = conn.CreateCommand();
             cmd.CommandText = "ATTACH DATABASE @f AS " + "\"" + db.Replace("\"", "\"\"") + "\"";
             cmd.Parameters.AddWithValue("@f", file);
@@ -199,6 +212,21 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
             attached.Add(db);
             return db;
         }
+
+        readonly HashSet<string> catalogs = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>A catalog view of another database (db.sys.columns): the session's own views, made over that database's attached file.</summary>
+        public string CatalogView(string db, string view)
+        {
+            string schema = Attach(db), quoted = "\"" + schema.Replace("\"", "\"\"") + "\"";
+            if (catalogs.Add(schema))
+                Server.Exec(conn, System.Text.RegularExpressions.Regex.Replace(SysViews.Replace("main.", quoted + ".").Replace("__db_name()", "'" + db.Replace("'", "''") + "'")
+                    .Replace("pragma_index_info(m.name)", "pragma_index_info(m.name, '" + schema.Replace("'", "''") + "')"), @"\b(sys_|INFORMATION_SCHEMA_)\w+", m => "\"" + schema + "." + m.Value + "\""));
+            return schema + "." + view;
+        }
+
+        /// <summary>The schema whose catalog views this session made for another database, or null.</summary>
+        public string CatalogOf(string db) => db != null && HasAttached(db) && catalogs.Contains(db) ? db : null;
         public Action Kill;
 
         /// <summary>sys.sysprocesses and sys.dm_exec_sessions as temp tables of the server's current sessions.</summary>
@@ -213,6 +241,29 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
                 var id = Convert.ToInt64(RunScalar("SELECT database_id FROM sys_databases WHERE name = @n", ("@n", x.Database ?? "master")) ?? 1L);
                 Run("INSERT INTO sys_sysprocesses VALUES(@s, @d, @l, @h, @p, @pid, 'runnable')", ("@s", x.Spid), ("@d", id), ("@l", x.User), ("@h", x.HostName), ("@p", x.AppName), ("@pid", x.ClientPid.ToString()));
                 Run("INSERT INTO sys_dm_exec_sessions VALUES(@s, @d, 1, @l, @h, @p, 'running')", ("@s", x.Spid), ("@d", id), ("@l", x.User), ("@h", x.HostName), ("@p", x.AppName));
+            }
+        }
+
+        /// <summary>sys.parameters as a temp table of the kept procedures' parameters, read from their headers.</summary>
+        void RefreshParameters()
+        {
+            Server.Exec(conn, @"CREATE TEMP TABLE IF NOT EXISTS sys_parameters(object_id INT, name NVARCHAR(128), parameter_id INT, system_type_id TINYINT, user_type_id INT,
+                max_length SMALLINT, precision TINYINT, scale TINYINT, is_output BIT, has_default_value BIT); DELETE FROM sys_parameters;");
+            var procs = new List<(long id, string name, string source)>();
+            using (var cmd = conn.CreateCommand())
+            {
+                cmd.CommandText = "SELECT 1000000 + rowid, name, source FROM main.__standin_procs";
+                using var r = cmd.ExecuteReader();
+                while (r.Read()) procs.Add((r.GetInt64(0), r.GetString(1), r.GetString(2)));
+            }
+            foreach (var p in procs)
+            {
+                var sc = new Scope();
+                var info = new List<(string name, List<Token> def, bool output)>();
+                try { ProcHeader(p.name, p.source, sc, info); } catch (SqlError) { continue; }
+                for (int i = 0; i < info.Count; i++)
+                    Run("INSERT INTO sys_parameters VALUES(@o, @n, @i, __type_id(@t), __type_id(@t), __max_length(@t), __precision(@t), __scale(@t), @out, @def)", ("@o", p.id), ("@n", info[i].name),
+                        ("@i", i + 1), ("@t", sc.Vars[info[i].name].Type.ToString()), ("@out", info[i].output ? 1 : 0), ("@def", info[i].def != null ? 1 : 0));
             }
         }
 
@@ -465,6 +516,7 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
         static string Unview(string n)
         {
             n = n.Trim('"');
+            if (n.Contains(".sys_")) n = n.Replace(".sys_", ".sys.");
             if (n.StartsWith("sys_")) return "sys." + n.Substring(4);
             if (n.StartsWith("INFORMATION_SCHEMA_")) return "INFORMATION_SCHEMA." + n.Substring(19);
             if (n.StartsWith("main.")) n = n.Substring(5);
@@ -630,6 +682,7 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
             var toks = tr.Pass(tsql);
             string sql = Lexer.Render(toks);
             if (sql.Contains("\"sys_sysprocesses\"") || sql.Contains("\"sys_dm_exec_sessions\"") || sql.Contains("sysprocesses")) RefreshSessionTables();
+            if (sql.Contains("\"sys_parameters\"")) RefreshParameters();
             using var cmd = conn.CreateCommand();
             cmd.CommandText = sql;
             foreach (var name in toks.Where(t => t.Kind == Tk.Var).Select(t => t.Text).Distinct(StringComparer.OrdinalIgnoreCase))
@@ -663,11 +716,12 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
                         {
                             var cols = TableColumns(bt);
                             if (cols != null && cols.TryGetValue(bc, out var ct)) { type = ct; identity = IdentityColumn(bt) == bc; }
-                            else if (bt == "__standin_databases" || bt == "sys_databases")
+                            else if (bt == "__standin_databases" || bt.StartsWith("__standin_msdb_") || bt.StartsWith("sys_"))
                                 type = SqlType.Parse(schema.Rows[i]["DataTypeName"] as string);
                         }
                         if (type == null && hints != null && i < hints.Count) type = hints[i];
                         string name = rd.GetName(i);
+                        if (type == null && sql.Contains("\"sys_") && CatalogTypes.TryGetValue(name, out var catalogType)) type = SqlType.Parse(catalogType);
                         if (type == null && name.StartsWith("is_") && sql.Contains("\"sys_"))
                         { int col = i; if (raw.All(r => r[col] is DBNull || r[col] is long l && (l == 0 || l == 1))) type = SqlType.Parse("bit"); }
                         if (type == null) { int col = i; type = Values.Infer(raw.Select(r => r[col])); }
@@ -691,6 +745,10 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
             }
             return res;
         }
+
+        /// <summary>T-SQL types of the catalog views' numeric columns that a reader takes by type.</summary>
+        static readonly Dictionary<string, string> CatalogTypes = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+        { ["precision"] = "tinyint", ["scale"] = "tinyint", ["max_length"] = "smallint", ["system_type_id"] = "tinyint" };
 
         void Send(Result r, int curCmd)
         {

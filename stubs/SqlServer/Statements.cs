@@ -63,7 +63,8 @@ namespace SqlServerStandIn
                 case "FETCH": Fetch(s, t); return;
                 case "SET": SetStatement(s); return;
                 case "SELECT":
-                    if (t.Count > 2 && t[1].Kind == Tk.Var && t[2].Kind == Tk.Op && (t[2].Text == "=" || t[2].Text.Length == 2 && t[2].Text[1] == '='))
+                    int a = SelectListStart(t, 0); // SELECT [TOP n] @v = ...
+                    if (t.Count > a + 1 && t[a].Kind == Tk.Var && t[a + 1].Kind == Tk.Op && (t[a + 1].Text == "=" || t[a + 1].Text.Length == 2 && t[a + 1].Text[1] == '='))
                     { SelectAssign(t); return; }
                     if (t.Any(x => x.Is("INTO")) && IntoAtTop(t)) { SelectInto(s, t); return; }
                     if (fmtOnly) { SendFmtOnly(t); return; }
@@ -120,12 +121,26 @@ namespace SqlServerStandIn
                 case "COMMIT": Tran("COMMIT", t); return;
                 case "ROLLBACK": Tran("ROLLBACK", t); return;
                 case "SAVE": Tran("SAVE", t); return;
+                case "DBCC" when W(t, 1, "CHECKIDENT") && t.Count > 2 && t[2].Kind == Tk.LParen: CheckIdent(t); return;
                 case "BACKUP": Backup(s); return;
                 case "RESTORE": Restore(s); return;
                 case "BREAK": throw new LoopSignal { Break = true };
                 case "CONTINUE": throw new LoopSignal { Break = false };
             }
             throw CannotTranslate(s);
+        }
+
+        /// <summary>DBCC CHECKIDENT ('T' [, RESEED [, n]]): the identity counter goes to n, or (when below) up to the column's largest value.</summary>
+        void CheckIdent(List<Token> t)
+        {
+            var args = SplitTop(t, 3, Translator.Match(t, 2));
+            string tbl = Convert.ToString(Eval(args[0]), CultureInfo.InvariantCulture);
+            tbl = NameAfter(Lexer.Lex(tbl), 0, out _);
+            string col = IdentityColumn(tbl) ?? throw new SqlError(7997, "'" + tbl + "' does not contain an identity column.");
+            object current = RunScalar("SELECT seq FROM main.sqlite_sequence WHERE name = @n", ("@n", tbl)), max = RunScalar("SELECT MAX(" + Q(col) + ") FROM " + Q(tbl));
+            object seq = args.Count > 2 ? Eval(args[2]) : !W(args.Count > 1 ? args[1] : t, 0, "NORESEED") && max != null && (current == null || Convert.ToInt64(max) > Convert.ToInt64(current)) ? max : null;
+            if (seq != null && Run("UPDATE main.sqlite_sequence SET seq = @s WHERE name = @n", ("@s", seq), ("@n", tbl)) == 0) Run("INSERT INTO main.sqlite_sequence(name, seq) VALUES(@n, @s)", ("@n", tbl), ("@s", seq));
+            if (!t.Any(x => x.Is("NO_INFOMSGS"))) w.Info("Checking identity information: current identity value '" + (current ?? "NULL") + "', current column value '" + (max ?? "NULL") + "'.");
         }
 
         /// <summary>SELECT ... INTO t FROM ...: a new table with the result's column types, filled with its rows.</summary>
@@ -293,11 +308,15 @@ namespace SqlServerStandIn
             return d;
         }
 
-        string IdentityColumn(string tbl) =>
-            RunScalar("SELECT col FROM main.__standin_columns WHERE tbl = @t AND is_identity = 1", ("@t", tbl)) as string;
+        string IdentityColumn(string tbl, string schema = "main") =>
+            RunScalar("SELECT col FROM " + schema + ".__standin_columns WHERE tbl = @t AND is_identity = 1", ("@t", tbl)) as string;
 
-        bool TableExists(string tbl, string type = "table") =>
-            RunScalar("SELECT 1 FROM main.sqlite_master WHERE type = @ty AND name = @n COLLATE NOCASE", ("@ty", type), ("@n", tbl)) != null;
+        bool TableExists(string tbl, string type = "table", string schema = "main") =>
+            RunScalar("SELECT 1 FROM " + schema + ".sqlite_master WHERE type = @ty AND name = @n COLLATE NOCASE", ("@ty", type), ("@n", tbl)) != null;
+
+        /// <summary>The schema holding the table a name at i names: another database's attached file for db.dbo.x or db..x, else main.</summary>
+        string SchemaOf(List<Token> t, int i) =>
+            i + 3 < t.Count && t[i].IsName && t[i + 1].Kind == Tk.Dot && (t[i + 2].Kind == Tk.Dot || t[i + 3].Kind == Tk.Dot) && !IsCurrentDatabase(t[i].Name) ? Q(Attach(t[i].Name)) : "main";
 
         /// <summary>Column types of the tables a statement names (for + between strings and hints).</summary>
         Dictionary<string, SqlType> ColumnsOf(List<Token> t)
@@ -477,8 +496,9 @@ namespace SqlServerStandIn
                             if (at != null && (at.Name == "tinyint" || at.Name == "smallint" || at.Name == "bit")) return SqlType.Parse("int");
                             return at;
                         }
-                    case "MIN": case "MAX": case "ISNULL": case "COALESCE": case "ABS": case "ROUND": case "NULLIF": case "LTRIM": case "RTRIM": case "UPPER": case "LOWER":
-                    case "SUBSTRING": case "LEFT": case "RIGHT": case "REPLACE": case "CEILING": case "FLOOR":
+                    case "LTRIM": case "RTRIM": case "UPPER": case "LOWER": case "SUBSTRING": case "LEFT": case "RIGHT": case "REPLACE":
+                        return ExprType(args[0]) ?? SqlType.Parse("nvarchar(4000)"); // text, whatever the other arguments are
+                    case "MIN": case "MAX": case "ISNULL": case "COALESCE": case "ABS": case "ROUND": case "NULLIF": case "CEILING": case "FLOOR":
                         foreach (var a in args) { var at = ExprType(a); if (at != null) return at; }
                         return null;
                 }
@@ -547,10 +567,10 @@ namespace SqlServerStandIn
                     }
                 case "IDENTITY_INSERT":
                     {
-                        string tbl = NameAfter(t, 2, out _);
+                        string tbl = NameAfter(t, 2, out _), schema = SchemaOf(t, 2);
                         if (tbl.StartsWith("#")) return;
-                        if (!TableExists(tbl)) throw new SqlError(208, "Invalid object name '" + tbl + "'.");
-                        if (IdentityColumn(tbl) == null) throw new SqlError(8106, "Table '" + tbl + "' does not have the identity property. Cannot perform SET operation.");
+                        if (!TableExists(tbl, schema: schema)) throw new SqlError(208, "Invalid object name '" + tbl + "'.");
+                        if (IdentityColumn(tbl, schema) == null) throw new SqlError(8106, "Table '" + tbl + "' does not have the identity property. Cannot perform SET operation.");
                         return;
                     }
                 case "ANSI_NULLS": case "QUOTED_IDENTIFIER": case "ANSI_PADDING": case "ANSI_WARNINGS": case "ARITHABORT": case "CONCAT_NULL_YIELDS_NULL":
@@ -567,7 +587,7 @@ namespace SqlServerStandIn
             int start = SelectListStart(t, 0);
             var items = SelectItems(t, 0);
             int consumed = start + items.Sum(x => x.Count) + items.Count - 1;
-            var sel = new List<Token> { Token.W("SELECT") };
+            var sel = t.GetRange(0, start);
             var targets = new List<(string name, string op)>();
             for (int i = 0; i < items.Count; i++)
             {
@@ -1048,6 +1068,12 @@ namespace SqlServerStandIn
                 return server.GetAppLock(this, key, mode, tran, timeout);
             }
 
+            if (name.Equals("sp_detach_db", StringComparison.OrdinalIgnoreCase))
+            {
+                var db = args.FirstOrDefault(x => x.Name == null || x.Name.Equals("@dbname", StringComparison.OrdinalIgnoreCase));
+                server.DropDatabase(Convert.ToString(db?.Value) ?? throw new SqlError(201, "Procedure or function 'sp_detach_db' expects parameter '@dbname', which was not supplied."), this, true);
+                return 0;
+            }
             if (name.Equals("sp_tablecollations_100", StringComparison.OrdinalIgnoreCase))
             {
                 // SqlBulkCopy reads each column's id, name, TDS collation and collation name
@@ -1064,26 +1090,9 @@ namespace SqlServerStandIn
             }
             var source = RunScalar("SELECT source FROM main.__standin_procs WHERE name = @n", ("@n", name)) as string;
             if (source == null) throw new SqlError(2812, "Could not find stored procedure '" + name + "'.");
-            var t = Lexer.Lex(source);
-            int i = 1;
-            if (W(t, i, "OR")) i += 2;
-            i++; // PROC / PROCEDURE
-            NameAfter(t, i, out i);
-            if (i < t.Count && t[i].Kind == Tk.Semi) i += 2;
-            int asAt = -1, d = 0;
-            for (int j = i; j < t.Count; j++)
-            {
-                if (t[j].Kind == Tk.LParen) d++; else if (t[j].Kind == Tk.RParen) d--;
-                else if (d == 0 && t[j].Is("AS") && !(j > 0 && t[j - 1].Kind == Tk.Var)) { asAt = j; break; }
-            }
-            if (asAt < 0) throw new SqlError(102, "Incorrect syntax in procedure '" + name + "'.");
-            var ptoks = t.GetRange(i, asAt - i);
-            int withAt = ptoks.FindIndex(x => x.Is("WITH"));
-            if (withAt >= 0) ptoks = ptoks.GetRange(0, withAt);
-            if (ptoks.Count > 1 && ptoks[0].Kind == Tk.LParen && ptoks[ptoks.Count - 1].Kind == Tk.RParen) ptoks = ptoks.GetRange(1, ptoks.Count - 2);
             var sc = new Scope { Proc = name };
             var info = new List<(string name, List<Token> def, bool output)>();
-            if (ptoks.Count > 0) DeclareParams(sc, ptoks, info);
+            int bodyAt = ProcHeader(name, source, sc, info);
             var given = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             for (int j = 0; j < args.Count; j++)
             {
@@ -1111,7 +1120,7 @@ namespace SqlServerStandIn
                         if (p.def != null) sc.Vars[p.name].Value = Coerce(Eval(p.def), sc.Vars[p.name].Type);
                     }
                 int? status = 0;
-                var body = source.Substring(t[asAt].End);
+                var body = source.Substring(bodyAt);
                 try { ExecList(Parser.Parse(body)); }
                 catch (ReturnSignal r) { status = r.Status; }
                 for (int j = 0; j < args.Count; j++)
@@ -1122,6 +1131,30 @@ namespace SqlServerStandIn
                 return status ?? 0;
             }
             finally { DropTableVars(sc); scope = saved; noCount = savedNoCount; }
+        }
+
+        /// <summary>Declares a kept procedure's parameters into sc (and info); returns where its body starts in the source.</summary>
+        int ProcHeader(string name, string source, Scope sc, List<(string name, List<Token> def, bool output)> info)
+        {
+            var t = Lexer.Lex(source);
+            int i = 1;
+            if (W(t, i, "OR")) i += 2;
+            i++; // PROC / PROCEDURE
+            NameAfter(t, i, out i);
+            if (i < t.Count && t[i].Kind == Tk.Semi) i += 2;
+            int asAt = -1, d = 0;
+            for (int j = i; j < t.Count; j++)
+            {
+                if (t[j].Kind == Tk.LParen) d++; else if (t[j].Kind == Tk.RParen) d--;
+                else if (d == 0 && t[j].Is("AS") && !(j > 0 && t[j - 1].Kind == Tk.Var)) { asAt = j; break; }
+            }
+            if (asAt < 0) throw new SqlError(102, "Incorrect syntax in procedure '" + name + "'.");
+            var ptoks = t.GetRange(i, asAt - i);
+            int withAt = ptoks.FindIndex(x => x.Is("WITH"));
+            if (withAt >= 0) ptoks = ptoks.GetRange(0, withAt);
+            if (ptoks.Count > 1 && ptoks[0].Kind == Tk.LParen && ptoks[ptoks.Count - 1].Kind == Tk.RParen) ptoks = ptoks.GetRange(1, ptoks.Count - 2);
+            if (ptoks.Count > 0) DeclareParams(sc, ptoks, info);
+            return t[asAt].End;
         }
     }
 }
