@@ -198,11 +198,12 @@ namespace BellaVan
             // with Control.Visible.
             if (getState != null)
             {
-                // If the reflection lookup or the call fails, Control.Visible is used instead.
+                // If the call fails, Control.Visible is used instead.
                 try { return (bool)getState.Invoke(c, new object[] { 2 }); }
                 catch (Exception) { }
             }
-            return c.Visible;
+            // Without the method (Mono), clsDocActions reads the control's own flag.
+            return getState == null ? clsDocActions.OwnVisible(c) : c.Visible;
         }
 
         private static bool IsField(Control c)

@@ -91,7 +91,7 @@ namespace BellaVan
         }
 
         // وضعیت نمایش خود کنترل، مستقل از نمایش والدها، از GetState داخلی
-        // خوانده می‌شود؛ در صورت نبود آن از Visible.
+        // خوانده می‌شود؛ در صورت نبود آن (Mono) از clsDocActions.OwnVisible.
         private static bool IsShown(Control c)
         {
             try
@@ -100,9 +100,9 @@ namespace BellaVan
                     return (bool)getState.Invoke(c, new object[] { 2 });
             }
             catch (Exception) { }
-            // If the reflected call is unavailable or throws, Visible is used, which is also false
-            // while any parent is hidden.
-            return c.Visible;
+            // If the reflected call throws, Visible is used, which is also false while any parent
+            // is hidden; under Mono, which lacks it, clsDocActions reads the own flag.
+            return getState == null ? clsDocActions.OwnVisible(c) : c.Visible;
         }
 
         private static readonly System.Reflection.MethodInfo getState =

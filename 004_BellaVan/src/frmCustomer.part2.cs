@@ -256,12 +256,12 @@ namespace BellaVan
         {
             try
             {
-                // If the reflection call is unavailable or throws, Visible is used instead, and it
-                // also reports false under a hidden parent.
+                // If the reflection call throws, Visible is used instead, and it also reports false
+                // under a hidden parent; under Mono, which lacks it, clsDocActions reads the own flag.
                 if (getState != null) return (bool)getState.Invoke(c, new object[] { 2 /* Visible */ });
             }
             catch (Exception) { }
-            return c.Visible;
+            return getState == null ? clsDocActions.OwnVisible(c) : c.Visible;
         }
 
         private Point FindFreeSpot(Control container, Size size, LayoutItem ignore)

@@ -153,9 +153,9 @@ namespace BellaVan
         private static bool OwnVisible(Control c)
         {
             // Visible reads false while any parent is hidden, and the classic panels are hidden
-            // here, so the control's own flag is read instead. If the method is not found, this
-            // falls back to Visible.
-            return miGetState == null ? c.Visible : (bool)miGetState.Invoke(c, new object[] { 2 });
+            // here, so the control's own flag is read instead (under Mono, where the method is not
+            // found, through clsDocActions).
+            return miGetState == null ? clsDocActions.OwnVisible(c) : (bool)miGetState.Invoke(c, new object[] { 2 });
         }
 
         private static string CaptionText(System.Windows.Forms.Label l, string fallback)

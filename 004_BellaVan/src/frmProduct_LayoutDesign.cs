@@ -79,11 +79,11 @@ namespace BellaVan
             try
             {
                 // Any exception here falls back to Visible, which is false whenever a parent is
-                // hidden.
+                // hidden; under Mono, which lacks GetState, clsDocActions reads the own flag.
                 if (getState != null) return (bool)getState.Invoke(c, new object[] { 0x0002 });
             }
             catch (Exception) { }
-            return c.Visible;
+            return getState == null ? clsDocActions.OwnVisible(c) : c.Visible;
         }
 
         /// <summary>جای آزادی برای کنترلی به اندازهٔ داده که با کنترل‌های موجود همپوشانی نداشته باشد.</summary>

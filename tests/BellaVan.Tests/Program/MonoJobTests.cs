@@ -259,5 +259,57 @@ namespace BellaVan.Tests.Program
                 Assert.True(clsDocActions.Shown(form.btnDeleteJaltelin, Field<Control>(form, "pnlFooter")));
             }
         }
+
+        [Fact]
+        public void SalesInvoiceOffersItsMoreFields()
+        {
+            NewBookWithPerson("More");
+            var culture = Thread.CurrentThread.CurrentCulture;
+            var defaultCulture = System.Globalization.CultureInfo.DefaultThreadCurrentCulture;
+            global::BellaVan.Program.UsePersianDates(); // the start's dates, which the invoice's date boxes are written in
+            try
+            {
+                using (var form = new frmInvoice(ObvaVo.Windows.Enumaration.Invoice_And_PayReceipt_Type.Form_Of_Saled_Goods) { Tag = ObvaVo.Windows.Enumaration.Document_Type.New_Doc.ToString() })
+                {
+                    form.Show();
+                    Application.DoEvents();
+                    // The salesman, delivery and status fields sit in a hidden classic panel until «بیشتر» shows them.
+                    Assert.True(Field<Control>(form, "btnMore").Visible);
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                System.Globalization.CultureInfo.DefaultThreadCurrentCulture = defaultCulture;
+            }
+        }
+
+        [Fact]
+        public void ProductPriceTabKeepsItsFieldsOnThePage()
+        {
+            NewBookWithPerson("Price");
+            using (var form = new frmProduct())
+            {
+                form.Show();
+                var page = Field<Telerik.WinControls.UI.RadPageViewPage>(form, "pagUnitPrice");
+                Field<Telerik.WinControls.UI.RadPageView>(form, "radPageView1").SelectedPage = page;
+                Application.DoEvents();
+                var card = Field<Control>(form, "cardPrices");
+                Assert.True(card.Parent == page && card.Right <= page.Width, card.Bounds + " in " + card.Parent);
+            }
+        }
+
+        [Fact]
+        public void PersonFormCustomizationListsEveryTabsFields()
+        {
+            NewBookWithPerson("Layout");
+            using (var form = new frmCustomer())
+            {
+                form.Show();
+                // The customization dialog lists the items the code did not hide, on every tab.
+                var listed = form.LayoutItems.Where(i => !i.CodeHidden).SelectMany(i => i.Members).ToList();
+                Assert.Contains(listed, c => c.Name == "txtPeronalCode"); // on the employee tab
+            }
+        }
     }
 }
