@@ -375,6 +375,16 @@ namespace BellaVan
         private static extern bool PostMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
 
         /// <summary>
+        /// Mono's own PostMessage (its XplatUI, which has no public face), where user32 is missing.
+        /// </summary>
+        private static void MonoPostMessage(IntPtr hWnd, Message m)
+        {
+            Type xplat = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI"), kind = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
+            xplat.GetMethod("PostMessage", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public,
+                null, new[] { typeof(IntPtr), kind, typeof(IntPtr), typeof(IntPtr) }, null).Invoke(null, new object[] { hWnd, Enum.ToObject(kind, m.Msg), m.WParam, m.LParam });
+        }
+
+        /// <summary>
         /// Builds the form for one invoice or pay/receipt type. The steps run in a fixed order:
         /// designer controls first, then theme and layout, then the sales staff lists. The type is
         /// stored before the final reset.

@@ -451,7 +451,8 @@ namespace BellaVan
             // The original key message is posted to the editor, so the first typed character is
             // not lost. PostMessage is asynchronous, so the key arrives after the focus change.
             // Without a text box editor, it goes back to the original window.
-            PostMessage(target, msg.Msg, msg.WParam, msg.LParam);
+            try { PostMessage(target, msg.Msg, msg.WParam, msg.LParam); }
+            catch (TypeLoadException) { MonoPostMessage(target, msg); } // no user32 under Mono: Mono's own queue takes the key
             return true;
         }
 

@@ -260,21 +260,19 @@ namespace BellaVan.Tests.Program
             }
         }
 
-        [Fact]
-        public void SalesInvoiceOffersItsMoreFields()
+        /// <summary>A new sales invoice as the main window opens it, in the start's Persian dates, which its date boxes are written in.</summary>
+        private static void WithSalesInvoice(Action<frmInvoice> job)
         {
-            NewBookWithPerson("More");
             var culture = Thread.CurrentThread.CurrentCulture;
             var defaultCulture = System.Globalization.CultureInfo.DefaultThreadCurrentCulture;
-            global::BellaVan.Program.UsePersianDates(); // the start's dates, which the invoice's date boxes are written in
+            global::BellaVan.Program.UsePersianDates();
             try
             {
                 using (var form = new frmInvoice(ObvaVo.Windows.Enumaration.Invoice_And_PayReceipt_Type.Form_Of_Saled_Goods) { Tag = ObvaVo.Windows.Enumaration.Document_Type.New_Doc.ToString() })
                 {
                     form.Show();
                     Application.DoEvents();
-                    // The salesman, delivery and status fields sit in a hidden classic panel until «بیشتر» shows them.
-                    Assert.True(Field<Control>(form, "btnMore").Visible);
+                    job(form);
                 }
             }
             finally
@@ -282,6 +280,32 @@ namespace BellaVan.Tests.Program
                 Thread.CurrentThread.CurrentCulture = culture;
                 System.Globalization.CultureInfo.DefaultThreadCurrentCulture = defaultCulture;
             }
+        }
+
+        [Fact]
+        public void SalesInvoiceOffersItsMoreFields()
+        {
+            NewBookWithPerson("More");
+            // The salesman, delivery and status fields sit in a hidden classic panel until «بیشتر» shows them.
+            WithSalesInvoice(form => Assert.True(Field<Control>(form, "btnMore").Visible));
+        }
+
+        [Fact]
+        public void LetterTypedOnAnInvoiceListFieldReachesItsEditor()
+        {
+            NewBookWithPerson("Field");
+            clsProductCustomization.SaveField(new ProductCustomField { Caption = "سایز", FieldType = ProductFieldType.List, ListItems = "small\nlarge", IsActive = true, ShowInInvoice = true });
+            WithSalesInvoice(form =>
+            {
+                var grid = Field<Telerik.WinControls.UI.RadGridView>(form, "grdFactor");
+                grid.CurrentColumn = grid.Columns.Single(c => c.Name.StartsWith("clmProductField_"));
+                grid.CancelEdit();
+                // The key as the form's key handling gets it on the cell: the edit opens and the key goes on to it.
+                var args = new object[] { Message.Create(Field<Control>(grid, "View").Handle, 0x100, (IntPtr)Keys.S, IntPtr.Zero), Keys.S };
+                Assert.True((bool)form.GetType().GetMethod("TryTypeToEditCustom", Private).Invoke(form, args));
+                Application.DoEvents();
+                Assert.Equal("small", Convert.ToString(grid.ActiveEditor.Value));
+            });
         }
 
         [Fact]
