@@ -437,6 +437,7 @@ namespace BellaVan
             this.numTax.Validating += this.numTax_Validating;
             this.txtDiscount.KeyDown += this.txtDiscount_KeyDown;
             this.txtDiscount.Validating += this.txtDiscount_Validating;
+            this.txtDocumentNumber.Validating += this.txtDocumentNumber_Validating;
             this.txtHamloNaghl.Validating += this.txtHamloNaghl_Validating;
             this.txtPrePay.Validating += this.txtPrePay_Validating;
             this.txtQuantity.Leave += this.txtQuantity1_Leave;

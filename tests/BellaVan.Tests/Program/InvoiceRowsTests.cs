@@ -69,16 +69,7 @@ namespace BellaVan.Tests.Program
         {
             string database = BookWithPenAndCustomer();
             var asked = new List<string>();
-            var sale = new frmInvoice(Enumaration.Invoice_And_PayReceipt_Type.SellAmani) { Tag = Enumaration.Document_Type.New_Doc.ToString() };
-            OnShownForm(sale, asked, () =>
-            {
-                var grid = Get<RadGridView>(sale, "grdFactor");
-                Get<ucCustomerSelect>(sale, "ucCustomerSelect1").TblCustomerInstance = clsPublic.BellaVanRepositorydbmlDataContextInstance.TblCustomers.Single(c => c.CustomerCod == 1201);
-                Type(sale, grid, grid.Rows.Last(), "clmProductModel", "3001");
-                Type(sale, grid, grid.CurrentRow, "clmQuantity", "4");
-                Type(sale, grid, grid.Rows.First(), "clmUnitPrice", "5000");
-                Save(sale);
-            });
+            SaveSale(Enumaration.Invoice_And_PayReceipt_Type.SellAmani, "4", asked);
             long source = clsPublic.BellaVanRepositorydbmlDataContextInstance.TblInvoices.Single().InvoiceID;
 
             // The consignment balance's «فاکتور قطعی»: the form carries the outstanding rows over and saves as a new invoice.
@@ -96,6 +87,24 @@ namespace BellaVan.Tests.Program
                 Assert.True(invoice != null, "no final invoice saved; asked: " + string.Join(" | ", asked));
                 Assert.Equal(20000m, invoice.TotalAmount);
             }
+        }
+
+        [Fact]
+        public void MainMenusEditLoadsTheInvoiceWhoseNumberIsTyped()
+        {
+            BookWithPenAndCustomer();
+            var asked = new List<string>();
+            SaveSale(Enumaration.Invoice_And_PayReceipt_Type.Form_Of_Saled_Goods, "2", asked);
+            // The main window's «اصلاح فاکتور فروش»: the number box takes focus from the grid's editor, the number is typed, then focus leaves the box.
+            var edit = new frmInvoice(Enumaration.Invoice_And_PayReceipt_Type.Form_Of_Saled_Goods) { Tag = Enumaration.Document_Type.Edit_Doc.ToString() };
+            OnShownForm(edit, asked, () =>
+            {
+                Get<RadGridView>(edit, "grdFactor").EndEdit();
+                var number = Get<TextBox>(edit, "txtDocumentNumber");
+                number.Text = "1";
+                typeof(Control).GetMethod("OnValidating", Any).Invoke(number, new object[] { new System.ComponentModel.CancelEventArgs() });
+                Assert.Contains(Get<RadGridView>(edit, "grdFactor").Rows, r => "خودکار آبی".Equals(r.Cells["clmProductName"].Value));
+            });
         }
 
         [Fact]
@@ -144,6 +153,21 @@ namespace BellaVan.Tests.Program
                 System.Globalization.CultureInfo.DefaultThreadCurrentCulture = defaultCulture;
                 form.Dispose();
             }
+        }
+
+        /// <summary>A new invoice of the type for customer 1201: pen 3001, the quantity at 5000, saved.</summary>
+        private static void SaveSale(Enumaration.Invoice_And_PayReceipt_Type type, string quantity, List<string> asked)
+        {
+            var sale = new frmInvoice(type) { Tag = Enumaration.Document_Type.New_Doc.ToString() };
+            OnShownForm(sale, asked, () =>
+            {
+                var grid = Get<RadGridView>(sale, "grdFactor");
+                Get<ucCustomerSelect>(sale, "ucCustomerSelect1").TblCustomerInstance = clsPublic.BellaVanRepositorydbmlDataContextInstance.TblCustomers.Single(c => c.CustomerCod == 1201);
+                Type(sale, grid, grid.Rows.Last(), "clmProductModel", "3001");
+                Type(sale, grid, grid.CurrentRow, "clmQuantity", quantity);
+                Type(sale, grid, grid.Rows.First(), "clmUnitPrice", "5000");
+                Save(sale);
+            });
         }
 
         private static void Save(frmInvoice form)
