@@ -870,7 +870,11 @@ namespace BellaVan
                 }
                 path = picker.FileName;
             }
+            ImportFile(path);
+        }
 
+        private void ImportFile(string path)
+        {
             // کد پرسنلی (همان شماره‌ای که دستگاه می‌نویسد) هر کارمند در مشخصات او
             Dictionary<string, long> codes = new Dictionary<string, long>(StringComparer.OrdinalIgnoreCase);
             foreach (clsPayroll.EmployeeDb e in employees)
@@ -968,7 +972,7 @@ namespace BellaVan
             string range = clsPublic.ConvertEnglishDateToPersianDate(punches.Min(p => p.Date))
                            + " تا " + clsPublic.ConvertEnglishDateToPersianDate(punches.Max(p => p.Date));
 
-            string message = string.Format("{0} ثبت برای {1} کارمند در {2} روز ({3} تا {4}) پیدا شد.{5}{6}\n\n"
+            string message = string.Format("{0} ثبت برای {1} کارمند در {2} روز ({3}) پیدا شد.{4}{5}\n\n"
                 + "اولین ثبت هر روز ورود و آخرین ثبت خروج حساب می‌شود و همین روزها جایگزین می‌شوند. ادامه می‌دهید؟",
                 punches.Count, punches.Select(p => p.CustomerID).Distinct().Count(), grouped.Count, range,
                 unknown.Count > 0 ? "\nکدهای بدون کارمند (کنار گذاشته شد): " + string.Join("، ", unknown.Take(10)) : "",

@@ -185,6 +185,29 @@ namespace BellaVan.Tests.Program
         }
 
         [Fact]
+        public void DeviceFileAttendanceReachesTheEmployeeOfItsCode()
+        {
+            TblCustomer person = NewBookWithPerson("Attend");
+            var db = Core.Db.ResetShared();
+            db.TblEmploees.InsertOnSubmit(new TblEmploee { CustomerID = person.CustomerID, PeronalCode = "1001", MethodOfSalaryID = 2, MaxHoursOfDelay = 1, TypeOfWorkID = 1, IsActive = true });
+            db.SubmitChanges();
+            string file = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(file, "  1001\t2024-03-06 08:02:11\t1\n  1001\t2024-03-06 16:31:40\t1\n");
+            var yes = new Timer { Interval = 200 };
+            yes.Tick += (s, e) => { foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().Namespace == "PersianMessageBox").ToList()) f.Controls.OfType<Button>().First().PerformClick(); };
+            using (yes)
+            using (var form = new frmAttendance())
+            {
+                yes.Start();
+                form.Show();
+                typeof(frmAttendance).GetMethod("ImportFile", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new[] { typeof(string) }, null).Invoke(form, new object[] { file });
+            }
+            var day = clsPayroll.LoadAttendance(new DateTime(2024, 3, 6), new DateTime(2024, 3, 6), person.CustomerID)[person.CustomerID].Single();
+            Assert.Equal(8 * 60 + 2, day.In);
+            Assert.Equal(16 * 60 + 31, day.Out);
+        }
+
+        [Fact]
         public void PartySearchReturnsTheRowLeftAfterTyping()
         {
             TblCustomer person = NewBookWithPerson("Search");
