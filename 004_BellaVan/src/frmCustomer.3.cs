@@ -171,6 +171,9 @@ namespace BellaVan
             chkAghsateMoavagheEmail.Checked = chkAghsateMoavagheSms.Checked = chkBargashteChekEmail.Checked = chkBargashteChekSms.Checked =
             chkFactorForoshEmail.Checked = chkFactorForoshSms.Checked = chkFactorKharidEmail.Checked = chkFactorKharidSms.Checked = chkMablagheDaryaftiEmail.Checked = chkMablagheDaryaftiSms.Checked = chkMablaghePardakhtiEmail.Checked = chkMablaghePardakhtiSms.Checked = chkMandeHesabEmail.Checked = chkMandeHesabSms.Checked =
             chkSettlementAccount1.Checked = chkSettlementAccount2.Checked = chkSettlementAccount3.Checked = chkSettlementAccount4.Checked = chkSettlementAccount5.Checked = chkSettlementAccount6.Checked = chkSettlementAccount7.Checked = false;
+            chkIsEmploee.Checked = false;
+            txtPeronalCode.Text = txtInsuranceCode.Text = txtSalary.Text = txtOverTimePrice.Text = txtMaxHoursOfDelay.Text = txtCoAbsence.Text = txtCoDelay.Text = txtCoHoliday.Text = txtCoNightWork.Text = txtCoOverTime.Text = "0";
+            txtPassword.Text = txtEmploeeDescription.Text = mskEmploeeStartDate.Text = mskEmploeeEndDate.Text = "";
             txtTotalAmount.Text = "";
             SetOpening(0, "");
             SelectDefaultIdentity();

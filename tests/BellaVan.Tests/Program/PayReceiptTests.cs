@@ -178,6 +178,9 @@ namespace BellaVan.Tests.Program
                 ((CheckBox)typeof(frmCustomer).GetField("chkIsEmploee", flags).GetValue(form)).Checked = true;
                 ((Control)typeof(frmCustomer).GetField("txtPeronalCode", flags).GetValue(form)).Text = "1001";
                 typeof(frmCustomer).GetMethod("btnSaveJaltelin_Click", flags).Invoke(form, new object[] { form, EventArgs.Empty });
+                // The next person entered after the save is no employee unless marked so.
+                ((Control)typeof(frmCustomer).GetField("txtCustomerName", flags).GetValue(form)).Text = "سارا احمدی";
+                typeof(frmCustomer).GetMethod("btnSaveJaltelin_Click", flags).Invoke(form, new object[] { form, EventArgs.Empty });
             }
             var employee = Core.Db.ResetShared().TblEmploees.Single();
             Assert.Equal("1001", employee.PeronalCode);
