@@ -143,7 +143,7 @@ namespace Telerik.WinControls.UI
                 if (c.Cancel) return;
                 var old = selected;
                 selected = value;
-                if (value != null) { value.Visible = true; value.BringToFront(); }
+                if (value != null) value.Visible = true;
                 if (old != null && old.Parent == this) old.Visible = false;
                 Invalidate();
                 var h2 = SelectedPageChanged; if (h2 != null) h2(this, EventArgs.Empty);
