@@ -46,6 +46,7 @@ namespace BellaVan
 
             // Fonts and the input and report hooks are in place before the first form is made.
             clsFontLoader.Load();
+            InstallKeyExceptionGuard();
             clsPersianInput.Install();
             clsReportDecimalSeparator.Install();
             InstallShortcutKeys();
@@ -90,6 +91,41 @@ namespace BellaVan
         private static bool HasSwitch(string[] args, string name)
         {
             return args.Any(a => string.Equals(a, name, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// Windows gives a key handler's unhandled exception (ProcessCmdKey, ProcessDialogKey, a message filter) to
+        /// Application.ThreadException and the form's loop goes on. Mono runs the filters and a key's pre-processing outside
+        /// its window procedure's catch, so the exception left the loop: out of a modal form it left that form's context
+        /// behind, and the form's disposal ended the program. The first filter runs both inside a catch; the loop only
+        /// dispatches. Before the other filters are added; an open menu keeps Mono's own key handling.
+        /// </summary>
+        private static void InstallKeyExceptionGuard()
+        {
+            if (Type.GetType("Mono.Runtime") != null) Application.AddMessageFilter(new KeyExceptionGuard());
+        }
+
+        private sealed class KeyExceptionGuard : IMessageFilter
+        {
+            private static readonly System.Reflection.PropertyInfo menuCapture = typeof(Application).GetProperty("KeyboardCapture", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            private bool nested;
+
+            public bool PreFilterMessage(ref Message m)
+            {
+                // The nested FilterMessage below calls this first filter first.
+                if (nested) { nested = false; return false; }
+                if (m.Msg < 0x100 || m.Msg > 0x109 || menuCapture?.GetValue(null) != null) return false;
+                Control target = Control.FromHandle(m.HWnd);
+                try
+                {
+                    nested = true;
+                    if (Application.FilterMessage(ref m)) return true;
+                    if (target != null && target.PreProcessControlMessage(ref m) == PreProcessControlState.MessageProcessed) return true;
+                }
+                catch (Exception ex) { Application.OnThreadException(ex); return true; }
+                m.Msg = 0;   // the later filters and the loop's pre-processing pass over it
+                return false;
+            }
         }
 
         /// <summary>کلیدهای میانبر سراسری فهرست clsShortcutKeys.</summary>

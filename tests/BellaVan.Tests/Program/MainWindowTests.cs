@@ -188,6 +188,41 @@ namespace BellaVan.Tests.Program
             });
         }
 
+        [Fact]
+        public void KeyHandlerErrorInAModalFormGetsTheErrorDialogAndTheFormGoesOn()
+        {
+            // The start's first message filter; Enter on the form reaches its accept button through Mono's key pre-processing.
+            var guard = (IMessageFilter)Activator.CreateInstance(typeof(BellaVan.Program).GetNestedType("KeyExceptionGuard", BindingFlags.NonPublic));
+            Exception seen = null;
+            System.Threading.ThreadExceptionEventHandler shown = (s, e) => seen = e.Exception;
+            Application.AddMessageFilter(guard);
+            Application.ThreadException += shown;
+            try
+            {
+                using (var form = new Form())
+                using (var timer = new Timer { Interval = 200 })
+                {
+                    form.AcceptButton = new Button { Parent = form };
+                    ((Button)form.AcceptButton).Click += (s, e) => { throw new FormatException(); };
+                    Type xplat = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI"), kind = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
+                    timer.Tick += (s, e) =>
+                    {
+                        if (seen != null) form.DialogResult = DialogResult.OK;
+                        else xplat.GetMethod("PostMessage", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public, null, new[] { typeof(IntPtr), kind, typeof(IntPtr), typeof(IntPtr) }, null)
+                            .Invoke(null, new object[] { form.Handle, Enum.ToObject(kind, 0x100), (IntPtr)Keys.Enter, IntPtr.Zero });
+                    };
+                    timer.Start();
+                    Assert.Equal(DialogResult.OK, form.ShowDialog());
+                }
+                Assert.IsType<FormatException>(seen);
+            }
+            finally
+            {
+                Application.ThreadException -= shown;
+                Application.RemoveMessageFilter(guard);
+            }
+        }
+
         private static string NewBook(string prefix)
         {
             string database = NewBookTests.CreateBook(prefix + Guid.NewGuid().ToString("N").Substring(0, 8));
