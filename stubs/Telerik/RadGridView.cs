@@ -267,6 +267,10 @@ namespace Telerik.WinControls.UI
         public bool EndEdit()
         {
             if (!View.IsCurrentCellInEditMode) return true;
+            // Mono takes the active editor out before it focuses the table, so the form would pass focus on to its next
+            // control (and validate that one on the way back); the table takes focus first, as on Windows.
+            var box = View.GetContainerControl() as ContainerControl;
+            if (box != null && box.ActiveControl == View.EditingControl) View.Focus();
             try { return View.EndEdit(); } catch (InvalidOperationException) { return false; }
         }
         public bool CancelEdit() { return View.CancelEdit(); }

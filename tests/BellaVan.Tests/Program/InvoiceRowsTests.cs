@@ -103,7 +103,11 @@ namespace BellaVan.Tests.Program
                 var number = Get<TextBox>(edit, "txtDocumentNumber");
                 number.Text = "1";
                 typeof(Control).GetMethod("OnValidating", Any).Invoke(number, new object[] { new System.ComponentModel.CancelEventArgs() });
-                Assert.Contains(Get<RadGridView>(edit, "grdFactor").Rows, r => "خودکار آبی".Equals(r.Cells["clmProductName"].Value));
+                var grid = Get<RadGridView>(edit, "grdFactor");
+                Assert.Contains(grid.Rows, r => "خودکار آبی".Equals(r.Cells["clmProductName"].Value));
+                // The loaded row's price edited: the row total follows.
+                Type(edit, grid, grid.Rows.First(), "clmUnitPrice", "4000");
+                Assert.Equal(8000m, Convert.ToDecimal(grid.Rows.First().Cells["clmTotalAmount"].Value));
             });
         }
 
