@@ -171,9 +171,7 @@ namespace BellaVan
             chkAghsateMoavagheEmail.Checked = chkAghsateMoavagheSms.Checked = chkBargashteChekEmail.Checked = chkBargashteChekSms.Checked =
             chkFactorForoshEmail.Checked = chkFactorForoshSms.Checked = chkFactorKharidEmail.Checked = chkFactorKharidSms.Checked = chkMablagheDaryaftiEmail.Checked = chkMablagheDaryaftiSms.Checked = chkMablaghePardakhtiEmail.Checked = chkMablaghePardakhtiSms.Checked = chkMandeHesabEmail.Checked = chkMandeHesabSms.Checked =
             chkSettlementAccount1.Checked = chkSettlementAccount2.Checked = chkSettlementAccount3.Checked = chkSettlementAccount4.Checked = chkSettlementAccount5.Checked = chkSettlementAccount6.Checked = chkSettlementAccount7.Checked = false;
-            chkIsEmploee.Checked = false;
-            txtPeronalCode.Text = txtInsuranceCode.Text = txtSalary.Text = txtOverTimePrice.Text = txtMaxHoursOfDelay.Text = txtCoAbsence.Text = txtCoDelay.Text = txtCoHoliday.Text = txtCoNightWork.Text = txtCoOverTime.Text = "0";
-            txtPassword.Text = txtEmploeeDescription.Text = mskEmploeeStartDate.Text = mskEmploeeEndDate.Text = "";
+            ClearEmploeeAndDriver();
             txtTotalAmount.Text = "";
             SetOpening(0, "");
             SelectDefaultIdentity();
@@ -194,6 +192,16 @@ namespace BellaVan
             {
                 if (wasEditing || clsCustomer.AccTypeHeadCod(Convert.ToInt32(cmbAccType.SelectedValue)) != 0) ApplyAccTypeCode(false);
             }
+        }
+
+        // The employee and driver tabs back to the designer's defaults, before the next person.
+        private void ClearEmploeeAndDriver()
+        {
+            chkIsEmploee.Checked = chkIsDriver.Checked = false;
+            txtPeronalCode.Text = txtInsuranceCode.Text = txtSalary.Text = txtOverTimePrice.Text = txtMaxHoursOfDelay.Text = txtCoAbsence.Text = txtCoDelay.Text = txtCoHoliday.Text = txtCoNightWork.Text = txtCoOverTime.Text =
+            txtCarModel.Text = txtChassisNumber.Text = txtPelaqPart1.Text = txtPelaqPart3.Text = txtPelaqPart4.Text = "0";
+            txtPassword.Text = txtEmploeeDescription.Text = mskEmploeeStartDate.Text = mskEmploeeEndDate.Text =
+            txtCertificate.Text = txtDriverDescription.Text = mskDriverStartDate.Text = mskDriverEndDate.Text = "";
         }
 
         private void SelectDefaultIdentity()

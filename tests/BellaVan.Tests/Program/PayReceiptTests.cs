@@ -176,15 +176,17 @@ namespace BellaVan.Tests.Program
                 form.Show();
                 ((Control)typeof(frmCustomer).GetField("txtCustomerName", flags).GetValue(form)).Text = "رضا کریمی";
                 ((CheckBox)typeof(frmCustomer).GetField("chkIsEmploee", flags).GetValue(form)).Checked = true;
+                ((CheckBox)typeof(frmCustomer).GetField("chkIsDriver", flags).GetValue(form)).Checked = true;
                 ((Control)typeof(frmCustomer).GetField("txtPeronalCode", flags).GetValue(form)).Text = "1001";
                 typeof(frmCustomer).GetMethod("btnSaveJaltelin_Click", flags).Invoke(form, new object[] { form, EventArgs.Empty });
-                // The next person entered after the save is no employee unless marked so.
+                // The next person entered after the save is no employee or driver unless marked so.
                 ((Control)typeof(frmCustomer).GetField("txtCustomerName", flags).GetValue(form)).Text = "سارا احمدی";
                 typeof(frmCustomer).GetMethod("btnSaveJaltelin_Click", flags).Invoke(form, new object[] { form, EventArgs.Empty });
             }
             var employee = Core.Db.ResetShared().TblEmploees.Single();
             Assert.Equal("1001", employee.PeronalCode);
             Assert.Null(employee.DateEnd);
+            Assert.Equal(1, Core.Db.ResetShared().TblServices.Count());
         }
 
         [Fact]
