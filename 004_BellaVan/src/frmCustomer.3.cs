@@ -194,7 +194,7 @@ namespace BellaVan
             }
         }
 
-        // The employee and driver tabs back to the designer's defaults, before the next person.
+        // The employee and driver tabs back to the designer's defaults, before the next person or a loaded one.
         private void ClearEmploeeAndDriver()
         {
             chkIsEmploee.Checked = chkIsDriver.Checked = false;

@@ -55,6 +55,7 @@ namespace BellaVan
                         //مدارک همراه شخص
                         LoadPersonDocs(TblCustomerBeforeEdit.CustomerID);
                         //استخدامی
+                        ClearEmploeeAndDriver();
                         TblEmploee tblEmploeeInstance = (from wh in clsPublic.BellaVanRepositorydbmlDataContextInstance.TblEmploees
                                                          where wh.CustomerID == lngCustomerID
                                                          select wh).FirstOrDefault();

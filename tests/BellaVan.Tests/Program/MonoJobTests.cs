@@ -44,8 +44,10 @@ namespace BellaVan.Tests.Program
                 // As F3 does after the search: the tag holds the mode's Edit_Document alias.
                 form.GetType().GetField("frmSearchCustomerInstance", Private).SetValue(form, new frmSearchCustomer(false));
                 form.Tag = ObvaVo.Windows.Enumaration.Document_Type.Edit_Document;
+                Field<CheckBox>(form, "chkIsEmploee").Checked = Field<CheckBox>(form, "chkIsDriver").Checked = true; // a previous employee and driver's tabs
                 form.GetType().GetMethod("CustomerProperty", Private).Invoke(form, new object[] { person.CustomerID });
                 Assert.Equal("علی رضایی", Field<Control>(form, "txtCustomerName").Text);
+                Assert.False(Field<CheckBox>(form, "chkIsEmploee").Checked || Field<CheckBox>(form, "chkIsDriver").Checked);
             }
         }
 
