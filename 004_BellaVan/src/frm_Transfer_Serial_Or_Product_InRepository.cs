@@ -923,9 +923,10 @@ namespace BellaVan
             tbInvoiceVorod = clsPublic.BellaVanRepositorydbmlDataContextInstance.TblInvoices.Where(dc => dc.Recycle == 1 && dc.DocumentNumber == long.Parse(txtDocumentNumber.Text) && dc.InvoiceType == (int)Invoice_And_PayReceipt_Type.Invoice_Repository_Enter).FirstOrDefault();
 
             // The OperationTypeID values match what SaveSerial writes: 5 on the exit header and 4
-            // on the entry header.
-            tbsFromBeforeEdit = clsPublic.BellaVanRepositorydbmlDataContextInstance.TblSerialMains.Where(dc => dc.Recycle == 1 && dc.InvoiceID == tbInvoiceKhoroj.InvoiceID && dc.OperationTypeID == 5).FirstOrDefault();
-            tbsToBeforeEdit = clsPublic.BellaVanRepositorydbmlDataContextInstance.TblSerialMains.Where(dc => dc.Recycle == 1 && dc.InvoiceID == tbInvoiceVorod.InvoiceID && dc.OperationTypeID == 4).FirstOrDefault();
+            // on the entry header. A number with no invoices has no headers (the query would read
+            // the missing invoice's id and throw before the not-found message below).
+            tbsFromBeforeEdit = tbInvoiceKhoroj == null ? null : clsPublic.BellaVanRepositorydbmlDataContextInstance.TblSerialMains.Where(dc => dc.Recycle == 1 && dc.InvoiceID == tbInvoiceKhoroj.InvoiceID && dc.OperationTypeID == 5).FirstOrDefault();
+            tbsToBeforeEdit = tbInvoiceVorod == null ? null : clsPublic.BellaVanRepositorydbmlDataContextInstance.TblSerialMains.Where(dc => dc.Recycle == 1 && dc.InvoiceID == tbInvoiceVorod.InvoiceID && dc.OperationTypeID == 4).FirstOrDefault();
 
 
 

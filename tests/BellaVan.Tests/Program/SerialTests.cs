@@ -58,6 +58,22 @@ namespace BellaVan.Tests.Program
             Assert.Equal(3, saved.TblSerialMain.OperationTypeID);
         }
 
+        [Fact]
+        public void TransferViewTellsOfAMissingNumberAndCloses()
+        {
+            BookWithProduct("Move", "گوشی", "AB");
+            var shown = new System.Collections.Generic.List<string>();
+            using (CloseMessages(shown))
+            using (var view = new frm_Transfer_Serial_Or_Product_InRepository { Tag = ObvaVo.Windows.Enumaration.Document_Type.View_Document.ToString() })
+            {
+                view.Show();
+                view.OpenDocument(7);
+                Assert.Contains("سند وارد شده پیدا نشد.", shown);
+                view.Close();
+                Assert.True(view.IsDisposed);
+            }
+        }
+
         /// <summary>A new book with one product whose serials start with its model; the book has no company serial patterns.</summary>
         internal static long BookWithProduct(string prefix, string name, string model)
         {
