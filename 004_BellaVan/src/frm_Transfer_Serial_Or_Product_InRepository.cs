@@ -867,6 +867,8 @@ namespace BellaVan
             {
                 txtDocumentNumber.Enabled = false;
                 txtDocumentNumber.Text = clsPublic.MaxDocumentNumberInvoice(Invoice_And_PayReceipt_Type.Invoice_Repository_Exit).ToString();
+                maskedTextBox1.English_Date = clsPublic.DefaultInputDate;
+                maskedTextBox1.Text = maskedTextBox1.English_Date.ToShortDateString();
             }
             else
             {
