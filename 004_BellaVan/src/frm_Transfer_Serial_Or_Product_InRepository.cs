@@ -988,10 +988,10 @@ namespace BellaVan
                 tblInvoiceItem++;
 
             }
-            if (tbsAfterTransmitBeforeEdit != null)
+            if (tbsAfterTransmitBeforeEdit != null && tbsAfterTransmitBeforeEdit.TblSerialDetails.Any())
             {
                 // The destination selector shows the repository of the entry header's first serial
-                // detail.
+                // detail (a product-only transfer's headers have none).
                 ucRepositorySelect1.TblRepositoryInstance = tbsAfterTransmitBeforeEdit.TblSerialDetails.Where(sn => sn.TblSerialMain.OperationTypeID == (int)clsPublic.Serial_Type.VorodeEnteghalAzAnbar).ToList().FirstOrDefault().TblRepository;
                 ucRepositorySelect1.txtRepositoryCod.Text = ucRepositorySelect1.TblRepositoryInstance.RepositoryCod.ToString();
                 ucRepositorySelect1.txtRepositoryName.Text = ucRepositorySelect1.TblRepositoryInstance.RepositoryName;

@@ -74,6 +74,54 @@ namespace BellaVan.Tests.Program
             }
         }
 
+        [Fact]
+        public void TransferOfAProductIsSavedAndOpensByItsNumber()
+        {
+            long product = BookWithProduct("Move", "گوشی", "AB");
+            var db = Core.Db.ResetShared();
+            db.TblRepositories.InsertOnSubmit(new TblRepository { RepositoryCod = 2, RepositoryName = "انبار دوم" });
+            db.SubmitChanges();
+            var shown = new System.Collections.Generic.List<string>();
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            var defaultCulture = System.Globalization.CultureInfo.DefaultThreadCurrentCulture;
+            global::BellaVan.Program.UsePersianDates(); // the start's dates, in which the form writes the date box
+            using (CloseMessages(shown, yes: true))
+            try
+            {
+                using (var form = new frm_Transfer_Serial_Or_Product_InRepository { Tag = ObvaVo.Windows.Enumaration.Document_Type.New_Document.ToString() })
+                {
+                    form.Show();
+                    Set(form, "ucProductSelect1", "TblProductInstance", db.TblProducts.Single(p => p.ProductID == product));
+                    Set(form, "ucRepositoryFrom", "TblRepositoryInstance", db.TblRepositories.Single(r => r.RepositoryID == 1));
+                    Set(form, "ucRepositoryTo", "TblRepositoryInstance", db.TblRepositories.Single(r => r.RepositoryCod == 2));
+                    ((TextBox)typeof(frm_Transfer_Serial_Or_Product_InRepository).GetField("txtQuantity", Private).GetValue(form)).Text = "1";
+                    foreach (string step in new[] { "btnAddSerial_Click", "btnSaveJaltelin_Click" })
+                        typeof(frm_Transfer_Serial_Or_Product_InRepository).GetMethod(step, Private).Invoke(form, new object[] { null, EventArgs.Empty });
+                }
+                Assert.DoesNotContain(shown, m => m.Contains("تاریخ"));
+                using (var view = new frm_Transfer_Serial_Or_Product_InRepository { Tag = ObvaVo.Windows.Enumaration.Document_Type.View_Document.ToString() })
+                {
+                    view.Show();
+                    view.OpenDocument(1);
+                    Assert.Equal(1, Core.Db.ResetShared().TblSerialMains.Count(m => m.OperationTypeID == 5 && m.TblCustomer.CustomerCod == 100));
+                    view.Close();
+                    Assert.True(view.IsDisposed);
+                }
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                System.Globalization.CultureInfo.DefaultThreadCurrentCulture = defaultCulture;
+            }
+            Assert.DoesNotContain(shown, m => m.Contains("پیدا نشد"));
+        }
+
+        private static void Set(Form form, string control, string field, object value)
+        {
+            object c = form.GetType().GetField(control, Private).GetValue(form);
+            c.GetType().GetField(field).SetValue(c, value);
+        }
+
         /// <summary>A new book with one product whose serials start with its model; the book has no company serial patterns.</summary>
         internal static long BookWithProduct(string prefix, string name, string model)
         {
@@ -93,7 +141,7 @@ namespace BellaVan.Tests.Program
         }
 
         /// <summary>Closes every message box the program shows (a rejected serial, a failed save) and keeps its text.</summary>
-        private static Timer CloseMessages(System.Collections.Generic.List<string> shown)
+        private static Timer CloseMessages(System.Collections.Generic.List<string> shown, bool yes = false)
         {
             var timer = new Timer { Interval = 300 };
             timer.Tick += (s, e) =>
@@ -103,7 +151,8 @@ namespace BellaVan.Tests.Program
                     // Mono's own box is the date input asking about this culture's date when the form closes.
                     if (box.GetType().Namespace == "PersianMessageBox")
                         shown.Add(string.Join(" ", box.Controls.OfType<Label>().Select(l => l.Text)));
-                    box.Close();
+                    var button = box.Controls.OfType<Button>().FirstOrDefault(b => b.Text == "بله");
+                    if (yes && button != null) button.PerformClick(); else box.Close();
                 }
             };
             timer.Start();
