@@ -579,6 +579,7 @@ namespace BellaVan
                 return;
             }
             bolLastSaveSucceeded = true;
+            Core.Db.ResetShared();
 
             if (optSerial.Checked)
             {
@@ -589,7 +590,6 @@ namespace BellaVan
                 {
                     AppMessageBox.Show(string.Format("سند با شماره {0} ذخیره شد", lngDocumentNumberKhoroj.ToString()), "تغییر شماره سند", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
-                Core.Db.ResetShared();
                 if (strBSerialeTekrari.Length > 0)
                 {
                     AppMessageBox.Show(string.Format(@"سریال (های) {0} در سیستم موجود است و امکان ثبت مجدد آن وجود ندارد.", strBSerialeTekrari.ToString()), "سریال تکراری", MessageBoxButtons.OK, MessageBoxIcon.Information);

@@ -103,6 +103,7 @@ namespace BellaVan.Tests.Program
                 {
                     view.Show();
                     view.OpenDocument(1);
+                    Assert.Single(((Telerik.WinControls.UI.RadGridView)typeof(frm_Transfer_Serial_Or_Product_InRepository).GetField("radGridView1", Private).GetValue(view)).Rows);
                     Assert.Equal(1, Core.Db.ResetShared().TblSerialMains.Count(m => m.OperationTypeID == 5 && m.TblCustomer.CustomerCod == 100));
                     view.Close();
                     Assert.True(view.IsDisposed);
