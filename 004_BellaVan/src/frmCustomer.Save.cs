@@ -248,6 +248,7 @@ namespace BellaVan
                 new clsCustomer().UpdateCustomer(TblCustomerBeforeEdit);
 
                 lngCustomerID = TblCustomerBeforeEdit.CustomerID;
+                TblEmploee.CustomerID = TblService.CustomerID = lngCustomerID;
                 Db.ResetShared();
                 #region حساب
                 var TblAccountDetail = clsPublic.BellaVanRepositorydbmlDataContextInstance.TblAccountDetails

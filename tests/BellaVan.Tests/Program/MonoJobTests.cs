@@ -48,6 +48,12 @@ namespace BellaVan.Tests.Program
                 form.GetType().GetMethod("CustomerProperty", Private).Invoke(form, new object[] { person.CustomerID });
                 Assert.Equal("علی رضایی", Field<Control>(form, "txtCustomerName").Text);
                 Assert.False(Field<CheckBox>(form, "chkIsEmploee").Checked || Field<CheckBox>(form, "chkIsDriver").Checked);
+                // The person made an employee by this edit is saved under them, once.
+                Field<ComboBox>(form, "cmbAccType").SelectedValue = 1; // as the form saves a person; the test's has none
+                Field<CheckBox>(form, "chkIsEmploee").Checked = true;
+                Field<Control>(form, "txtPeronalCode").Text = "2002";
+                form.GetType().GetMethod("btnSaveJaltelin_Click", Private).Invoke(form, new object[] { form, EventArgs.Empty });
+                Assert.Equal(person.CustomerID, Core.Db.ResetShared().TblEmploees.Single().CustomerID);
             }
         }
 
