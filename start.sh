@@ -18,11 +18,8 @@ sql=$!
 dotnet stubs/LicenseServer/bin/Release/net10.0/LicenseServerStandIn.dll "$licport" > "$data/license-server.log" 2>&1 &
 lic=$!
 trap 'kill $sql $lic 2>/dev/null' EXIT
-# No sound card: Mono's player would spin a CPU for each sound, so it gets ALSA's null device (a card keeps its sound).
-if ! ls /dev/snd/pcm* > /dev/null 2>&1; then
-  echo 'pcm.!default { type null }' > "$data/alsa-null.conf"
-  export ALSA_CONFIG_PATH="$data/alsa-null.conf"
-fi
+source stubs/services.sh
+null_sound_device "$data"
 # The printer's stand-in: CUPS with a PDF queue (printer-driver-cups-pdf); a print lands as a PDF under ~/PDF.
 if command -v cupsd > /dev/null; then
   pgrep -x cupsd > /dev/null || cupsd || true
@@ -32,18 +29,7 @@ fi
 smtpport=${BELLAVAN_SMTP_PORT:-2525}; imapport=${BELLAVAN_IMAP_PORT:-9993}; smsport=${BELLAVAN_SMS_PORT:-5181}
 botport=${BELLAVAN_BOT_PORT:-5182}; aiport=${BELLAVAN_AI_PORT:-11434}; sttport=${BELLAVAN_STT_PORT:-8008}
 for p in Mail Sms Bots Ai; do dotnet build stubs/$p/$p.csproj -c Release -v q -nologo; done
-OPENSSL_CONF=$PWD/stubs/Mail/openssl.cnf dotnet stubs/Mail/bin/Release/net10.0/MailStandIn.dll "$smtpport" "$imapport" "$data/mail" > "$data/mail.log" 2>&1 &
-services=$!
-dotnet stubs/Sms/bin/Release/net10.0/SmsStandIn.dll "$smsport" "$data/sms" > "$data/sms.log" 2>&1 &
-services="$services $!"
-dotnet stubs/Bots/bin/Release/net10.0/BotApiStandIn.dll "$botport" > "$data/bots.log" 2>&1 &
-services="$services $!"
-dotnet stubs/Ai/bin/Release/net10.0/AiStandIn.dll "$aiport" "$sttport" > "$data/ai.log" 2>&1 &
-services="$services $!"
-for i in $(seq 50); do (echo > "/dev/tcp/127.0.0.1/$imapport") 2>/dev/null && break; sleep 0.2; done
-# Mono trusts the mail stand-in's certificate for localhost (its TLS store: one PEM per subject hash).
-mkdir -p "$HOME/.config/.mono/new-certs/Trust"
-cp "$data/mail/cert.pem" "$HOME/.config/.mono/new-certs/Trust/$(openssl x509 -in "$data/mail/cert.pem" -noout -subject_hash).0"
+start_services "$data" "$smtpport" "$imapport" "$smsport" "$botport" "$aiport" "$sttport"
 # The default SMS centre's address (BellaVan.exe.config) and the stand-in's connector template beside the program.
 bin=004_BellaVan/src/bin/Release/net48
 mkdir -p "$bin/Connectors"
