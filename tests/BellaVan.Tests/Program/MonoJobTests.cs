@@ -19,16 +19,13 @@ namespace BellaVan.Tests.Program
 
         private static TblCustomer NewBookWithPerson(string prefix)
         {
-            string database = NewBookTests.CreateBook(prefix + Guid.NewGuid().ToString("N").Substring(0, 8));
-            Core.Db.Connect(clsNetworkDb.BuildConnectionString(clsPublic.ServerName, database, "sa", "x"));
-            clsPublic.StoreId = 1;
-            clsPublic.shortUserID = 1;
+            OtherDocsTests.NewConnectedBook(prefix);
             var person = new TblCustomer
             {
                 CustomerName = "علی رضایی", CustomerCod = 101, AccMainCod = 1, Active = true, Recycle = false,
                 CustomerTypeCode = 1, AccID = 0, IdentityID = 7, StoreID = 1, LevelID = 1, TurnID = 1
             };
-            var db = Core.Db.ResetShared();
+            var db = Core.Db.Shared;
             db.TblCustomers.InsertOnSubmit(person);
             db.SubmitChanges();
             return person;

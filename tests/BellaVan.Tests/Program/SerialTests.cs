@@ -126,11 +126,8 @@ namespace BellaVan.Tests.Program
         /// <summary>A new book with one product whose serials start with its model; the book has no company serial patterns.</summary>
         internal static long BookWithProduct(string prefix, string name, string model)
         {
-            string database = NewBookTests.CreateBook(prefix + Guid.NewGuid().ToString("N").Substring(0, 8));
-            Core.Db.Connect(clsNetworkDb.BuildConnectionString(clsPublic.ServerName, database, "sa", "x"));
-            clsPublic.StoreId = 1;
-            clsPublic.shortUserID = 1;
-            var db = Core.Db.ResetShared();
+            OtherDocsTests.NewConnectedBook(prefix);
+            var db = Core.Db.Shared;
             var product = new TblProduct
             {
                 ProductName = name, ProductSerial = "", ProductCod = 2003, ParentID = 0, Recycle = 1, showInList = true,
