@@ -144,11 +144,11 @@ namespace BellaVan.Classes
         /// </summary>
         internal List<BookAccount> BookAccounts(BellaVanRepositorydbmlDataContext db, DateTime toExclusive)
         {
-            var nodes = LoadTree(db, LoadTotals(db, toExclusive, toExclusive, false));
-            var posted = new HashSet<long>(db.ExecuteQuery<long>(
-                "SELECT d.DebitID FROM dbo.TblAccountDetails d JOIN dbo.TblAccount a ON a.AccountID = d.AccountID WHERE a.Recycle = {0} AND a.AccountDate < {1} AND d.Debit <> 0 " +
-                "UNION SELECT d.CreditorID FROM dbo.TblAccountDetails d JOIN dbo.TblAccount a ON a.AccountID = d.AccountID WHERE a.Recycle = {0} AND a.AccountDate < {1} AND d.Creditor <> 0",
-                Exist, toExclusive).ToList());
+            var totals = LoadTotals(db, toExclusive, toExclusive, false);
+            var nodes = LoadTree(db, totals);
+            // The totals hold every account with a non-zero debit or credit in a live voucher
+            // before toExclusive, which is what was posted.
+            var posted = new HashSet<long>(totals.Keys);
             var list = new List<BookAccount>();
             foreach (var root in nodes.Where(n => n.Parent == null).OrderBy(n => n.AccID))
                 AddBook(list, root, posted, new HashSet<Node>());
