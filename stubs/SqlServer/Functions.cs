@@ -41,8 +41,6 @@ namespace SqlServerStandIn
             return r is DBNull ? null : r;
         }
 
-        static string Quote(string n) => "\"" + n.Replace("\"", "\"\"") + "\"";
-
         static string ObjName(string n)
         {
             var t = Lexer.Lex(n).Where(x => x.IsName).ToList();
@@ -265,7 +263,7 @@ namespace SqlServerStandIn
                 // db.schema.name or db..name of another database: its id in the catalog views the session made for it
                 var t = Lexer.Lex(raw);
                 string db = t.Count >= 4 && t[0].IsName && t[1].Kind == Tk.Dot && (t[2].Kind == Tk.Dot || t[3].Kind == Tk.Dot) && !s.IsCurrentDatabase(t[0].Name) ? t[0].Name : null;
-                if (db != null) return s.CatalogOf(db) is string schema ? Scalar(c, "SELECT object_id FROM \"" + schema.Replace("\"", "\"\"") + ".sys_objects\" WHERE name = @a0 COLLATE NOCASE AND (@a1 IS NULL OR type = @a1)", n, type) : null;
+                if (db != null) return s.CatalogOf(db) is string schema ? Scalar(c, "SELECT object_id FROM " + Session.Q(schema + ".sys_objects") + " WHERE name = @a0 COLLATE NOCASE AND (@a1 IS NULL OR type = @a1)", n, type) : null;
                 return Scalar(c, "SELECT object_id FROM sys_objects WHERE name = @a0 COLLATE NOCASE AND (@a1 IS NULL OR type = @a1 OR (@a1 = 'P' AND type = 'P'))", n, type);
             });
             F(c, "__object_definition", a => Null(a, 0) ? null : Scalar(c,
@@ -291,15 +289,15 @@ namespace SqlServerStandIn
                 }
             });
             // sys.partitions and sys.allocation_units: a table's rows, and its pages as the bytes its values take in 8 KB pages
-            F(c, "__table_rows", a => Scalar(c, "SELECT COUNT(*) FROM " + S(a[0]) + Quote(S(a[1]))));
+            F(c, "__table_rows", a => Scalar(c, "SELECT COUNT(*) FROM " + S(a[0]) + Session.Q(S(a[1]))));
             F(c, "__table_pages", a =>
             {
                 using var cmd = c.CreateCommand();
                 cmd.CommandText = "SELECT col FROM " + S(a[0]) + "__standin_columns WHERE tbl = @t";
                 cmd.Parameters.AddWithValue("@t", S(a[1]));
                 var cols = new System.Collections.Generic.List<string>();
-                using (var r = cmd.ExecuteReader()) while (r.Read()) cols.Add("IFNULL(length(CAST(" + Quote(r.GetString(0)) + " AS BLOB)), 0)");
-                return cols.Count == 0 ? 0L : (L(Scalar(c, "SELECT IFNULL(SUM(" + string.Join(" + ", cols) + "), 0) FROM " + S(a[0]) + Quote(S(a[1])))) + 8191) / 8192;
+                using (var r = cmd.ExecuteReader()) while (r.Read()) cols.Add("IFNULL(length(CAST(" + Session.Q(r.GetString(0)) + " AS BLOB)), 0)");
+                return cols.Count == 0 ? 0L : (L(Scalar(c, "SELECT IFNULL(SUM(" + string.Join(" + ", cols) + "), 0) FROM " + S(a[0]) + Session.Q(S(a[1])))) + 8191) / 8192;
             });
             // the stand-in has one login with every permission
             F(c, "__has_perms_by_name", a => 1L);

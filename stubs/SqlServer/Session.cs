@@ -218,10 +218,10 @@ CREATE TEMP VIEW INFORMATION_SCHEMA_ROUTINES AS SELECT __db_name() AS ROUTINE_CA
         /// <summary>A catalog view of another database (db.sys.columns): the session's own views, made over that database's attached file.</summary>
         public string CatalogView(string db, string view)
         {
-            string schema = Attach(db), quoted = "\"" + schema.Replace("\"", "\"\"") + "\"";
+            string schema = Attach(db);
             if (catalogs.Add(schema))
-                Server.Exec(conn, System.Text.RegularExpressions.Regex.Replace(SysViews.Replace("main.", quoted + ".").Replace("__db_name()", "'" + db.Replace("'", "''") + "'")
-                    .Replace("pragma_index_info(m.name)", "pragma_index_info(m.name, '" + schema.Replace("'", "''") + "')"), @"\b(sys_|INFORMATION_SCHEMA_)\w+", m => "\"" + schema + "." + m.Value + "\""));
+                Server.Exec(conn, System.Text.RegularExpressions.Regex.Replace(SysViews.Replace("main.", Q(schema) + ".").Replace("__db_name()", Lit(db))
+                    .Replace("pragma_index_info(m.name)", "pragma_index_info(m.name, " + Lit(schema) + ")"), @"\b(sys_|INFORMATION_SCHEMA_)\w+", m => "\"" + schema + "." + m.Value + "\""));
             return schema + "." + view;
         }
 

@@ -226,7 +226,7 @@ namespace SqlServerStandIn
 
         // ---------------------------------------------------------------- helpers
 
-        static string Q(string name) => "\"" + name.Replace("\"", "\"\"") + "\"";
+        internal static string Q(string name) => "\"" + name.Replace("\"", "\"\"") + "\"";
         static string Lit(string v) => v == null ? "NULL" : "'" + v.Replace("'", "''") + "'";
 
         /// <summary>Last part of a possibly qualified name starting at i; end is the index after it.</summary>
