@@ -24,6 +24,8 @@ namespace AiStandIn
     {
         private static readonly string[] Models = { "stand-in", "stand-in-whisper" };
         private static int turns;
+        /// <summary>JSON written with Persian and other text as it is, not as \u escapes.</summary>
+        private static readonly JsonSerializerOptions Relaxed = new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
         private static int Main(string[] args)
         {
@@ -77,7 +79,7 @@ namespace AiStandIn
             {
                 JsonObject command = null;
                 try { command = JsonNode.Parse(said) as JsonObject; } catch (JsonException) { }
-                reply = (command ?? new JsonObject { ["heard"] = said, ["action"] = "unknown" }).ToJsonString(new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
+                reply = (command ?? new JsonObject { ["heard"] = said, ["action"] = "unknown" }).ToJsonString(Relaxed);
             }
             int prompt = messages.OfType<JsonObject>().Sum(m => Words(Text(m))), completion = Words(reply);
             return new JsonObject
@@ -117,7 +119,7 @@ namespace AiStandIn
 
         private static void Reply(HttpListenerContext context, int status, JsonObject json)
         {
-            byte[] bytes = Encoding.UTF8.GetBytes(json.ToJsonString(new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
+            byte[] bytes = Encoding.UTF8.GetBytes(json.ToJsonString(Relaxed));
             context.Response.StatusCode = status;
             context.Response.ContentType = "application/json; charset=utf-8";
             context.Response.ContentLength64 = bytes.Length;
