@@ -261,8 +261,7 @@ namespace SqlServerStandIn
                 if (n.StartsWith("#")) return Scalar(c, "SELECT rowid FROM temp.sqlite_master WHERE name = @a0 COLLATE NOCASE", n);
                 string type = Null(a, 1) ? null : S(a[1]).Trim().ToUpperInvariant();
                 // db.schema.name or db..name of another database: its id in the catalog views the session made for it
-                var t = Lexer.Lex(raw);
-                string db = t.Count >= 4 && t[0].IsName && t[1].Kind == Tk.Dot && (t[2].Kind == Tk.Dot || t[3].Kind == Tk.Dot) && !s.IsCurrentDatabase(t[0].Name) ? t[0].Name : null;
+                string db = s.OtherDatabase(Lexer.Lex(raw), 0);
                 if (db != null) return s.CatalogOf(db) is string schema ? Scalar(c, "SELECT object_id FROM " + Session.Q(schema + ".sys_objects") + " WHERE name = @a0 COLLATE NOCASE AND (@a1 IS NULL OR type = @a1)", n, type) : null;
                 return Scalar(c, "SELECT object_id FROM sys_objects WHERE name = @a0 COLLATE NOCASE AND (@a1 IS NULL OR type = @a1 OR (@a1 = 'P' AND type = 'P'))", n, type);
             });

@@ -314,9 +314,12 @@ namespace SqlServerStandIn
         bool TableExists(string tbl, string type = "table", string schema = "main") =>
             RunScalar("SELECT 1 FROM " + schema + ".sqlite_master WHERE type = @ty AND name = @n COLLATE NOCASE", ("@ty", type), ("@n", tbl)) != null;
 
+        /// <summary>The other database a name at i begins with (db.schema.x or db..x), or null.</summary>
+        public string OtherDatabase(List<Token> t, int i) =>
+            i + 3 < t.Count && t[i].IsName && t[i + 1].Kind == Tk.Dot && (t[i + 2].Kind == Tk.Dot || t[i + 3].Kind == Tk.Dot) && !IsCurrentDatabase(t[i].Name) ? t[i].Name : null;
+
         /// <summary>The schema holding the table a name at i names: another database's attached file for db.dbo.x or db..x, else main.</summary>
-        string SchemaOf(List<Token> t, int i) =>
-            i + 3 < t.Count && t[i].IsName && t[i + 1].Kind == Tk.Dot && (t[i + 2].Kind == Tk.Dot || t[i + 3].Kind == Tk.Dot) && !IsCurrentDatabase(t[i].Name) ? Q(Attach(t[i].Name)) : "main";
+        string SchemaOf(List<Token> t, int i) => OtherDatabase(t, i) is string db ? Q(Attach(db)) : "main";
 
         /// <summary>Column types of the tables a statement names (for + between strings and hints).</summary>
         Dictionary<string, SqlType> ColumnsOf(List<Token> t)
